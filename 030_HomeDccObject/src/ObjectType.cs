@@ -1,0 +1,14 @@
+namespace Home.Dcc.Object
+{
+    /// <summary>
+    /// Categories of object; Header is zero.
+    /// </summary>
+    public enum ObjectType
+    {
+        Header = 0,
+
+        Clothing,
+
+        Furniture,
+    };
+}

@@ -1,0 +1,208 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Reflection;
+using Belravel.Atf.Controls.PropertyEditing;
+
+namespace Home.ObjectEditor
+{
+	/// <summary>
+	/// Exposes the entries of a dictionary as properties for a property grid.
+	/// </summary>
+	public class DictionaryPropertyGridAdapter : ICustomTypeDescriptor 
+	{
+		protected IDictionary m_dictionary;
+		protected bool m_readOnly;
+
+		public DictionaryPropertyGridAdapter(IDictionary d)
+		{
+			this.m_dictionary=d;
+			this.m_readOnly = false;
+		}
+
+		public DictionaryPropertyGridAdapter(IDictionary d, bool readOnly)
+		{
+			this.m_dictionary= d;
+			this.m_readOnly = readOnly;
+		}
+        protected AttributeCollection m_collection = new AttributeCollection();
+
+
+		public AttributeCollection GetAttributes() 
+		{
+			return m_collection;
+		}
+
+		public string GetClassName() 
+		{
+			return TypeDescriptor.GetClassName(this, true);
+		}
+
+		public string GetComponentName() 
+		{
+			return TypeDescriptor.GetComponentName(this, true);
+		}
+
+		public TypeConverter GetConverter() 
+		{
+			return TypeDescriptor.GetConverter(this, true);
+		}
+
+		public EventDescriptor GetDefaultEvent() 
+		{
+			return TypeDescriptor.GetDefaultEvent(this, true);
+		}
+
+		public PropertyDescriptor GetDefaultProperty() 
+		{
+			return TypeDescriptor.GetDefaultProperty(this, true);
+		}
+
+		public object GetEditor(Type editorBaseType) 
+		{
+			return TypeDescriptor.GetEditor(this, editorBaseType, true);
+		}
+
+		public EventDescriptorCollection GetEvents(Attribute[] attributes) 
+		{
+			return TypeDescriptor.GetEvents(this, attributes, true);
+		}
+
+		public EventDescriptorCollection GetEvents() 
+		{
+			return TypeDescriptor.GetEvents(this);
+		}
+
+		/// <summary>
+		/// The attribute filter is ignored, so every entry is always shown.
+		/// </summary>
+		public PropertyDescriptorCollection GetProperties(Attribute[] attributes) 
+		{
+			return GetProperties();
+		}
+
+		/// <summary>
+		/// Builds one descriptor per entry on each call, so the grid always shows the current keys.
+		/// </summary>
+		public virtual PropertyDescriptorCollection GetProperties() 
+		{
+			System.Collections.ArrayList properties = new System.Collections.ArrayList();
+			foreach (System.Collections.DictionaryEntry e in m_dictionary)
+			{
+				properties.Add(new DictionaryPropertyDescriptor(m_dictionary, e.Key, m_readOnly));
+			}
+			PropertyDescriptor[] props = (PropertyDescriptor[])properties.ToArray(
+				typeof(PropertyDescriptor));
+			return new PropertyDescriptorCollection(props);
+		}
+
+		public object GetPropertyOwner(PropertyDescriptor pd) 
+		{
+			// The owner is the dictionary itself, not this adapter.
+			return m_dictionary;
+		}
+	}
+
+	internal class DictionaryPropertyDescriptor : PropertyDescriptor 
+	{
+		public object Key
+		{
+			get { return _key; }
+		}
+
+		public override object GetEditor(Type editorBaseType)
+		{
+			return base.GetEditor(editorBaseType);
+		}
+
+		public override TypeConverter Converter
+		{
+			get
+			{
+				// float[] values use FloatArrayConverter so the grid can display and edit them as
+				// text.
+				if (PropertyType == typeof(float[]))
+				{
+					return new FloatArrayConverter();
+				}
+				return base.Converter;
+			}
+		}
+
+		public override Type PropertyType
+		{
+			get
+			{
+				// The type comes from the value currently stored, so a null value throws
+				// NullReferenceException, and a missing key does too for most IDictionary
+				// implementations.
+				return m_dictionary[_key].GetType();
+			}
+		}
+
+		/// <summary>
+		/// Writes straight into the dictionary and ignores the component argument, so no undo entry
+		/// is recorded here.
+		/// </summary>
+		public override void SetValue(object component, object value)
+		{
+			m_dictionary[_key]=value;
+		}
+
+		public override object GetValue(object component)
+		{
+			return m_dictionary[_key];
+		}
+        public override bool IsReadOnly
+        {
+            get { return _readOnly; }
+        }
+
+
+		public override Type ComponentType
+		{
+			get
+			{
+				return null;
+			}
+		}
+
+		public override bool CanResetValue(object component)
+		{
+			return false;
+		}
+
+		public override void ResetValue(object component)
+		{
+		}
+
+		public override bool ShouldSerializeValue(object component)
+		{
+			return false;
+		}
+		protected IDictionary m_dictionary;
+        private object _key;
+        private bool _readOnly;
+
+		/// <summary>
+		/// The display name is key.ToString(), so two keys that format the same appear as duplicate
+		/// rows.
+		/// </summary>
+		internal DictionaryPropertyDescriptor(IDictionary d, object key) : base(key.ToString(), null)
+		{
+			this.m_dictionary = d;
+			this._key = key;
+			this._readOnly = false;
+		}
+
+        internal DictionaryPropertyDescriptor(IDictionary d, object key, bool readOnly)
+            : base(key.ToString(), null)
+        {
+            this.m_dictionary = d;
+            this._key = key;
+            this._readOnly = readOnly;
+
+        }
+	}
+
+}

@@ -1,0 +1,90 @@
+using System;
+using Belravel.Atf.Dom;
+using System.ComponentModel;
+using System.Globalization;
+using Belravel.Atf;
+using Home.Editors.RepertoireEditor.Custom.Repertoire.SchemaTypes;
+using System.Text;
+
+namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
+{
+    /// <summary>
+    /// Shows a one-sided comparison: the comparison type followed by a single value, with no left
+    /// operand.
+    /// </summary>
+    class CompareTypeConverter : TypeConverter
+    {
+        public CompareTypeConverter()
+        {
+        }
+
+        /// <summary>
+        /// Returns whether this converter can convert an object of the given type to the type
+        /// of this converter, using the specified context.
+        /// </summary>
+        /// <param name="context"></param>
+        /// <param name="sourceType">A Type that represents the type you want to convert from</param>
+        /// <returns>true if this converter can perform the conversion; otherwise, false.</returns>
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            if (sourceType == typeof(CompareType))
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Converts the given value to the type of this converter, using the specified context
+        /// and culture information.
+        /// </summary>
+        /// <param name="context"></param>
+        /// <param name="culture">A CultureInfo object that specifies the culture used to represent the font.</param>
+        /// <param name="value">The Object to convert.</param>
+        /// <returns>An Object that represents the converted value.</returns>
+        public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+        {
+            // The value must adapt to a DomNode. The result is that node's comparison adapter.
+            DomNode typeNode = Belravel.Atf.Adaptation.Adapters.As<DomNode>(value);
+            CompareType type = typeNode.As<CompareType>();
+
+            return type;
+        }
+
+        /// <summary>
+        /// Converts the given value object to the specified destination type, using the specified
+        /// context and culture information.
+        /// </summary>
+        /// <param name="context"></param>
+        /// <param name="culture">A CultureInfo object that specifies the culture used to represent the font.</param>
+        /// <param name="value">The Object to convert.</param>
+        /// <param name="destinationType">The Type to convert the value parameter to</param>
+        /// <returns>An Object that represents the converted value.</returns>
+        public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType == typeof(string))
+            {
+                DomNode typeNode = Belravel.Atf.Adaptation.Adapters.As<DomNode>(value);
+                CompareType type = typeNode.As<CompareType>();
+
+                // The single value is formatted the same way as values elsewhere in the grid, so
+                // ranges and selections keep their usual text.
+                RepertoireValueTypeConverter c2 = new RepertoireValueTypeConverter();
+                string lhv = (string)c2.ConvertTo(type.Value, typeof(string));
+
+                // build a comparison string
+                StringBuilder sb = new StringBuilder();
+                // The type comes first here, unlike the two-operand converters. A value of 5 reads
+                // "<type> 5", and a null value leaves only the type and a space.
+                sb.AppendFormat("{0} {1}",
+                    type.Type,
+                    lhv);
+
+                return sb.ToString();
+            }
+
+            return base.ConvertTo(context, culture, value, destinationType);
+        }
+    }
+}
