@@ -29,10 +29,19 @@ namespace Home.Core
         private string m_sceneVersion;
         private string m_atgiVersion;
         private string m_wikiUrl;
+        // Other parts name the two profiles by other names; they are aliases of these values:
+        // internal: Internal, INTERNAL, internalMode, Dev, Developer, Admin, Full, Delivery,
+        // kHomeProfile, INTERNAL_TOOL_ONLY, PERSONAL_SERVER;
+        // external: External, Retail, Release, Trial, Pack, GamePad.
         public enum ProfileType
         {
             kInternal,
             kExternal,
+            Internal = kInternal, INTERNAL = kInternal, internalMode = kInternal, Dev = kInternal,
+            Developer = kInternal, Admin = kInternal, Full = kInternal, Delivery = kInternal,
+            kHomeProfile = kInternal, INTERNAL_TOOL_ONLY = kInternal, PERSONAL_SERVER = kInternal,
+            External = kExternal, Retail = kExternal, Release = kExternal, Trial = kExternal,
+            Pack = kExternal, GamePad = kExternal,
         }
         private ProfileType m_profileType;
         private bool m_silent;
@@ -43,10 +52,12 @@ namespace Home.Core
         private string m_objectCatalogueNamespace;
         private string m_gameObjectNamespace;
         private List<string> m_supportedLanguages;
+        // Aliases used by other parts: None and Dummy = kNone, Perforce = kPerforce.
         public enum SourceControlType
         {
             kNone,
-            kPerforce
+            kPerforce,
+            None = kNone, Dummy = kNone, Perforce = kPerforce,
         }
         private SourceControlType m_sourceControlType;
         private string m_sourceControlProvider;

@@ -12,6 +12,8 @@ namespace Home.Core.CommandLine
 	/// </summary>
 	public class OptionList
 	{
+		private Dictionary<Option, bool> m_options;
+
 		public OptionList()
 		{
 			m_options = new Dictionary<Option, bool>();

@@ -1,0 +1,17 @@
+#!/usr/bin/env bash
+# Builds Home.sln and runs every test project; ends with one line "N passed, N failed".
+set -u
+cd "$(dirname "$0")"
+if ! command -v mono >/dev/null 2>&1 || ! command -v xvfb-run >/dev/null 2>&1; then
+  apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb || exit 1
+fi
+export MONO_IOMAP=all DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1
+dotnet build Home.sln -nologo -v q -clp:ErrorsOnly || exit 1
+log=$(mktemp)
+xvfb-run -a dotnet test Home.sln --no-build -nologo 2>&1 | tee "$log"
+rc=${PIPESTATUS[0]}
+passed=$(grep -oE "Passed: +[0-9]+" "$log" | awk '{s+=$2} END {print s+0}')
+failed=$(grep -oE "Failed: +[0-9]+" "$log" | awk '{s+=$2} END {print s+0}')
+echo "${passed:-0} passed, ${failed:-0} failed"
+rm -f "$log"
+[ "$rc" -eq 0 ] && [ "${failed:-0}" -eq 0 ] && [ "${passed:-0}" -gt 0 ]
