@@ -13,7 +13,7 @@ using P4API;
 
 using ICSharpCode.SharpZipLib;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 
 namespace ATGiReferenceLib
@@ -301,8 +301,8 @@ namespace ATGiReferenceLib
 
             string rel = Path.GetDirectoryName(ReferencePath);
 
-            // Only backslash separators are handled, so forward-slash references are not walked.
-            string[] path = rel.Split('\\');
+            // Either separator splits, as GetDirectoryName may give forward slashes.
+            string[] path = rel.Split('\\', '/');
 
             // count the number of ..'s to deal with
             int count = 0;

@@ -50,7 +50,8 @@ namespace TextureConvert
             if (Path.GetExtension(m_output) == ".gtf")
             {
                 // call dds2gtf
-                procInfo.FileName = String.Format("{0}\\tools\\ATGTools\\bin\\dds2gtf.exe", pathToProject);
+                // A full path, since a relative one is not found from the current directory under Mono.
+                procInfo.FileName = Path.GetFullPath(String.Format("{0}\\tools\\ATGTools\\bin\\dds2gtf.exe", pathToProject));
                 procInfo.Arguments = String.Format("\"{0}\" -o \"{1}\"", ddsOutput, m_output);
                  
 
