@@ -440,7 +440,9 @@ namespace Home.Core
                 newPath = newPath + toArr[end] + "/";
             }
 
-            newPath = Slashyfy(newPath, to);
+            // The result is relative to 'from', so it takes no leading slash from a rooted 'to'
+            // ("/root/a.txt" from "/root" is "a.txt").
+            newPath = Slashyfy(newPath, fromArr.Length > 0 ? to.TrimStart('\\', '/') : to);
             return newPath;
         }
 

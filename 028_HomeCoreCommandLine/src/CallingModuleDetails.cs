@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Reflection;
 
 namespace Home.Core.CommandLine
 {
@@ -26,10 +28,13 @@ namespace Home.Core.CommandLine
 
 			if (process != null)
 			{
-				m_name = process.MainModule.ModuleName;
+				// Under Mono the main module is the runtime, which has no product version; the
+				// program run is the entry assembly (the same file as the main module elsewhere).
+				string file = Assembly.GetEntryAssembly() != null ? Assembly.GetEntryAssembly().Location : process.MainModule.FileName;
+				m_name = Path.GetFileName(file);
 				// Version's constructor throws if ProductVersion is not in dotted numeric form,
 				// such as "1.2.3".
-				m_version = new Version(process.MainModule.FileVersionInfo.ProductVersion);
+				m_version = new Version(FileVersionInfo.GetVersionInfo(file).ProductVersion);
 			}
 		}
 

@@ -23,7 +23,10 @@ namespace Home.Core.Versioning
 
         public string GetLegacyExpressionValidator()
         {
-            return @"^(?<Major>\d+)(\.(?<MinorReleaseBuild>\d+)){1,2}(?<ReleaseType>[-.]?[A-Za-z]\w*)?$";
+            // The separator is optional here ("1.5.1i"), so ReleaseType is captured by a lookbehind
+            // that takes the character before the type with it: LanvalioVersion drops that first
+            // character.
+            return @"^(?<Major>\d+)(\.(?<MinorReleaseBuild>\d+)){1,2}([-.]?[A-Za-z]\w*(?<=(?<ReleaseType>[\d.-][A-Za-z]\w*)))?$";
         }
     }
 }
