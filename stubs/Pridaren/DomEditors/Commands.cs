@@ -1,0 +1,403 @@
+// Stand-in for the outside Pridaren framework: the standard command plug-ins of the DOM editors (file, edit, add, selection, lock, source control), drop converters, palette and thumbnails. Written from this project's callers.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Pridaren.Editors.Host.Internal;
+using Pridaren.Editors.Plugins;
+using Pridaren.Editors.Services;
+
+namespace Pridaren.Dom.Editors
+{
+    /// <summary>
+    /// New, Open, Save, Save As and Close of the documents of the DOM document editors: New and
+    /// Open once per document editor.
+    /// </summary>
+    public class StandardFileCommands : CommandPlugin
+    {
+        public enum Command
+        {
+            New,
+            OpenExisting,
+            Save,
+            SaveAs,
+            Close
+        }
+
+        /// <summary>
+        /// The tag of a file command: what it does, and for New and Open, with which editor.
+        /// </summary>
+        public class FileCommandTag
+        {
+            public FileCommandTag(Command command, IDomDocumentEditor editor)
+            {
+                Command = command;
+                Editor = editor;
+            }
+
+            public Command Command { get; private set; }
+            public IDomDocumentEditor Editor { get; private set; }
+
+            public override bool Equals(object obj)
+            {
+                FileCommandTag other = obj as FileCommandTag;
+                return other != null && other.Command == Command && other.Editor == Editor;
+            }
+
+            public override int GetHashCode()
+            {
+                return Command.GetHashCode();
+            }
+        }
+
+        private const string FileMenu = "File";
+
+        protected override bool Init(PluginDictionary plugins)
+        {
+            CommandService commandService = plugins.GetPlugin<CommandService>();
+            if (commandService != null)
+            {
+                if (commandService.IsMenuTextUnique("&File"))
+                {
+                    commandService.RegisterMenu(FileMenu, "&File");
+                }
+                foreach (IDomDocumentEditor editor in plugins.GetPlugins<IDomDocumentEditor>())
+                {
+                    string name = editor.GetType().Name;
+                    commandService.RegisterCommand(new FileCommandTag(Command.New, editor), FileMenu, "New " + name, Keys.None, this);
+                    commandService.RegisterCommand(new FileCommandTag(Command.OpenExisting, editor), FileMenu, "Open " + name + "...", Keys.None, this);
+                }
+                commandService.RegisterCommand(new FileCommandTag(Command.Save, null), FileMenu, "&Save", Keys.Control | Keys.S, this);
+                commandService.RegisterCommand(new FileCommandTag(Command.SaveAs, null), FileMenu, "Save &As...", Keys.None, this);
+                commandService.RegisterCommand(new FileCommandTag(Command.Close, null), FileMenu, "&Close", Keys.None, this);
+            }
+            return true;
+        }
+
+        public override bool CanDoCommand(object commandTag)
+        {
+            FileCommandTag tag = commandTag as FileCommandTag;
+            if (tag == null)
+            {
+                return false;
+            }
+            return tag.Editor != null || DomDocument.ActiveDocument != null;
+        }
+
+        public override void DoCommand(object commandTag)
+        {
+            FileCommandTag tag = commandTag as FileCommandTag;
+            if (tag == null)
+            {
+                return;
+            }
+            switch (tag.Command)
+            {
+                case Command.New:
+                    OpenNewDocument(tag.Editor);
+                    break;
+                case Command.OpenExisting:
+                    OpenExistingDocument(tag.Editor);
+                    break;
+                case Command.Save:
+                    Save(DomDocument.ActiveDocument);
+                    break;
+                case Command.SaveAs:
+                    SaveAs(DomDocument.ActiveDocument);
+                    break;
+                case Command.Close:
+                    DomDocument document = DomDocument.ActiveDocument;
+                    document.Editor.Close(document);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The filter of the file dialogs.
+        /// </summary>
+        protected virtual string FileFilter
+        {
+            get { return "All files (*.*)|*.*"; }
+        }
+
+        /// <summary>
+        /// Makes an untitled document in the temporary folder.
+        /// </summary>
+        public virtual IDomDocument OpenNewDocument(IDomDocumentEditor editor)
+        {
+            Uri uri = new Uri(Path.Combine(Path.GetTempPath(), "Untitled" + Guid.NewGuid().ToString("N") + ".xml"));
+            return editor.CreateNew(uri);
+        }
+
+        /// <summary>
+        /// Asks for a file and opens it.
+        /// </summary>
+        public virtual bool OpenExistingDocument(IDomDocumentEditor editor)
+        {
+            IFileDialogService dialogs = Plugins.GetPlugin<IFileDialogService>();
+            string path = null;
+            if (dialogs == null || dialogs.OpenFileName(ref path, FileFilter) != DialogResult.OK)
+            {
+                return false;
+            }
+            return OpenDocument(editor, path) != null;
+        }
+
+        /// <summary>
+        /// Opens the file, with the loading and loaded steps and exceptions handed to the overrides.
+        /// </summary>
+        public IDomDocument OpenDocument(IDomDocumentEditor editor, string path)
+        {
+            try
+            {
+                if (!OnDocumentLoading(path))
+                {
+                    return null;
+                }
+                DomDocument document = editor.Open(new Uri(Path.GetFullPath(path)));
+                OnDocumentLoaded(document);
+                return document;
+            }
+            catch (Exception e)
+            {
+                OnOpenException(e);
+                return null;
+            }
+        }
+
+        public virtual bool IsUntitled(IDocument document)
+        {
+            return document.Uri == null || Path.GetFileName(document.Uri.LocalPath).StartsWith("Untitled");
+        }
+
+        public virtual bool Save(IDomDocument document)
+        {
+            if (IsUntitled(document))
+            {
+                return SaveAs(document);
+            }
+            try
+            {
+                document.Write();
+                return OnDocumentSaved(document);
+            }
+            catch (Exception e)
+            {
+                OnSaveException(e);
+                return false;
+            }
+        }
+
+        public virtual bool SaveAs(IDomDocument document)
+        {
+            IFileDialogService dialogs = Plugins.GetPlugin<IFileDialogService>();
+            string path = document.PathName;
+            if (dialogs == null || dialogs.SaveFileName(ref path, FileFilter) != DialogResult.OK)
+            {
+                return false;
+            }
+            document.Uri = new Uri(Path.GetFullPath(path));
+            try
+            {
+                document.Write();
+                return OnDocumentSaved(document);
+            }
+            catch (Exception e)
+            {
+                OnSaveException(e);
+                return false;
+            }
+        }
+
+        protected virtual bool OnDocumentLoading(string filePath)
+        {
+            return true;
+        }
+
+        protected virtual void OnDocumentLoaded(IDomDocument document)
+        {
+        }
+
+        protected virtual bool OnDocumentSaved(IDomDocument document)
+        {
+            return true;
+        }
+
+        protected virtual void OnOpenException(Exception ex)
+        {
+            MessageBox.Show(ex.Message, "Open");
+        }
+
+        protected virtual void OnSaveException(Exception ex)
+        {
+            MessageBox.Show(ex.Message, "Save");
+        }
+    }
+
+    /// <summary>
+    /// Cut, copy, paste and delete on the active document.
+    /// TODO(F/G): the command state update (G's command state) comes with G.
+    /// </summary>
+    public class StandardEditCommands : EditorCommandPlugin
+    {
+        protected override bool DoCommand(object commandTag, DomEditor editor, bool doing)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Called after a command is done.
+        /// </summary>
+        protected virtual void DoAfterCommand(object commandTag, DomEditor editor)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The Add menu: one command per type the palette offers.
+    /// </summary>
+    public class StandardAddCommands : CommandPlugin
+    {
+    }
+
+    /// <summary>
+    /// Select all, select none and invert selection.
+    /// </summary>
+    public class StandardSelectionCommands : EditorCommandPlugin
+    {
+        protected override bool DoCommand(object commandTag, DomEditor editor, bool doing)
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Lock and unlock of the selected objects.
+    /// </summary>
+    public class StandardLockCommands : EditorCommandPlugin
+    {
+        protected override bool DoCommand(object commandTag, DomEditor editor, bool doing)
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Check out, add and revert of the active document's file.
+    /// </summary>
+    public class SourceControlCommands : CommandPlugin
+    {
+    }
+
+    /// <summary>
+    /// Turns dropped file paths into objects.
+    /// </summary>
+    public class PathDropConverter : PluginBase
+    {
+    }
+
+    /// <summary>
+    /// Turns dropped palette types into objects.
+    /// </summary>
+    public class TypeDropConverter : PluginBase
+    {
+    }
+
+    public class AssetDropConverter : PluginBase
+    {
+    }
+
+    public class PrototypeDropConverter : PluginBase
+    {
+    }
+
+    /// <summary>
+    /// The types the user can add, shown as a list to drag from.
+    /// </summary>
+    public class DomPalette : DomView
+    {
+        private ListBox m_list = new ListBox();
+        private List<DomComplexType> m_types = new List<DomComplexType>();
+
+        public DomPalette()
+        {
+            m_list.Dock = DockStyle.Left;
+        }
+
+        public override Control Control
+        {
+            get { return m_list; }
+        }
+
+        public IEnumerable<DomComplexType> Types
+        {
+            get { return m_types; }
+        }
+
+        public void RegisterTypes(IEnumerable<DomComplexType> types)
+        {
+            foreach (DomComplexType type in types)
+            {
+                if (!m_types.Contains(type))
+                {
+                    m_types.Add(type);
+                    m_list.Items.Add(type);
+                }
+            }
+        }
+
+        public void UnregisterTypes(IEnumerable<DomComplexType> types)
+        {
+            foreach (DomComplexType type in types)
+            {
+                m_types.Remove(type);
+                m_list.Items.Remove(type);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Makes thumbnails of assets with the first resolver that can.
+    /// </summary>
+    public class ThumbnailService : PluginBase
+    {
+        private List<IThumbnailResolver> m_resolvers = new List<IThumbnailResolver>();
+
+        public void RegisterResolver(IThumbnailResolver resolver)
+        {
+            m_resolvers.Add(resolver);
+        }
+
+        public Image GetThumbnail(IAsset asset)
+        {
+            foreach (IThumbnailResolver resolver in m_resolvers)
+            {
+                if (resolver.CanResolve(asset))
+                {
+                    return resolver.Resolve(asset);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The local path of the asset's file, or null.
+        /// </summary>
+        public static string GetAssetPath(IAsset asset)
+        {
+            if (asset == null || asset.SourceUri == null)
+            {
+                return null;
+            }
+            return asset.SourceUri.IsAbsoluteUri ? asset.SourceUri.LocalPath : asset.SourceUri.OriginalString;
+        }
+    }
+
+    /// <summary>
+    /// The properties of a prefab instance.
+    /// </summary>
+    public class PrefabInstanceProperties : DomTypeDescriptorInterface
+    {
+    }
+}

@@ -1,0 +1,258 @@
+// Stand-in for the outside Pridaren framework: DomEditor and DomDocumentEditor, the plug-ins that open, hold and close DOM documents. Written from this project's callers.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Pridaren.Editors.Plugins;
+
+namespace Pridaren.Dom.Editors
+{
+    public interface IDomDocumentEditor
+    {
+        DomDocument Open(Uri uri);
+        DomDocument CreateNew(Uri uri);
+        void Close(DomDocument document);
+    }
+
+    /// <summary>
+    /// The editors' shared repository of open collections, and the checks every change passes.
+    /// </summary>
+    public abstract class DomEditor : CommandPlugin
+    {
+        private static DomRepository s_repository = new DomRepository();
+        private DomEditorContext m_context;
+
+        /// <summary>
+        /// The collections open in the application.
+        /// </summary>
+        public static DomRepository Repository
+        {
+            get { return s_repository; }
+        }
+
+        protected override bool Init(PluginDictionary plugins)
+        {
+            s_repository.CollectionInserted += OnCollectionInserted;
+            s_repository.CollectionRemoved += OnCollectionRemoved;
+            s_repository.ChildInserting += delegate(object sender, ChildEventArgs e) { OnChildInserting(e); };
+            s_repository.ChildRemoving += delegate(object sender, ChildEventArgs e) { OnChildRemoving(e); };
+            s_repository.ValueChanging += delegate(object sender, ValueEventArgs e) { OnValueChanging(e); };
+            DomDocument.ActiveDocumentChanged += delegate { Rebind(); };
+            RegisterPersisters();
+            return true;
+        }
+
+        private void Rebind()
+        {
+            m_context = SelectContext(DomEditorContext.OpenContexts);
+            Bind();
+        }
+
+        /// <summary>
+        /// The document this editor works on, from those open; the active one by default.
+        /// </summary>
+        protected virtual DomEditorContext SelectContext(IEnumerable<DomEditorContext> openContexts)
+        {
+            return DomDocument.ActiveDocument;
+        }
+
+        /// <summary>
+        /// Called when the editor's context has changed.
+        /// </summary>
+        protected virtual void Bind()
+        {
+        }
+
+        /// <summary>
+        /// The document the editor works on, as SelectContext chose it.
+        /// </summary>
+        public DomEditorContext Context
+        {
+            get { return m_context; }
+        }
+
+        /// <summary>
+        /// Registers the persisters of the editor's file kinds.
+        /// </summary>
+        protected virtual void RegisterPersisters()
+        {
+        }
+
+        protected virtual void OnCollectionInserted(object sender, CollectionEventArgs e)
+        {
+        }
+
+        protected virtual void OnCollectionRemoved(object sender, CollectionEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Called before a child is added anywhere in the repository; throw
+        /// InvalidTransactionException to refuse.
+        /// </summary>
+        protected virtual void OnChildInserting(ChildEventArgs e)
+        {
+        }
+
+        protected virtual void OnChildRemoving(ChildEventArgs e)
+        {
+        }
+
+        protected virtual void OnValueChanging(ValueEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Says whether the object may be added to the document.
+        /// </summary>
+        protected virtual bool CanInsert(DomObject domObject)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Adds the object under the active document's root, under the first element that takes
+        /// its type; returns the object added.
+        /// </summary>
+        protected virtual DomObject Insert(DomObject domObject)
+        {
+            DomDocument document = DomDocument.ActiveDocument;
+            if (document == null || document.RootDomObject == null || !CanInsert(domObject))
+            {
+                return null;
+            }
+            document.RootDomObject.AddChild(domObject);
+            return domObject;
+        }
+    }
+
+    /// <summary>
+    /// A plug-in that checks changes to the DOM (a DomEditor with no documents of its own).
+    /// </summary>
+    public class DomValidator : DomEditor
+    {
+    }
+
+    /// <summary>
+    /// An editor of one kind of document: makes, reads, writes and closes them.
+    /// </summary>
+    public abstract class DomDocumentEditor : DomEditor, IDomDocumentEditor
+    {
+        private List<DomDocument> m_documents = new List<DomDocument>();
+
+        public IEnumerable<DomDocument> Documents
+        {
+            get { return m_documents; }
+        }
+
+        /// <summary>
+        /// The class of the documents this editor makes.
+        /// </summary>
+        protected virtual Type DocumentType
+        {
+            get { return typeof(DomDocument); }
+        }
+
+        /// <summary>
+        /// Makes the collection for the file: read when it exists and isNew is false.
+        /// </summary>
+        public virtual DomCollection CreateCollection(Uri uri, bool isNew)
+        {
+            DomCollection collection = new DomCollection(uri);
+            if (!isNew && File.Exists(uri.LocalPath))
+            {
+                collection.Read(null);
+            }
+            return collection;
+        }
+
+        protected virtual DomDocument CreateDocument(DomCollection collection)
+        {
+            return new DomDocument(collection, this);
+        }
+
+        public DomDocument Open(Uri uri)
+        {
+            return OpenDocument(uri, false);
+        }
+
+        public DomDocument CreateNew(Uri uri)
+        {
+            return OpenDocument(uri, true);
+        }
+
+        private DomDocument OpenDocument(Uri uri, bool isNew)
+        {
+            DomCollection collection = CreateCollection(uri, isNew);
+            Repository.Add(collection);
+            DomDocument document = CreateDocument(collection);
+            m_documents.Add(document);
+            DomDocument.AddOpen(document);
+            OnDocumentOpened(document, !isNew);
+            return document;
+        }
+
+        public void Save(DomDocument document)
+        {
+            document.Write();
+        }
+
+        public void Close(DomDocument document)
+        {
+            m_documents.Remove(document);
+            DomDocument.RemoveOpen(document);
+            Repository.Remove(document.MasterCollection);
+            OnDocumentClosed(document);
+        }
+
+        protected virtual void OnDocumentOpened(DomDocument document, bool read)
+        {
+        }
+
+        protected virtual void OnDocumentClosed(DomDocument document)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A command plug-in whose commands act on the active document's editor.
+    /// </summary>
+    public abstract class EditorCommandPlugin : CommandPlugin
+    {
+        private DomEditor ActiveEditor
+        {
+            get
+            {
+                DomDocument document = DomDocument.ActiveDocument;
+                return document == null ? null : document.Editor;
+            }
+        }
+
+        public override bool CanDoCommand(object commandTag)
+        {
+            DomEditor editor = ActiveEditor;
+            return editor != null && DoCommand(commandTag, editor, false);
+        }
+
+        public override void DoCommand(object commandTag)
+        {
+            DomEditor editor = ActiveEditor;
+            if (editor != null)
+            {
+                DoCommand(commandTag, editor, true);
+            }
+        }
+
+        /// <summary>
+        /// With doing false, says whether the command can be done; with doing true, does it.
+        /// </summary>
+        protected abstract bool DoCommand(object commandTag, DomEditor editor, bool doing);
+
+        /// <summary>
+        /// The name of the command as the Undo menu shows it.
+        /// </summary>
+        protected virtual string GetCommandName(object commandTag, DomEditor editor)
+        {
+            return commandTag == null ? string.Empty : commandTag.ToString();
+        }
+    }
+}

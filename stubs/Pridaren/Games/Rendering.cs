@@ -1,0 +1,258 @@
+// Stand-in for the outside Pridaren framework: the render objects, display proxies, design view and the view command plug-ins of the game editors. Plain: they hold what the code sets and draw nothing. Written from this project's callers.
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Pridaren.Dom;
+using Pridaren.Dom.Editors;
+using Pridaren.Editors.Plugins;
+
+namespace Pridaren.Dom.Rendering
+{
+    /// <summary>
+    /// The adapter that draws an object in the 3D view. Plain: draws nothing.
+    /// TODO(F/G): the scene graph members (Init, Render and Traverse with G's scene node, render
+    /// state, render action, camera and traverse types) come with G.
+    /// </summary>
+    public abstract class RenderObject : DomObjectInterface
+    {
+        /// <summary>
+        /// Whether the scene graph builder makes this render object by itself.
+        /// </summary>
+        public virtual bool CreateByGraphBuilder
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Frees what the object holds for drawing.
+        /// </summary>
+        public virtual void Release()
+        {
+        }
+    }
+}
+
+namespace Pridaren.Games.Editors.DisplayProxies
+{
+    /// <summary>
+    /// The shape that stands for an object with no geometry of its own. Plain: draws nothing.
+    /// TODO(F/G): the drawing members (G's render action, render state and scene node) come with G.
+    /// </summary>
+    public abstract class DisplayProxyShape
+    {
+        private DomObject m_domObject;
+
+        public DomObject DomObject
+        {
+            get { return m_domObject; }
+        }
+
+        /// <summary>
+        /// Reads what the shape needs from the object; false when it can't stand for it.
+        /// </summary>
+        protected virtual bool LoadFrom(DomObject domObject)
+        {
+            return true;
+        }
+
+        internal bool Load(DomObject domObject)
+        {
+            m_domObject = domObject;
+            return LoadFrom(domObject);
+        }
+    }
+
+    public class DisplayProxyCube : DisplayProxyShape
+    {
+    }
+
+    public class DisplayProxySphere : DisplayProxyShape
+    {
+    }
+
+    public class DisplayProxyCone : DisplayProxyShape
+    {
+    }
+
+    public class DisplayProxyCylinder : DisplayProxyShape
+    {
+    }
+
+    public class DisplayProxyBillboard : DisplayProxyShape
+    {
+    }
+
+    /// <summary>
+    /// Makes display proxy shapes by name.
+    /// </summary>
+    public static class DisplayProxyShapeFactory
+    {
+        private static Dictionary<string, Type> s_shapes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+
+        public static void RegisterProxyShape(string name, Type shapeType)
+        {
+            s_shapes[name] = shapeType;
+        }
+
+        /// <summary>
+        /// The shape registered under the name, loaded from the object; null when none is or it
+        /// can't load.
+        /// </summary>
+        public static DisplayProxyShape TryCreateShape(DomObject domObject, string name)
+        {
+            Type shapeType;
+            if (name == null || !s_shapes.TryGetValue(name, out shapeType))
+            {
+                return null;
+            }
+            DisplayProxyShape shape = (DisplayProxyShape)Activator.CreateInstance(shapeType, true);
+            return shape.Load(domObject) ? shape : null;
+        }
+    }
+
+    /// <summary>
+    /// The adapter that shows an object by a proxy shape.
+    /// </summary>
+}
+
+namespace Pridaren.Games.Editors
+{
+    /// <summary>
+    /// The adapter that shows an object by a proxy shape.
+    /// </summary>
+    public class DisplayProxy : DomObjectInterface
+    {
+        public Pridaren.Games.Editors.DisplayProxies.DisplayProxyShape Shape { get; set; }
+
+        public bool Visible { get; set; }
+    }
+
+    /// <summary>
+    /// The 3D design view of the game editor. Plain: a blank control that keeps the inserts.
+    /// </summary>
+    public class DesignView : DomView
+    {
+        /// <summary>
+        /// The view's own commands.
+        /// </summary>
+        public enum Command
+        {
+            SelectParent,
+            FrameSelection,
+            FrameAll
+        }
+
+        private Panel m_control = new Panel();
+
+        public DesignView()
+        {
+            m_control.Dock = DockStyle.Fill;
+        }
+
+        public override Control Control
+        {
+            get { return m_control; }
+        }
+
+        /// <summary>
+        /// The view control the user works in.
+        /// </summary>
+        public Control ActiveControl
+        {
+            get { return m_control; }
+        }
+
+        /// <summary>
+        /// Makes the control the one the user works in.
+        /// </summary>
+        public void Activate(Control control)
+        {
+            control.Focus();
+        }
+
+        public void Refresh()
+        {
+            m_control.Invalidate();
+        }
+
+        /// <summary>
+        /// Shows the active document's name on the view.
+        /// </summary>
+        public void SetControlText()
+        {
+            DomDocument document = DomDocument.ActiveDocument;
+            m_control.Text = document == null ? string.Empty : document.PathName;
+        }
+
+        /// <summary>
+        /// Whether moved points snap to vertices.
+        /// </summary>
+        public bool SnapVertex { get; set; }
+
+        /// <summary>
+        /// Whether manipulators work in the object's own axes.
+        /// </summary>
+        public bool ManipulateLocalAxis { get; set; }
+    }
+
+    /// <summary>
+    /// Show and hide commands of the design view. Plain.
+    /// </summary>
+    public class ShowCommands : CommandPlugin
+    {
+        /// <summary>
+        /// Frames the selection in the view, no closer than the zoom limit. Plain.
+        /// </summary>
+        public void FitSelection(float zoomLimit)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Render style commands of the design view. Plain.
+    /// </summary>
+    public class RenderCommands : CommandPlugin
+    {
+    }
+
+    /// <summary>
+    /// Camera commands of the design view. Plain.
+    /// </summary>
+    public class CameraCommands : CommandPlugin
+    {
+    }
+
+    /// <summary>
+    /// Pivot commands of the design view. Plain.
+    /// </summary>
+    public class PivotCommands : CommandPlugin
+    {
+    }
+
+    /// <summary>
+    /// A plug-in that offers pick modes: which types a click in the view may pick.
+    /// </summary>
+    public interface IPickModePlugin
+    {
+        object[] PickModes { get; }
+        ICollection<Type> GetPickableTypes(object pickMode);
+    }
+
+    /// <summary>
+    /// The pick mode chosen, from the pick mode plug-ins.
+    /// </summary>
+    public class PickModeService : PluginBase
+    {
+        public object CurrentPickMode { get; set; }
+    }
+}
+
+namespace Pridaren.Games.Viewers
+{
+    /// <summary>
+    /// The drawing context shared by the views. Plain.
+    /// </summary>
+    public class RenderContextService : PluginBase
+    {
+    }
+}
