@@ -9,6 +9,9 @@ namespace Belravel.Live.Client
         Little = 0,
         /// <summary>Big endian.</summary>
         Big = 1,
+        // The state-machine debugger (064) spells Little as kLittleEndian.
+        /// <summary>Little endian (alias of <see cref="Little"/>).</summary>
+        kLittleEndian = Little,
     };
 
 

@@ -287,7 +287,17 @@ namespace Belravel.Live.Client
                 // some other loaded assembly.
                 if(assembly != Assembly.GetExecutingAssembly())
                 {
-                    Type liveConnectionType = FindImplementation(typeof(ILiveConnection), assembly);
+                    Type liveConnectionType;
+                    try
+                    {
+                        liveConnectionType = FindImplementation(typeof(ILiveConnection), assembly);
+                    }
+                    catch (ReflectionTypeLoadException)
+                    {
+                        // An assembly whose types can't all be loaded is passed over, so the scan
+                        // still reaches the implementation loaded after it.
+                        continue;
+                    }
                     if (liveConnectionType != null)
                     {
                         return assembly;

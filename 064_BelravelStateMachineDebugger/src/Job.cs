@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Belravel.StateMachine.DebugProtocol.Common;
 using Belravel.Live.Client;
 
 namespace Belravel.StateMachine.Debugger

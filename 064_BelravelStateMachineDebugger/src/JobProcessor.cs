@@ -1,6 +1,5 @@
 using System;
 using Belravel.Live.Client;
-using Belravel.StateMachine.DebugProtocol.Common;
 
 namespace Belravel.StateMachine.Debugger
 {
