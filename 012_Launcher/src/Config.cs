@@ -213,7 +213,7 @@ namespace Launcher
 
             AppendEnvTask append = new AppendEnvTask();
             append.Name = "name";
-            append.Name = "value";
+            append.Value = "value";
 
             StringMacroTask macro = new StringMacroTask();
             macro.Search = "macro name";

@@ -116,7 +116,8 @@ namespace LanvalioDiagnosticsDialog
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AutoSize = true;
-            this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            // GrowOnly: under Mono a GrowAndShrink form of top-docked panels shrinks to no width.
+            this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowOnly;
             this.ClientSize = new System.Drawing.Size(642, 183);
             this.Controls.Add(this.panel1);
             this.Controls.Add(this.panelRequirementsContainer);

@@ -12,9 +12,15 @@ namespace Home.Editors.WhatsNewBox
             {
                 var createParams = base.CreateParams;
                 // Uses the newer RICHEDIT50W window class when msftedit.dll loads, and otherwise
-                // keeps the base rich edit class.
-                if (LoadLibrary("msftedit.dll") != IntPtr.Zero)
-                    createParams.ClassName = "RICHEDIT50W";
+                // keeps the base rich edit class (also where there is no kernel32 to load it with).
+                try
+                {
+                    if (LoadLibrary("msftedit.dll") != IntPtr.Zero)
+                        createParams.ClassName = "RICHEDIT50W";
+                }
+                catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+                {
+                }
                 return createParams;
             }
         }

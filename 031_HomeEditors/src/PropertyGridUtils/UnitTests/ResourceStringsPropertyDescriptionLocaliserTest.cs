@@ -1,6 +1,5 @@
 using System;
 using NUnit.Framework;
-using NUnit.Framework.SyntaxHelpers;
 using System.Resources;
 
 namespace Home.Editors.PropertyGridUtils.UnitTests
