@@ -8,8 +8,12 @@ fi
 export MONO_IOMAP=all DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1
 dotnet build Home.sln -nologo -v q -clp:ErrorsOnly || exit 1
 log=$(mktemp)
-xvfb-run -a dotnet test Home.sln --no-build -nologo 2>&1 | tee "$log"
-rc=${PIPESTATUS[0]}
+rc=0
+# One test project at a time, each with its own X server: GUI tests share no display.
+for proj in $(dotnet sln Home.sln list | grep '^tests/'); do
+  xvfb-run -a dotnet test "$proj" --no-build -nologo 2>&1 | tee -a "$log"
+  [ "${PIPESTATUS[0]}" -eq 0 ] || rc=1
+done
 passed=$(grep -oE "Passed: +[0-9]+" "$log" | awk '{s+=$2} END {print s+0}')
 failed=$(grep -oE "Failed: +[0-9]+" "$log" | awk '{s+=$2} END {print s+0}')
 echo "${passed:-0} passed, ${failed:-0} failed"
