@@ -40,6 +40,10 @@ namespace DccComms
 			{
 				// Nothing to do here. Clients CAN register twice
 			}
+			catch (System.Reflection.TargetInvocationException)
+			{
+				// Under Mono a second registration of the same port fails this way instead
+			}
 
 			// Connect
 			DccComms dccComms = (DccComms)Activator.GetObject(typeof(DccComms), "ipc://HomeDcc" + uniqueId + "/Comms");

@@ -19,9 +19,9 @@ namespace ExportConfigRunner
 		/// </summary>
 		static int Main(string[] args)
 		{
-			FileUtils.Primer.Initialise();
+			Home.Core.FileUtils.Primer.Initialise();
 			Config.SetInvariantCulture();
-			FileUtils.Primer.Initialise();
+			Home.Core.FileUtils.Primer.Initialise();
 
 			System.Threading.Mutex m = null;
 			bool createdNew;

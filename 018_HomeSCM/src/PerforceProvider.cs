@@ -67,20 +67,20 @@ namespace Home.SCM
                 fileProp.CurrentRevision = record.Fields["haveRev"];
             }
 
-            // An action field means the file is open. Only an edit action marks it as CheckedOut;
+            // An action field means the file is open. Only an edit action marks it as kCheckedOut;
             // other actions leave the status unset.
             if (record.Fields.ContainsKey("action"))
             {
                 string val = record.Fields["action"];
                 if (val == "edit")
                 {
-                    fileProp.Status = FileProperties.SourceControlStatus.CheckedOut;
+                    fileProp.Status = FileProperties.SourceControlStatus.kCheckedOut;
                 }
             }    
             else // Check revision only. 
             {
                 // Without an action, the status is derived by comparing revisions. For example,
-                // head 5 with have 5 is Current, and head 5 with have 3 is NotCurrent. int.Parse
+                // head 5 with have 5 is kCheckedIn, and head 5 with have 3 is kNotLatest. int.Parse
                 // throws if a revision field is not numeric.
                 if (fileProp.HeadRevision != string.Empty && fileProp.CurrentRevision != string.Empty)
                 {
@@ -88,11 +88,11 @@ namespace Home.SCM
                     int currentRev = int.Parse(fileProp.CurrentRevision);
                     if (headRev == currentRev)
                     {
-                        fileProp.Status = FileProperties.SourceControlStatus.Current;
+                        fileProp.Status = FileProperties.SourceControlStatus.kCheckedIn;
                     }
                     else
                     {
-                        fileProp.Status = FileProperties.SourceControlStatus.NotCurrent;
+                        fileProp.Status = FileProperties.SourceControlStatus.kNotLatest;
                     }
                 }
             }

@@ -923,7 +923,8 @@ namespace PipelineLib
                     new System.Runtime.Remoting.Channels.Ipc.IpcChannel(props, clientProv, serverProv);
                 System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(ch, false);
             }
-            catch (System.Runtime.Remoting.RemotingException) {}
+            // A client channel already there is no problem; Mono reports it with other exception types.
+            catch (Exception) {}
 
             Object remote = Activator.GetObject(t, "ipc://HomePipeline/" + service);
             return remote;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using PipelineLib;
-using Home.Core.Config;
+using ProfileType = Home.Core.Config.ProfileType;
 
 namespace PipelineLib
 {
