@@ -9,6 +9,7 @@ using System.Security;
 using System.Security.Permissions;
 
 using DccComms;
+using HomeIpc;
 class Module1
 {
 	internal unsafe static void Managed_RegisterMayaDccComms(sbyte* _dccId)

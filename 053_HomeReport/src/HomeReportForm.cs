@@ -20,6 +20,7 @@ using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Security.Principal;
+using Localisation;
 
 namespace HomeReport
 {
@@ -50,6 +51,9 @@ namespace HomeReport
             // The Local prefix scopes the name to the user's session, so there is one viewer per
             // session.
             mutStartup = new Mutex(true, "Local\\HomeReport", out bNew);
+            // A named mutex spans processes only on Windows; elsewhere a viewer answering on the
+            // IPC port is the running one.
+            bNew = bNew && !RemoteArgumentParser.IsRunning();
 
             if(bNew)
             {

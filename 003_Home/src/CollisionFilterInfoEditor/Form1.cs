@@ -6,6 +6,7 @@ using Home.Core;
 using System.IO;
 using System.Drawing;
 using System.Diagnostics.CodeAnalysis;
+using DccCommsHelper = DccComms.DccCommsWrapper;
 
 namespace CollisionFilterInfoEditor {
 	public partial class Form1 : Form {
@@ -36,7 +37,7 @@ namespace CollisionFilterInfoEditor {
 			m_dccCommsHelper = new DccCommsHelper(xTitle);
 			m_dccCommsHelper.StayAboveDccApp(this);
 
-			FileUtils.Primer.Initialise();
+			Home.Core.FileUtils.Primer.Initialise();
 			InitializeComponent();
 
 			string pathToSetup = Path.Combine(PathUtils.GetToolsRoot(), "config\\CollisionFilterSystem.xml");

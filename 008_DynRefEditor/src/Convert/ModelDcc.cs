@@ -15,7 +15,7 @@ namespace DynRefEditor.Convert
         const string g_tripDelim = "$";
         static ISceneModel StringToModel(string modelString)
         {
-            var sceneModel = new SceneModel();
+            ISceneModel sceneModel = new SceneModel();
             // A record's first field picks its kind and unknown kinds are skipped. Names must not
             // contain "%" or "$", or the split breaks the record apart.
             foreach (var objectString in modelString.Split(g_instDelim.ToCharArray()))

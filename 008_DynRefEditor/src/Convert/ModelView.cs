@@ -80,7 +80,7 @@ namespace DynRefEditor.Convert
         /// </summary>
         internal static ISceneModel ViewToModel(ISceneView view)
         {
-            var model = new SceneModel();
+            ISceneModel model = new SceneModel();
             foreach (var longMeshName in view.GetLongMeshNames())
             {
                 var mesh = new Mesh();
