@@ -1,5 +1,4 @@
 using System;
-using Home.Org;
 
 namespace Home.Object.Database
 {
