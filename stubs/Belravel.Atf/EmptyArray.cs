@@ -7,3 +7,11 @@ namespace Belravel.Atf
         public static readonly T[] Instance = new T[0];
     }
 }
+
+namespace Belravel.Atf
+{
+    public static class EmptyEnumerable<T>
+    {
+        public static readonly System.Collections.Generic.IEnumerable<T> Instance = new T[0];
+    }
+}

@@ -1,5 +1,6 @@
-// Stand-in for the outside Belravel.Atf framework: the file dialog and output writer contracts, which callers
+// Stand-in for the outside Belravel.Atf framework: the file dialog and output writer contracts and FileFilterBuilder, which callers
 // find in the framework's root namespace. Written from this project's callers.
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Belravel.Atf
@@ -38,5 +39,14 @@ namespace Belravel.Atf
         void Write(OutputMessageType type, string message);
 
         void Clear();
+    }
+    /// <summary>Builds file dialog filters, "name (*.a;*.b)|*.a;*.b".</summary>
+    public static class FileFilterBuilder
+    {
+        public static string GetFilterString(string name, params string[] extensions)
+        {
+            string patterns = string.Join(";", extensions.Select(e => e.StartsWith("*") ? e : "*" + (e.StartsWith(".") ? e : "." + e)));
+            return name + " (" + patterns + ")|" + patterns;
+        }
     }
 }

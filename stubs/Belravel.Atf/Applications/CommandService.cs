@@ -191,27 +191,32 @@ namespace Belravel.Atf.Applications
             m_activeClient = client;
         }
 
+        /// <summary>Makes the command's menu item at once (callers read it back); puts it in its menu once the menu bar exists.</summary>
         private void BuildCommand(CommandInfo info)
         {
-            if (m_menuStrip == null || info.MenuItem != null)
+            object tag = info.CommandTag;
+            ToolStripMenuItem item = info.MenuItem;
+            if (item == null)
+            {
+                item = new ToolStripMenuItem(info.DisplayedMenuText);
+                item.ToolTipText = info.Description;
+                item.Tag = tag;
+                item.Click += (s, e) => DoCommand(tag);
+                item.Image = ResourceUtil.GetImage16(info.ImageName);
+                try
+                {
+                    item.ShortcutKeys = info.Shortcut;
+                }
+                catch (Exception)
+                {
+                    // Keys that WinForms takes as no valid shortcut stay handled by the key handler only.
+                }
+                info.MenuItem = item;
+            }
+            if (m_menuStrip == null || item.OwnerItem != null || item.Owner != null)
             {
                 return;
             }
-            object tag = info.CommandTag;
-            ToolStripMenuItem item = new ToolStripMenuItem(info.DisplayedMenuText);
-            item.ToolTipText = info.Description;
-            item.Tag = tag;
-            item.Click += (s, e) => DoCommand(tag);
-            item.Image = ResourceUtil.GetImage16(info.ImageName);
-            try
-            {
-                item.ShortcutKeys = info.Shortcut;
-            }
-            catch (Exception)
-            {
-                // Keys that WinForms takes as no valid shortcut stay handled by the key handler only.
-            }
-            info.MenuItem = item;
             if ((info.Visibility & CommandVisibility.Menu) != 0 && info.MenuTag != null)
             {
                 MenuInfo menu = GetMenuInfo(info.MenuTag);
@@ -237,7 +242,7 @@ namespace Belravel.Atf.Applications
                 InsertInGroup(items, item, info.GroupTag);
                 menu.MenuItem.Visible = true;
             }
-            if ((info.Visibility & CommandVisibility.Toolbar) != 0 && item.Image != null && m_toolStrip != null)
+            if ((info.Visibility & CommandVisibility.Toolbar) != 0 && item.Image != null && m_toolStrip != null && info.Button == null)
             {
                 ToolStripButton button = new ToolStripButton(info.DisplayedMenuText, item.Image, (s, e) => DoCommand(tag));
                 button.DisplayStyle = ToolStripItemDisplayStyle.Image;
@@ -308,6 +313,10 @@ namespace Belravel.Atf.Applications
                     client.UpdateCommand(item.Tag, state);
                     item.Text = state.Text;
                     ((ToolStripMenuItem)item).Checked = state.Check;
+                    if (state.ImageName != null)
+                    {
+                        item.Image = ResourceUtil.GetImage16(state.ImageName);
+                    }
                 }
             }
         }

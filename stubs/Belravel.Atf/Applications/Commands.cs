@@ -96,6 +96,9 @@ namespace Belravel.Atf.Applications
         public string Text { get; set; }
 
         public bool Check { get; set; }
+
+        /// <summary>Image shown for the command now; null keeps the registered one.</summary>
+        public string ImageName { get; set; }
     }
 
     public interface ICommandClient
@@ -187,6 +190,15 @@ namespace Belravel.Atf.Applications
         }
 
         private readonly List<Keys> m_shortcuts = new List<Keys>();
+
+        /// <summary>Adds a shortcut on top of those the command has.</summary>
+        public void AddShortcut(Keys key)
+        {
+            if (!m_shortcuts.Contains(key))
+            {
+                m_shortcuts.Add(key);
+            }
+        }
 
         public string ImageName { get; set; }
 

@@ -15,6 +15,8 @@ namespace Belravel.Atf.Applications
     {
         Center,
         CenterPermanent,
+        CenterHybrid,
+        Document,
         Left,
         Right,
         Top,
@@ -71,6 +73,9 @@ namespace Belravel.Atf.Applications
         void Show(Control control);
 
         IEnumerable<ControlInfo> Controls { get; }
+
+        /// <summary>The main form the controls are docked in.</summary>
+        Form MainForm { get; }
     }
 
     [Export(typeof(IControlHostService))]
@@ -94,6 +99,11 @@ namespace Belravel.Atf.Applications
         public IEnumerable<ControlInfo> Controls
         {
             get { return m_controls.ToArray(); }
+        }
+
+        public Form MainForm
+        {
+            get { return m_mainForm; }
         }
 
         public void Initialize()
@@ -152,6 +162,8 @@ namespace Belravel.Atf.Applications
             switch (group)
             {
                 case StandardControlGroup.CenterPermanent:
+                case StandardControlGroup.CenterHybrid:
+                case StandardControlGroup.Document:
                 case StandardControlGroup.Floating:
                 case StandardControlGroup.Hidden:
                     group = StandardControlGroup.Center;

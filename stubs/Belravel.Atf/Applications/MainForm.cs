@@ -113,3 +113,12 @@ namespace Belravel.Atf.Applications
         }
     }
 }
+
+namespace Belravel.Atf.Applications
+{
+    /// <summary>Lets the user send feedback about the application.</summary>
+    public interface IUserFeedbackService
+    {
+        void ShowFeedbackForm();
+    }
+}

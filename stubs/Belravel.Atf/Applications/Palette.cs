@@ -61,6 +61,9 @@ namespace Belravel.Atf.Applications
 
         public bool Checked { get; set; }
 
+        /// <summary>Whether the item shows a check box (its state in Checked).</summary>
+        public bool HasCheck { get; set; }
+
         public FontStyle FontStyle { get; set; }
     }
 

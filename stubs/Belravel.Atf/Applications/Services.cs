@@ -403,16 +403,6 @@ namespace Belravel.Atf.Applications
         }
     }
 
-    /// <summary>Builds file dialog filters, "name (*.a;*.b)|*.a;*.b".</summary>
-    public static class FileFilterBuilder
-    {
-        public static string GetFilterString(string name, params string[] extensions)
-        {
-            string patterns = string.Join(";", extensions.Select(e => e.StartsWith("*") ? e : "*" + (e.StartsWith(".") ? e : "." + e)));
-            return name + " (" + patterns + ")|" + patterns;
-        }
-    }
-
     #endregion
 
     #region Settings

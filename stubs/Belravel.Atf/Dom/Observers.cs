@@ -155,6 +155,7 @@ namespace Belravel.Atf.Dom
     public class UniqueIdValidator : Validator
     {
         private readonly UniqueNamer m_namer = new UniqueNamer();
+        private bool m_renaming;
 
         protected override void AddNode(DomNode node)
         {
@@ -167,11 +168,25 @@ namespace Belravel.Atf.Dom
                     string unique = m_namer.Name(id);
                     if (unique != id)
                     {
-                        node.SetAttribute(idAttribute, unique);
+                        m_renaming = true;
+                        try
+                        {
+                            OnIdCollision(node, unique);
+                        }
+                        finally
+                        {
+                            m_renaming = false;
+                        }
                     }
                 }
             }
             base.AddNode(node);
+        }
+
+        /// <summary>Called when a node's id is taken; uniqueId is free. By default the node takes it.</summary>
+        protected virtual void OnIdCollision(DomNode node, string uniqueId)
+        {
+            node.SetAttribute(node.Type.IdAttribute, uniqueId);
         }
 
         protected override void RemoveNode(DomNode node)
@@ -186,7 +201,7 @@ namespace Belravel.Atf.Dom
 
         protected override void OnAttributeChanged(object sender, AttributeEventArgs e)
         {
-            if (e.AttributeInfo == e.DomNode.Type.IdAttribute)
+            if (!m_renaming && e.AttributeInfo == e.DomNode.Type.IdAttribute)
             {
                 string oldId = e.OldValue as string;
                 if (!string.IsNullOrEmpty(oldId))
@@ -199,7 +214,15 @@ namespace Belravel.Atf.Dom
                     string unique = m_namer.Name(newId);
                     if (unique != newId)
                     {
-                        e.DomNode.SetAttribute(e.AttributeInfo, unique);
+                        m_renaming = true;
+                        try
+                        {
+                            OnIdCollision(e.DomNode, unique);
+                        }
+                        finally
+                        {
+                            m_renaming = false;
+                        }
                     }
                 }
             }

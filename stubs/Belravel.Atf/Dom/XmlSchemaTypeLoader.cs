@@ -104,13 +104,31 @@ namespace Belravel.Atf.Dom
             return GetCollection(ns).GetNodeTypes();
         }
 
-        /// <summary>Registers a type built by code under a (qualified or local) name.</summary>
+        /// <summary>
+        /// Registers a type built by code under a qualified ("namespace:local") or local name; a local name is put in
+        /// the namespace of the type's base type. The type is then written and read back by that name (xsi:type).
+        /// </summary>
         public void AddNodeType(string name, DomNodeType type)
         {
-            m_nodeTypes[name] = type;
             int colon = name.LastIndexOf(':');
-            string ns = colon > 0 ? name.Substring(0, colon) : string.Empty;
-            GetCollection(ns).AddNodeType(colon > 0 ? name.Substring(colon + 1) : name, type);
+            string ns;
+            string local;
+            if (colon > 0)
+            {
+                ns = name.Substring(0, colon);
+                local = name.Substring(colon + 1);
+            }
+            else
+            {
+                XmlQualifiedName baseName = type.BaseType == null ? null : type.BaseType.GetTag<XmlQualifiedName>();
+                ns = baseName == null ? string.Empty : baseName.Namespace;
+                local = name;
+            }
+            XmlQualifiedName qname = new XmlQualifiedName(local, ns);
+            type.SetTag(qname);
+            m_nodeTypes[name] = type;
+            m_nodeTypes[Qualify(qname)] = type;
+            GetCollection(ns).AddNodeType(local, type);
         }
 
         public ChildInfo GetRootElement(string qualifiedName)

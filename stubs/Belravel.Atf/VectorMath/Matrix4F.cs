@@ -87,6 +87,11 @@ namespace Belravel.Atf.VectorMath
             return new float[] { M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44 };
         }
 
+        public void CopyTo(float[] array, int index)
+        {
+            ToArray().CopyTo(array, index);
+        }
+
         public void Set(float[] m)
         {
             M11 = m[0]; M12 = m[1]; M13 = m[2]; M14 = m[3];
@@ -161,6 +166,16 @@ namespace Belravel.Atf.VectorMath
             Set(Identity);
             float c = (float)Math.Cos(a), s = (float)Math.Sin(a);
             M11 = c; M12 = s; M21 = -s; M22 = c;
+        }
+
+        /// <summary>Sets this to the rotation by Euler angles in radians: about X, then Y, then Z.</summary>
+        public void Rotation(Vec3F euler)
+        {
+            Matrix4F x = new Matrix4F(), y = new Matrix4F(), z = new Matrix4F();
+            x.RotX(euler.X);
+            y.RotY(euler.Y);
+            z.RotZ(euler.Z);
+            Mul(Multiply(x, y), z);
         }
 
         /// <summary>Sets this to a * b (a applied first).</summary>

@@ -131,9 +131,11 @@ namespace Belravel.Atf.VectorMath
             return ToString(null, null);
         }
 
+        /// <summary>"x, y, z", separated by the culture's list separator.</summary>
         public string ToString(string format, IFormatProvider formatProvider)
         {
-            string sep = (formatProvider ?? CultureInfo.CurrentCulture) is CultureInfo ci && ci.NumberFormat.NumberDecimalSeparator == "," ? "; " : ", ";
+            CultureInfo culture = formatProvider as CultureInfo ?? CultureInfo.CurrentCulture;
+            string sep = culture.TextInfo.ListSeparator + " ";
             return X.ToString(format, formatProvider) + sep + Y.ToString(format, formatProvider) + sep + Z.ToString(format, formatProvider);
         }
     }

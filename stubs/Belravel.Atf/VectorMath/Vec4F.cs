@@ -29,6 +29,18 @@ namespace Belravel.Atf.VectorMath
             W = w;
         }
 
+        public float this[int i]
+        {
+            get { return i == 0 ? X : i == 1 ? Y : i == 2 ? Z : W; }
+            set
+            {
+                if (i == 0) X = value;
+                else if (i == 1) Y = value;
+                else if (i == 2) Z = value;
+                else W = value;
+            }
+        }
+
         public float[] ToArray()
         {
             return new float[] { X, Y, Z, W };
