@@ -46,9 +46,9 @@ namespace Home.Scripting
         }
 
         /// <summary>
-        /// Delegates are never eligible; other types need their own access attribute set to Release
-        /// or ReleaseUnDocumented, so ReleaseUnDocumented types can be imported but are not
-        /// documented.
+        /// Delegates are never eligible; other types need their own access attribute set to Release,
+        /// ReleaseUnDocumented or Deprecated, so ReleaseUnDocumented types can be imported but are not
+        /// documented, and Deprecated types stay importable for the scripts that still use them.
         /// </summary>
         public static bool IsTypeEligible(Type type)
         {
@@ -63,7 +63,8 @@ namespace Home.Scripting
             {
                 LanvalioAccessAttribute accessAttribute = (o[0] as LanvalioAccessAttribute);
                 if (accessAttribute.ScriptAccessType == LanvalioAccessType.Release ||
-                    accessAttribute.ScriptAccessType == LanvalioAccessType.ReleaseUnDocumented)
+                    accessAttribute.ScriptAccessType == LanvalioAccessType.ReleaseUnDocumented ||
+                    accessAttribute.ScriptAccessType == LanvalioAccessType.Deprecated)
                 {
                     return true;
                 }

@@ -1,5 +1,4 @@
 using Home.Scripting.Attributes;
-using Home.Editors;
 using Home.Core;
 using log4net;
 

@@ -39,6 +39,31 @@ namespace Home.Scripting.Attributes
         /// Intended use for API members that are available and fully supported
         /// but should not be documented for other reasons.
         /// </summary>
-        ReleaseUnDocumented
+        ReleaseUnDocumented,
+
+        // The scripting API parts name their access level each in their own words; every one of
+        // them marks a member the editors publish to scripts, so each is an alias of Release:
+        //   Public, Internal, Private, PRIVATE, Protected, None, External, ThirdParty, Developer,
+        //   Anyone, Everyone, Blessed, SCRIPT, Write, ReadOnly, DTL (019, 021, 035) -> Release
+        //   PyStart | PyStarted (029, combined as flags) -> Release
+        // Deprecated keeps its own meaning.
+        Public = Release,
+        Internal = Release,
+        Private = Release,
+        PRIVATE = Release,
+        Protected = Release,
+        None = Release,
+        External = Release,
+        ThirdParty = Release,
+        Developer = Release,
+        Anyone = Release,
+        Everyone = Release,
+        Blessed = Release,
+        SCRIPT = Release,
+        Write = Release,
+        ReadOnly = Release,
+        DTL = Release,
+        PyStart = Release,
+        PyStarted = Release
     }
 }

@@ -21,5 +21,7 @@ namespace Home.Scripting.Attributes
         SceneEditor       = 0,
         ObjectEditor      = 1,
         ReperoireEditor   = 2,
+        // The repertoire editor's own files spell it Repertoire.
+        Repertoire        = ReperoireEditor,
     }
 }

@@ -19,7 +19,7 @@ namespace Home.Scripting.Attributes
         /// <param name="associatedTypes">
         /// The associated types.
         /// </param>
-        public LanvalioSeeAlsoAttribute(Type[] associatedTypes)
+        public LanvalioSeeAlsoAttribute(params Type[] associatedTypes)
         {
             // The array is kept by reference; it is not copied.
             this.AssociatedTypes = associatedTypes;

@@ -17,6 +17,20 @@ namespace Home.Scripting.Attributes
     public enum RemarkSeverity
     {
         Critical,
-        Hint
+        Hint,
+
+        // The callers' names for a severity, by meaning:
+        //   Warning, WARNING, High, Deprecation -> Critical (the reader must heed it)
+        //   Info, Information, Normal, Medium, Notice, Notification -> Hint (for information)
+        Warning = Critical,
+        WARNING = Critical,
+        High = Critical,
+        Deprecation = Critical,
+        Info = Hint,
+        Information = Hint,
+        Normal = Hint,
+        Medium = Hint,
+        Notice = Hint,
+        Notification = Hint
     }
 }

@@ -40,7 +40,7 @@ namespace Home.Scripting.Documentation
         /// <param name="registeredTypes">
         /// The registered types.
         /// </param>
-        internal Documentation(Dictionary<Assembly, List<Type>> registeredTypes)
+        public Documentation(Dictionary<Assembly, List<Type>> registeredTypes)
         {
             // Keys are upper-cased type names; lookups by name must pass upper-case text or miss.
             this.m_typeData = new Dictionary<string, TypeData>();

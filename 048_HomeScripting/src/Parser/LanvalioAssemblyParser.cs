@@ -1,8 +1,6 @@
 using System;
 
 using Home.Core;
-using Home.Core.Data;
-using Home.Core.Utilities;
 using Home.Scripting.Attributes;
 using Home.Scripting.Data;
 using Home.Scripting.Documentation;
@@ -11,15 +9,11 @@ using Home.Scripting.Documentation.Data;
 namespace Home.Scripting.Parser
 {
     public delegate void AssemblyAttributeHandler(Attribute attribute, AssemblyData assemblyData);
-    public delegate void DelegateAttributeHandler(Attribute attribute, DelegateData delegateData);
-    public delegate void EventAttributeHandler(Attribute attribute, EventData eventData);
     /// <summary>
     /// FieldData and ParameterData are passed by ref, so a handler can replace the caller's value
     /// outright. The other handlers receive their data by value and can affect it only through its
     /// members.
     /// </summary>
-    public delegate void FieldAttributeHandler(Attribute attribute, ref FieldData fieldData);
-    public delegate void MethodAttributeHandler(Attribute attribute, MethodData methodData);
     public delegate void ParameterAttributeHandler(Attribute attribute, ref ParameterData parameterData);
     public delegate void PropertyAttributeHandler(Attribute attribute, PropertyData propertyData);
     public delegate void TypeAttributeHandler(Attribute attribute, TypeData typeData);

@@ -7,7 +7,7 @@ using Home.Scripting.Attributes;
 using Home.Scripting.Documentation;
 using Microsoft.Scripting.Hosting;
 using System.Reflection;
-using Belravel.Atf.Applications.BasicPythonService;
+using static Belravel.Atf.Applications.BasicPythonService;
 using Home.Core;
 
 namespace Home.Scripting.ServiceHelper

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Home.Core;
-using Home.Core.Data;
 
 namespace Home.Scripting.Validation
 {

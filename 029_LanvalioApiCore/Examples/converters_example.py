@@ -1,0 +1,3 @@
+# Converters: turn angles between radians and degrees.
+print(Converters.RadToDeg(3.14159265))
+print(Converters.DegToRad(90))

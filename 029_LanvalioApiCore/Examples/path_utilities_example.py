@@ -1,0 +1,3 @@
+# PathUtilities: find the project and the install root.
+print(PathUtilities.ProjectPath)
+print(PathUtilities.LanvalioInstallRoot)
