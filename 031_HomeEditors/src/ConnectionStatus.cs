@@ -10,6 +10,8 @@ using Belravel.Atf.Applications;
 using System.Timers;
 using Pridaren.Editors.Plugins;
 using Pridaren.Editors.Services;
+using static PS3TMAPI;
+using PythonService = Pridaren.Editors.Services.PythonService;
 
 
 

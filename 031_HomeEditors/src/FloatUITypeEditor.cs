@@ -140,7 +140,7 @@ namespace Home.Editors
 
                 // Calculate the required size of the listbox and
                 // to better synchronize it with combo box.
-                using (Graphics g = listBox.CreateGraphics())
+                using (System.Drawing.Graphics g = listBox.CreateGraphics())
                 {
                     // The widest name is measured in the list's own font so the drop-down can be
                     // widened to fit it.

@@ -57,7 +57,7 @@ namespace Home.Editors
 		public void Redraw()
 		{
 			Bitmap newBmp = new Bitmap(m_drawBufferSize.Width, m_drawBufferSize.Height);
-			Graphics g = Graphics.FromImage(newBmp);
+			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(newBmp);
 
 			foreach (Layer l in m_layers.Values)
 			{

@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using Pridaren.Editors.Plugins;
 using Pridaren.Editors.Services;
 using Belravel.Atf.Applications;
+using PythonService = Pridaren.Editors.Services.PythonService;
 
 namespace Home.Editors
 {
@@ -30,7 +31,7 @@ namespace Home.Editors
             return true;
         }
 
-        private bool IsScriptingException(Exception exception)
+        public bool IsScriptingException(Exception exception)
         {
             // An exception counts as scripting when its stack passes through Microsoft.Scripting
             // or IronPython raised it.
@@ -54,6 +55,20 @@ namespace Home.Editors
             }
 
             ShowExceptionDialog(lastException);
+        }
+
+        /// <summary>
+        /// Reports an exception the editor caught as this service reports unhandled ones.
+        /// </summary>
+        public void HandleException(Exception exception)
+        {
+            if (IsScriptingException(exception) && (m_scriptingService != null))
+            {
+                m_scriptingService.HandleException(exception);
+                return;
+            }
+
+            ShowExceptionDialog(exception);
         }
 
         private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)

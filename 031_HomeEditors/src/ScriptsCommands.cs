@@ -34,10 +34,16 @@ namespace Home.Editors
 			ScriptsGroup
 		};
 		
+		// The Object Editor names these kSwitchLua/kCompileScripts and the Scene Editor
+		// SwitchAll/CompileAll: same commands, same values.
 		protected enum Command
 		{
 			SwitchScripts,
-			CompileAllScripts			
+			CompileAllScripts,
+			kSwitchLua = SwitchScripts,
+			kCompileScripts = CompileAllScripts,
+			SwitchAll = SwitchScripts,
+			CompileAll = CompileAllScripts
 		};
 
         protected override bool Init( PluginDictionary plugins )

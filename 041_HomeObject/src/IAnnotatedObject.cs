@@ -3,7 +3,6 @@ using System;
 using Home.BAR;
 using Home.Core;
 using Home.Object;
-using Home.Object.Dom.Datatype;
 using Home.Object.Dom.Types;
 using Home.Object.Service;
 using Home.Object.Templates;

@@ -7,10 +7,8 @@ using Home.Core;
 using Home.Object;
 using Home.Object.Dom;
 using Home.Object.Dom.Types;
-using Home.Object.Annotations;
 using Home.Object.Database;
 using Home.Object.Service;
-using Home.Object.Operations;
 using Home.Object.Templates;
 
 namespace Home.Object

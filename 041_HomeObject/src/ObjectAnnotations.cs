@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 using Pridaren.Dom;
+using Pridaren.Dom.Internal;
 using System.ComponentModel;
 using System.Drawing.Design;
 

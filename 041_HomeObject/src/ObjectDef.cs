@@ -74,7 +74,7 @@ namespace Home.Object
 			}
 			else
 			{
-				XmlQualifiedName collectionQualifiedName = new XmlQualifiedName("objectdef", "http://objects.example/schema/object");
+				XmlQualifiedName collectionQualifiedName = new XmlQualifiedName("objectdef", "http://home.soltaza.net/schema/object");
 				m_objectCollection = new DomCollection(localFileUri, collectionQualifiedName);
 				m_repository.Add(m_objectCollection);
 
@@ -94,7 +94,7 @@ namespace Home.Object
 			}
 			else
 			{
-				XmlQualifiedName collectionQualifiedName = new XmlQualifiedName("resources", "http://objects.example/schema/object");
+				XmlQualifiedName collectionQualifiedName = new XmlQualifiedName("resources", "http://home.soltaza.net/schema/object");
 				m_resourceCollection = new DomCollection(resourcesFileUri, collectionQualifiedName);
 				// A new resources file always has both the local and external lists, which
 				// AddLocalResource and AddExternalResource look up by name.
@@ -117,7 +117,7 @@ namespace Home.Object
 			}
 			else
 			{
-				XmlQualifiedName collectionQualifiedName = new XmlQualifiedName("LOCALISATION", "http://objects.example/schema/object");
+				XmlQualifiedName collectionQualifiedName = new XmlQualifiedName("LOCALISATION", "http://home.soltaza.net/schema/object");
 				m_localisationCollection = new DomCollection(localisationFileUri, collectionQualifiedName);
 				m_repository.Add(m_localisationCollection);
 
@@ -1321,7 +1321,7 @@ namespace Home.Object
 
 		public void ResourceChanged(object sender, ResourceEventArgs e)
 		{
-			if (e.EventType == ResourceEventArgs.ResourceChangedEventType.kIdAndTypes)
+			if (e.EventType == ResourceEventArgs.ResourceChangedEventType.kNameChanged)
 			{
 				ObjectResource res = sender as ObjectResource;
 				DomObject resoureDO = m_resourceCollection.FindId(e.OldName);
@@ -2181,7 +2181,7 @@ namespace Home.Object
 			doc.Load(filename);
 			
 			XmlNamespaceManager namespaceManager = new XmlNamespaceManager(doc.NameTable);
-			namespaceManager.AddNamespace("o", "http://objects.example/schema/object");
+			namespaceManager.AddNamespace("o", "http://home.soltaza.net/schema/object");
 			
 			XmlNodeList emptyLangs = doc.DocumentElement.SelectNodes("//o:LANG", namespaceManager);
 			

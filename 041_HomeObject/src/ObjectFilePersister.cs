@@ -1,12 +1,10 @@
 using System;
 using System.Xml;
 using Home.Object.Dom;
-using Home.Object.Dom.Api;
 using Home.Object.Dom.Types;
 using Belravel.Atf;
 using Pridaren.Dom;
 using Pridaren.Dom.Internal;
-using Pridaren.Dom.IO;
 
 namespace Home.Object
 {

@@ -5,7 +5,6 @@ using System.Xml;
 using System.Text.RegularExpressions;
 using Pridaren.Dom;
 using Pridaren.Dom.Internal;
-using Pridaren.Dom.Action;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Home.Core;

@@ -525,7 +525,7 @@ namespace Home.Object
 				{
 					// add a new collection to the repository since this doesn't exist. This happens typically for
 					// named objectdefs
-					System.Xml.XmlQualifiedName type = new System.Xml.XmlQualifiedName("metadataset", "http://schemas.example/schema/object");
+					System.Xml.XmlQualifiedName type = new System.Xml.XmlQualifiedName("metadataset", "http://home.soltaza.net/schema/object");
 					// A new empty collection is registered so that Write can later persist it.
 					m_collection = new DomCollection(uri, type);
 					rep.Add(m_collection);

@@ -5,7 +5,6 @@ using Pridaren.Dom;
 using Home.Dcc.Object;
 using Home.Object;
 using Home.SCM;
-using Pridaren.Dom.Persistence;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.BZip2;
 using Home.BAR;

@@ -58,7 +58,7 @@ namespace Home.Object
         [System.ComponentModel.Browsable( false )]
         public IParentable Parent
         {
-            get { return m_parent; }
+            get { return m_parent as IParentable; }
         }
         [System.ComponentModel.Browsable( false )]
         public object ParentObject

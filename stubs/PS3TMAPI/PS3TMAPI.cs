@@ -19,6 +19,7 @@ public static class PS3TMAPI
         SN_E_NOT_CONNECTED = -4,
         SN_E_COMMS_ERR = -5,
         SN_E_BAD_PARAM = -6,
+        SN_E_TARGET_IN_USE = -7,
     }
 
     public enum ConnectStatus

@@ -5,11 +5,7 @@ using System.Xml;
 using Pridaren.Dom;
 
 using Home.Object.Database;
-using Home.Core.Validation;
-using Home.Core.Messaging;
-using Home.Core.Log;
 
-using Home.Object.Database.Dom;
 
 namespace Home.Object.ObjectCatalogue
 {
@@ -61,7 +57,7 @@ namespace Home.Object.ObjectCatalogue
         {
             Uuid objectUuid = objdef.Uuid;
             ObjectMetadata objectMetadata = objdef.Metadata;
-            Database.Dom.Odc odc = objdef.Odc;
+            Odc odc = objdef.Odc;
 
             // Objects without metadata are skipped and any existing catalogue entry for them is
             // left untouched.
@@ -142,7 +138,7 @@ namespace Home.Object.ObjectCatalogue
         {
             Uuid objectUuid = objectDef.Uuid;
             ObjectMetadata objectMetadata = objectDef.Metadata;
-            Database.Dom.Odc odc = objectDef.Odc;
+            Odc odc = objectDef.Odc;
 
             // create the file which will be the catalogue entry
             Uri uri = new Uri(objectDef.Uri, ms_kCatalogueEntryFilename);
@@ -154,7 +150,7 @@ namespace Home.Object.ObjectCatalogue
             return entry;
         }
 
-        private DomObject CreateEntry(DomObject newObject, Uuid uuid, ObjectMetadata metadata, Database.Dom.Odc odc)
+        private DomObject CreateEntry(DomObject newObject, Uuid uuid, ObjectMetadata metadata, Odc odc)
         {
             // create the attribute for the Uuid.
             newObject.SetAttribute("uuid", uuid.ToString());
@@ -274,7 +270,7 @@ namespace Home.Object.ObjectCatalogue
         {
             Uuid objectUuid = o.Uuid;
             ObjectMetadata objectMetadata = o.Metadata;
-            Database.Dom.Odc odc = o.Odc;
+            Odc odc = o.Odc;
 
             // create the file which will be the catalogue entry
             Uri uri = new Uri(o.Uri, ms_kCatalogueEntryFilename);
@@ -305,10 +301,10 @@ namespace Home.Object.ObjectCatalogue
 
             foreach (Uuid objectUuid in uuids)
             {
-                Database.Dom.Odc odc = ObjectManager.GetOdc(objectUuid);
+                Odc odc = ObjectManager.GetOdc(objectUuid);
                 if (odc != null)
                 {
-                    Database.Dom.OdcData odcData = odc.GetLanguageData("en-GB");
+                    OdcData odcData = odc.GetLanguageData("en-GB");
 
                     if (odcData != null)
                     {

@@ -9,7 +9,6 @@ using Belravel.Atf.Applications;
 using Belravel.Atf.Controls;
 
 using Pridaren.Controls.PropertyEditing;
-using Pridaren.Controls.PropertyEditing.BuiltinEditors;
 
 using Home.Core;
 using Home.Object;

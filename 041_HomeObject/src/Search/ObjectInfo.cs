@@ -11,8 +11,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using Home.Object;
 using Home.Core;
 
-using Home.SCM.Collection;
-using Home.SCM.Scm;
 
 using Home.Graphics;
 

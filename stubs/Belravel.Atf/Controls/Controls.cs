@@ -29,12 +29,13 @@ namespace Belravel.Atf.Controls
             for (int i = 0; i < names.Length; i++)
             {
                 TextBox box = new TextBox { Text = "0", AccessibleName = names[i] };
-                box.Leave += (s, e) => Edited();
+                int index = i;
+                box.Leave += (s, e) => Edited(index);
                 box.KeyDown += (s, e) =>
                 {
                     if (e.KeyCode == Keys.Enter)
                     {
-                        Edited();
+                        Edited(index);
                     }
                 };
                 m_boxes[i] = box;
@@ -52,6 +53,12 @@ namespace Belravel.Atf.Controls
         {
             get { return m_names; }
         }
+
+        /// <summary>The tuple as it was before the last change.</summary>
+        public object LastChange { get; private set; }
+
+        /// <summary>Index of the component the last edit changed; -1 when the whole value was set.</summary>
+        public int Component { get; private set; } = -1;
 
         /// <summary>Factor the shown numbers are multiplied by (the value itself is not).</summary>
         public double ScaleFactor { get; set; }
@@ -80,6 +87,8 @@ namespace Belravel.Atf.Controls
             }
             set
             {
+                LastChange = Value;
+                Component = -1;
                 m_updating = true;
                 Array array = value as Array;
                 for (int i = 0; i < m_boxes.Length; i++)
@@ -107,12 +116,14 @@ namespace Belravel.Atf.Controls
             }
         }
 
-        private void Edited()
+        private void Edited(int index)
         {
             if (!m_updating)
             {
+                Component = index;
                 OnValueEdited(EventArgs.Empty);
                 OnValueChanged(EventArgs.Empty);
+                LastChange = Value;
             }
         }
 

@@ -58,6 +58,30 @@ namespace Pridaren.Controls.PropertyEditing
         }
 
         /// <summary>
+        /// Sets the property of every selected object from an edit of one component of a tuple:
+        /// each object's own tuple takes the new value of that component only, so the other
+        /// components of a multiple selection keep their values. With component -1, or a value
+        /// that is not a tuple, every object takes the whole value. previous is the tuple before
+        /// the edit (the value an undo step would give back).
+        /// </summary>
+        public void SetProperty(object previous, object value, int component)
+        {
+            Array tuple = value as Array;
+            foreach (object item in m_selection)
+            {
+                Array own = m_descriptor.GetValue(item) as Array;
+                if (component < 0 || tuple == null || own == null || component >= own.Length || component >= tuple.Length)
+                {
+                    m_descriptor.SetValue(item, value);
+                    continue;
+                }
+                Array changed = (Array)own.Clone();
+                changed.SetValue(tuple.GetValue(component), component);
+                m_descriptor.SetValue(item, changed);
+            }
+        }
+
+        /// <summary>
         /// Does the change as one step.
         /// TODO(F/G): recording the step for undo (G's command recorder) comes with G.
         /// </summary>
@@ -103,7 +127,13 @@ namespace Pridaren.Controls.PropertyEditing
         public NumericEditor(Type numericType)
         {
             m_numericType = numericType;
+            ScaleFactor = 1.0;
         }
+
+        /// <summary>
+        /// Factor the editing controls of derived editors show the numbers multiplied by.
+        /// </summary>
+        public double ScaleFactor { get; set; }
 
         public Type NumericType
         {

@@ -449,6 +449,8 @@ namespace Pridaren.Dom
         internal DomComplexType(XmlQualifiedName name)
             : base(name)
         {
+            // A type with no base in its schema derives from the base of all types.
+            m_baseType = s_baseOfAllTypes;
         }
 
         /// <summary>

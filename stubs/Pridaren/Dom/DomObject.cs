@@ -199,7 +199,17 @@ namespace Pridaren.Dom
         {
             get
             {
-                DomMetaAttribute attribute = m_type.GetAttribute("id") ?? m_type.GetAttribute("name");
+                // The attribute the schema types xs:ID names the object; else "id", else "name".
+                DomMetaAttribute attribute = null;
+                foreach (DomMetaAttribute candidate in m_type.Attributes)
+                {
+                    if (candidate.Type.QualifiedName.Name == "ID" && candidate.Type.QualifiedName.Namespace == System.Xml.Schema.XmlSchema.Namespace)
+                    {
+                        attribute = candidate;
+                        break;
+                    }
+                }
+                attribute = attribute ?? m_type.GetAttribute("id") ?? m_type.GetAttribute("name");
                 object value = attribute == null ? null : GetAttribute(attribute);
                 return value == null ? null : value.ToString();
             }
@@ -263,6 +273,15 @@ namespace Pridaren.Dom
             DomMetaAttribute attribute = m_type.GetAttribute(name);
             value = null;
             return attribute != null && m_attributes.TryGetValue(attribute, out value);
+        }
+
+        /// <summary>
+        /// The value set on the attribute, or null when it is not set or the type has no such attribute.
+        /// </summary>
+        public object TryGetAttribute(string name)
+        {
+            object value;
+            return TryGetAttribute(name, out value) ? value : null;
         }
 
         public bool IsAttributeSetToDefault(DomMetaAttribute metaAttribute)

@@ -244,6 +244,22 @@ namespace Pridaren.Dom
         }
 
         /// <summary>
+        /// The T interface of the child under the element, made and added first if there is none.
+        /// </summary>
+        protected T GetOrCreateChild<T>(DomMetaElement metaElement) where T : class
+        {
+            return m_internalObject.GetOrCreateChild(metaElement).CreateInterface<T>();
+        }
+
+        /// <summary>
+        /// Another interface of the same object, or null.
+        /// </summary>
+        public T As<T>() where T : class
+        {
+            return m_internalObject.CreateInterface<T>();
+        }
+
+        /// <summary>
         /// The T interface of the parent, or null.
         /// </summary>
         public T GetParentAs<T>() where T : class

@@ -111,6 +111,14 @@ namespace Pridaren.Dom
                 {
                     return loaded;
                 }
+                foreach (XmlSchemaObject item in loaded.Includes)
+                {
+                    XmlSchemaExternal external = item as XmlSchemaExternal;
+                    if (external != null && external.Schema != null && external.Schema.SourceUri != null && new Uri(external.Schema.SourceUri) == uri)
+                    {
+                        return external.Schema;
+                    }
+                }
             }
             XmlSchema schema;
             using (Stream stream = (Stream)resolver.GetEntity(uri, null, typeof(Stream)))

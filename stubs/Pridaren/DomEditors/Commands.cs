@@ -7,6 +7,9 @@ using System.Windows.Forms;
 using Pridaren.Editors.Host.Internal;
 using Pridaren.Editors.Plugins;
 using Pridaren.Editors.Services;
+using CommandServices = Belravel.Atf.Applications.CommandServices;
+using ICommandService = Belravel.Atf.Applications.ICommandService;
+using StandardMenu = Belravel.Atf.Applications.StandardMenu;
 
 namespace Pridaren.Dom.Editors
 {
@@ -51,26 +54,22 @@ namespace Pridaren.Dom.Editors
             }
         }
 
-        private const string FileMenu = "File";
+        private static readonly object FileMenu = StandardMenu.File;
 
         protected override bool Init(PluginDictionary plugins)
         {
-            CommandService commandService = plugins.GetPlugin<CommandService>();
+            ICommandService commandService = plugins.GetPlugin<ICommandService>();
             if (commandService != null)
             {
-                if (commandService.IsMenuTextUnique("&File"))
-                {
-                    commandService.RegisterMenu(FileMenu, "&File");
-                }
                 foreach (IDomDocumentEditor editor in plugins.GetPlugins<IDomDocumentEditor>())
                 {
                     string name = editor.GetType().Name;
-                    commandService.RegisterCommand(new FileCommandTag(Command.New, editor), FileMenu, "New " + name, Keys.None, this);
-                    commandService.RegisterCommand(new FileCommandTag(Command.OpenExisting, editor), FileMenu, "Open " + name + "...", Keys.None, this);
+                    CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.New, editor), FileMenu, null, "New " + name, null, this);
+                    CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.OpenExisting, editor), FileMenu, null, "Open " + name + "...", null, this);
                 }
-                commandService.RegisterCommand(new FileCommandTag(Command.Save, null), FileMenu, "&Save", Keys.Control | Keys.S, this);
-                commandService.RegisterCommand(new FileCommandTag(Command.SaveAs, null), FileMenu, "Save &As...", Keys.None, this);
-                commandService.RegisterCommand(new FileCommandTag(Command.Close, null), FileMenu, "&Close", Keys.None, this);
+                CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.Save, null), FileMenu, null, "&Save", null, Keys.Control | Keys.S, null, this);
+                CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.SaveAs, null), FileMenu, null, "Save &As...", null, this);
+                CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.Close, null), FileMenu, null, "&Close", null, this);
             }
             return true;
         }

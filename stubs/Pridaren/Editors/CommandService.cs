@@ -1,4 +1,4 @@
-// Stand-in for the outside Pridaren framework: CommandService (menus, tool bar and shortcuts of the main form) and DocumentService (recent documents). Written from this project's callers.
+// Stand-in for the outside Pridaren framework: CommandService (menus, tool bar and shortcuts of the main form, on the Belravel.Atf one) and DocumentService (recent documents). Written from this project's callers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,161 +9,22 @@ namespace Pridaren.Editors.Host.Internal
 {
     /// <summary>
     /// Holds the menus and commands of the main form: each command has a text, a shortcut and the
-    /// plug-in that does it. TODO(F/G): the registration through G's command service interface and
-    /// its menu and command infos comes with G.
+    /// plug-in that does it. It is the Belravel.Atf command service, so plug-ins register through
+    /// that interface and its menu and command infos.
     /// </summary>
-    public class CommandService
+    public class CommandService : Belravel.Atf.Applications.CommandService
     {
-        private class MenuEntry
-        {
-            public object Tag;
-            public string Text;
-            public ToolStripMenuItem Item;
-        }
-
-        private class CommandEntry
-        {
-            public object Tag;
-            public object MenuTag;
-            public string Text;
-            public Keys Shortcut;
-            public CommandPlugin Client;
-            public ToolStripMenuItem Item;
-        }
-
-        private Form m_mainForm;
-        private List<MenuEntry> m_menus = new List<MenuEntry>();
-        private List<CommandEntry> m_commands = new List<CommandEntry>();
-
         public CommandService(Form mainForm)
+            : base(mainForm)
         {
-            m_mainForm = mainForm;
-            if (m_mainForm != null)
-            {
-                m_mainForm.KeyPreview = true;
-                m_mainForm.KeyDown += MainFormKeyDown;
-            }
         }
 
         /// <summary>
-        /// The shortcuts in use, as their key texts.
-        /// </summary>
-        public ICollection<string> CommandShortcuts
-        {
-            get
-            {
-                List<string> result = new List<string>();
-                foreach (CommandEntry command in m_commands)
-                {
-                    if (command.Shortcut != Keys.None)
-                    {
-                        result.Add(command.Shortcut.ToString());
-                    }
-                }
-                return result;
-            }
-        }
-
-        /// <summary>
-        /// True when no menu has the text yet.
-        /// </summary>
-        public bool IsMenuTextUnique(string text)
-        {
-            foreach (MenuEntry menu in m_menus)
-            {
-                if (string.Equals(menu.Text, text, StringComparison.OrdinalIgnoreCase))
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
-
-        public void RegisterMenu(object menuTag, string text)
-        {
-            MenuEntry menu = new MenuEntry();
-            menu.Tag = menuTag;
-            menu.Text = text;
-            m_menus.Add(menu);
-        }
-
-        /// <summary>
-        /// Adds a command under the menu; the client says whether it can do it and does it.
-        /// </summary>
-        public void RegisterCommand(object commandTag, object menuTag, string text, Keys shortcut, CommandPlugin client)
-        {
-            CommandEntry command = new CommandEntry();
-            command.Tag = commandTag;
-            command.MenuTag = menuTag;
-            command.Text = text;
-            command.Shortcut = shortcut;
-            command.Client = client;
-            m_commands.Add(command);
-        }
-
-        /// <summary>
-        /// Puts the menus and their commands on the main form's menu strip.
+        /// Puts the menus and their commands on the main form's menu strip and takes its shortcuts.
         /// </summary>
         public void BuildMenus()
         {
-            MenuStrip strip = m_mainForm == null ? null : m_mainForm.MainMenuStrip;
-            if (strip == null)
-            {
-                return;
-            }
-            strip.Items.Clear();
-            foreach (MenuEntry menu in m_menus)
-            {
-                menu.Item = new ToolStripMenuItem(menu.Text);
-                MenuEntry owner = menu;
-                menu.Item.DropDownOpening += delegate { UpdateMenu(owner); };
-                strip.Items.Add(menu.Item);
-            }
-            foreach (CommandEntry command in m_commands)
-            {
-                MenuEntry menu = m_menus.Find(delegate(MenuEntry item) { return Equals(item.Tag, command.MenuTag); });
-                if (menu == null)
-                {
-                    continue;
-                }
-                command.Item = new ToolStripMenuItem(command.Text);
-                command.Item.ShortcutKeys = command.Shortcut;
-                CommandEntry target = command;
-                command.Item.Click += delegate { DoCommand(target); };
-                menu.Item.DropDownItems.Add(command.Item);
-            }
-        }
-
-        private void UpdateMenu(MenuEntry menu)
-        {
-            foreach (CommandEntry command in m_commands)
-            {
-                if (Equals(command.MenuTag, menu.Tag) && command.Item != null)
-                {
-                    command.Item.Enabled = command.Client.CanDoCommand(command.Tag);
-                }
-            }
-        }
-
-        private static void DoCommand(CommandEntry command)
-        {
-            if (command.Client.CanDoCommand(command.Tag))
-            {
-                command.Client.DoCommand(command.Tag);
-            }
-        }
-
-        private void MainFormKeyDown(object sender, KeyEventArgs e)
-        {
-            foreach (CommandEntry command in m_commands)
-            {
-                if (command.Shortcut != Keys.None && command.Shortcut == e.KeyData && command.Item == null)
-                {
-                    DoCommand(command);
-                    e.Handled = true;
-                    return;
-                }
-            }
+            Initialize();
         }
     }
 

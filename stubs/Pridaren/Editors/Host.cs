@@ -1,4 +1,4 @@
-// Stand-in for the outside Pridaren framework: the editor host (ApplicationHostService and its main form) and the image, settings, file dialog and plug-in manager services. Written from this project's callers.
+// Stand-in for the outside Pridaren framework: the editor host (ApplicationHostService and its main form, on the Belravel.Atf main form, command and control host services) and the image, settings, file dialog and plug-in manager services. Written from this project's callers.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,38 +14,14 @@ using Pridaren.Editors.Services;
 namespace Pridaren.Editors.Host
 {
     /// <summary>
-    /// The main window: a menu strip, a tool strip, a docking area for hosted controls and a
-    /// status strip.
+    /// The main window: the Belravel.Atf main form (menu strip, tool strips, a docking area for
+    /// hosted controls and a status strip; also the status service).
     /// </summary>
-    public class MainForm : Form
+    public class MainForm : Belravel.Atf.Applications.MainForm
     {
-        private MenuStrip m_menuStrip = new MenuStrip();
-        private ToolStrip m_toolStrip = new ToolStrip();
-        private StatusStrip m_statusStrip = new StatusStrip();
-        private ToolStripStatusLabel m_statusLabel = new ToolStripStatusLabel();
-        private Panel m_clientPanel = new Panel();
-
         public MainForm(string title)
         {
             Text = title;
-            Size = new Size(1024, 768);
-            m_clientPanel.Dock = DockStyle.Fill;
-            m_statusStrip.Items.Add(m_statusLabel);
-            Controls.Add(m_clientPanel);
-            Controls.Add(m_toolStrip);
-            Controls.Add(m_menuStrip);
-            Controls.Add(m_statusStrip);
-            MainMenuStrip = m_menuStrip;
-        }
-
-        public MenuStrip MenuStrip
-        {
-            get { return m_menuStrip; }
-        }
-
-        public ToolStrip ToolStrip
-        {
-            get { return m_toolStrip; }
         }
 
         /// <summary>
@@ -53,13 +29,7 @@ namespace Pridaren.Editors.Host
         /// </summary>
         public Panel ClientPanel
         {
-            get { return m_clientPanel; }
-        }
-
-        public string StatusText
-        {
-            get { return m_statusLabel.Text; }
-            set { m_statusLabel.Text = value; }
+            get { return ToolStripContainer.ContentPanel; }
         }
     }
 
@@ -77,7 +47,9 @@ namespace Pridaren.Editors.Host
             m_info.Name = applicationName;
             m_mainForm = new MainForm(applicationName);
             m_plugins.Add(this);
+            m_plugins.Add(m_mainForm);
             m_plugins.Add(new CommandService(m_mainForm));
+            m_plugins.Add(new Belravel.Atf.Applications.ControlHostService(m_mainForm));
             m_plugins.Add(new ImageService());
             m_plugins.Add(new SettingsService(m_info));
             m_plugins.Add(new FileDialogService());
@@ -115,6 +87,7 @@ namespace Pridaren.Editors.Host
             {
                 commandService.BuildMenus();
             }
+            m_plugins.GetPlugin<Belravel.Atf.Applications.ControlHostService>().Initialize();
             m_mainForm.FormClosing += delegate
             {
                 ISettingsService settings = m_plugins.GetPlugin<ISettingsService>();

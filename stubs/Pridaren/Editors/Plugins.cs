@@ -155,11 +155,10 @@ namespace Pridaren.Editors.Plugins
     }
 
     /// <summary>
-    /// A plug-in that offers commands.
-    /// TODO(F/G): the command client side (UpdateCommand with the command state) comes with G's
-    /// command service types.
+    /// A plug-in that offers commands: the client of the commands it registers with the command
+    /// service.
     /// </summary>
-    public abstract class CommandPlugin : PluginBase
+    public abstract class CommandPlugin : PluginBase, Belravel.Atf.Applications.ICommandClient
     {
         public virtual bool CanDoCommand(object commandTag)
         {
@@ -167,6 +166,13 @@ namespace Pridaren.Editors.Plugins
         }
 
         public virtual void DoCommand(object commandTag)
+        {
+        }
+
+        /// <summary>
+        /// Sets the text or check mark the command shows now; the registered ones by default.
+        /// </summary>
+        public virtual void UpdateCommand(object commandTag, Belravel.Atf.Applications.CommandState state)
         {
         }
 

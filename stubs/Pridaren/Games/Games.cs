@@ -63,21 +63,23 @@ namespace Pridaren.Games.Editors
 namespace Pridaren.Games.Viewers
 {
     /// <summary>
-    /// A node of the scene graph with a transform.
-    /// TODO(F/G): the transform members (G's matrix, vector and transformation types) come with G.
+    /// A node of the scene graph with a transform from its local space to its parent's.
     /// </summary>
     public interface IRenderableNode
     {
         bool Visible { get; set; }
+        Belravel.Atf.VectorMath.Matrix4F Transform { get; set; }
+        Belravel.Atf.Rendering.TransformationTypes TransformationType { get; set; }
     }
 
     /// <summary>
     /// A node with a bounding box, bound to the DOM objects it depends on.
-    /// TODO(F/G): the box members (G's vector math) come with G.
     /// </summary>
     public interface IBoundable
     {
         bool Visible { get; set; }
+        Belravel.Atf.VectorMath.Box BoundingBox { get; set; }
+        Belravel.Atf.VectorMath.Box CalculateBoundingBox();
         void BindBoundingBox(IList<DomObject> constraints);
         void UnbindBoundingBox(IList<DomObject> constraints);
         void BindInputDataSet(IList<DomObject> constraints);

@@ -10,11 +10,35 @@ namespace Pridaren.Dom.Rendering
 {
     /// <summary>
     /// The adapter that draws an object in the 3D view. Plain: draws nothing.
-    /// TODO(F/G): the scene graph members (Init, Render and Traverse with G's scene node, render
-    /// state, render action, camera and traverse types) come with G.
     /// </summary>
     public abstract class RenderObject : DomObjectInterface
     {
+        /// <summary>
+        /// Called when the scene graph builder puts the object under a node; false leaves it out.
+        /// </summary>
+        public virtual bool Init(SceneNode node)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Adds the object, at the action's current matrix, to the list of things to draw.
+        /// </summary>
+        public virtual Belravel.Atf.Rendering.TraverseState Traverse(Stack<SceneNode> graphPath, Belravel.Atf.Rendering.IRenderAction renderAction,
+            Belravel.Atf.Rendering.Camera camera, ICollection<Belravel.Atf.Rendering.TraverseNode> traverseList)
+        {
+            traverseList.Add(new Belravel.Atf.Rendering.TraverseNode(this, renderAction.TopMatrix, graphPath, renderAction.RenderState));
+            return Belravel.Atf.Rendering.TraverseState.Continue;
+        }
+
+        /// <summary>
+        /// Draws the object. Plain: nothing is drawn here.
+        /// </summary>
+        protected virtual void Render(SceneNode[] graphPath, Belravel.Atf.Rendering.RenderState state, Belravel.Atf.Rendering.IRenderAction action,
+            Belravel.Atf.Rendering.Camera camera)
+        {
+        }
+
         /// <summary>
         /// Whether the scene graph builder makes this render object by itself.
         /// </summary>

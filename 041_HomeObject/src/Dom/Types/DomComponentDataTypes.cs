@@ -4,7 +4,6 @@ using System.Linq;
 using Pridaren.Dom;
 using Pridaren.Dom.Internal;
 using Home.Object.Dom;
-using Home.Object.Dom.Api;
 
 namespace Home.Object.Dom.Types
 {

@@ -28,16 +28,40 @@ namespace Home.Dcc.Object
             return OpenFor(uuid, "delete");
         }
 
+        /// <summary>
+        /// The personal server's P4PORT: the PersonalServerP4Port setting of SourceControlOptions
+        /// in config/HomeToolsConfig.xml, else this machine
+        /// </summary>
+        public static string PersonalServerP4Port
+        {
+            get
+            {
+                string path = System.IO.Path.Combine(PathUtils.GetToolsRoot(), "config/HomeToolsConfig.xml");
+                if (System.IO.File.Exists(path))
+                {
+                    System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                    doc.XmlResolver = null;
+                    doc.Load(path);
+                    System.Xml.XmlNode port = doc.SelectSingleNode("/HomeToolsConfig/SourceControlOptions/@PersonalServerP4Port");
+                    if (port != null)
+                    {
+                        return port.Value;
+                    }
+                }
+                return "localhost:1666";
+            }
+        }
+
         private static List<string> OpenFor(Uuid uuid, string what)
         {
             try
             {
                 Config config = Config.Instance;
-                // Under the personal-server profile, the p4 client is pointed at a fixed server
-                // first. If that fails, a message box is shown and the operation carries on.
+                // Under the personal-server profile, the p4 client is pointed at the personal
+                // server first. If that fails, a message box is shown and the operation carries on.
                 if (config.Profile == Config.ProfileType.PERSONAL_SERVER)
                 {
-                    System.Diagnostics.Process.Start("p4", "set P4PORT=203.0.113.10:1666");
+                    System.Diagnostics.Process.Start("p4", "set P4PORT=" + PersonalServerP4Port);
                 }
             }
             catch (Exception ex)
