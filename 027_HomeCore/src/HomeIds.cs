@@ -19,7 +19,7 @@ namespace Home.Core
 			if(ms_doc == null) {
 				// The path is loaded only once per process. Later edits to the file, or changes to
 				// the tools root, are not picked up.
-				string homeIdsXmlPath = PathUtils.GetToolsRoot() + "/Config/HomeIds.xml";
+				string homeIdsXmlPath = PathUtils.GetToolsRoot() + "/config/HomeIds.xml";
 				ms_doc = new XmlDocument();
 				// Will throw an exception if it can't locate the Xml file.
 				ms_doc.Load(homeIdsXmlPath);
@@ -42,7 +42,7 @@ namespace Home.Core
 		static public XmlDocument Get()
 		{
 			if(ms_doc == null) {
-				string localisationXmlPath = PathUtils.GetToolsRoot() + "/Config/Localisation.xml";
+				string localisationXmlPath = PathUtils.GetToolsRoot() + "/config/Localisation.xml";
 				ms_doc = new XmlDocument();
 				// Will throw an exception if it can't locate the Xml file.
 				ms_doc.Load(localisationXmlPath);

@@ -102,7 +102,7 @@ namespace Home.Dcc.Object
             }
 
 			// Must run before GetStrings below reads the "Rig" strings.
-			Localisation.Localiser.Init(PathUtils.GetToolsRoot() + "/Config/Localisation.xml", "English");
+			global::Localisation.Localiser.Init(PathUtils.GetToolsRoot() + "/config/Localisation.xml", "English");
 
 			// Clothing items have all the character, gender and component data we want in their folder paths, see if
             // we can get it from there.
@@ -119,7 +119,7 @@ namespace Home.Dcc.Object
 			}
 
 			// Is this component gender for a marker?
-			var genders = Localisation.Localiser.GetStrings("ObjectOptions", "Rig", false);
+			var genders = global::Localisation.Localiser.GetStrings("ObjectOptions", "Rig", false);
 			// Case-insensitive substring match; the first listed name found in the folder wins,
 			// and the result is empty when none is found.
 			_gender = GetFoundSubstring(_sceneFolder, genders);

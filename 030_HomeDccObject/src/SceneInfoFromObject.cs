@@ -38,8 +38,8 @@ namespace Home.Dcc.Object
 
                     string source = SafeObjectAccess.SafeGetBagString(objectMap, "source", "");
                     // Only the exact value "generated" selects Generated; any other or missing
-                    // value is Raw.
-                    MapFormat format = (SafeObjectAccess.SafeGetBagString(objectMap, "format", "") == "generated") ? MapFormat.Generated : MapFormat.Raw;
+                    // value is Resource.
+                    MapFormat format = (SafeObjectAccess.SafeGetBagString(objectMap, "format", "") == "generated") ? MapFormat.Generated : MapFormat.Resource;
                     // Resolves the file from the raw "source" entry rather than the defaulted
                     // string above.
                     string file = SafeObjectAccess.SafeGetResourceFile(objectDef, (objectMap["source"] as string), "");

@@ -28,8 +28,8 @@ namespace LocalisationWizard
         private LocalisationWizardForm m_parentForm;
 
         /// <summary>
-        /// Written on the worker thread and passed out through ReportProgress. It holds the most
-        /// recent GetObject result, which may be null.
+        /// Written on the worker thread and passed out through ReportProgress. It holds the
+        /// current folder's GetObject result, which may be null.
         /// </summary>
         private IObjectDef m_lastObject;
 
@@ -203,6 +203,8 @@ namespace LocalisationWizard
                 {
                     // get the uuid
                     string folderUid = Path.GetFileName(folder);
+                    // A folder that loads no object must not report the previous folder's again.
+                    m_lastObject = null;
 
                     // Folders whose names are not valid Uuids are skipped without an error, but
                     // they still count towards progress.

@@ -25,7 +25,8 @@ namespace Belravel.Atf.Controls
             m_numericType = numericType.IsArray ? numericType.GetElementType() : numericType;
             m_names = names;
             m_boxes = new TextBox[names.Length];
-            ScaleFactor = 1.0;
+            m_scaleFactor = 1.0;
+            SuspendLayout();
             for (int i = 0; i < names.Length; i++)
             {
                 TextBox box = new TextBox { Text = "0", AccessibleName = names[i] };
@@ -41,6 +42,7 @@ namespace Belravel.Atf.Controls
                 m_boxes[i] = box;
                 Controls.Add(box);
             }
+            ResumeLayout();
             Height = 20;
         }
 
@@ -54,14 +56,30 @@ namespace Belravel.Atf.Controls
             get { return m_names; }
         }
 
-        /// <summary>The tuple as it was before the last change.</summary>
+        /// <summary>The tuple before the edit being reported: the value last set or edited; an edit
+        /// that leaves its component as it was raises no change.</summary>
         public object LastChange { get; private set; }
 
         /// <summary>Index of the component the last edit changed; -1 when the whole value was set.</summary>
         public int Component { get; private set; } = -1;
 
-        /// <summary>Factor the shown numbers are multiplied by (the value itself is not).</summary>
-        public double ScaleFactor { get; set; }
+        /// <summary>Factor the shown numbers are multiplied by (the value itself is not); setting it
+        /// shows the same value at the new factor, without a change event.</summary>
+        public double ScaleFactor
+        {
+            get { return m_scaleFactor; }
+            set
+            {
+                object shown = m_boxes != null ? Value : null;
+                m_scaleFactor = value;
+                if (shown != null)
+                {
+                    ShowValue(shown);
+                }
+            }
+        }
+
+        private double m_scaleFactor;
 
         /// <summary>The tuple, as an array of the numeric type.</summary>
         public object Value
@@ -87,19 +105,24 @@ namespace Belravel.Atf.Controls
             }
             set
             {
-                LastChange = Value;
                 Component = -1;
-                m_updating = true;
-                Array array = value as Array;
-                for (int i = 0; i < m_boxes.Length; i++)
-                {
-                    object item = array != null && i < array.Length ? array.GetValue(i) : null;
-                    double number = item == null ? 0 : Convert.ToDouble(item, CultureInfo.InvariantCulture) * ScaleFactor;
-                    m_boxes[i].Text = number.ToString(CultureInfo.CurrentCulture);
-                }
-                m_updating = false;
+                ShowValue(value);
                 OnValueChanged(EventArgs.Empty);
             }
+        }
+
+        private void ShowValue(object value)
+        {
+            m_updating = true;
+            Array array = value as Array;
+            for (int i = 0; i < m_boxes.Length; i++)
+            {
+                object item = array != null && i < array.Length ? array.GetValue(i) : null;
+                double number = item == null ? 0 : Convert.ToDouble(item, CultureInfo.InvariantCulture) * ScaleFactor;
+                m_boxes[i].Text = number.ToString(CultureInfo.CurrentCulture);
+            }
+            m_updating = false;
+            LastChange = Value;
         }
 
         protected override void OnLayout(LayoutEventArgs e)
@@ -118,7 +141,8 @@ namespace Belravel.Atf.Controls
 
         private void Edited(int index)
         {
-            if (!m_updating)
+            Array last = LastChange as Array;
+            if (!m_updating && (last == null || !Equals(last.GetValue(index), ((Array)Value).GetValue(index))))
             {
                 Component = index;
                 OnValueEdited(EventArgs.Empty);

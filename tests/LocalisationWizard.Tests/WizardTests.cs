@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using Home.Core;
+using Home.Core.FileUtils;
+using Home.Object;
+using LocalisationWizard;
+using Xunit;
+
+namespace LocalisationWizard.Tests
+{
+    public class WizardTests
+    {
+        /// <summary>
+        /// A made content project with one object and one object folder missing its files; the
+        /// wizard is stepped through its pages as the user would.
+        /// </summary>
+        [Fact]
+        public void WizardWritesTheMasterFileAndListsBrokenObjects()
+        {
+            Primer.Initialise();
+            string repo = PathUtils.GetToolsRoot();
+            string root = Path.Combine(Path.GetTempPath(), "lwiz_" + Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(root, "bin"));
+            Directory.CreateDirectory(Path.Combine(root, "Project/build/objects"));
+            foreach (string dir in new[] { "config", "schema" })
+            {
+                foreach (string file in Directory.GetFiles(Path.Combine(repo, dir), "*.x*", SearchOption.AllDirectories))
+                {
+                    string target = Path.Combine(root, dir, file.Substring(Path.Combine(repo, dir).Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
+                }
+            }
+            Primer.Initialise(Path.Combine(root, "Project"));
+            PathUtils.ResetToolsRoot();
+            Config.Instance = null;
+            ObjectManager om = ObjectManager.Create(false);
+
+            IObjectDef lamp = om.CreateObject();
+            om.SetDefaultHeaderData(lamp, "Lamp", "A lamp", true);
+            lamp.GetLocalisedItem("kName").SetLocalisedPhrase("de-DE", "Lampe");
+            lamp.Write();
+            Uuid broken = Uuid.NewUuid();
+            Directory.CreateDirectory(Path.Combine(ObjectManager.ObjectFolder, broken.ToString()));
+
+            using (LocalisationWizardForm form = new LocalisationWizardForm())
+            {
+                form.Show();
+                Application.DoEvents();
+                form.GetNextButton().PerformClick();
+                DateTime end = DateTime.Now.AddSeconds(30);
+                while (!form.GetRetryButton().Visible && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                }
+                Assert.Equal(4, form.MasterDocument.Errors.Count);
+                Assert.Equal(broken.ToString(), form.MasterDocument.Errors[0].Uuid.ToString());
+                form.GetNextButton().PerformClick();
+                form.Close();
+            }
+
+            XmlDocument master = new XmlDocument();
+            master.Load(Path.Combine(root, "Project/Build/Localisation/object_master.xml"));
+            XmlNamespaceManager ns = new XmlNamespaceManager(master.NameTable);
+            ns.AddNamespace("l", ObjectManager.ms_objectLocalisationNamespace);
+            string phrase = string.Format("/l:LOCALISATION/l:GROUP[@name='{0}']/l:PHRASE[l:LANG[@ID='REF']='kName']/l:LANG[@ID='de-DE']", lamp.Uuid);
+            Assert.Equal("Lampe", master.SelectSingleNode(phrase, ns).InnerText);
+            Assert.Null(master.SelectSingleNode(string.Format("//l:GROUP[@name='{0}']", broken), ns));
+            Directory.Delete(root, true);
+        }
+    }
+}
