@@ -4,7 +4,7 @@ using System.IO;
 using System.Reflection;
 using log4net;
 using Home.Assets.Packaging;
-using Home.Assets.Packaging.Events;
+using static Home.Assets.Packaging.Events;
 using Home.Core;
 using Home.Core.CommandLine;
 using Home.Core.Logging;
@@ -54,7 +54,7 @@ namespace ap
             args = argz.ToArray();
 
             // Initialise node names.
-            FileUtils.Primer.Initialise();
+            Home.Core.FileUtils.Primer.Initialise();
 
             // Initialise persisters.
             DomPersister.RegisterPersister(new ObjectFilePersister("oxml"));
@@ -74,10 +74,11 @@ namespace ap
             clf.Arguments.Register(1, "OUTPUT_DIRECTORY", "Directory to copy output package to.", new FilepathValidation(true));
             clf.Arguments.RegisterMinimumCount(1);
 
-            // The -U and -I options are registered only in internal mode. In any other profile,
-            // OptionProvided("U") and OptionProvided("I") stay false, so validation always runs
-            // and intermediate files are required.
-            if ((Config.Instance.Profile == Config.ProfileType.internalMode) || forceInternal)
+            // The -U and -I options are registered only in internal mode. In any other profile
+            // they are refused after parsing, so validation always runs and intermediate files are
+            // required.
+            bool internalMode = (Config.Instance.Profile == Config.ProfileType.internalMode) || forceInternal;
+            if (internalMode)
             {
                 // Skip validations register.
                 clf.Options.Register(new Option("U", "unvalidated", "Run without validations", false, true));
@@ -110,6 +111,14 @@ namespace ap
                 }
 
                 m_log.Error(e.Message);
+                return 1;
+            }
+
+            // The framework takes an unregistered dash option as a custom one, so "-U x" would
+            // otherwise count as provided.
+            if (!internalMode && (clf.Options.OptionProvided("U") || clf.Options.OptionProvided("I")))
+            {
+                m_log.Error("Options -U and -I are only available in the internal profile");
                 return 1;
             }
 

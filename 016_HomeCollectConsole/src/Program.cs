@@ -50,7 +50,7 @@ namespace Home.Collect.Console
             bool zip = false;
             if ( cmdLine.Options.OptionProvided( "z" ) )
             {
-                zip = cmdLine.Options.GetValue<bool>( "z" );
+                zip = true;
             }
 
             // Default zip target sits beside the executable, not in the working directory; it is
@@ -97,7 +97,7 @@ namespace Home.Collect.Console
                 string modProjParent = new DirectoryInfo( buildFolder ).Parent.FullName;
                 string libraryPath = Path.Combine( buildFolder, "objects" );
 
-                FileUtils.Primer.Initialise();
+                Home.Core.FileUtils.Primer.Initialise();
 
                 DomPersister.RegisterPersister( new ObjectFilePersister( "oxml" ) );
                 {

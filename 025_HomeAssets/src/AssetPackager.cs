@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.ComponentModel;
 using System.Threading;
-using Home.Editors.BAR;
 using Home.Core.Process;
 using Home.Object;
 using Home.Scene;
@@ -136,7 +135,7 @@ namespace Home.Assets
             {
                 try
                 {
-                    m_AsyncOpProgressFind.Post(new System.Threading.SendOrPostCallback(FireAssetFindProgress), (Object)msg);
+                    m_AsyncOpProgressFind.Post(new System.Threading.SendOrPostCallback(FireAssetFindProgress), (object)msg);
                 }
                 catch (Exception e)
                 {
@@ -180,7 +179,7 @@ namespace Home.Assets
             {
                 try
                 {
-                    m_AsyncOpProgressWrite.Post(new System.Threading.SendOrPostCallback(FireArchiveWriteProgress), (Object)msg);
+                    m_AsyncOpProgressWrite.Post(new System.Threading.SendOrPostCallback(FireArchiveWriteProgress), (object)msg);
                 }
                 catch (Exception e)
                 {

@@ -118,7 +118,7 @@ namespace Home.Assets
 
 			foreach (ModelData.MaterialData mtd in md.materials)
 			{
-				if (mtd.textures.Count > 0)
+				if (mtd.textures.Length > 0)
 				{
 					foreach(ModelData.TextureData td in mtd.textures)
 					{

@@ -73,8 +73,8 @@ namespace Home.Collect
                 }
             }
 
-            // Returns the comparable form of each path, one entry per distinct key.
-            return new List<string>(cleanedFiles.Keys);
+            // Returns the first-seen path of each file, one entry per distinct comparable key.
+            return new List<string>(cleanedFiles.Values);
         }
         
         private void OnProgress(int percentage, string msg)

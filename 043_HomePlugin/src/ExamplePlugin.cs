@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PluginFramework;
+using static Home.Plugin.PluginFramework;
 
 namespace Home.Plugin
 {

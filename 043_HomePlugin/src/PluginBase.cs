@@ -2,7 +2,7 @@
 
 using System;
 using System.Collections.Generic;
-using PluginFramework;
+using static Home.Plugin.PluginFramework;
 
 #endregion
 

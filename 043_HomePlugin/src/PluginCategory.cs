@@ -1,5 +1,5 @@
 using System;
-using PluginFramework;
+using static Home.Plugin.PluginFramework;
 
 namespace Home.Plugin
 {

@@ -11,8 +11,8 @@ namespace Home.Plugin
     public class PluginConfiguration
     {
         private static string ms_gapNamespace    = "gap";
-        private static string ms_objectNamespace = "http://schemas.example/schema/object";
-        private static string ms_sceneNamespace  = "http://schemas.example/schema/sceneeditor/1_3_0";
+        private static string ms_objectNamespace = "http://home.soltaza.net/schema/object";
+        private static string ms_sceneNamespace  = "http://home.soltaza.net/schema/sceneeditor/1_3_0";
 
         private List<PluginConfigItem> m_pluginItems;
         private string m_configName = string.Empty;

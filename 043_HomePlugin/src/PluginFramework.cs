@@ -17,6 +17,8 @@ namespace Home.Plugin
 		/// Every category needs a defined CategoryType. For custom plugins there are
 		/// a few default categories which are not expected to be changed. You may extend
 		/// this enum to specify more.
+		/// Callers in 051 spell kScene as Scene: an alias with the same value, so it
+		/// maps to the same registered "Scene" category.
 		/// </summary>
 		public enum CategoryType
 		{
@@ -27,7 +29,8 @@ namespace Home.Plugin
 			kAudio,
 			kObject,
 			kScene,
-			kPackager
+			kPackager,
+			Scene = kScene
 		}
 
 		#endregion

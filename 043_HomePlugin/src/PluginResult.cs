@@ -14,13 +14,20 @@ namespace Home.Plugin
 
 		/// <summary>
 		/// Ordered by rising severity, from plain message to fatal.
+		/// Callers in 014, 021 and 033 spell the levels Info, Warning, Error and Fatal:
+		/// each is an alias of the k-name with the same value (Info = kMessage, Warning = kWarning,
+		/// Error = kError, Fatal = kFatal).
 		/// </summary>
 		public enum PluginLevel
 		{
 			kMessage,
 			kWarning,
 			kError,
-			kFatal
+			kFatal,
+			Info = kMessage,
+			Warning = kWarning,
+			Error = kError,
+			Fatal = kFatal
 		}
 
 		#endregion

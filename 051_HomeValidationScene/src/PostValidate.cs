@@ -7,7 +7,7 @@ using System.Xml.XPath;
 
 using Home.Core;
 using Home.Plugin;
-using Home.Plugin.PluginFramework;
+using static Home.Plugin.PluginFramework;
 using Home.Scene;
 using Home.Validation;
 
@@ -37,9 +37,9 @@ namespace Home.Validation.Scene
                 details = string.IsNullOrEmpty(logEntry.Details)
                             ? string.Empty
                             : ": " + logEntry.Details;
-                // Only Fatal and Warning entries reach the plugin result. Entries of any other
-                // severity are dropped.
-                if (logEntry.Severity == LogSeverity.Fatal)
+                // Only Error entries (as fatal) and Warning entries reach the plugin result.
+                // Entries of any other severity are dropped.
+                if (logEntry.Severity == LogSeverity.Error)
                 {
                     result.Fatal(logEntry.Category + details, cat);
                 }
@@ -137,14 +137,14 @@ namespace Home.Validation.Scene
 
         public static PluginConfiguration GetConfigWithNoSceneType(IPlugin plugin, string name, string resourceRoot)
         {
-            List<Object> keys = GetCommonKeys(plugin);
+            List<object> keys = GetCommonKeys(plugin);
 
             return CreatePluginConfig(keys, plugin, name, resourceRoot);
         }
 
         public static PluginConfiguration GetConfigForSceneType(SceneType sceneType, IPlugin plugin, string name, string resourceRoot)
         {
-            List<Object> keys = GetCommonKeys(plugin);
+            List<object> keys = GetCommonKeys(plugin);
             // Scene types missing from the map get only the common keys, the same as
             // GetConfigWithNoSceneType.
             if (m_sceneTypeKeys.ContainsKey(sceneType))
@@ -155,7 +155,7 @@ namespace Home.Validation.Scene
             return CreatePluginConfig(keys, plugin, name, resourceRoot);
         }
 
-        static PluginConfiguration CreatePluginConfig(List<Object> pluginKeys, IPlugin plugin, string name, string resourceRoot)
+        static PluginConfiguration CreatePluginConfig(List<object> pluginKeys, IPlugin plugin, string name, string resourceRoot)
         {
             PluginConfiguration config = new PluginConfiguration();
             config.Add(plugin, pluginKeys, resourceRoot);
@@ -164,11 +164,11 @@ namespace Home.Validation.Scene
             return config;
         }
 
-        static List<Object> GetCommonKeys(IPlugin plugin)
+        static List<object> GetCommonKeys(IPlugin plugin)
         {
             // Copy the plugin's keys so the removals below leave plugin.ComponentKeys itself
             // unchanged.
-            List<Object> keys = new List<Object>(plugin.ComponentKeys);
+            List<object> keys = new List<object>(plugin.ComponentKeys);
 
             // Remove the individual scene types so that they don't conflict.
             // When the user chooses a single validation of a scene, the 

@@ -476,7 +476,7 @@ namespace Home.Validation.Scene
                         geoTypeRef = geoTypeRef.TrimStart('#');
 
                         // find the geoTypeAsset in assets
-                        IList<XmlNode> assets = XmlHelper.GetAllAssets(m_document);
+                        XmlNodeList assets = XmlHelper.GetAllAssets(m_document);
                         foreach (XmlNode asset in assets)
                         {
                             string assetName = XmlUtils.GetAttributeValue(asset, "name");
@@ -793,7 +793,7 @@ namespace Home.Validation.Scene
 
                     // resourceRoot is given in backslashes, so we must use .replace instead of pathutils's ReplaceExactCasedInsensitive which uses $ regex
                     const string kBuildFolder = "resource_root/build/";
-                    Uri modelFilePath = new Uri(modelFileSource.ToLower().Replace(kBuildFolder, resourceRoot));
+                    Uri modelFilePath = new Uri(Home.Scene.Updater.Converter.SafeResolveResourceRootPath(modelFileSource, resourceRoot));
                     if (!File.Exists(modelFilePath.LocalPath))
                     {
                         result.Fatal(String.Format("File \"{0}\" does not exist", modelFilePath.LocalPath));
@@ -1972,7 +1972,7 @@ namespace Home.Validation.Scene
 
                     // The lowercased source has its build prefix replaced with the resource root.
                     // This relies on m_resourceRoot ending in a separator.
-                    source = source.Replace("resource_root/build/", m_resourceRoot);
+                    source = Home.Scene.Updater.Converter.SafeResolveResourceRootPath(source, m_resourceRoot);
 
                     Home.Scene.Interfaces.Sound.SCREAM.IBank bank = Home.Scene.Interfaces.Sound.SCREAM.SCREAM.CreateBank();
                     try

@@ -3,6 +3,10 @@ namespace DccValidationLib.Limits
     /// <summary>
     /// Features a piece of content can include.
     /// </summary>
+    /// <remarks>
+    /// 036 spells them Inventory, Video, Browser and Flash: aliases of InventoryItem,
+    /// VideoPlayback, WebBrowser and FlashPlayer.
+    /// </remarks>
     public enum FeatureType
     {
         InventoryItem = 0,
@@ -10,5 +14,10 @@ namespace DccValidationLib.Limits
         VideoPlayback = 2,
         WebBrowser = 3,
         FlashPlayer = 4,
+
+        Inventory = InventoryItem,
+        Video = VideoPlayback,
+        Browser = WebBrowser,
+        Flash = FlashPlayer,
     }
 }

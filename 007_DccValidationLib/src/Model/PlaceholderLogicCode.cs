@@ -44,7 +44,7 @@ namespace DccValidationLib.Model
             Texture texture = new Texture();
             texture.MatType = matType;
             texture.TexType = TexIds.Lut.Get(map["name"] as string).TexType;
-            texture.RelativeFile = objectDef.SafeGetResourceFile(map["source"] as string, null);
+            texture.RelativeFile = SafeObjectAccess.SafeGetResourceFile(objectDef, map["source"] as string, null);
             // Any format other than "generated", compared case-insensitively, counts as a
             // resource; a missing format also counts as a resource.
             texture.Format = (!String.Equals(map["format"] as string, "generated", StringComparison.InvariantCultureIgnoreCase)) ? Format.resource : Format.generated;

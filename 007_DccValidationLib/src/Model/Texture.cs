@@ -72,7 +72,7 @@ namespace DccValidationLib.Model
         {
             // Fundamental
 
-            if (m_format == Format.Generated)
+            if (m_format == Format.generated)
             {
                 whyGenerated = "Texture map set to generated in Object.";
                 return true;

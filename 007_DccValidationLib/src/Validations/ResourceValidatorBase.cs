@@ -98,7 +98,7 @@ namespace DccValidationLib.Validations
         {
           // The override is read uncooked, so an overridden file is checked even before it has
           // been cooked.
-          string overridenRelativeFilePath = objectDef.GetUserOverridenFile(refContextPair.Key, user, false);
+          string overridenRelativeFilePath = SafeObjectAccess.GetUserOverridenFile(objectDef, refContextPair.Key, user, false);
           allFilesForAllResourcesForAllUsers.Add(overridenRelativeFilePath);
 
           PathAndContext pac = new PathAndContext();

@@ -42,7 +42,7 @@ namespace DccValidationLib.Validations
         else
           switch (resourceType)
           {
-            case ResourceType.MODEL:
+            case ResourceType.Model:
               logEntries.AddRange(AddModelToVRAM(pac.AbsPath));
               break;
 

@@ -71,7 +71,7 @@ namespace DccValidationLib.Validations
             // 1-based LOD number, so index 0 appears as "LOD1".
             for (int i = 0; i < lodSources.Count; ++i)
             {
-                var lodFile = SafeObjectAccess.SafeGetResourceFile(objectDef, lodSources[i]);
+                var lodFile = SafeObjectAccess.SafeGetResourceFile(objectDef, lodSources[i], null);
                 var lodFileWorking = PathUtils.GetWorkingPath(lodFile);
                 var fileInfo = new FileInfo(lodFileWorking);
                 if (!fileInfo.Exists)

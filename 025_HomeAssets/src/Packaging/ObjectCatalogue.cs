@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 using Home.Core;
-using Home.Asset;
 using Home.Model;
 using Home.Object;
 using Home.Scene;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 
 namespace Home.Assets.Packaging
@@ -25,7 +26,7 @@ namespace Home.Assets.Packaging
 
 			// Texture nodes are built directly as plain AssetNode rather than through Create, so
 			// they never get type-specific children.
-			string[] textures = Utils.ScanEfxFileForTextures( FullPath );
+			List<string> textures = Utils.ScanEfxFileForTextures( FullPath );
 			foreach ( string texture in textures )
 			{
 				this.AddChild( new AssetNode( texture, m_resourceRoot, m_repath, false ) );

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-using Object = Home.Object.Object;
+using Object = Home.Object.IObjectDef;
 using Home.Model;
 
 namespace Home.Assets.Packaging

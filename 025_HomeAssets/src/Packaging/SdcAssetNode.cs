@@ -19,9 +19,9 @@ namespace Home.Assets.Packaging
 		protected override void CalculateChildren()
 		{
 			base.CalculateChildren();
-			// The root is lower-cased and given a trailing slash, so stripping it from image paths
-			// leaves relative paths. The same string is passed on as the children's resource root.
-			string root = ResourceRoot.ToLower() + "/";
+			// The root is given a trailing slash, so stripping it from image paths leaves relative
+			// paths. The same string is passed on as the children's resource root.
+			string root = ResourceRoot + "/";
 			SceneDescription sd = SceneDescription.LoadFromFile( FullPath, root );
 
 			foreach ( SdcData data in sd.Data )

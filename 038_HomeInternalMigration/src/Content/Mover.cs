@@ -5,7 +5,7 @@ using System.Linq;
 using Home.Core;
 using Home.SCM;
 using Home.Assets.Packaging;
-using Home.Assets.Packaging.Events;
+using static Home.Assets.Packaging.Events;
 using P4API;
 using System.ComponentModel;
 using System.IO;

@@ -9,10 +9,6 @@ using System.IO;
 
 namespace Home.Plugin.Controls
 {
-	// delegates for event handling
-	public delegate void PluginMessageSelectedHandler( PluginMessage message );
-	public delegate void PluginMessageFilterChangedHandler( bool filter );
-
 	/// <summary>
 	/// Shows plugin results in a list that can be filtered by severity.
 	/// </summary>

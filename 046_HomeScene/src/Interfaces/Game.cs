@@ -2,7 +2,7 @@ using Pridaren.Dom;
 using System.Collections.Generic;
 using System.Xml;
 using Pridaren.Games.Editors;
-using ApplicationLocalisation;
+using static ApplicationLocalisation;
 using Home.Scene.Properties;
 using Pridaren.Dom.Editors;
 namespace Home.Scene.Interfaces
@@ -319,7 +319,7 @@ namespace Home.Scene.Interfaces
             DomCollection newDocument = new DomCollection(uri, rootElementName);
 
             // must be loaded before we can access the interface.
-            ApplicationLocalisation.Localisation.LoadLocalisationsFromResource(Resources.localisation);
+            ApplicationLocalisation.Localisation.LoadLocalisationsFromResource(Home.Scene.Properties.Resources.localisation);
 
             string language = Localisation.CurrentLanguage;
             string defaultLanguage = "en-US";

@@ -13,7 +13,6 @@ using Pridaren.Controls;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
 using Pridaren.Dom.Rendering;
-using Pridaren.Dom.Transactions;
 using Pridaren.Games.Editors;
 using Pridaren.Games.Viewers;
 
@@ -544,7 +543,7 @@ namespace Home.Scene.Interfaces
 		public void GetInfo(ItemInfo info)
 		{
 			if (IsLocked)
-				info.StateImageIndex = info.ImageList.Images.IndexOfKey(Resources.LockIndicatorImage);
+				info.StateImageIndex = info.ImageList.Images.IndexOfKey(Pridaren.Dom.Resources.LockIndicatorImage);
 		}
 		#endregion
 

@@ -5,7 +5,6 @@ using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Home.Scene.DomNodeAdapters;
 using Pridaren.Dom.Rendering;
 
 namespace Home.Scene.Interfaces

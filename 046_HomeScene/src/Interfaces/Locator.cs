@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing.Design;
 using Pridaren.Dom.Editors;
-using Home.Scene.DomNodeAdapters;
 using Pridaren.Dom;
 using Pridaren.Games.Editors;
-using Pridaren.Dom.Editors.ExtensionMethods;
 
 namespace Home.Scene.Interfaces
 {

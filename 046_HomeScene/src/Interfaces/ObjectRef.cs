@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using Belravel.Atf.Applications;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Pridaren.Dom.Editors.ExtensionMethods;
 using Pridaren.Dom.Internal;
 using Pridaren.Dom.Rendering;
 using Pridaren.Games.Editors;

@@ -9,11 +9,8 @@ using Belravel.Atf.Rendering.OpenGL;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
 using Pridaren.Dom.Rendering;
-using Home.Scene.DomNodeAdapters;
 using Pridaren.Games.Editors.Linears;
 using Pridaren.Games.Viewers;
-using Pridaren.Dom.Wrappers;
-using Pridaren.Dom.Rendering.Wrappers;
 using Tao.OpenGl;
 
 namespace Home.Scene.Interfaces

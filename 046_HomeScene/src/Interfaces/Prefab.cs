@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using Belravel.Atf.Applications;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Home.Scene.DomNodeAdapters;
 
 namespace Home.Scene.Interfaces
 {

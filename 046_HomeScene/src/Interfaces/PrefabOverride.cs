@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Belravel.Atf.Applications;
-using Pridaren.Core;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
 using Pridaren.Dom.Internal;

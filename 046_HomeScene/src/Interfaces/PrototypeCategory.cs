@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pridaren.Core;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
 using Pridaren.Dom.Internal;

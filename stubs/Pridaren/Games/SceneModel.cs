@@ -1,6 +1,6 @@
 // Stand-in for the outside Pridaren framework: the scene model's adapter contracts (listing, object slots,
-// constraints, renderable parents) and the transform links between renderable nodes. Written from this
-// project's callers (046's scene DOM types).
+// constraints, renderable parents), the transform links between renderable nodes and the uniform scale
+// editor. Written from this project's callers (046's scene DOM types).
 using System;
 using System.Collections.Generic;
 using Belravel.Atf.Applications;
@@ -404,5 +404,75 @@ namespace Pridaren.Games.Editors.Linears
         Matrix4F Interpolate(float t);
         Vec3F InterpolateSegment(int segmentIndex, float t);
         float GetLength();
+    }
+}
+
+namespace Pridaren.Controls.PropertyEditing
+{
+    using System.ComponentModel;
+    using System.Drawing.Design;
+    using System.Globalization;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Edits an array of numbers that share one value (a uniform scale) in a single text box; the
+    /// value typed is given to every component.
+    /// </summary>
+    public class UniformArrayEditor<T> : UITypeEditor, IPropertyEditor
+    {
+        public Control GetEditingControl(EditingControlContext context)
+        {
+            TextBox box = new TextBox();
+            Array values = context.GetLastProperty() as Array;
+            if (values != null && values.Length > 0)
+            {
+                box.Text = Convert.ToString(values.GetValue(0), CultureInfo.InvariantCulture);
+            }
+            box.Validated += delegate
+            {
+                int count = values == null ? 3 : values.Length;
+                T value = (T)Convert.ChangeType(box.Text, typeof(T), CultureInfo.InvariantCulture);
+                T[] result = new T[count];
+                for (int i = 0; i < count; i++)
+                {
+                    result[i] = value;
+                }
+                context.DoLogicalCommand(delegate { context.SetProperty(result); }, "Edit Property");
+            };
+            return box;
+        }
+    }
+
+    /// <summary>
+    /// Shows a float array whose components share one value as that one number, and turns one
+    /// number back into an array of three.
+    /// </summary>
+    public class UniformFloatArrayConverter : TypeConverter
+    {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            string text = value as string;
+            if (text != null)
+            {
+                float number = float.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
+                return new float[] { number, number, number };
+            }
+            return base.ConvertFrom(context, culture, value);
+        }
+
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            float[] array = value as float[];
+            if (destinationType == typeof(string) && array != null && array.Length > 0)
+            {
+                return array[0].ToString(CultureInfo.InvariantCulture);
+            }
+            return base.ConvertTo(context, culture, value, destinationType);
+        }
     }
 }

@@ -166,7 +166,7 @@ namespace Home.Validation.Object
 
             foreach (ObjectBag clothingItemBag in clothing_items)
             {
-                string itemId = SafeObjectAccess.SafeGetBagString(clothingItemBag, "item_id");
+                string itemId = SafeObjectAccess.SafeGetBagString(clothingItemBag, "item_id", null);
                 if (itemId == null)
                     continue;
 
@@ -222,7 +222,7 @@ namespace Home.Validation.Object
             foreach (ObjectBag clothingItemBag in clothingItemBags)
             {
                 // Error if Uuid invalid
-                string itemId = SafeObjectAccess.SafeGetBagString(clothingItemBag, "item_id");
+                string itemId = SafeObjectAccess.SafeGetBagString(clothingItemBag, "item_id", null);
                 // The first bad item_id stops Init. Items after it are not added to
                 // m_clothingUuids or the slot lists, and m_itemGroupsInfo is left unchanged from
                 // before.

@@ -1,0 +1,20 @@
+<?xml version="1.0" encoding="utf-8"?>
+<!-- Scene (.scene) of scene file format 1_0_1 to scene project (.scproj): the scene's content
+     unchanged, without the scene_version stamp that only scene files carry. -->
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+  <xsl:output method="xml" indent="yes" encoding="utf-8"/>
+  <!-- The configured scene editor version (Config SceneVersion). -->
+  <xsl:param name="version"/>
+  <xsl:template match="/*">
+    <xsl:copy>
+      <xsl:copy-of select="namespace::*"/>
+      <xsl:apply-templates select="@*[name() != 'scene_version']"/>
+      <xsl:apply-templates select="node()"/>
+    </xsl:copy>
+  </xsl:template>
+  <xsl:template match="@*|node()">
+    <xsl:copy>
+      <xsl:apply-templates select="@*|node()"/>
+    </xsl:copy>
+  </xsl:template>
+</xsl:stylesheet>
