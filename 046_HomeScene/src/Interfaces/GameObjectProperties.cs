@@ -10,6 +10,7 @@ using Pridaren.Dom.Editors;
 using Pridaren.Games.Viewers;
 using Home.Localisation;
 using Home.Object.PropertyEditing;
+using NumericTupleEditor = Pridaren.Controls.PropertyEditing.NumericTupleEditor;
 
 namespace Home.Scene.Interfaces
 {
