@@ -133,5 +133,61 @@ namespace Home.Dcc.Object.Tests
             Assert.Empty(handler.GetObjects("furniture/other", "chair"));
             Assert.Equal("male01_lambert_body_diffuse", ClothingObjectHandler.GetGeneratedTextureMapId("Male01", "lambert", "body", "diffuse"));
         }
+
+        [Fact]
+        public void ClothingLodsAndFurnitureSeatsRoundTripAndAreFound()
+        {
+            Assert.NotNull(ContentProject.Root);
+            ObjectManager om = ObjectManager.Instance;
+            IObjectDef coat = om.CreateObject();
+            om.SetDefaultHeaderData(coat, "Coat", "A coat", true);
+            ObjectComponent clothing = coat.CreateComponent("clothing");
+            coat.AddComponent(clothing);
+            ObjectBag model = (ObjectBag)coat.CreateListItem((ObjectList)clothing.GetData("models"));
+            for (int lod = 1; lod < 4; lod++)
+            {
+                coat.AddLocalResource(coat.CreateLocalResource("model", "clothing/coat/Coat_lod" + lod + ".mdl"));
+                ((ObjectBag)model["lods"])["lod" + lod] = "Coat_lod" + lod + ".mdl";
+            }
+            coat.AddLocalResource(coat.CreateLocalResource("texture", "clothing/coat/coat.dds"));
+            ObjectBag material = (ObjectBag)coat.CreateListItem((ObjectList)model["materials"]);
+            material["type"] = "lambert";
+            ObjectBag map = (ObjectBag)coat.CreateListItem((ObjectList)material["maps"]);
+            map["name"] = "diffuse";
+            map["source"] = "coat.dds";
+            coat.Write();
+
+            IObjectDef sofa = om.CreateObject();
+            om.SetDefaultHeaderData(sofa, "Sofa", "A sofa", true);
+            ObjectComponent furniture = sofa.CreateComponent("furniture");
+            sofa.AddComponent(furniture);
+            ObjectBag seat = (ObjectBag)sofa.CreateListItem((ObjectList)furniture.GetData("seats"));
+            // Every seat value is set: the DOM stand-in gives a new bag's members no schema default.
+            seat["position"] = new float[] { 1, 2, 3 };
+            seat["angle"] = 90.5f;
+            seat["height"] = 0.5f;
+            seat["recline"] = 2;
+            ObjectComponent light = sofa.CreateComponent("light");
+            sofa.AddComponent(light);
+            ObjectBag lamp = (ObjectBag)sofa.CreateListItem((ObjectList)light.GetData("lights"));
+            lamp["offset"] = new float[] { 0, 4, 0 };
+            sofa.AddLocalResource(sofa.CreateLocalResource("texture", "furniture/sofa/mask.dds"));
+            lamp["light_mask"] = "mask.dds";
+            sofa.Write();
+
+            om.ClearCache();
+            Assert.Equal(new[] { coat.Uuid.ToString() }, new ClothingObjectHandler().GetObjects("clothing/coat", "coat").ConvertAll(u => u.ToString()).ToArray());
+            Material back = SceneInfoFromObject.GetMaterials(om.GetObject(coat.Uuid))[0];
+            Assert.Equal("lambert", back.ShaderType);
+            Assert.Equal("clothing/coat/coat.dds", back.TextureMaps["diffuse"]);
+            Assert.Equal(MapFormat.Resource, back.Maps[0].Format);
+            Seat seatBack = SceneInfoFromObject.GetSeatsFromObject(om.GetObject(sofa.Uuid))[0];
+            Assert.Equal(3f, seatBack.Location.Z);
+            Assert.Equal(90.5f, seatBack.Angle);
+            Assert.Equal(2, seatBack.Recline);
+            Light lightBack = SceneInfoFromObject.GetLightsFromObject(om.GetObject(sofa.Uuid))[0];
+            Assert.Equal(4f, lightBack.Location.Y);
+            Assert.Equal("furniture/sofa/mask.dds", lightBack.Mask);
+        }
     }
 }

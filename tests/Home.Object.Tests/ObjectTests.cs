@@ -19,8 +19,7 @@ namespace Home.Object.Tests
             om.SetDefaultHeaderData(o, "Chair", "A chair", true);
             ObjectComponent furniture = o.CreateComponent("furniture");
             o.AddComponent(furniture);
-            furniture.SetValue("scale", 2.5f, true);
-            furniture.SetValue("stackable", true, true);
+            furniture.SetValue("model", "chair.mdl", true);
             o.AddLocalResource(o.CreateLocalResource("model", "models/chair.mdl"));
             ObjectLocalisedItem name = o.GetLocalisedItem("kName");
             name.SetLocalisedPhrase("fr-FR", "Chaise");
@@ -31,8 +30,7 @@ namespace Home.Object.Tests
             IObjectDef back = om.GetObject(uuid);
             Assert.NotNull(back);
             Assert.Equal("kName", back.GetComponent("header").GetData("name"));
-            Assert.Equal(2.5f, back.GetComponent("furniture").GetData("scale"));
-            Assert.Equal(true, back.GetComponent("furniture").GetData("stackable"));
+            Assert.Equal("chair.mdl", back.GetComponent("furniture").GetData("model"));
             Assert.Equal("models/chair.mdl", ((ObjectLocalResource)back.GetResource(back.Resources[0].Name)).File);
             Assert.Equal("model", back.Resources[0].Type);
             Assert.Equal("Chaise", back.GetLocalisedItem("kName").GetLocalisedPhrase("fr-FR"));
@@ -43,7 +41,7 @@ namespace Home.Object.Tests
             Assert.NotEqual(uuid, clone.Uuid);
             Assert.True(om.DoesObjectExist(clone.Uuid));
             om.ClearCache();
-            Assert.Equal(2.5f, om.GetObject(clone.Uuid).GetComponent("furniture").GetData("scale"));
+            Assert.Equal("chair.mdl", om.GetObject(clone.Uuid).GetComponent("furniture").GetData("model"));
 
             om.DeleteObject(uuid);
             Assert.False(om.DoesObjectExist(uuid));

@@ -21,7 +21,7 @@ namespace Home.Object.Tests
             om.SetDefaultHeaderData(source, "Table", "A table", false);
             ObjectComponent furniture = source.CreateComponent("furniture");
             source.AddComponent(furniture);
-            furniture.SetValue("layer", 3, true);
+            furniture.SetValue("model", "table.mdl", true);
             source.AddLocalResource(source.CreateLocalResource("model", "res/table.mdl"));
             source.Write();
 
@@ -58,7 +58,7 @@ namespace Home.Object.Tests
             IObjectDef back = om.GetObject(made.Uuid);
             Assert.Equal("table", back.GetComponent("header").GetData("template"));
             Assert.Equal("1.2", back.GetComponent("header").GetData("template_version"));
-            Assert.Equal(3, back.GetComponent("furniture").GetData("layer"));
+            Assert.Equal("table.mdl", back.GetComponent("furniture").GetData("model"));
             Assert.Equal(ApplicationLocalisation.Instance.GetPhrase("NotLocalised") + "Desk", back.GetName("en-GB"));
             ObjectLocalResource resource = (ObjectLocalResource)back.GetResource("table.mdl");
             Assert.Equal("furniture/desk/res/table.mdl", resource.File);
