@@ -468,7 +468,7 @@ namespace MdlViewer
             // The FOV is converted from degrees to radians, and the aspect comes from the control
             // size.
             OpenTK.Matrix4.CreatePerspectiveFieldOfView(((2.0f * (float) Math.PI) / 360.0f) * Settings.CameraFov,
-                                                        (float) Width / (float) Height, far, near, out projmat);
+                                                        (float) Width / (float) Height, near, far, out projmat);
 
             // Calculate lookat matrix
             OpenTK.Matrix4 lookat = OpenTK.Matrix4.LookAt(pcam, m_cameraFocus, new OpenTK.Vector3(0.0f, 1.0f, 0.0f));

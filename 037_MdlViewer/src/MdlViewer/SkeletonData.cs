@@ -53,22 +53,22 @@ namespace MdlViewer
                         Joint newJoint = new Joint();
                         newJoint.children = new List<uint>();
 
-                        LoadUtils.ParseHexUInt( lineStrings[0], ref newJoint.name );
-                        LoadUtils.ParseUInt( lineStrings[1], ref newJoint.parent );
+                        LoadUtils.ParseHexUInt( lineStrings[0], out newJoint.name );
+                        LoadUtils.ParseUInt( lineStrings[1], out newJoint.parent );
 
                         float rotX = 0.0f;
                         float rotY = 0.0f; 
                         float rotZ = 0.0f;
                         float rotW = 0.0f;
 
-                        LoadUtils.ParseFloat( lineStrings[2], ref rotX );
-                        LoadUtils.ParseFloat( lineStrings[3], ref rotY );
-                        LoadUtils.ParseFloat( lineStrings[4], ref rotZ );
-                        LoadUtils.ParseFloat( lineStrings[5], ref rotW );
+                        LoadUtils.ParseFloat( lineStrings[2], out rotX );
+                        LoadUtils.ParseFloat( lineStrings[3], out rotY );
+                        LoadUtils.ParseFloat( lineStrings[4], out rotZ );
+                        LoadUtils.ParseFloat( lineStrings[5], out rotW );
 
-                        LoadUtils.ParseFloat( lineStrings[6], ref newJoint.bindTranslation.X );
-                        LoadUtils.ParseFloat( lineStrings[7], ref newJoint.bindTranslation.Y );
-                        LoadUtils.ParseFloat( lineStrings[8], ref newJoint.bindTranslation.Z );
+                        LoadUtils.ParseFloat( lineStrings[6], out newJoint.bindTranslation.X );
+                        LoadUtils.ParseFloat( lineStrings[7], out newJoint.bindTranslation.Y );
+                        LoadUtils.ParseFloat( lineStrings[8], out newJoint.bindTranslation.Z );
 
                         Quaternion bindRot = new Quaternion( rotX, rotY, rotZ, rotW );
                         newJoint.bindRotation = bindRot;

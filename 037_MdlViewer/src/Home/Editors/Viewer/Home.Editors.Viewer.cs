@@ -10,7 +10,7 @@ namespace Home.Editors.Viewer
     /// Hosts at most one display control at a time, chosen by the file extension of the path passed
     /// to SetView.
     /// </summary>
-    public class Viewer : UserControl
+    public partial class Viewer : UserControl
     {
         private System.ComponentModel.IContainer components;
 
