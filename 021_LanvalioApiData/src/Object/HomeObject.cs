@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using LanvalioApi.Core.Collections;
 using Home.Scripting.Attributes;
 using Home.Scripting;
-using Home.Core.Scripting;
 using System.Xml;
 using Home.Validation.Object;
 using System.Linq;
@@ -28,7 +27,7 @@ namespace LanvalioApi.Data.Object
     public class HomeObject
     {
         private const string m_catalogueEntryType = "catalogueEntryType";
-        private const string m_objectCatalogueNamespace = "http://home.scedev.net/schema/objectcatalogue";
+        private const string m_objectCatalogueNamespace = "http://home.soltaza.net/schema/objectcatalogue";
         private const string m_idAttributeName = "territory";
         private const string m_entitlementKey = "entitlement_id";
         private const string m_categoryKey = "category_id";
@@ -41,7 +40,7 @@ namespace LanvalioApi.Data.Object
         private readonly LanvalioDictionary<string, string> m_categoryIds;
         private readonly LanvalioDictionary<string, string> m_productIds;
 
-        internal HomeObject( IObjectDef objectDef )
+        public HomeObject( IObjectDef objectDef )
         {
             m_objectDef = objectDef;
             m_components = new Dictionary<string, ObjectComponent>();

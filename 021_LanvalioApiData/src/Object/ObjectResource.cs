@@ -20,7 +20,7 @@ namespace LanvalioApi.Data.Object
 		/// </summary>
 		private Home.Object.ObjectLocalResource m_resource;
 
-		internal ObjectResource(Home.Object.ObjectLocalResource resource)
+		public ObjectResource(Home.Object.ObjectLocalResource resource)
 		{
 			m_resource = resource;
 		}

@@ -1,6 +1,5 @@
 using Home.Collect;
 using Home.Core;
-using Home.Core.Scene;
 using Home.Scene;
 using Home.Scene.Interfaces;
 using Home.Scripting.Attributes;
@@ -52,7 +51,7 @@ namespace LanvalioApi.Data.Scene
 		///<summary>
 		/// This constructor should not be called directly
 		///</summary>
-		internal HomeScene(IGameDocument sceneProject)
+		public HomeScene(IGameDocument sceneProject)
 		{
 			m_sceneDocument = sceneProject;
 

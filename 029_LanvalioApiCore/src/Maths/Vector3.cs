@@ -19,7 +19,7 @@ namespace LanvalioApi.Core.Maths
         /// Raised only by the X, Y and Z setters; the arithmetic operators return new Vector3
         /// objects and never raise it.
         /// </summary>
-        internal event EventHandler OnChanged;
+        public event EventHandler OnChanged;
 
         /// <summary>
         /// All components and arithmetic go through this wrapped Vec3F value.
@@ -47,7 +47,7 @@ namespace LanvalioApi.Core.Maths
         /// Wraps an existing Vec3F result, which lets the operators build their return values
         /// without unpacking the components.
         /// </summary>
-        internal Vector3(Belravel.Atf.VectorMath.Vec3F vec)
+        public Vector3(Belravel.Atf.VectorMath.Vec3F vec)
         {
             this.m_vec = vec;
         }

@@ -144,8 +144,9 @@ namespace Home.Scripting.Parser
             LanvalioEmbeddedDataAttribute embeddedDataAttribute = (attribute as LanvalioEmbeddedDataAttribute);
 
             // LoadFrom throws when the assembly cannot be loaded, so this null check does not
-            // catch a missing file.
-            Assembly assembly = Assembly.LoadFrom(embeddedDataAttribute.AssemblyName);
+            // catch a missing file. The name is taken beside the reflected type's assembly (bin/),
+            // not the working folder the program was started from.
+            Assembly assembly = Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(m_type.Assembly.Location), embeddedDataAttribute.AssemblyName));
 
             if (assembly != null)
             {
