@@ -62,8 +62,8 @@ namespace Home.Assets.Tests
             // The script resource is always protected.
             Assert.True(manifest.BAREntries.Single(e => e.Path == "scripts/chair.lua").Protected);
             string[] loose = { ContentProject.Uuid.ToLower() + ".bar", "catalogueentry.xml", "object.odc" };
-            Assert.Equal(loose, manifest.NonBAREntries.Select(e => e.Path).OrderBy(p => p));
-            Assert.Equal(new[] { ContentProject.Uuid + ".BAR", ContentProject.Uuid + ".manifest", "catalogueentry.xml", "object.odc" }, zipEntries);
+            Assert.Equal(loose.OrderBy(p => p), manifest.NonBAREntries.Select(e => e.Path).OrderBy(p => p));
+            Assert.Equal(new[] { ContentProject.Uuid + ".BAR", ContentProject.Uuid + ".manifest", "catalogueentry.xml", "object.odc" }.OrderBy(p => p), zipEntries);
         }
     
         [Fact]
