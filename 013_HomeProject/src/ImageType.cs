@@ -45,6 +45,10 @@ namespace Home.Project
 		TemplateMismatch,
 		[StringValueAttribute("Home.Project.View.Resources.stop.png")]
 		Different,
+		[StringValueAttribute("Home.Project.View.Resources.dynamite.png")]
+		MissingFile,
+		[StringValueAttribute("Home.Project.View.Resources.document.png")]
+		File,
 	}
 
 }

@@ -24,7 +24,7 @@ namespace Home.Project
 
         public Node() { }
 
-        public virtual Object Clone()
+        public virtual object Clone()
         {
             throw new Exception("");
         }

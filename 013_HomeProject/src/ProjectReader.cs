@@ -45,7 +45,7 @@ namespace Home.Project
 			}
 		}
 
-		internal ResourceNode AddResourceNode(string uuid)
+		public ResourceNode AddResourceNode(string uuid)
 		{
 			// a resource node contains one or many object nodes
 			ResourceNode objectsNode = new ResourceNode();
@@ -274,7 +274,7 @@ namespace Home.Project
 						// scene element stays the parent of whatever follows it.
 						if (reader.Name == "group" || reader.Name == "object" || reader.Name == "resources")
 						{
-							parentNode = parentNode.Parent;
+							parentNode = (Node)parentNode.Parent;
 						}
 					}
 

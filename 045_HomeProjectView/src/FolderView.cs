@@ -166,7 +166,7 @@ namespace Home.Project.View
             path = path.ToLower();
 
             //built current path, ie \History from \History\Example.txt
-            int index = path.IndexOf('\\');
+            int index = path.IndexOfAny(new char[] { '\\', '/' });
             if (index == -1)
             {
                 currentPath = path;

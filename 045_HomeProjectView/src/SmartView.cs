@@ -258,7 +258,7 @@ namespace Home.Project.View
                     }
 
                     // Enabled only when the node's path, made absolute, exists on disk.
-                    string lstr_FilePath = this.m_project.ToAbsolutePath(this.pv_SelectedNode.Src.ToString());
+                    string lstr_FilePath = Project.ToAbsolutePath(this.m_project, this.pv_SelectedNode.Src.ToString());
                     if (this.m_file.Exists(lstr_FilePath))
                     {
                         goToFileToolStripMenuItem.Enabled = true;
@@ -401,7 +401,7 @@ namespace Home.Project.View
             path = Path.Combine(path, str_uuid);
             path = Path.Combine(path, "editor.oxml");
 
-            string src = this.m_project.ToRelativePath(path);
+            string src = Project.ToRelativePath(this.m_project, path);
 
             ObjectNode node = new ObjectNode();
             node.Src = src;

@@ -162,10 +162,8 @@ namespace Home.Dcc.Object.Tests
             ObjectComponent furniture = sofa.CreateComponent("furniture");
             sofa.AddComponent(furniture);
             ObjectBag seat = (ObjectBag)sofa.CreateListItem((ObjectList)furniture.GetData("seats"));
-            // Every seat value is set: the DOM stand-in gives a new bag's members no schema default.
             seat["position"] = new float[] { 1, 2, 3 };
             seat["angle"] = 90.5f;
-            seat["height"] = 0.5f;
             seat["recline"] = 2;
             ObjectComponent light = sofa.CreateComponent("light");
             sofa.AddComponent(light);

@@ -259,8 +259,8 @@ namespace Pridaren.Dom
             {
                 return null;
             }
-            Array array = value as Array;
-            if (array != null && !(value is string))
+            System.Collections.IList array = value as System.Collections.IList;
+            if (array != null)
             {
                 List<string> parts = new List<string>();
                 foreach (object item in array)

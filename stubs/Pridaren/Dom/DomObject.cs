@@ -105,6 +105,7 @@ namespace Pridaren.Dom
             : this(metaElement.Type)
         {
             m_metaElement = metaElement;
+            m_value = metaElement.DefaultValue;
         }
 
         public DomComplexType Type

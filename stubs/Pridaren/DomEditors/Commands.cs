@@ -232,6 +232,91 @@ namespace Pridaren.Dom.Editors
         {
             MessageBox.Show(ex.Message, "Save");
         }
+
+        /// <summary>
+        /// Whether an empty document is made when the application starts.
+        /// </summary>
+        public bool AutoNewDocument { get; set; }
+
+        /// <summary>
+        /// The document the user works on, or null.
+        /// </summary>
+        protected IDomDocument ActiveDocument
+        {
+            get { return DomDocument.ActiveDocument; }
+        }
+
+        /// <summary>
+        /// Opens the file with the document editor of the given file type.
+        /// </summary>
+        public IDomDocument OpenDocument(string path, string fileType)
+        {
+            foreach (IDomDocumentEditor editor in Plugins.GetPlugins<IDomDocumentEditor>())
+            {
+                if (editor.EditorInfo != null && editor.EditorInfo.FileType == fileType)
+                {
+                    return OpenDocument(editor, path);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Shows a short message in the main form's status line.
+        /// </summary>
+        protected void ShowStatus(string message)
+        {
+            IApplicationHostService host = Plugins.GetPlugin<IApplicationHostService>();
+            if (host != null && host.MainForm != null)
+            {
+                host.MainForm.Text = host.MainForm.Text.Split('-')[0].Trim() + " - " + message;
+            }
+        }
+
+        /// <summary>
+        /// The documents open in every document editor.
+        /// </summary>
+        public IEnumerable<DomDocument> OpenDocuments
+        {
+            get { return DomDocument.OpenDocuments; }
+        }
+
+        /// <summary>
+        /// Saves every dirty open document.
+        /// </summary>
+        public void SaveAll()
+        {
+            foreach (DomDocument document in new List<DomDocument>(DomDocument.OpenDocuments))
+            {
+                if (document.Dirty)
+                {
+                    Save(document);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Closes the document, first asking to save it when it is dirty; false when the user
+        /// cancels or the save fails.
+        /// </summary>
+        public virtual bool Close(IDomDocument document, string name)
+        {
+            DomDocument domDocument = document as DomDocument;
+            if (domDocument.Dirty)
+            {
+                DialogResult result = MessageBox.Show("Save changes to " + name + "?", "Close", MessageBoxButtons.YesNoCancel);
+                if (result == DialogResult.Cancel)
+                {
+                    return false;
+                }
+                if (result == DialogResult.Yes && !Save(document))
+                {
+                    return false;
+                }
+            }
+            domDocument.Editor.Close(domDocument);
+            return true;
+        }
     }
 
     /// <summary>
@@ -249,6 +334,13 @@ namespace Pridaren.Dom.Editors
         /// Called after a command is done.
         /// </summary>
         protected virtual void DoAfterCommand(object commandTag, DomEditor editor)
+        {
+        }
+
+        /// <summary>
+        /// Called with the clones about to be inserted by a paste.
+        /// </summary>
+        protected virtual void OnPasting(ClipboardEventArgs e)
         {
         }
     }

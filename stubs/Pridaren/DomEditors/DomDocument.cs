@@ -157,7 +157,43 @@ namespace Pridaren.Dom
 
         public void Write()
         {
+            if (DocumentWriting != null)
+            {
+                DocumentWriting(this, EventArgs.Empty);
+            }
             m_masterCollection.Write(null);
+        }
+
+        /// <summary>
+        /// Reads the document's collection again from its file. A DocumentReading handler that
+        /// throws stops the read.
+        /// </summary>
+        public void Read()
+        {
+            if (DocumentReading != null)
+            {
+                DocumentReading(this, EventArgs.Empty);
+            }
+            m_masterCollection.Read(null);
+            if (DocumentRead != null)
+            {
+                DocumentRead(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler DocumentReading;
+        public event EventHandler DocumentRead;
+        public event EventHandler DocumentWriting;
+
+        private List<DomValidator> m_validators = new List<DomValidator>();
+
+        /// <summary>
+        /// Adds a validator that checks the changes made to the DOM while the document is open.
+        /// </summary>
+        public void AddValidator(DomValidator validator)
+        {
+            m_validators.Add(validator);
+            validator.Initialize(new Pridaren.Editors.Plugins.PluginDictionary());
         }
 
         public override string ToString()
@@ -206,6 +242,34 @@ namespace Pridaren.Dom.Editors
         }
 
         public abstract bool Dirty { get; set; }
+
+        private Pridaren.Editors.Commands.CommandQueue m_commandQueue = new Pridaren.Editors.Commands.CommandQueue();
+
+        /// <summary>
+        /// The undo and redo stacks of the commands done in this context.
+        /// </summary>
+        public Pridaren.Editors.Commands.CommandQueue CommandQueue
+        {
+            get { return m_commandQueue; }
+        }
+
+        private Belravel.Atf.Selection<Belravel.Atf.Path<DomObject>> m_selection = new Belravel.Atf.Selection<Belravel.Atf.Path<DomObject>>();
+
+        /// <summary>
+        /// The objects selected in this context, each by its path from the root.
+        /// </summary>
+        public Belravel.Atf.Selection<Belravel.Atf.Path<DomObject>> Selection
+        {
+            get { return m_selection; }
+        }
+
+        /// <summary>
+        /// Does commands on this context and keeps them on its undo stack.
+        /// </summary>
+        public Pridaren.Editors.Commands.LogicalCommandRecorder<Belravel.Atf.Path<DomObject>> Recorder
+        {
+            get { return new Pridaren.Editors.Commands.LogicalCommandRecorder<Belravel.Atf.Path<DomObject>>(m_commandQueue); }
+        }
     }
 }
 

@@ -11,13 +11,37 @@ namespace Pridaren.Dom.Editors
         DomDocument Open(Uri uri);
         DomDocument CreateNew(Uri uri);
         void Close(DomDocument document);
+        Belravel.Atf.Applications.DocumentClientInfo EditorInfo { get; }
     }
 
     /// <summary>
     /// The editors' shared repository of open collections, and the checks every change passes.
     /// </summary>
-    public abstract class DomEditor : CommandPlugin
+    public abstract class DomEditor : CommandPlugin, CommandContext
     {
+        private System.Windows.Forms.Control m_activeControl;
+
+        /// <summary>
+        /// The editor's control the user works in now, or null.
+        /// </summary>
+        public System.Windows.Forms.Control ActiveControl
+        {
+            get { return m_activeControl; }
+        }
+
+        public virtual void Activate(System.Windows.Forms.Control control)
+        {
+            m_activeControl = control;
+        }
+
+        public virtual void Deactivate(System.Windows.Forms.Control control)
+        {
+            if (m_activeControl == control)
+            {
+                m_activeControl = null;
+            }
+        }
+
         private static DomRepository s_repository = new DomRepository();
         private DomEditorContext m_context;
 
@@ -68,6 +92,22 @@ namespace Pridaren.Dom.Editors
         public DomEditorContext Context
         {
             get { return m_context; }
+        }
+
+        /// <summary>
+        /// The objects selected in the editor's document, each by its path from the root; empty
+        /// with no document.
+        /// </summary>
+        public virtual ICollection<Belravel.Atf.Path<DomObject>> LogicalSelection
+        {
+            get
+            {
+                if (m_context == null)
+                {
+                    return new List<Belravel.Atf.Path<DomObject>>();
+                }
+                return m_context.Selection;
+            }
         }
 
         /// <summary>
@@ -138,6 +178,15 @@ namespace Pridaren.Dom.Editors
     public abstract class DomDocumentEditor : DomEditor, IDomDocumentEditor
     {
         private List<DomDocument> m_documents = new List<DomDocument>();
+        private Belravel.Atf.Applications.DocumentClientInfo m_editorInfo = new Belravel.Atf.Applications.DocumentClientInfo();
+
+        /// <summary>
+        /// The file type, extensions and folder of the documents this editor opens.
+        /// </summary>
+        public virtual Belravel.Atf.Applications.DocumentClientInfo EditorInfo
+        {
+            get { return m_editorInfo; }
+        }
 
         public IEnumerable<DomDocument> Documents
         {
@@ -182,8 +231,19 @@ namespace Pridaren.Dom.Editors
 
         private DomDocument OpenDocument(Uri uri, bool isNew)
         {
-            DomCollection collection = CreateCollection(uri, isNew);
-            Repository.Add(collection);
+            return OpenDocument(CreateCollection(uri, isNew), !isNew);
+        }
+
+        /// <summary>
+        /// Opens a document on a collection already made; read tells whether it came from disk.
+        /// </summary>
+        public DomDocument OpenDocument(DomCollection collection, bool read)
+        {
+            bool isNew = !read;
+            if (!Repository.Contains(collection))
+            {
+                Repository.Add(collection);
+            }
             DomDocument document = CreateDocument(collection);
             m_documents.Add(document);
             DomDocument.AddOpen(document);
@@ -246,6 +306,22 @@ namespace Pridaren.Dom.Editors
         /// With doing false, says whether the command can be done; with doing true, does it.
         /// </summary>
         protected abstract bool DoCommand(object commandTag, DomEditor editor, bool doing);
+
+        public override void UpdateCommand(object commandTag, Belravel.Atf.Applications.CommandState state)
+        {
+            DomEditor editor = ActiveEditor;
+            if (editor != null)
+            {
+                UpdateCommand(commandTag, state, editor);
+            }
+        }
+
+        /// <summary>
+        /// Sets the text or check mark the command shows for the active document's editor.
+        /// </summary>
+        protected virtual void UpdateCommand(object commandTag, Belravel.Atf.Applications.CommandState state, DomEditor editor)
+        {
+        }
 
         /// <summary>
         /// The name of the command as the Undo menu shows it.

@@ -98,10 +98,29 @@ namespace Pridaren.Dom.Editors
         {
             get { return m_lister; }
         }
+
+        /// <summary>
+        /// Sets how the item is shown: its label.
+        /// </summary>
+        public virtual void GetInfo(object item, Belravel.Atf.Applications.ItemInfo info)
+        {
+            DomObject domObject = item as DomObject;
+            if (domObject != null)
+            {
+                info.Label = GetLabel(domObject);
+            }
+        }
     }
 
     public class LayerTreeAdaptor : TreeAdaptor
     {
+        /// <summary>
+        /// Sets how the item is shown: its label.
+        /// </summary>
+        public virtual void GetInfo(DomObject item, Belravel.Atf.Applications.ItemInfo info)
+        {
+            info.Label = GetLabel(item);
+        }
     }
 
     /// <summary>
@@ -233,6 +252,16 @@ namespace Pridaren.Dom.Editors
     /// </summary>
     public class AssetLister : TreeLister
     {
+        private ThumbnailControl m_thumbnailControl = new ThumbnailControl();
+
+        /// <summary>
+        /// The thumbnail view of the assets, shown instead of the tree when visible.
+        /// </summary>
+        public ThumbnailControl ThumbnailControl
+        {
+            get { return m_thumbnailControl; }
+        }
+
         protected override TreeAdaptor CreateAdaptor()
         {
             return new TreeAdaptor();

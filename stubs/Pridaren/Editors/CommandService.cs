@@ -31,8 +31,13 @@ namespace Pridaren.Editors.Host.Internal
     /// <summary>
     /// Keeps the recently opened documents and reopens them through the document clients.
     /// </summary>
-    public class DocumentService : CommandPlugin
+    public class DocumentService : CommandPlugin, Pridaren.Editors.Services.IDocumentService
     {
+        /// <summary>
+        /// The document the user works on.
+        /// </summary>
+        public Pridaren.Editors.Services.IDocument ActiveDocument { get; set; }
+
         /// <summary>
         /// A recently opened document: its path and kind.
         /// </summary>

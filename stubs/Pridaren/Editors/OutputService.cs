@@ -10,7 +10,7 @@ namespace Pridaren.Editors.Host
     /// A read-only text window docked at the bottom of the main form that collects messages.
     /// TODO(F/G): writing with G's output message types (its output writer interface) comes with G.
     /// </summary>
-    public class OutputService : PluginBase
+    public class OutputService : PluginBase, Belravel.Atf.IOutputWriter
     {
         private TextBox m_textBox = new TextBox();
 
@@ -55,6 +55,14 @@ namespace Pridaren.Editors.Host
         public void Clear()
         {
             m_textBox.Clear();
+        }
+
+        /// <summary>
+        /// Writes the message, errors and warnings marked by their kind.
+        /// </summary>
+        public void Write(Belravel.Atf.OutputMessageType type, string message)
+        {
+            Write(type == Belravel.Atf.OutputMessageType.Info ? message : type + ": " + message);
         }
     }
 }

@@ -160,6 +160,13 @@ namespace Pridaren.Editors.Plugins
     /// </summary>
     public abstract class CommandPlugin : PluginBase, Belravel.Atf.Applications.ICommandClient
     {
+        /// <summary>
+        /// Called when the plug-in's commands get a new target.
+        /// </summary>
+        public virtual void ActivateTarget(Pridaren.Dom.Editors.CommandContext target)
+        {
+        }
+
         public virtual bool CanDoCommand(object commandTag)
         {
             return false;

@@ -27,6 +27,14 @@ namespace Pridaren.Editors.PropertyEditing
             m_names = names ?? new string[0];
         }
 
+        /// <summary>
+        /// Sets the names offered.
+        /// </summary>
+        public void DefineEnum(string[] names)
+        {
+            m_names = names ?? new string[0];
+        }
+
         public string[] Names
         {
             get { return m_names; }

@@ -44,6 +44,8 @@ namespace Pridaren.Games.Editors
     public interface IGameDocument : Pridaren.Dom.Editors.IDomDocument
     {
         IGame Game { get; }
+        Belravel.Atf.Selection<Belravel.Atf.Path<DomObject>> Selection { get; }
+        Pridaren.Editors.Commands.LogicalCommandRecorder<Belravel.Atf.Path<DomObject>> Recorder { get; }
     }
 
     public interface IGrid : IDomObjectInterface
@@ -70,6 +72,8 @@ namespace Pridaren.Games.Viewers
         bool Visible { get; set; }
         Belravel.Atf.VectorMath.Matrix4F Transform { get; set; }
         Belravel.Atf.Rendering.TransformationTypes TransformationType { get; set; }
+        Belravel.Atf.VectorMath.Vec3F Translation { get; set; }
+        Belravel.Atf.VectorMath.Vec3F Scale { get; set; }
     }
 
     /// <summary>

@@ -84,6 +84,26 @@ namespace Pridaren.Games.Editors.DisplayProxies
             m_domObject = domObject;
             return LoadFrom(domObject);
         }
+
+        /// <summary>
+        /// Builds what the shape draws under the scene node.
+        /// </summary>
+        protected virtual bool InitRenderInternal(Pridaren.Dom.Rendering.SceneNode node)
+        {
+            return true;
+        }
+
+        protected virtual void RenderInternal(Belravel.Atf.Rendering.IRenderAction action, Belravel.Atf.Rendering.RenderState state, Belravel.Atf.Rendering.OpenGL.Util3D.RenderStyle renderStyle)
+        {
+        }
+
+        /// <summary>
+        /// The bounds of the shape; empty by default.
+        /// </summary>
+        public virtual Belravel.Atf.VectorMath.Box CalculateBoundingBox()
+        {
+            return new Belravel.Atf.VectorMath.Box();
+        }
     }
 
     public class DisplayProxyCube : DisplayProxyShape

@@ -128,7 +128,7 @@ namespace Pridaren.Dom
         /// <summary>
         /// The object's (x y z) value; a missing object or value reads as the zero vector.
         /// </summary>
-        public static Vec3F GetVector(DomObject domObject)
+        public static Vec3F GetVector(this DomObject domObject)
         {
             float[] value = domObject == null ? null : domObject.Value as float[];
             if (value == null || value.Length < 3)
@@ -138,7 +138,7 @@ namespace Pridaren.Dom
             return new Vec3F(value[0], value[1], value[2]);
         }
 
-        public static void SetVector(DomObject domObject, Vec3F value)
+        public static void SetVector(this DomObject domObject, Vec3F value)
         {
             domObject.Value = new float[] { value.X, value.Y, value.Z };
         }
@@ -263,6 +263,28 @@ namespace Pridaren.Editors.Commands
             get { return m_undone.Count > 0; }
         }
 
+        /// <summary>
+        /// The name of the command Undo would undo, or null.
+        /// </summary>
+        public string UndoName
+        {
+            get { return m_done.Count > 0 ? m_done.Peek().Name : null; }
+        }
+
+        public string RedoName
+        {
+            get { return m_undone.Count > 0 ? m_undone.Peek().Name : null; }
+        }
+
+        /// <summary>
+        /// Forgets every done and undone command.
+        /// </summary>
+        public void Clear()
+        {
+            m_done.Clear();
+            m_undone.Clear();
+        }
+
         public void Undo()
         {
             Command command = m_done.Pop();
@@ -305,6 +327,14 @@ namespace Pridaren.Dom
         public static T As<T>(this IDomObjectInterface domObjectInterface) where T : class
         {
             return domObjectInterface.InternalObject.CreateInterface<T>();
+        }
+
+        /// <summary>
+        /// Whether the same DOM object has the T interface.
+        /// </summary>
+        public static bool Is<T>(this IDomObjectInterface domObjectInterface) where T : class
+        {
+            return domObjectInterface.InternalObject.CanCreateInterface<T>();
         }
     }
 }
@@ -367,6 +397,53 @@ namespace Pridaren.Dom.Rendering
         public IList<RenderObject> RenderObjects
         {
             get { return m_renderObjects; }
+        }
+
+        /// <summary>
+        /// The DOM object the node was made for.
+        /// </summary>
+        public DomObject DomObject
+        {
+            get { return m_source; }
+        }
+
+        /// <summary>
+        /// The render states pushed on the node, applied in order when it is drawn.
+        /// </summary>
+        public RenderStateStack StateStack
+        {
+            get { return m_stateStack; }
+        }
+
+        /// <summary>
+        /// Whether the node is drawn.
+        /// </summary>
+        public bool IsVisibile
+        {
+            get { return m_visible; }
+            set { m_visible = value; }
+        }
+
+        /// <summary>
+        /// Drops the nodes below this one, to be built again.
+        /// </summary>
+        public void ClearSubGraph()
+        {
+            m_children.Clear();
+        }
+
+        private RenderStateStack m_stateStack = new RenderStateStack();
+        private bool m_visible = true;
+    }
+
+    /// <summary>
+    /// The render states of a scene node.
+    /// </summary>
+    public class RenderStateStack : List<Belravel.Atf.Rendering.RenderState>
+    {
+        public void Push(Belravel.Atf.Rendering.RenderState state)
+        {
+            Add(state);
         }
     }
 }
