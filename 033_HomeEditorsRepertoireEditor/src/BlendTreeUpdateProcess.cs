@@ -3,12 +3,8 @@ using Belravel.Atf.Dom;
 using System.Windows.Forms;
 
 using Home.Object;
-using Home.Object.Definition;
-using Home.Object.DataObjects;
 using Home.Core;
-using Home.DataObject.CommandLine;
 
-using Home.Editors.RepertoireEditor.ExtensionInterfaces;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Runtime;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.Modules.BlendTrees;

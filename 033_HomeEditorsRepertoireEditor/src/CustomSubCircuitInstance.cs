@@ -14,8 +14,18 @@ namespace Home.Editors.RepertoireEditor
         /// </summary>
         protected override void OnNodeSet()
         {
+            if (!CopySubCircuit()) return;
+            base.OnNodeSet();
+        }
+
+        /// <summary>
+        /// The copy OnNodeSet makes, also run by SubCircuitModuleType.GetSubCircuit for a node
+        /// that had no Document root when its adapters were made. False when there is still none.
+        /// </summary>
+        public bool CopySubCircuit()
+        {
             Document document = DomNode.GetRoot().As<Document>();
-            if (document == null) return;
+            if (document == null) return false;
 
             if(SubCircuit == null)
             {
@@ -57,7 +67,7 @@ namespace Home.Editors.RepertoireEditor
                 }
                 SubCircuit = newCircuit;
             }
-            base.OnNodeSet();
+            return true;
         }
 
         public SubCircuit SubCircuit

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Belravel.Atf.Dom;
-using Home.Editors.RepertoireEditor.Modules.LocalRootMotions;
 using Belravel.Atf.Applications;
 using Home.Object;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits;

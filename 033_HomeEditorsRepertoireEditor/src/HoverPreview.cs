@@ -12,9 +12,11 @@ using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
 using Home.Editors.RepertoireEditor.Validation;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 
 namespace Home.Editors.RepertoireEditor
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Builds the floating previews shown while the pointer rests over a circuit or module, plus a
     /// static image of a single module.

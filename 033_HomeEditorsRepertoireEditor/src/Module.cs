@@ -178,9 +178,9 @@ namespace Home.Editors.RepertoireEditor {
         /// With a category it is added to the palette unless InternalOnly applies outside an
         /// internal build.
         /// </summary>
-        public ModuleType(string name, string displayName, string description, PaletteCategory category)
+        public ModuleType(string elementTypeString, string defaultName, string labelName, PaletteCategory paletteCategory)
         {
-            Initialize(name, displayName, description, category, true);
+            Initialize(elementTypeString, defaultName, labelName, paletteCategory, true);
         }
         public bool InternalOnly { get => m_internalOnly; set => m_internalOnly = value; }
         protected RepertoireConfig m_config;
@@ -284,18 +284,18 @@ namespace Home.Editors.RepertoireEditor {
             m_attributes.Add(attributeInfo);
         }
 
-        public Belravel.Atf.Dom.PropertyDescriptor CreateAttributePropertyDescriptor(string name, AttributeInfo attribute, string category, string description, bool readOnly, object editor, TypeConverter typeConverter)
+        public Belravel.Atf.Dom.PropertyDescriptor CreateAttributePropertyDescriptor(string name, AttributeInfo attribute, string category, string description, bool readOnly = false, object typeEditor = null, TypeConverter converter = null)
         {
-            return new AttributePropertyDescriptor(name, attribute, category, description, readOnly, editor, typeConverter);
+            return new AttributePropertyDescriptor(name, attribute, category, description, readOnly, typeEditor, converter);
         }
         /// <summary>
         /// Creates a child property descriptor to create property.
         /// Example : var prop = CreateChildPropertyDescriptor("GrayScale", Schema.moduleType.filterChild, "Settings", "GrayScale setting", false, null);
         /// Note: Especially enums need special treatment of having the SortableTypeConverter added.
         /// </summary>
-        public Belravel.Atf.Dom.PropertyDescriptor CreateChildPropertyDescriptor(string name, ChildInfo child, string category, string description, bool readOnly, object editor, TypeConverter typeConverter)
+        public Belravel.Atf.Dom.PropertyDescriptor CreateChildPropertyDescriptor(string name, ChildInfo child, string category, string description, bool readOnly = false, object typeEditor = null, TypeConverter converter = null)
         {
-            return new ChildPropertyDescriptor(name, child, category, description, readOnly, editor, typeConverter);
+            return new ChildPropertyDescriptor(name, child, category, description, readOnly, typeEditor, converter);
         }
 
 

@@ -11,7 +11,6 @@ using Belravel.Atf.Controls.Adaptable;
 using Belravel.Atf.Controls.Adaptable.Graphs;
 using Belravel.Atf.Controls.PropertyEditing;
 
-using Home.Object.Primitives;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
 
 namespace Home.Editors.RepertoireEditor

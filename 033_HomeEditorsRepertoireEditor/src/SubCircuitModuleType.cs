@@ -1,9 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
-using Home.Editors.RepertoireEditor.Control;
 using Home.Editors.RepertoireEditor.Custom;
 using Home.Editors.RepertoireEditor.Helpers;
-using Home.Editors.RepertoireEditor.Invalidation;
 using Home.Editors.RepertoireEditor.Validation;
 using Home.Plugin;
 using Belravel.Atf;
@@ -65,6 +63,7 @@ namespace Home.Editors.RepertoireEditor
         public SubCircuit GetSubCircuit()
         {
             var subCircuitRef = this.As<CustomSubCircuitInstance>();
+            subCircuitRef.CopySubCircuit();
             SubCircuit subCircuit = subCircuitRef.SubCircuit;
             return subCircuit;
         }

@@ -6,6 +6,7 @@ namespace Home.Editors.RepertoireEditor
     using System.Linq;
     using System.Windows.Forms;
     using Home.Editors.RepertoireEditor.Runtime;
+    using Region = System.Drawing.Region;
     using Belravel.Atf;
     using Belravel.Atf.Adaptation;
     using Belravel.Atf.Applications;
@@ -111,7 +112,7 @@ namespace Home.Editors.RepertoireEditor
         /// Gets the items that are visible in the control's window</summary>
         public IEnumerable<object> GetVisibleItems()
         {
-            Rectangle windowBounds = Control.As<ICanvasAdapter>().WindowBounds;
+            Rectangle windowBounds = Control.As<CanvasAdapter>().WindowBounds;
 
             Region windowRegion = new Region(windowBounds);
             // Lazily evaluated. An item returned by several pickers is yielded once per picker.
@@ -276,7 +277,7 @@ namespace Home.Editors.RepertoireEditor
                 // (0,0,850,640). The canvas never gets smaller than the window.
                 r.Width = Math.Max(r.Width * 2, win.Width);
                 r.Height = Math.Max(r.Height * 2, win.Height);
-                ICanvasAdapter canvasAdapter = m_control.As<ICanvasAdapter>();
+                CanvasAdapter canvasAdapter = m_control.As<CanvasAdapter>();
                 canvasAdapter.Bounds = new Rectangle(0, 0, r.Right, r.Bottom);
             }
         }

@@ -3,6 +3,7 @@ using System.Xml;
 namespace Home.Editors.RepertoireEditor.Runtime {
     public class ActionEmote : Emote {
         public ActionEmote(string name, string resource) : base(name, resource) { }
+        public ActionEmote(string name, string resource, string objectID, FocusAppScriptType scriptType) : base(name, resource, objectID, scriptType) { }
         public static ActionEmote Import(XmlNode node) {
             ActionEmote emote = null;
             // Attributes are read by position, not by name, so the first attribute is taken as the

@@ -10,6 +10,10 @@ namespace Home.Editors.RepertoireEditor.Runtime
             : base(name, resource)
         { }
 
+        public BehaviourEmote(string name, string resource, string objectID, FocusAppScriptType scriptType)
+            : base(name, resource, objectID, scriptType)
+        { }
+
         public static BehaviourEmote Import(XmlNode node)
         {
             BehaviourEmote result = null;

@@ -11,6 +11,11 @@ namespace Home.Editors.RepertoireEditor.Runtime
         private RepertoireValue m_value;
         private RepertoireConfig m_config;
 
+        public Duration()
+            : this(RepertoireConfig.GetInstance())
+        {
+        }
+
         public Duration(RepertoireConfig config)
         {
             m_config = config;

@@ -25,6 +25,11 @@ namespace Home.Editors.RepertoireEditor.Runtime
         private EaseDirection m_direction;
         private RepertoireConfig m_config;
 
+        public EaseInOut(EaseDirection direction)
+            : this(direction, RepertoireConfig.GetInstance())
+        {
+        }
+
         public EaseInOut(EaseDirection direction, RepertoireConfig config)
         {
             m_curve = CurveType.linear;

@@ -13,6 +13,29 @@ namespace Home.Editors.RepertoireEditor.Runtime
             m_resource = resource;
         }
 
+        /// <summary>
+        /// The emote's target object and the focus script it starts. Neither is written to the
+        /// EMOTES file, whose EMOTE elements carry exactly a name and a resource.
+        /// </summary>
+        public Emote(string name, string resource, string objectID, FocusAppScriptType scriptType)
+            : this(name, resource)
+        {
+            m_objectID = objectID;
+            m_scriptType = scriptType;
+        }
+
+        public string ObjectID
+        {
+            get { return m_objectID; }
+            set { m_objectID = value; }
+        }
+
+        public FocusAppScriptType ScriptType
+        {
+            get { return m_scriptType; }
+            set { m_scriptType = value; }
+        }
+
         public string Name
         {
             get { return m_name; }
@@ -29,5 +52,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
 
         protected string m_name;
         protected string m_resource;
+        protected string m_objectID;
+        protected FocusAppScriptType m_scriptType = FocusAppScriptType.NONE;
     }
 }

@@ -20,6 +20,10 @@ namespace Home.Editors.RepertoireEditor.Runtime {
             get { return m_threshold; }
             set { m_threshold = value; }
         }
+        /// <summary>
+        /// Set when Resource names a blend tree rather than an animation. Not written to the file.
+        /// </summary>
+        public bool IsBlendTreeResource { get; set; }
         public string Resource {
             get { return m_resource; }
             set { m_resource = value; }

@@ -3,6 +3,7 @@ using Home.Editors.RepertoireEditor.Runtime.Helpers;
 namespace Home.Editors.RepertoireEditor.Runtime {
     public class MoodEmote : Emote {
         public MoodEmote(string name, string resource) : base(name, resource) { }
+        public MoodEmote(string name, string resource, string objectID, FocusAppScriptType scriptType) : base(name, resource, objectID, scriptType) { }
         public static MoodEmote Import(XmlNode node) {
             MoodEmote emote = null;
             // Positional like ActionEmote: the first attribute becomes the name and the second the

@@ -3,7 +3,7 @@ using System.Xml;
 using Home.Editors.RepertoireEditor.Runtime.Helpers;
 using System.IO;
 namespace Home.Editors.RepertoireEditor.Runtime {
-    public class Repertoire {
+    public partial class Repertoire {
         List<Action> m_actions;
         List<Behaviour> m_behaviours;
         List<Transition> m_transitions;
@@ -67,7 +67,7 @@ namespace Home.Editors.RepertoireEditor.Runtime {
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true;
             settings.IndentChars = "\t";
-            // The three sections are always written in the order behaviours, actions, transitions,
+            // The sections are always written in the order behaviours, actions, transitions, blend trees,
             // even when empty. Import does not depend on this order.
             using( XmlWriter writer = XmlWriter.Create( filepath, settings ) ) {
                 XmlDocument document = new XmlDocument();
@@ -89,6 +89,7 @@ namespace Home.Editors.RepertoireEditor.Runtime {
                     transition.Export( document, transitions );
                 }
                 rootNode.AppendChild( transitions );
+                ExportBlendTrees( document, rootNode );
                 document.Save( writer );
             }
         }
@@ -116,11 +117,12 @@ namespace Home.Editors.RepertoireEditor.Runtime {
             // throws an InvalidCastException.
             foreach( XmlElement node in rootnode.ChildNodes ) {
 
-                // Each child is offered to all three importers. Only the one whose section name
+                // Each child is offered to all four importers. Only the one whose section name
                 // matches acts, so sections may appear in any order or more than once.
                 repertoire.ImportBehaviours( repertoire, node, config );
                 repertoire.ImportActions( repertoire, node, config );
                 repertoire.ImportTransitions( repertoire, node, config );
+                repertoire.ImportBlendTrees( repertoire, node );
 
             }
             return repertoire;

@@ -7,7 +7,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
     /// Reperoire config class. 
     /// Loads types for events, values, enums and registers from config file
     /// </summary>
-    public class RepertoireConfig
+    public partial class RepertoireConfig
     {
         public RepertoireConfig()
         {
@@ -61,12 +61,11 @@ namespace Home.Editors.RepertoireEditor.Runtime
                 string configFile = "..\\config\\RepertoireEditorV2Config.xml";
                 if (!File.Exists(configFile))
                 {
-                    string currentDir = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    // convert file:/// to an OS file system path before taking the folder
+                    System.Uri uri = new System.Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    string currentDir = Path.GetDirectoryName(uri.LocalPath);
 
-                    // convert file:/// to an OS file system path
-                    System.Uri uri = new System.Uri(currentDir);
-
-                    configFile = Path.Combine(uri.LocalPath, "..\\config\\RepertoireEditorV2Config.xml");
+                    configFile = Path.Combine(currentDir, "..\\config\\RepertoireEditorV2Config.xml");
                 }
 
                 s_instance = Import(configFile);
@@ -117,6 +116,9 @@ namespace Home.Editors.RepertoireEditor.Runtime
 
             // Import target rigs
             config.TargetRigs.Import(configNode);
+
+            // Import emotes
+            config.m_emotes.Import(configNode);
 
             return config;
         }

@@ -6,7 +6,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
     /// <summary>
     /// Holds the event definitions from the config, keyed by event name.
     /// </summary>
-    public class RepertoireEvents
+    public partial class RepertoireEvents
     {
         /// <summary>
         /// Keep a record of all types default constructors so we can dynamically create them whenever

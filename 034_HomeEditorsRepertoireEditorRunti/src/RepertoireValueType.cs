@@ -30,6 +30,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
             RegisterValueType<BooleanValue>("boolean");
             RegisterValueType<IntegerRangeValue>("integer:range");
             RegisterValueType<NumberRangeValue>("number:range");
+            RegisterValueType<StringRangeValue>("string:range");
             RegisterValueType<IntegerSelectionValue>("integer:selection");
             RegisterValueType<NumberSelectionValue>("number:selection");
             RegisterValueType<StringSelectionValue>("string:selection");

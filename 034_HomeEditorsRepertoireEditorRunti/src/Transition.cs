@@ -20,6 +20,11 @@ namespace Home.Editors.RepertoireEditor.Runtime
         /// Via always starts as a new Animation, so Export can use it without a null check unless a
         /// caller later sets it to null.
         /// </summary>
+        public Transition()
+            : this(RepertoireConfig.GetInstance())
+        {
+        }
+
         public Transition(RepertoireConfig config)
         {
             m_config    = config;

@@ -3,8 +3,6 @@ using Belravel.Atf.Dom;
 using System.ComponentModel;
 using System.Globalization;
 using Belravel.Atf;
-using Home.Editors.RepertoireEditor.Runtime.Registers;
-using Home.Editors.RepertoireEditor.Custom.Repertoire.Registers;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using System.Text;
 

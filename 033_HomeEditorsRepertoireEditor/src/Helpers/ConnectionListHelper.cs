@@ -22,7 +22,7 @@ namespace Home.Editors.RepertoireEditor.Helpers
         /// <summary>
         /// If several connections match, the last one is returned. Null when none match.
         /// </summary>
-        public static Connection GetOutBoundConnectionFor(Module module, ElementType.Pin pin, IList<Connection> connections)
+        public static Connection GetOutBoundConnectionFor(this Module module, ElementType.Pin pin, IList<Connection> connections)
         {
             Connection c = null;
             foreach (Connection connection in connections)
@@ -61,7 +61,7 @@ namespace Home.Editors.RepertoireEditor.Helpers
             return list;
         }
 
-        public static IList<Connection> GetOutBoundConnectionsFor(Module module, IList<Connection> connections)
+        public static IList<Connection> GetOutBoundConnectionsFor(this Module module, IList<Connection> connections)
         {
             IList<Connection> list = new List<Connection>();
             foreach (Connection connection in connections)
@@ -72,7 +72,7 @@ namespace Home.Editors.RepertoireEditor.Helpers
             return list;
         }
 
-        public static IList<Connection> GetOutBoundConnectionsFor(Module module, ElementType.Pin pin, IList<Connection> connections)
+        public static IList<Connection> GetOutBoundConnectionsFor(this Module module, ElementType.Pin pin, IList<Connection> connections)
         {
             IList<Connection> list = new List<Connection>();
             foreach (Connection connection in connections)

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using Home.Core.Maths;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Belravel.Atf;
 using Belravel.Atf.Applications;

@@ -7,7 +7,6 @@ using Belravel.Atf.Adaptation;
 using Belravel.Atf.Controls.Adaptable.Graphs;
 using Belravel.Atf.Dom;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
-using Home.Editors.RepertoireEditor.ObjectEditing;
 using Belravel.Atf.Controls;
 using Belravel.Atf.Applications;
 

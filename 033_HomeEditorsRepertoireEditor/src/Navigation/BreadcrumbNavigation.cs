@@ -10,7 +10,6 @@ using Belravel.Atf.Controls.Adaptable;
 using Belravel.Atf.Controls.Adaptable.Graphs;
 using Belravel.Atf.Adaptation;
 using Belravel.Atf.Dom;
-using Home.Editors.RepertoireEditor.ObjectEditing;
 using Home.Editors.RepertoireEditor.Validation;
 
 namespace Home.Editors.RepertoireEditor.Navigation

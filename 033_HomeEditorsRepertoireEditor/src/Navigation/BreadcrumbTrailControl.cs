@@ -8,7 +8,6 @@ using Belravel.Atf;
 using Belravel.Atf.Dom;
 
 using Home.Core.CommandLine;
-using Home.Editors.RepertoireEditor.Logic;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 
 namespace Home.Editors.RepertoireEditor.Navigation

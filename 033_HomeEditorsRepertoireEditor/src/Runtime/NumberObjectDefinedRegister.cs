@@ -1,6 +1,5 @@
 using System;
 using Home.Object;
-using Home.Object.Engine;
 
 
 namespace Home.Editors.RepertoireEditor.Runtime

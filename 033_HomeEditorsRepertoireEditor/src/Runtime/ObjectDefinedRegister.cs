@@ -1,6 +1,5 @@
 using System;
 using Home.Object;
-using Home.Object.Engine;
 using System.Collections.Generic;
 
 

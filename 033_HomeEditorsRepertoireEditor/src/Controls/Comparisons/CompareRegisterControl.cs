@@ -10,7 +10,6 @@ using Home.Object;
 using Home.Editors.RepertoireEditor.Runtime;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.IO.Adapters;
-using Home.Editors.RepertoireEditor.CustomEditors.DocumentEditing;
 using Home.Editors.RepertoireEditor.ObjectEditor.AnimationRegisters;
 using Home.Editors.RepertoireEditor.Editors.TypeControls.ValueTypes.Base;
 using Home.Editors.RepertoireEditor.Editors.TypeControls.ValueTypes.Simple;

@@ -7,8 +7,8 @@ using Home.Editors.RepertoireEditor.Editors.TypeControls.Attributes;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Belravel.Atf.Dom;
 using Belravel.Atf;
+using Belravel.Atf.Adaptation;
 using Home.Editors.RepertoireEditor.Controls;
-using Home.Editors.RepertoireEditor.Runtime.Registers;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.SchemaTypes;
 
 namespace Home.Editors.RepertoireEditor.Controls.Comparisons

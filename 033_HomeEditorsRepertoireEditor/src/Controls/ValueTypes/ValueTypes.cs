@@ -9,11 +9,7 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
     using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
     using Home.Editors.RepertoireEditor.Editors.TypeControls;
     using Home.Editors.RepertoireEditor.Editors.TypeControls.Attributes;
-    using Home.Editors.RepertoireEditor.Editors.TypeControls.ValueTypes.Attributes;
-    using Home.Editors.RepertoireEditor.Navigation.PropertyEditing;
     using Home.Editors.RepertoireEditor.Repertoire.Modules;
-    using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.Emote;
-    using AttributeNames = Home.Editors.RepertoireEditor.Editors.TypeControls.Attributes.AttributeNames;
 
     /// <summary>
     /// Maps a value to the value control for it. A delegate of the same name in the Attributes

@@ -10,6 +10,7 @@ using Home.Object;
 
 namespace Home.Editors.RepertoireEditor.Controls.events
 {
+    using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Offers the entries of ObjectManager.SupportedLanguages as a drop-down list.
 	/// </summary>

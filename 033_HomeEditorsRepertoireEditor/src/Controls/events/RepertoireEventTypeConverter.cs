@@ -54,7 +54,7 @@ namespace Home.Editors.RepertoireEditor.Controls.events
 
                 if (repertoireValue.Value != null)
                 {
-                    if (repertoireValue.Value.Type == Repertoire.SchemaTypes.Schema.intValueType.Type)
+                    if (repertoireValue.Value.Type == Schema.intValueType.Type)
                     {
                         IntegerValue value2 = repertoireValue.Value.As<IntegerValue>();
                         builder.AppendFormat(":: {0}", value2.Value);

@@ -31,7 +31,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
             return false;
         }
 
-        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, Object value, Type destinationType)
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
             // Values that are null or not DomNodes fall through to the base conversion.
             if (destinationType == typeof(string) && value != null && value.Is<DomNode>())

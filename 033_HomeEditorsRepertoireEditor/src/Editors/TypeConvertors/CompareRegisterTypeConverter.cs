@@ -6,8 +6,6 @@ using Belravel.Atf;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.SchemaTypes;
 using System.Text;
 using Home.Editors.RepertoireEditor.Controls;
-using Home.Editors.RepertoireEditor.Runtime.Registers;
-using Home.Editors.RepertoireEditor.Custom.Repertoire.Registers;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 
 namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors

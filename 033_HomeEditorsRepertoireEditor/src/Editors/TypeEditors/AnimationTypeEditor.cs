@@ -3,6 +3,7 @@ using System.Drawing.Design;
 using System.ComponentModel;
 using Belravel.Atf.Dom;
 using Belravel.Atf;
+using Belravel.Atf.Adaptation;
 using Home.Editors.RepertoireEditor.Editors.TypeControls.Animations;
 using System.Windows.Forms.Design;
 

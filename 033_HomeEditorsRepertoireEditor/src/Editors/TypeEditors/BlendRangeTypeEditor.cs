@@ -10,7 +10,6 @@ using Home.Editors.RepertoireEditor.Controls;
 using Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange;
 using Home.Editors.RepertoireEditor.Repertoire.Modules.Animation;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
-using Home.Editors.RepertoireEditor.Schemas;
 using Home.Editors.RepertoireEditor.schemas.SchemaTypes;
 
 using Belravel.Atf;

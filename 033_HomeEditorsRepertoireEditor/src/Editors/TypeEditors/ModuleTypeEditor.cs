@@ -10,10 +10,11 @@ using Belravel.Atf.Dom;
 
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
-using Schema = Home.Editors.RepertoireEditor.Repertoire.Schema;
+using Schema = Home.Editors.RepertoireEditor.Schema;
 
 namespace Home.Editors.RepertoireEditor.Editors.TypeEditors
 {
+    using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Offers the names of all modules of one type in the document that holds the edited node.
 	/// </summary>

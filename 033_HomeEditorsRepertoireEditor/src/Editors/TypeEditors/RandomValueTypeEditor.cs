@@ -28,7 +28,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeEditors
 		{
 			m_editorService = provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
 
-			CompareValueType returnValue = new DomNode(Custom.Repertoire.Schema.compareValueType.Type).As<CompareValueType>();
+			CompareValueType returnValue = new DomNode(Schema.compareValueType.Type).As<CompareValueType>();
 
 			if (m_editorService != null)
 			{

@@ -12,7 +12,6 @@ using Belravel.Atf.Adaptation;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Controls;
 using Belravel.Atf.Dom;
-using Belravel.Atf.Resources;
 using Belravel.Atf.VectorMath;
 
 namespace Home.Editors.RepertoireEditor.IO.Adapters

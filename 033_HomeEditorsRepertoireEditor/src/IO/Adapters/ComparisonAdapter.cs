@@ -266,7 +266,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             // When RegisterAdapter returns null, Register is left unset on the node.
             // ExportCompareRegister reads type.Register.Name, so it depends on a register having
             // been set by then.
-            var register = RegisterAdapter.Import(objectDef, runtimeComparison.Register);
+            var register = RegisterAdapter.Import(objectDef, runtimeComparison.Register.Name);
             if (register != null)
                 value.Register = register;
 
@@ -549,7 +549,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
 
                 // Only the register's name is written to the runtime comparison. The runtime side
                 // refers to registers by name.
-                comparison.Register = type.Register.Name;
+                comparison.Register = new Runtime.Register(type.Register.Name, null);
 
                 comparison.CompareTo = compareTo;
 

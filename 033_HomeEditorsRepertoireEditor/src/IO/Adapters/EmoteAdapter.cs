@@ -8,18 +8,13 @@ using System.Text.RegularExpressions;
 using Home.Editors.RepertoireEditor.Runtime;
 using Home.Editors.RepertoireEditor.Helpers;
 using Belravel.Atf.Adaptation;
-using Home.Editors.RepertoireEditor.Runtime.ProjectSchemaTypes;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Object;
-using Style = Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.Style;
-using Pin = Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.Pin;
-using Object = Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.Object;
 using Region = Home.Editors.RepertoireEditor.Runtime.Region;
 using System.Drawing;
 using Belravel.Atf.VectorMath;
-using Home.Editors.RepertoireEditor.Repertoire.Behaviors;
 
 namespace Home.Editors.RepertoireEditor.IO.Adapters
 {

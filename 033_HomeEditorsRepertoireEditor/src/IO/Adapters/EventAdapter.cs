@@ -6,14 +6,10 @@ using System;
 using Home.Editors.RepertoireEditor.Runtime;
 using Home.Editors.RepertoireEditor.Helpers;
 using Belravel.Atf.Adaptation;
-using Home.Editors.RepertoireEditor.Runtime.ProjectSchemaTypes;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Object;
-using Style = Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.Style;
-using Pin = Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.Pin;
-using Object = Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.Object;
 
 namespace Home.Editors.RepertoireEditor.IO.Adapters
 {
@@ -22,7 +18,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
         /// <summary>
         /// Only the event name and the full .NET type name are stored in the graph.
         /// </summary>
-        public static EventType Import(IObjectDef objectDef, RepertoireEvent runtimeEvent)
+        public static EventType Import(IObjectDef objectDef, Event runtimeEvent)
         {
             EventType circuitEvent = new Belravel.Atf.Dom.DomNode(Schema.eventType.Type).As<EventType>();
             circuitEvent.Name = runtimeEvent.Name;

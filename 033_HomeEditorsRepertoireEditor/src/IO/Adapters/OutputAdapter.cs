@@ -13,7 +13,7 @@ using Home.Editors.RepertoireEditor.Runtime;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.IO.Adapters;
 
-using ElementType = Home.Editors.RepertoireEditor.Repertoire.SubCircuits.SubCircuit.ElementType;
+using ElementType = Home.Editors.RepertoireEditor.ElementType;
 
 namespace Home.Editors.RepertoireEditor.IO.Adapters
 {
@@ -74,7 +74,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
         /// <param name="output">Runtime output list that needs to be converted.</param>
         /// <param name="parentSubCircuit">Parent subcircuit for which the output was defined.</param>
         /// <returns></returns>
-        public static OutputSubCircuit Import(IObjectDef objectDef, Runtime.Output output, SchemaTypes.SubCircuit parentSubCircuit)
+        public static OutputSubCircuit Import(IObjectDef objectDef, Runtime.Output output, SubCircuit parentSubCircuit)
         {
             // Create the output circuit container.
             var subCircuitModule = new DomNode(OutputSubCircuit.Metadata.s_type).As<OutputSubCircuit>();
@@ -169,7 +169,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             clearRegisterModule.Synchronize();
 
             // Convert the register into a repertoire register and then set it on the module if such a (or closest match) can be found.
-            var castedRegister = RegisterAdapter.Import(objectDef, clearRegister.Register);
+            var castedRegister = RegisterAdapter.Import(objectDef, clearRegister.Register.Name);
             if (castedRegister != null)
                 clearRegisterModule.Register = castedRegister.As<DomNode>();
 
@@ -231,7 +231,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             setRegisterModule.Synchronize();
 
             // Convert the register into a repertoire register and then set it on the module if such a (or closest match) can be found.
-            var castedRegister = RegisterAdapter.Import(objectDef, setRegister.Register);
+            var castedRegister = RegisterAdapter.Import(objectDef, setRegister.Register.Name);
             if (castedRegister != null)
             {
                 // Once we retrieved the register, append a new value into it and then sync it with the module.
@@ -382,7 +382,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 // could not be resolved.
                 var castedRegister = clearRegisterModule.Register.As<RegisterType>();
                 // Set the foundation register name to the name of the output register defintion
-                clearRegister.Register = castedRegister.Name;
+                clearRegister.Register = new Runtime.Register(castedRegister.Name, null);
             }
             return clearRegister;
         }
@@ -420,7 +420,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 // Set the foundation register name to the name of the output register defintion
                 setRegister = new Runtime.SetRegister();
                 var castedRegister = setRegisterModule.Register.As<RegisterType>();
-                setRegister.Register = castedRegister.Name;
+                setRegister.Register = new Runtime.Register(castedRegister.Name, null);
                 setRegister.Value = ValueAdapter.Export(castedRegister.Value.As<RepertoireValueType>());
             }
             return setRegister;
@@ -458,7 +458,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 // root is assigned but never read in this method.
                 var root = module.DomNode.GetRoot().As<Document>();
                 var castedEvent = triggerEventModule.Event.As<EventType>();
-                triggerEvent.Event = EventAdapter.Export(castedEvent);
+                triggerEvent.Event = RepertoireConfig.GetInstance().Events.CreateEventInstance(EventAdapter.Export(castedEvent).Name);
                 triggerEvent.Value = ValueAdapter.Export(castedEvent.Value.As<RepertoireValueType>());
             }
             return triggerEvent;

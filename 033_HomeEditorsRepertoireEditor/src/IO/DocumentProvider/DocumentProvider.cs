@@ -6,8 +6,6 @@ using Home.Editors.RepertoireEditor.Helpers;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using System.Windows.Forms;
-using Home.Editors.RepertoireEditor.ObjectEditor.ObjectPalette;
-using Home.Editors.RepertoireEditor.ObjectEditor.ObjectPalette.ObjectPaletteLens;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWatcher;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.Route;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard;

@@ -10,8 +10,6 @@ using Home.Editors.RepertoireEditor.Runtime;
 using Home.Object;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
-using Home.Editors.RepertoireEditor.ObjectEditor.ObjectPalette;
-using Home.Editors.RepertoireEditor.ObjectEditor.ObjectPalette.ObjectPaletteLens;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.Route;
 using Home.Editors.RepertoireEditor.Helpers;

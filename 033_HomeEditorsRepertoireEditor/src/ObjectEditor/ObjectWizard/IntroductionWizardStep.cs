@@ -7,12 +7,8 @@ using Belravel.Atf.Controls.PropertyEditing;
 using Belravel.Atf.Dom;
 using Home.Object;
 using Home.Editors;
-using Home.Editors.Config;
 using Home.Editors.Wizard;
 using Home.Editors.RepertoireEditor.Runtime;
-using Repertoire = Home.AnimData.Repertoire;
-using TargetRig = Home.AnimData.TargetRig;
-using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.Common;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.Intro;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.ComponentSetup;
 

@@ -11,10 +11,6 @@ using Belravel.Atf.Controls.PropertyEditing;
 using Home.Editors.Wizard;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.ComponentSetup;
 using Home.Object;
-using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.Common;
-using Home.Editors.Config;
-using Home.AnimData;
-using Home.Editors.RepertoireEditor.Actions;
 
 namespace Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard
 {

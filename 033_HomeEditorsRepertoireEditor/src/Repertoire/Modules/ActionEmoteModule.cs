@@ -7,9 +7,11 @@ using Home.Editors.RepertoireEditor.Repertoire.Pins;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Validation;
 using Home.Plugin;
+using Home.Object;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Controls.PropertyEditing;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 
 namespace Home.Editors.RepertoireEditor.Repertoire.Modules
 {
@@ -86,8 +88,8 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
         /// <returns>This node's dom type</returns>
         public override DomNodeType RegisterType(XmlSchemaTypeLoader loader, IPaletteService paletteService, IPaletteClient client, ExtensionInfo extensionType, bool internalBuild)
         {   // Register basic dom types first
-            Metadata.s_inPin = RegisterInputPin(string.Empty, new EmoteGroupPin());
-            RegisterImage(Repertoire.Resources.EmoteImage);
+            Metadata.s_inPin = RegisterInputPin(string.Empty, new EmoteGroupPin(), 0, false, true);
+            RegisterImage(Resources.EmoteImage);
 
             Metadata.s_type = base.RegisterType(loader, paletteService, client, extensionType, internalBuild);
             Metadata.s_type.Define(CreateAttribute<string>("Resource", "Resource"));

@@ -5,7 +5,6 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
     using Belravel.Atf.Applications;
     using Belravel.Atf.Dom;
     using Home.Editors.RepertoireEditor.Custom;
-    using Home.Editors.RepertoireEditor.Custom.Adapters;
     using Home.Editors.RepertoireEditor.Editors.TypeConvertors;
     using Home.Editors.RepertoireEditor.Editors.TypeEditors;
     using Home.Editors.RepertoireEditor.Repertoire.Pins;
@@ -169,10 +168,10 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
             Metadata.s_type.Define(this.CreateAttribute<int>("Priority", "Priority"));
             // Setting the list flag to true allows many Attribute children; these back the
             // m_actionAttributes adapter.
-            Metadata.s_type.Define(new ChildInfo("Attribute", Repertoire.SchemaTypes.Schema.repertoireAttributeType.Type, true));
+            Metadata.s_type.Define(new ChildInfo("Attribute", Schema.repertoireAttributeType.Type, true));
             // Duration is a single child of the base value type, so any value subtype can be
             // placed here.
-            Metadata.s_type.Define(new ChildInfo("Duration", Repertoire.SchemaTypes.Schema.repertoireValueType.Type, false));
+            Metadata.s_type.Define(new ChildInfo("Duration", Schema.repertoireValueType.Type, false));
             
             // Each lookup name must exactly match its Define name, or the handle would be null and
             // the defaults below would throw.

@@ -47,8 +47,8 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
         {   // Register basic dom types first
             // Image and output pin are registered before base.RegisterType so they are part of the
             // type.
-            RegisterImage(Repertoire.Resources.BehaviourList);
-            Metadata.s_outPin = RegisterOutputPin(string.Empty, new BehaviourPin());
+            RegisterImage(Resources.BehaviourList);
+            Metadata.s_outPin = RegisterOutputPin(string.Empty, new BehaviourPin(), 0);
             // The folder cannot be copied, deleted or renamed; these flags must be set before
             // base.RegisterType to take effect on the type.
             AllowCopy = false;

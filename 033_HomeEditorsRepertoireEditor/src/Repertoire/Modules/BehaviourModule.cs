@@ -8,6 +8,7 @@ using Home.Editors.RepertoireEditor.Validation;
 using Home.Plugin;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 
 namespace Home.Editors.RepertoireEditor.Repertoire.Modules
 {
@@ -99,11 +100,11 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
         {   // Register basic dom types first
             // The State and Output pins are registered in this order, which fixes their order on
             // the node.
-            Metadata.s_outStatePin = RegisterOutputPin("State", new StatePin());
+            Metadata.s_outStatePin = RegisterOutputPin("State", new StatePin(), 0);
             // The extra arguments configure the Output pin; their meaning is defined by
             // RegisterOutputPin.
             Metadata.s_outOutputPin = RegisterOutputPin("Output", new OutputTypePin(), 1, false, false);
-            RegisterImage(Repertoire.Resources.BehaviourImage);
+            RegisterImage(Resources.BehaviourImage);
             // Behaviours may not be copied or deleted, but unlike the list folder they can still
             // be renamed.
             AllowCopy = false;

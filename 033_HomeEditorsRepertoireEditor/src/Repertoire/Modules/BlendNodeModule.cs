@@ -12,6 +12,7 @@ using Home.Editors.RepertoireEditor.Validation;
 using Home.Plugin;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 
 namespace Home.Editors.RepertoireEditor.Repertoire.Modules
 {

@@ -5,16 +5,16 @@ using System.Linq;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Home.Editors.RepertoireEditor.Controls.Comparisons;
 using Home.Editors.RepertoireEditor.Editors.TypeConvertors;
 using Home.Editors.RepertoireEditor.Editors.TypeEditors;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Validation;
-using Schema = Home.Editors.RepertoireEditor.Repertoire.Schema;
+using Schema = Home.Editors.RepertoireEditor.Schema;
 using Home.Plugin;
 using Home.Object;
-using Home.Editors.RepertoireEditor.Runtime.Types.EnumTypes;
 using SchemaCustom = Home.Editors.RepertoireEditor.Custom.Repertoire.SchemaTypes;
 
 
@@ -112,12 +112,12 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
 		{
 			// An output value pin and no input pin; it must be registered before
 			// base.RegisterType.
-			Metadata.s_valuePin = RegisterOutputPin(string.Empty, new ValuePin(), updateCount:0);
+			Metadata.s_valuePin = RegisterOutputPin(string.Empty, new ValuePin(), 0);
 
 			// Prevent online renaming
 			AllowRename = false;
 
-			RegisterImage(global::Home.Editors.RepertoireEditor.Properties.Resources.ComparisonImage);
+			RegisterImage(global::Home.Editors.RepertoireEditor.Resources.ComparisonImage);
 
 			Metadata.s_type = base.RegisterType(loader, paletteService, client, extensionType, internalBuild);
 

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Home.Editors.RepertoireEditor.ObjectEditor.AnimationRegisters;
 using Home.Editors.RepertoireEditor.Repertoire;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;

@@ -113,10 +113,10 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
         /// <returns>This node's dom type</returns>
         public override DomNodeType RegisterType(XmlSchemaTypeLoader loader, IPaletteService paletteService, IPaletteClient client, ExtensionInfo extensionType, bool internalBuild)
         {   // Register basic dom types first
-            Metadata.s_valuePin = RegisterOutputPin(string.Empty, new ValuePin());
+            Metadata.s_valuePin = RegisterOutputPin(string.Empty, new ValuePin(), 0);
             // Renaming is disabled because Rename sets the name from the comparison.
             AllowRename = false;
-            RegisterImage(Repertoire.Resources.ComparisonImage);
+            RegisterImage(Resources.ComparisonImage);
             InternalOnly = true;
             Metadata.s_type = base.RegisterType(loader, paletteService, client, extensionType, internalBuild);
             // A single comparison child, not a list.

@@ -1,6 +1,7 @@
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using System.Collections.Generic;
 using System.ComponentModel;
 

@@ -12,6 +12,7 @@ using Home.Plugin;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 
 namespace Home.Editors.RepertoireEditor.Repertoire.Modules
 {
@@ -98,9 +99,9 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
     {
       // Pins are registered before base.RegisterType so they exist when the type is built; layers
       // 0 to 2 fix their order on the node.
-      Metadata.s_animationPin = RegisterOutputPin("Animation", new AnimationPin(), layer: 0);
-      Metadata.s_outPin = RegisterOutputPin("Locomotions", new LocomotionPin(), layer: 1);
-      Metadata.s_outputPin = RegisterOutputPin("Output", new OutputTypePin(), layer: 2, hideInDepViewer: false, hidden: false);
+      Metadata.s_animationPin = RegisterOutputPin("Animation", new AnimationPin(), 0);
+      Metadata.s_outPin = RegisterOutputPin("Locomotions", new LocomotionPin(), 1);
+      Metadata.s_outputPin = RegisterOutputPin("Output", new OutputTypePin(), 2);
 
       // Copy, delete and rename are turned off before base registration, so the node keeps its
       // place as the fixed root of its locomotion state.
@@ -133,10 +134,10 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
       {
         CreateAttributePropertyDescriptor("Name", Schema.moduleType.labelAttribute, "Details", "The name of the module"),
         CreateChildPropertyDescriptor(
-          "EaseIn", Metadata.s_easeIn, "Details", "Blend into animation", typeEditor: new EaseInOutTypeEditor("ease_in"), typeConverter: new EaseInOutTypeConverter()),
+          "EaseIn", Metadata.s_easeIn, "Details", "Blend into animation", typeEditor: new EaseInOutTypeEditor("ease_in"), converter: new EaseInOutTypeConverter()),
         CreateChildPropertyDescriptor(
-          "EaseOut", Metadata.s_easeOut, "Details", "Blend out of animation", typeEditor: new EaseInOutTypeEditor("ease_out"), typeConverter: new EaseInOutTypeConverter()),
-        CreateChildPropertyDescriptor("Duration", Metadata.s_durationChild, "Details", "Set to override the duration of the animation", typeEditor: new GenericValueSelectTypeEditor(allowedValueTypes), typeConverter: new RepertoireValueTypeConverter(true)),
+          "EaseOut", Metadata.s_easeOut, "Details", "Blend out of animation", typeEditor: new EaseInOutTypeEditor("ease_out"), converter: new EaseInOutTypeConverter()),
+        CreateChildPropertyDescriptor("Duration", Metadata.s_durationChild, "Details", "Set to override the duration of the animation", typeEditor: new GenericValueSelectTypeEditor(allowedValueTypes), converter: new RepertoireValueTypeConverter(true)),
       };
       
       // The descriptor collection is stored as a tag on the type, so every node of this type

@@ -5,7 +5,6 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
     using Belravel.Atf.Applications;
     using Belravel.Atf.Dom;
     using Home.Editors.RepertoireEditor.Custom;
-    using Home.Editors.RepertoireEditor.Custom.Adapters;
     using Home.Editors.RepertoireEditor.Helpers;
     using Home.Editors.RepertoireEditor.Repertoire.Pins;
     using Home.Editors.RepertoireEditor.Validation;

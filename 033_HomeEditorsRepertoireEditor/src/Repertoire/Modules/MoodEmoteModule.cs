@@ -71,7 +71,7 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
             
 
             List<PropertyDescriptor> propertyDescriptors = new List<PropertyDescriptor>();
-            propertyDescriptors.Add(CreateAttributePropertyDescriptor("Name", Home.Editors.RepertoireEditor.Repertoire.Schema.moduleType.labelAttribute, "Details", "The name of the module"));
+            propertyDescriptors.Add(CreateAttributePropertyDescriptor("Name", Schema.moduleType.labelAttribute, "Details", "The name of the module"));
             // The mood editor and converter control how the resource text is picked and shown.
             propertyDescriptors.Add(CreateAttributePropertyDescriptor("Resource", Metadata.s_resourceAttribute, "Details", "Resource", false, new MoodTypeEditor(), new MoodTypeConverter()));
 

@@ -6,7 +6,6 @@ using Belravel.Atf.Dom;
 using Belravel.Atf.Adaptation;
 using Belravel.Atf.Applications;
 
-using Home.Editors.RepertoireEditor.Controls.ValueEditors;
 using Home.Editors.RepertoireEditor.Editors.TypeConvertors;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;

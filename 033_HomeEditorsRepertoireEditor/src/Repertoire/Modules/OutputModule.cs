@@ -4,9 +4,9 @@ using System.Windows.Forms;
 
 using Belravel.Atf;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Belravel.Atf.Applications;
 
-using Home.Editors.RepertoireEditor.Controls.ValueEditors;
 using Home.Editors.RepertoireEditor.Editors.TypeConvertors;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
 

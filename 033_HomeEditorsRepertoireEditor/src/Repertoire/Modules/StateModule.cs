@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Home.Editors.RepertoireEditor.Editors.TypeConvertors;
 using Home.Editors.RepertoireEditor.Editors.TypeEditors;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
@@ -124,7 +125,7 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
                 result = new PluginResult();
                 var msg = new PluginMessage("Duration attribute not set", PluginResult.PluginLevel.Warning);
                 msg.SetTag<SubCircuit>(DomNode.Parent.As<SubCircuit>());
-                result.Message(msg);
+                result.Warning(msg);
             }
 
             return result;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Home.ComponentModel.Design;
 using Home.Editors;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;

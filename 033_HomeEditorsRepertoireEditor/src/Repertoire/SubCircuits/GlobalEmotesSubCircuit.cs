@@ -3,7 +3,6 @@ using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
-using Home.Editors.RepertoireEditor.Control;
 using Home.Editors.RepertoireEditor.Helpers;
 using System.Drawing;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Home.Editors.RepertoireEditor.Validation;
-using Home.Editors.RepertoireEditor.DocumentTree;
 using Home.Editors.RepertoireEditor.Editors.TypeConvertors;
 using Home.Editors.RepertoireEditor.Editors.TypeEditors;
 using Home.Editors.RepertoireEditor.Helpers;
@@ -51,7 +50,7 @@ namespace Home.Editors.RepertoireEditor.Repertoire.SubCircuits
     public override DomNodeType RegisterType(XmlSchemaTypeLoader loader, IPaletteService paletteService, IPaletteClient client, ExtensionInfo extensionType, bool internalBuild)
     {
       // The input pin has an empty name, so it shows no label.
-      Metadata.s_inPin = RegisterInputPin(string.Empty, new StatePin(), layer: 0);
+      Metadata.s_inPin = RegisterInputPin(string.Empty, new StatePin(), 0, false, true);
       // LocomotionListModule.RegisterType has to run first, or the root type given here is still
       // null.
       RegisterRoot(LocomotionListModule.Metadata.s_type, "Locomotion");

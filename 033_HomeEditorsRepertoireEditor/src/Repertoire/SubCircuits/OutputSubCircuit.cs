@@ -1,4 +1,3 @@
-using Home.ComponentModel.Design;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
 using Belravel.Atf.Applications;

@@ -1,9 +1,9 @@
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
-using Home.Editors.RepertoireEditor.Control;
 using System.ComponentModel;
 using Home.Editors.RepertoireEditor.Helpers;
 using System.Drawing;

@@ -9,9 +9,7 @@ using Belravel.Atf.VersionControl;
 using Belravel.Atf.Controls;
 using Belravel.Atf.Controls.PropertyEditing;
 
-using Home.Editors.RepertoireEditor.CustomEditors.DocumentEditing;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
-using Home.Editors.RepertoireEditor.Resources;
 
 namespace Home.Editors.RepertoireEditor.Editors.TypeControls.Attributes
 {

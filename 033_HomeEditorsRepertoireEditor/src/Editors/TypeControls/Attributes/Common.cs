@@ -9,10 +9,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.Attributes
     using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
     using Home.Editors.RepertoireEditor.Editors.TypeControls;
     using Home.Editors.RepertoireEditor.Editors.TypeControls.Attributes;
-    using Home.Editors.RepertoireEditor.Editors.TypeControls.ValueTypes.Values;
-    using Home.Editors.RepertoireEditor.Navigation.PropertyEditing;
     using Home.Editors.RepertoireEditor.Repertoire.Modules;
-    using AttributeNames = Home.Editors.RepertoireEditor.Editors.TypeControls.Attributes.AttributeNames;
 
     /// <summary>
     /// A delegate to get the control.

@@ -24,7 +24,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange
 
     private Belravel.Atf.Dom.DomNode m_sequenceData;
 
-    public void Bind(Object value,string[] animationResources, string registerName)
+    public void Bind(object value,string[] animationResources, string registerName)
     {
       if (value != null && Belravel.Atf.Adaptation.Adapters.Is<Belravel.Atf.Dom.DomNode>(value))
       {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using Belravel.Atf.Adaptation;
 using System.Collections.Generic;
 
-using Schema = Home.Editors.RepertoireEditor.Repertoire.Schema;
+using Schema = Home.Editors.RepertoireEditor.Schema;
 using RepertoireData = Home.Editors.RepertoireEditor.Repertoire;
 using RepertoireCustom = Home.Editors.RepertoireEditor.Custom.Repertoire;
 using Home.Editors.RepertoireEditor.Editors.TypeControls.Comparisons;

@@ -8,7 +8,6 @@ using Belravel.Atf.Controls.PropertyEditing;
 using Home.Editors.RepertoireEditor.Runtime;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 
-using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.Base;
 using Home.Editors.RepertoireEditor.Editors.TypeControls.ValueTypes.Base;
 using Home.Editors.RepertoireEditor.Controls.ValueTypes;
 
@@ -22,7 +21,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.Duration
         /// </summary>
         private ValueSelectControl m_valueControl;
 
-        public DurationControl(RepertoireConfig config, Object value)
+        public DurationControl(RepertoireConfig config, object value)
         {
             InitializeComponent();
 

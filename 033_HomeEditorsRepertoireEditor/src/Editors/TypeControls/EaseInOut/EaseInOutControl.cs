@@ -35,7 +35,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.EaseInOut
         public void Initialize(object value, String easeDirection, List<DomNodeType> restrictedTypes)
         {
             // create value
-            Object durationValue = null;
+            object durationValue = null;
             String curveType = String.Empty;
 
             // is the animation node already in place

@@ -113,7 +113,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.Output
 
 			if(m_model.Nodes.Count == 1)
 			{
-				RepertoireData.SchemaTypes.StringValueType stringValue = new DomNode(RepertoireData.Schema.stringValueType.Type).As<RepertoireData.SchemaTypes.StringValueType>();
+				RepertoireData.SchemaTypes.StringValueType stringValue = new DomNode(Schema.stringValueType.Type).As<RepertoireData.SchemaTypes.StringValueType>();
 
 				StringTreeNode optionNode = (StringTreeNode)m_model.Nodes[0];
 
@@ -123,7 +123,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.Output
 			}
 			else
 			{
-				RepertoireData.SchemaTypes.StringSelectionValueType newValue = new DomNode(RepertoireData.Schema.stringSelectionValueType.Type).As<RepertoireData.SchemaTypes.StringSelectionValueType>();
+				RepertoireData.SchemaTypes.StringSelectionValueType newValue = new DomNode(Schema.stringSelectionValueType.Type).As<RepertoireData.SchemaTypes.StringSelectionValueType>();
 				List<string> options = new List<string>();
 				foreach (Node node in m_model.Nodes)
 				{

@@ -9,7 +9,6 @@ using Belravel.Atf.Dom;
 using Home.Object;
 using Home.Editors;
 using Home.Editors.Wizard;
-using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.Common;
 
 namespace Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.Intro
 {

@@ -10,7 +10,6 @@ using Belravel.Atf.Controls.PropertyEditing;
 using Home.Editors.Wizard;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.ComponentSetup;
 using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.ComponentCommit;
-using Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.Locomotion;
 using Home.Editors.RepertoireEditor.Runtime;
 
 namespace Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.Route

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Home.Editors.RepertoireEditor.Editors.TypeEditors;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
 using Home.Editors.RepertoireEditor.Validation;
 using Home.Plugin;
@@ -74,8 +75,8 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules.Animation
             // The input pin is registered before base.RegisterType, which presumably builds the
             // node type from the pins and image registered so far; registering it afterwards would
             // leave it off the type.
-            Metadata.s_inputPin = RegisterInputPin(string.Empty, new AnimationPin());
-            RegisterImage(Repertoire.Resources.BlendAnimationImage);
+            Metadata.s_inputPin = RegisterInputPin(string.Empty, new AnimationPin(), 0, false, true);
+            RegisterImage(Resources.BlendAnimationImage);
             // Set before base.RegisterType so the flag is in place when the type and its palette
             // entry are created.
             InternalOnly = true;

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Home.Editors.RepertoireEditor.Editors.TypeEditors;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
 using Home.Editors.RepertoireEditor.Validation;
 using Home.Plugin;
@@ -73,8 +74,8 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules.Animation
         {   // Register basic dom types first
             // The input pin and image are registered before base.RegisterType so they are part of
             // the created type.
-            Metadata.s_inputPin = RegisterInputPin(string.Empty, new AnimationPin());
-            RegisterImage(Repertoire.Resources.SkeletalAnimationImage);
+            Metadata.s_inputPin = RegisterInputPin(string.Empty, new AnimationPin(), 0, false, true);
+            RegisterImage(Resources.SkeletalAnimationImage);
 
             Metadata.s_type = base.RegisterType(loader, paletteService, client, extensionType, internalBuild);
             // Attributes are defined on the type returned by the base registration, so this must

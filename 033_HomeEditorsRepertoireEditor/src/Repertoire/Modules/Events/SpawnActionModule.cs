@@ -5,15 +5,15 @@ using System.Linq;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Home.Editors.RepertoireEditor.Editors.TypeConvertors;
 using Home.Editors.RepertoireEditor.Editors.TypeEditors;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Validation;
-using Schema = Home.Editors.RepertoireEditor.Repertoire.Schema;
+using Schema = Home.Editors.RepertoireEditor.Schema;
 using Home.Plugin;
 using Home.Object;
-using Home.Editors.RepertoireEditor.Runtime.Types.EnumTypes;
 
 
 
@@ -138,12 +138,12 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules.Events
 
 		public override DomNodeType RegisterType(XmlSchemaTypeLoader loader, IPaletteService paletteService, IPaletteClient client, ExtensionInfo extensionType, bool internalBuild)
 		{
-			Metadata.s_inPin = RegisterInputPin(string.Empty, new OutputPin(), updateCount:0, clampInputs:false, registerTypeClass:true);
+			Metadata.s_inPin = RegisterInputPin(string.Empty, new OutputPin(), 0, false, true);
 
 			// Prevent online renaming
 			AllowRename = false;
 
-			RegisterImage(global::Home.Editors.RepertoireEditor.Properties.Resources.OutputImage);
+			RegisterImage(global::Home.Editors.RepertoireEditor.Resources.OutputImage);
 
 			Metadata.s_type = base.RegisterType(loader, paletteService, client, extensionType, internalBuild);
 

@@ -5,6 +5,7 @@ using System.Linq;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Home.Editors.RepertoireEditor.Controls;
 using Home.Editors.RepertoireEditor.Editors.TypeConvertors;
 using Home.Editors.RepertoireEditor.Editors.TypeEditors;
@@ -15,7 +16,6 @@ using Home.Editors.RepertoireEditor.Runtime;
 using Home.Editors.RepertoireEditor.Validation;
 using Home.Plugin;
 using Home.Object;
-using Home.Editors.RepertoireEditor.Runtime.Types.EnumTypes;
 
 
 
@@ -136,12 +136,12 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules.Registers
 		{
 			// The input pin is registered before base.RegisterType so the base type is built with
 			// it.
-			Metadata.s_inPin = RegisterInputPin(string.Empty, new OutputPin(), updateCount:0, clampInputs:false, registerTypeClass:true);
+			Metadata.s_inPin = RegisterInputPin(string.Empty, new OutputPin(), 0, false, true);
 
 			// Prevent online renaming
 			AllowRename = false;
 
-			RegisterImage(global::Home.Editors.RepertoireEditor.Properties.Resources.OutputImage);
+			RegisterImage(global::Home.Editors.RepertoireEditor.Resources.OutputImage);
 
 			// s_type must exist before Define and GetChildInfo below; the later lines depend on
 			// this order.

@@ -5,14 +5,14 @@ using System.Linq;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
+using PropertyDescriptor = Belravel.Atf.Dom.PropertyDescriptor;
 using Home.Editors.RepertoireEditor.Controls.events;
 using Home.Editors.RepertoireEditor.Repertoire.Pins;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Validation;
-using Schema = Home.Editors.RepertoireEditor.Repertoire.Schema;
+using Schema = Home.Editors.RepertoireEditor.Schema;
 using Home.Plugin;
 using Home.Object;
-using Home.Editors.RepertoireEditor.Runtime.Types.EnumTypes;
 
 
 
@@ -110,12 +110,12 @@ namespace Home.Editors.RepertoireEditor.Custom.Repertoire.Modules.Events
 		{
 			// Here the image and rename flag come before the pin; all three only need to be set
 			// before base.RegisterType.
-			RegisterImage(global::Home.Editors.RepertoireEditor.Properties.Resources.OutputImage);
+			RegisterImage(global::Home.Editors.RepertoireEditor.Resources.OutputImage);
 
 			// Prevent online renaming
 			AllowRename = false;
 				
-			Metadata.s_inPin = RegisterInputPin(string.Empty, new OutputPin(), updateCount:0, clampInputs:false, registerTypeClass:true);
+			Metadata.s_inPin = RegisterInputPin(string.Empty, new OutputPin(), 0, false, true);
 
 			// s_type must exist before the Event child is defined and looked up.
 			Metadata.s_type = base.RegisterType(loader, paletteService, client, extensionType, internalBuild);

@@ -32,11 +32,11 @@ namespace Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits.BlendTrees
         }
         
         public BlendTreeSubCircuit()
-            : base("blendTreeFacadeType", "BlendTree", "BlendTree", SubCircuitModuleType.PaletteCategory.BlendTrees)
+            : base("blendTreeFacadeType", "BlendTree", "BlendTree", PaletteCategory.BlendTrees)
         {
             
         }
-        public static Home.Editors.RepertoireEditor.Repertoire.ElementType.Pin InPin
+        public static Home.Editors.RepertoireEditor.ElementType.Pin InPin
         {
             get { return Metadata.s_inPin; }
             set { Metadata.s_inPin = value; }

@@ -9,6 +9,7 @@ using Home.Editors.RepertoireEditor.schemas.SchemaTypes;
 
 namespace Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange.BlendRangeControl
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Rows are stacked top-down in list order at a fixed 42 px height, with the x axis under the
     /// last row.

@@ -7,6 +7,7 @@ using System.Drawing.Drawing2D;
 
 namespace Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange.BlendRangeControl
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// A bar on one track, kept in pixels. Its limits are expressed as fractions of the parent
     /// (track) bounds.

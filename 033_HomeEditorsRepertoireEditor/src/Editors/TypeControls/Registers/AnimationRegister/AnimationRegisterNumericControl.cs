@@ -180,7 +180,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.Registers.Animation
         {
             // Converting decimal to Int32 rounds to nearest, ties to even, so 2.5 becomes 2.
             // Converting to Double may lose precision on long fractions.
-            Object convertedValue = Convert.ChangeType(m_value,m_underlyingType);
+            object convertedValue = Convert.ChangeType(m_value,m_underlyingType);
             this.SetValue(node, convertedValue);
         }
 

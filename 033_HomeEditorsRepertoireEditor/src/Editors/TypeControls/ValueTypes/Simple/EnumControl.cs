@@ -6,7 +6,6 @@ using Home.Editors.RepertoireEditor.Editors.TypeControls.ValueTypes.Base;
 using Belravel.Atf;
 using Belravel.Atf.Dom;
 using Home.Editors.RepertoireEditor.Repertoire;
-using Home.Editors.RepertoireEditor.Runtime.Enums;
 using Belravel.Atf.Adaptation;
 
 namespace Home.Editors.RepertoireEditor.Editors.TypeControls.ValueTypes.Simple

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange.BlendRangeControl.Sequencer
 {
+    using Graphics = System.Drawing.Graphics;
     public class XAxis
     {
         public XAxis(RectangleF bounds)
