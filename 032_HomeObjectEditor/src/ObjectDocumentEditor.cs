@@ -18,6 +18,8 @@ using Pridaren.Editors.Host.Internal;
 using Pridaren.Editors.Plugins;
 using Pridaren.Editors.Services;
 using Pridaren.Utilities;
+using IDocument = Pridaren.Editors.Services.IDocument;
+using IDocumentService = Pridaren.Editors.Services.IDocumentService;
 using Home.Core;
 using Home.Project.View;
 using Home.ObjectEditor.Commands;
@@ -39,8 +41,8 @@ namespace Home.ObjectEditor
         /// This is public and mutable, so anything that reassigns it also changes what Namespace
         /// returns.
         /// </summary>
-        static public string ms_objectNamespace = "http://schemas.example/schema/object";
-        static public string ms_objectCatalogueNamespace = "http://schemas.example/schema/objectcatalogue";
+        static public string ms_objectNamespace = "http://home.soltaza.net/schema/object";
+        static public string ms_objectCatalogueNamespace = "http://home.soltaza.net/schema/objectcatalogue";
 
         public ObjectDocumentEditor()
         {

@@ -21,6 +21,7 @@ using Pridaren.Editors.Services;
 using Home.Assets;
 using Home.ObjectEditor.Commands;
 using Home.Object;
+using ObjectManager = Home.Object.ObjectManager;
 #endregion
 
 namespace Home.ObjectEditor
@@ -71,7 +72,7 @@ namespace Home.ObjectEditor
         private ToolStripMenuItem CreateMenuItem(Type commandPluginType, object command)
         {
             ToolStripMenuItem item = new ToolStripMenuItem();
-            Pridaren.Editors.Services.CommandPlugin commandPlugin = ObjectEditorApplication.Editor.Plugins.GetPlugin(commandPluginType) as Pridaren.Editors.Services.CommandPlugin;
+            Pridaren.Editors.Plugins.CommandPlugin commandPlugin = ObjectEditorApplication.Editor.Plugins.GetPlugin(commandPluginType) as Pridaren.Editors.Plugins.CommandPlugin;
             CommandWrapper cw = new CommandWrapper(commandPlugin, command);
 
             item.Text = cw.GetCommandInfo().DisplayedMenuText;
@@ -1022,7 +1023,7 @@ namespace Home.ObjectEditor
     /// </summary>
     class CommandWrapper
     {
-        public CommandWrapper(Pridaren.Editors.Services.CommandPlugin commandPlugin, object command)
+        public CommandWrapper(Pridaren.Editors.Plugins.CommandPlugin commandPlugin, object command)
         {
             m_commandPlugin = commandPlugin;
             m_command = command;
@@ -1038,12 +1039,12 @@ namespace Home.ObjectEditor
             m_commandPlugin.DoCommand(m_command);
         }
 
-        public Pridaren.Editors.Commands.CommandInfo GetCommandInfo()
+        public Belravel.Atf.Applications.CommandInfo GetCommandInfo()
         {
-            return m_commandPlugin.GetCommandInfo(m_command);
+            return ObjectEditorApplication.Editor.Plugins.GetPlugin<Belravel.Atf.Applications.ICommandService>().GetCommandInfo(m_command);
         }
 
-        private Pridaren.Editors.Services.CommandPlugin m_commandPlugin;
+        private Pridaren.Editors.Plugins.CommandPlugin m_commandPlugin;
         private object m_command;
     }
 }

@@ -133,7 +133,7 @@ namespace Home.ObjectEditor
                     ObjectComponent header = obj.GetComponent("header");
                     if (header != null)
                     {
-                        Object o = header.GetData("template");
+                        object o = header.GetData("template");
                         if (o != null && o.ToString() != string.Empty)
                         {
                             Home.Object.Templates.Template t = Home.Object.Templates.TemplateManager.GetTemplate(o.ToString());

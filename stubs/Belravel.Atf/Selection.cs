@@ -11,6 +11,12 @@ namespace Belravel.Atf
     {
         private readonly List<T> m_items = new List<T>();
 
+        /// <summary>The item at the index, in the order selected.</summary>
+        public T this[int index]
+        {
+            get { return m_items[index]; }
+        }
+
         public event EventHandler Changing;
         public event EventHandler Changed;
         public event EventHandler<ItemInsertedEventArgs<T>> ItemAdded;

@@ -5,6 +5,7 @@ using Belravel.Atf.Applications;
 using Home.Object;
 using Pridaren.Editors.Plugins;
 using Home.Editors.Reporting;
+using Message = Home.Editors.Reporting.Message;
 
 namespace Home.ObjectEditor.Commands
 {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Belravel.Atf.Applications;
 using Home.Object;
 using Home.Editors.Reporting;
+using Message = Home.Editors.Reporting.Message;
 
 namespace Home.ObjectEditor.Commands
 {

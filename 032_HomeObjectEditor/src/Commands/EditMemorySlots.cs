@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Belravel.Atf.Applications;
 using Home.Object;
-using Pridaren.Core.Configuration;
 using System;
-using Home.Editors.Utilities;
-using Home.Editors.ViewModel;
 using Pridaren.Dom;
 using Home.Object.Controls.Dialogs;
 

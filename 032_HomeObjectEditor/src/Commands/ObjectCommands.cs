@@ -6,11 +6,11 @@ using AgeRating;
 using Home.Core;
 using Home.Core.Target;
 using Home.Editors.Interfaces;
-using Home.LocalisationSystem;
 using Home.Object;
 using Home.Object.AgeRating;
 using Home.Object.Controls.Heat;
 using Home.Plugin;
+using IPlugin = Home.Plugin.IPlugin;
 using Home.Validation.Object;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
@@ -577,7 +577,7 @@ namespace Home.ObjectEditor.Commands
 
                     // Spawn our new form.
                     ThumbnailResults results = new ThumbnailResults(odcs);
-                    ThumbnailForm form = new ThumbnailForm(ThumbnailForm.GameObjectType.OBJECT, results, Config.Instance.SupportedLanguages);
+                    ThumbnailForm form = new ThumbnailForm(ThumbnailForm.GameObjectType.kObject, results, Config.Instance.SupportedLanguages);
                     if (form.ShowDialog() == DialogResult.OK)
                     {
                         // Update current language if changed (All OBJs are a special case, it's all languages).

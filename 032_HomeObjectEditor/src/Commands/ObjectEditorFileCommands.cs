@@ -14,15 +14,17 @@ using Pridaren.Editors.Plugins;
 
 using Home.Core;
 using Home.Object;
-using Home.Object.Actions;
 using Home.Object.Controls;
 using Home.Editors;
 using Home.Editors.Reporting;
+using Message = Home.Editors.Reporting.Message;
+using IPlugin = Home.Plugin.IPlugin;
+using DomDocument = Pridaren.Dom.DomDocument;
 using Home.Plugin;
 
 using Home.Assets;
 using Home.Assets.Packaging;
-using Home.Assets.Packaging.Events;
+using static Home.Assets.Packaging.Events;
 using Home.Localisation;
 using Belravel.Atf.Controls.PropertyEditing;
 
@@ -282,7 +284,7 @@ namespace Home.ObjectEditor.Commands
 			// which sets this flag.
 			if (m_fromProjectView)
 			{
-				ObjectEditorApplication.Editor.ContainerView.RunWizardComplete(uuid, title);
+				ObjectEditorApplication.Editor.ContainerView.RunWizardComplete(uuid.ToString(), title);
 			}
 
 			m_fromProjectView = false;

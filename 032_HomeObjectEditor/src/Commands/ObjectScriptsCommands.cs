@@ -85,9 +85,8 @@ namespace Home.ObjectEditor.Commands
 				foreach (Home.Object.ObjectLocalResource resource in luaResources)
 				{
 					OutputMessageType outputType = OutputMessageType.Info;
-					// failureMessage is passed by ref and reused across scripts, so an Info line
-					// can repeat text left by an earlier script unless CompileScript resets it.
-					if (!base.CompileScript(resource.FullFilePath, ref failureMessage))
+					// failureMessage is set by CompileScript for each script.
+					if (!base.CompileScript(resource.FullFilePath, out failureMessage))
 						outputType = OutputMessageType.Error;
 
 					// note there is an additional end-of-line in the message, so we can see errors from individual scripts

@@ -4,6 +4,7 @@ using Belravel.Atf.Dom;
 using Belravel.Atf.Applications;
 using System.Windows.Forms;
 using Pridaren.Dom.Editors;
+using StandardEditCommands = Pridaren.Dom.Editors.StandardEditCommands;
 using Belravel.Atf;
 using Home.Object;
 using Aga.Controls.Tree;
@@ -325,7 +326,7 @@ namespace Home.ObjectEditor.Commands
 							if (parentable is IObjectClonable)
 							{
 								// Get the IObjectDef parent and pass it into the clone method to resolve path issues for the new object
-								IObjectDef parent = parentable.GetParentObject();
+								IObjectDef parent = Home.Object.Utilities.GetParentObject(parentable);
 
 								if (parent != null)
 									objEditor.CopiedObjects.Add(((IObjectClonable)parentable).Clone(parent));

@@ -1,6 +1,5 @@
 using System;
 using Pridaren.Dom.Editors;
-using Home.Gui;
 using Belravel.Atf.Applications;
 using Aga.Controls.Tree;
 using Home.Object;
@@ -37,7 +36,7 @@ namespace Home.ObjectEditor.Commands
 		{
 			// get the ObjectEditor
 			ObjectDocumentEditor editor = ObjectEditorApplication.Editor;
-			IObjectDef pasted = m_selected.GetParentObject();
+			IObjectDef pasted = Home.Object.Utilities.GetParentObject(m_selected);
 
 			#region if pasting a component
 			// if we're pasting a component...

@@ -8,7 +8,6 @@ using System.Drawing.Design;
 using Home.Object;
 using Home.Object.PropertyEditing;
 using Pridaren.Controls.PropertyEditing;
-using Pridaren.Dom.Editors.Internal;
 using Pridaren.Editors;
 
 namespace Home.ObjectEditor.PropertyEditing

@@ -13,7 +13,6 @@ using Home.Object.Dom;
 using Home.Object.Dom.Types;
 using Home.Object.PropertyEditing;
 using Pridaren.Controls.PropertyEditing;
-using Pridaren.Dom.Editors.Internal;
 using Pridaren.Editors;
 using Pridaren.Editors.PropertyEditing;
 
@@ -24,7 +23,7 @@ namespace Home.ObjectEditor.PropertyEditing
     /// </summary>
     class ObjectPropertyDescriptor : DictionaryPropertyDescriptor
     {
-        public ObjectPropertyDescriptor(IDictionary d, Object key, ObjectAnnotations annotations, String propertyParent)
+        public ObjectPropertyDescriptor(IDictionary d, object key, ObjectAnnotations annotations, String propertyParent)
             : base(d, key)
         {
             m_annotations = annotations;
@@ -175,7 +174,7 @@ namespace Home.ObjectEditor.PropertyEditing
         /// The first matching rule wins, so read-only beats a custom editor and a custom editor
         /// beats type-based ones. Returns null when nothing matches.
         /// </summary>
-        private Object GetEditorFromAnnotations(string cleanKey)
+        private object GetEditorFromAnnotations(string cleanKey)
         {
             if (IsReadOnly)
             {
@@ -277,7 +276,7 @@ namespace Home.ObjectEditor.PropertyEditing
 
                 if (header != null)
                 {
-                    Object o = header.GetData("template");
+                    object o = header.GetData("template");
                     // An object without a header, or with an empty template name, adds no lock.
                     if (o != null && o.ToString() != string.Empty)
                     {
@@ -303,5 +302,8 @@ namespace Home.ObjectEditor.PropertyEditing
             return false;
         }
         #endregion
+
+        private ObjectAnnotations m_annotations;
+        private string m_propertyParent;
     }
 }

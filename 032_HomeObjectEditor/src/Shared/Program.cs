@@ -7,6 +7,7 @@ using Belravel.Atf.Controls.PropertyEditing;
 using System;
 using System.Reflection;
 using System.Windows.Forms;
+using StandardSelectionCommands = Pridaren.Dom.Editors.StandardSelectionCommands;
 
 namespace Shared
 {

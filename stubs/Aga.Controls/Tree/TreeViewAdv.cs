@@ -219,6 +219,8 @@ namespace Aga.Controls.Tree
         public event EventHandler SelectionChanged;
         public event EventHandler<TreeNodeAdvMouseEventArgs> NodeMouseDoubleClick;
 
+        private bool m_updatePending;
+
         public new void BeginUpdate()
         {
             m_updateCount++;
@@ -249,6 +251,15 @@ namespace Aga.Controls.Tree
         /// </summary>
         public TreeNodeAdv FindNode(TreePath path)
         {
+            // Between BeginUpdate and EndUpdate the rows still follow the model; only the
+            // painting waits.
+            if (m_updatePending)
+            {
+                int updateCount = m_updateCount;
+                m_updateCount = 0;
+                FullUpdate();
+                m_updateCount = updateCount;
+            }
             if (path == null || path.IsEmpty())
             {
                 return m_root;
@@ -314,8 +325,10 @@ namespace Aga.Controls.Tree
         {
             if (m_updateCount > 0)
             {
+                m_updatePending = true;
                 return;
             }
+            m_updatePending = false;
             HideEditor(false);
             HashSet<object> expanded = new HashSet<object>();
             foreach (TreeNodeAdv node in AllNodes)

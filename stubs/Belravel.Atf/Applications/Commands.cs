@@ -133,6 +133,13 @@ namespace Belravel.Atf.Applications
         {
         }
 
+        /// <summary>A command with several shortcuts; the first is the one the menu shows.</summary>
+        public CommandInfo(object commandTag, object menuTag, object groupTag, string menuText, string description, Keys[] shortcuts, string imageName, CommandVisibility visibility)
+            : this(commandTag, menuTag, groupTag, menuText, description, shortcuts.Length > 0 ? shortcuts[0] : Keys.None, imageName, visibility)
+        {
+            Shortcuts = shortcuts;
+        }
+
         public CommandInfo(object commandTag, object menuTag, object groupTag, string menuText, string description, Keys shortcut, string imageName, CommandVisibility visibility)
         {
             CommandTag = commandTag;
@@ -298,6 +305,16 @@ namespace Belravel.Atf.Applications
         public static void RegisterCommand(this ICommandService service, object commandTag, ICommandClient client)
         {
             CommandInfo info = service.GetCommandInfo(commandTag) ?? new CommandInfo(commandTag, null, null, commandTag.ToString(), null);
+            service.RegisterCommand(info, client);
+        }
+
+        /// <summary>
+        /// Registers a standard command, shown where the visibility says.
+        /// </summary>
+        public static void RegisterCommand(ICommandService service, object commandTag, CommandVisibility visibility, ICommandClient client)
+        {
+            CommandInfo info = service.GetCommandInfo(commandTag) ?? new CommandInfo(commandTag, null, null, commandTag.ToString(), null);
+            info.Visibility = visibility;
             service.RegisterCommand(info, client);
         }
     }

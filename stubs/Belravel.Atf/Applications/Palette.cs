@@ -59,6 +59,12 @@ namespace Belravel.Atf.Applications
 
         public bool AllowLabelEdit { get; set; }
 
+        /// <summary>Whether the item may be selected; true by default.</summary>
+        public bool AllowSelect { get; set; } = true;
+
+        /// <summary>The colour the label is drawn in; empty for the control's own.</summary>
+        public System.Drawing.Color FontColour { get; set; }
+
         public bool Checked { get; set; }
 
         /// <summary>Whether the item shows a check box (its state in Checked).</summary>

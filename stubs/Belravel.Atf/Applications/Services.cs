@@ -46,6 +46,9 @@ namespace Belravel.Atf.Applications
 
         public bool MultiDocument { get; set; }
 
+        /// <summary>The folder the open and save dialogs start in, or null.</summary>
+        public string InitialDirectory { get; set; }
+
         public string DefaultExtension
         {
             get { return Extensions != null && Extensions.Length > 0 ? Extensions[0] : string.Empty; }

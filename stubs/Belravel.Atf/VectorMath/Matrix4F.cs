@@ -92,6 +92,13 @@ namespace Belravel.Atf.VectorMath
             ToArray().CopyTo(array, index);
         }
 
+        /// <summary>Sets the sixteen elements, row by row.</summary>
+        public void Set(float m11, float m12, float m13, float m14, float m21, float m22, float m23, float m24,
+                        float m31, float m32, float m33, float m34, float m41, float m42, float m43, float m44)
+        {
+            Set(new float[] { m11, m12, m13, m14, m21, m22, m23, m24, m31, m32, m33, m34, m41, m42, m43, m44 });
+        }
+
         public void Set(float[] m)
         {
             M11 = m[0]; M12 = m[1]; M13 = m[2]; M14 = m[3];

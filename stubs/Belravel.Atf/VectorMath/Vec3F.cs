@@ -107,6 +107,12 @@ namespace Belravel.Atf.VectorMath
             return obj is Vec3F && this == (Vec3F)obj;
         }
 
+        /// <summary>Whether each component lies within tolerance of the other vector's.</summary>
+        public bool Equals(Vec3F other, float tolerance)
+        {
+            return Math.Abs(X - other.X) <= tolerance && Math.Abs(Y - other.Y) <= tolerance && Math.Abs(Z - other.Z) <= tolerance;
+        }
+
         public override int GetHashCode()
         {
             return X.GetHashCode() ^ (Y.GetHashCode() * 397) ^ (Z.GetHashCode() * 7919);

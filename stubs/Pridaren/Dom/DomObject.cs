@@ -632,7 +632,7 @@ namespace Pridaren.Dom
         /// <summary>
         /// Of the objects given, those with no ancestor among the others.
         /// </summary>
-        public static IEnumerable<DomObject> GetRootDomObjects(IEnumerable objects)
+        public static IList<DomObject> GetRootDomObjects(IEnumerable objects)
         {
             HashSet<DomObject> set = new HashSet<DomObject>();
             foreach (object item in objects)

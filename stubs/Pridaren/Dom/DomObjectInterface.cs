@@ -208,7 +208,7 @@ namespace Pridaren.Dom
         /// <summary>
         /// The T interfaces of the children under the element.
         /// </summary>
-        protected IList<T> GetChildren<T>(DomMetaElement metaElement) where T : class
+        public IList<T> GetChildren<T>(DomMetaElement metaElement) where T : class
         {
             List<T> result = new List<T>();
             foreach (DomObject child in m_internalObject.GetChildren(metaElement))

@@ -245,6 +245,12 @@ namespace Pridaren.Dom.Editors
                 Repository.Add(collection);
             }
             DomDocument document = CreateDocument(collection);
+            if (read && collection.Uri != null && collection.Uri.IsFile && System.IO.File.Exists(collection.Uri.LocalPath))
+            {
+                // A document opened from disk is read through the document, so its reading and
+                // read events run.
+                document.Read();
+            }
             m_documents.Add(document);
             DomDocument.AddOpen(document);
             OnDocumentOpened(document, !isNew);

@@ -147,6 +147,14 @@ namespace Pridaren.Dom.Editors
             m_element = element;
         }
 
+        /// <summary>
+        /// The child elements from the component down to the value's object.
+        /// </summary>
+        public IEnumerable<DomMetaElement> Path
+        {
+            get { return new DomMetaElement[] { Element }; }
+        }
+
         public DomMetaElement Element
         {
             get { return m_element; }

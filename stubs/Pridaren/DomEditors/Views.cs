@@ -262,6 +262,30 @@ namespace Pridaren.Dom.Editors
             get { return m_thumbnailControl; }
         }
 
+        private ListView m_listView = new ListView();
+
+        /// <summary>
+        /// The list view of the assets, one item per asset.
+        /// </summary>
+        public ListView ListView
+        {
+            get { return m_listView; }
+        }
+
+        /// <summary>
+        /// Raised once the views have been filled again for the chosen document.
+        /// </summary>
+        public event EventHandler OnThumbnailsRefreshed;
+
+        protected override void Bind()
+        {
+            base.Bind();
+            if (OnThumbnailsRefreshed != null)
+            {
+                OnThumbnailsRefreshed(this, EventArgs.Empty);
+            }
+        }
+
         protected override TreeAdaptor CreateAdaptor()
         {
             return new TreeAdaptor();
@@ -273,6 +297,13 @@ namespace Pridaren.Dom.Editors
     /// </summary>
     public class LayerLister : TreeLister
     {
+        protected TreeListerRefresher m_treeControlAdaptor;
+
+        public LayerLister()
+        {
+            m_treeControlAdaptor = new TreeListerRefresher(this);
+        }
+
         protected virtual LayerTreeAdaptor GetAdaptor()
         {
             return new LayerTreeAdaptor();
@@ -300,7 +331,7 @@ namespace Pridaren.Dom.Editors
     /// </summary>
     public class DomPropertyEditor : DomView
     {
-        private PropertyGrid m_propertyGrid = new PropertyGrid();
+        private Pridaren.Controls.PropertyEditing.PropertyGridView m_propertyGrid = new Pridaren.Controls.PropertyEditing.PropertyGridView();
 
         public DomPropertyEditor()
         {
@@ -308,7 +339,7 @@ namespace Pridaren.Dom.Editors
             m_propertyGrid.Width = 300;
         }
 
-        public PropertyGrid PropertyGrid
+        public Pridaren.Controls.PropertyEditing.PropertyGridView PropertyGrid
         {
             get { return m_propertyGrid; }
         }

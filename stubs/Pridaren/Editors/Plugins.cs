@@ -167,6 +167,19 @@ namespace Pridaren.Editors.Plugins
         {
         }
 
+        /// <summary>
+        /// The command tags of a context menu that offers nothing.
+        /// </summary>
+        protected static readonly IEnumerable<object> EmptyCommandList = new object[0];
+
+        /// <summary>
+        /// The application's command service, once the plug-in is initialized.
+        /// </summary>
+        protected Belravel.Atf.Applications.ICommandService CommandService
+        {
+            get { return Plugins == null ? null : Plugins.GetPlugin<Belravel.Atf.Applications.ICommandService>(); }
+        }
+
         public virtual bool CanDoCommand(object commandTag)
         {
             return false;

@@ -168,6 +168,14 @@ namespace Pridaren.Games.Editors
     {
         public Pridaren.Games.Editors.DisplayProxies.DisplayProxyShape Shape { get; set; }
 
+        /// <summary>
+        /// The bounds of the shape standing for the object; empty with none.
+        /// </summary>
+        public Belravel.Atf.VectorMath.Box CalculateBoundingBox()
+        {
+            return Shape == null ? new Belravel.Atf.VectorMath.Box() : Shape.CalculateBoundingBox();
+        }
+
         public bool Visible { get; set; }
     }
 
@@ -186,11 +194,27 @@ namespace Pridaren.Games.Editors
             FrameAll
         }
 
-        private Panel m_control = new Panel();
+        private DesignControl m_control = new DesignControl();
 
         public DesignView()
         {
             m_control.Dock = DockStyle.Fill;
+        }
+
+        /// <summary>
+        /// Registers the view's own commands with the command service.
+        /// </summary>
+        protected override bool Init(PluginDictionary plugins)
+        {
+            bool result = base.Init(plugins);
+            Belravel.Atf.Applications.ICommandService commandService = plugins.GetPlugin<Belravel.Atf.Applications.ICommandService>();
+            if (commandService != null)
+            {
+                Belravel.Atf.Applications.CommandServices.RegisterCommand(commandService, Command.SelectParent, Belravel.Atf.Applications.StandardMenu.Edit, null, "Select Parent", null, this);
+                Belravel.Atf.Applications.CommandServices.RegisterCommand(commandService, Command.FrameSelection, Belravel.Atf.Applications.StandardMenu.View, null, "Frame Selection", null, this);
+                Belravel.Atf.Applications.CommandServices.RegisterCommand(commandService, Command.FrameAll, Belravel.Atf.Applications.StandardMenu.View, null, "Frame All", null, this);
+            }
+            return result;
         }
 
         public override Control Control
@@ -201,9 +225,56 @@ namespace Pridaren.Games.Editors
         /// <summary>
         /// The view control the user works in.
         /// </summary>
-        public Control ActiveControl
+        public DesignControl ActiveControl
         {
             get { return m_control; }
+        }
+
+        /// <summary>
+        /// The view's controls.
+        /// </summary>
+        public IEnumerable<DesignControl> GetControls()
+        {
+            return new DesignControl[] { m_control };
+        }
+
+        /// <summary>
+        /// The kind of manipulator in use on the selection, or null.
+        /// </summary>
+        public Type ActiveManipulator { get; private set; }
+
+        /// <summary>
+        /// Makes the manipulator kind the one in use.
+        /// </summary>
+        public void RegisterManipulator(Type manipulator)
+        {
+            ActiveManipulator = manipulator;
+            m_control.Invalidate();
+        }
+
+        /// <summary>
+        /// Inserts the objects into the active document, each where the view puts new objects.
+        /// </summary>
+        public void Insert(IEnumerable<DomObject> domObjects)
+        {
+            foreach (DomObject domObject in domObjects)
+            {
+                Insert(domObject);
+            }
+        }
+
+        public void UnregisterManipulator()
+        {
+            ActiveManipulator = null;
+            m_control.Invalidate();
+        }
+
+        /// <summary>
+        /// The world's axes: which way is up.
+        /// </summary>
+        public Belravel.Atf.VectorMath.Matrix4F AxisSystem
+        {
+            get { return Belravel.Atf.VectorMath.Matrix4F.Identity; }
         }
 
         /// <summary>
@@ -298,5 +369,14 @@ namespace Pridaren.Games.Viewers
     /// </summary>
     public class RenderContextService : PluginBase
     {
+        private Pridaren.Dom.Rendering.Scene m_scene = new Pridaren.Dom.Rendering.Scene();
+
+        /// <summary>
+        /// The scene graph the design view draws.
+        /// </summary>
+        public Pridaren.Dom.Rendering.Scene Scene
+        {
+            get { return m_scene; }
+        }
     }
 }

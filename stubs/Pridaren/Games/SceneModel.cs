@@ -347,7 +347,7 @@ namespace Pridaren.Games.Viewers
     /// Links renderable nodes into a parent's transform: a child added keeps its world place, its
     /// transform becoming relative to the parent; a child removed goes back to world space.
     /// </summary>
-    public static class TransformUtils
+    public static partial class TransformUtils
     {
         public static void AddChild(IRenderableNode parent, IRenderableNode child)
         {

@@ -1,0 +1,11 @@
+namespace Home.ObjectEditor
+{
+    /// <summary>
+    /// How the object editor was started.
+    /// </summary>
+    public enum ApplicationMode
+    {
+        GUI,
+        CommandLineScript
+    }
+}
