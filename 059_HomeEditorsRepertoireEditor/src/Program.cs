@@ -92,7 +92,7 @@ namespace Home.Editors.RepertoireEditor
 
             var mainForm = new MainForm(new ToolStripContainer());
             mainForm.Text = "RepertoireEditor v" + Config.Instance.LanvalioVersion;
-            mainForm.Icon = Resources.RepertoireIcon;
+            mainForm.Icon = Properties.Resources.RepertoireIcon;
 
             // The main form joins the batch as a part, so components that import it receive this
             // instance rather than a new one.

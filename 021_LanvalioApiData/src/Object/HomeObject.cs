@@ -79,7 +79,7 @@ namespace LanvalioApi.Data.Object
             }
         }
 
-        internal IObjectDef Object
+        public IObjectDef Object
         {
             get { return m_objectDef; }
         }

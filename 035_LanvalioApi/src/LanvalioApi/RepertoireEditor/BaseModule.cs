@@ -6,10 +6,10 @@ using System.Drawing;
 using Belravel.Atf;
 using Belravel.Atf.Dom;
 using Home.Editors.RepertoireEditor;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
+using Home.Editors.RepertoireEditor.Custom;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
-using Home.Editors.RepertoireEditor.Custom;
 using Home.Scripting.Attributes;
 using Home.Editors.RepertoireEditor.IO.DocumentProvider;
 

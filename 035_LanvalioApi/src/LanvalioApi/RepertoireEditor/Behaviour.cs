@@ -3,12 +3,12 @@
 using System;
 using System.Collections.Generic;
 using Home.Editors.RepertoireEditor;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
-using Home.Editors.RepertoireEditor.Schema;
+using static Home.Editors.RepertoireEditor.Schema;
 using Home.Scripting.Attributes;
 using Belravel.Atf.Dom;
 using LanvalioApi.Core.Collections;

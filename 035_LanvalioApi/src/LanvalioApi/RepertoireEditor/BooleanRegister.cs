@@ -1,8 +1,6 @@
 using Home.Editors.RepertoireEditor.Runtime;
 using Home.Object;
 using Home.Scripting.Attributes;
-using ConverterBase;
-using LanvalioApi.RepertoireEditor.ExceptionWrappers;
 
 namespace LanvalioApi.RepertoireEditor
 {

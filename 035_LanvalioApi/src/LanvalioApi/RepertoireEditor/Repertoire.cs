@@ -644,7 +644,7 @@ namespace LanvalioApi.RepertoireEditor
         [LanvalioAccess(LanvalioAccessType.Private)]
         [LanvalioAuthor("developer@studio.example")]
         [LanvalioVersion("1.70")]
-        public BlendTree CreateBlendTree([LanvalioParameterDoc("name", "The name of the new blend tree")] string name)
+        public LanvalioApi.RepertoireEditor.Animation.BlendTree CreateBlendTree([LanvalioParameterDoc("name", "The name of the new blend tree")] string name)
         {
             // Unlike the other creators, this builds the blend tree node and its wiring here
             // instead of delegating to a Create helper.

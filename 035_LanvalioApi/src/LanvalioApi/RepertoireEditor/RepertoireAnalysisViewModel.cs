@@ -291,7 +291,7 @@ namespace LanvalioApi.RepertoireEditor
                 {
                     // The rig comes as a UUID mapped to a configured rig name; an unknown UUID
                     // throws and ends this parse.
-                    RepertoireTargetRig rig = RepertoireConfig.GetInstance().TargetRigs.UuidToTargetMap[RigNode.InnerText];
+                    Home.Editors.RepertoireEditor.Runtime.RepertoireTargetRig rig = RepertoireConfig.GetInstance().TargetRigs.UuidToTargetMap[RigNode.InnerText];
                     Rig = rig.Name;
                 }
 

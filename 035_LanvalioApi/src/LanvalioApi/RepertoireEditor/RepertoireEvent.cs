@@ -72,7 +72,7 @@ namespace LanvalioApi.RepertoireEditor
             
             if (Validate(value))
             {
-                EventType eventType = EventAdapter.Import(objectDef, m_data);
+                EventType eventType = EventAdapter.Import(objectDef, new Event(m_data.Name, m_data.Type));
                 if (m_data.Type == typeof(Home.Editors.RepertoireEditor.Runtime.IntegerValue))
                 {
                     IntValueType intValue = new DomNode(Home.Editors.RepertoireEditor.Schema.intValueType.Type).As<IntValueType>();

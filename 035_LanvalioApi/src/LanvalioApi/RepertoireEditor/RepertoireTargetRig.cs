@@ -1,5 +1,4 @@
 using System;
-using Home.Editors.RepertoireEditor.Backend;
 using Home.Scripting.Attributes;
 using Home.Editors.RepertoireEditor;
 

@@ -4,20 +4,19 @@ using IronPython.Runtime;
 using Home.Editors.RepertoireEditor;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.Modules.Animation;
 using Belravel.Atf.Dom;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.Modules.Animation;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
-using Home.Editors.RepertoireEditor.Schema;
+using static Home.Editors.RepertoireEditor.Schema;
 using Home.Scripting.Attributes;
 using LanvalioApi.Core.Collections;
 using LanvalioApi.RepertoireEditor.Animation;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.Modules;
 using LanvalioApi.RepertoireEditor.Conditions;
 using LanvalioApi.RepertoireEditor.Outputs;
-using LanvalioApi.RepertoireEditor.Custom;
 
 namespace LanvalioApi.RepertoireEditor
 {
@@ -69,10 +68,10 @@ namespace LanvalioApi.RepertoireEditor
             connection.OutputModule = module;
             // The pin must be an ATF circuit pin, otherwise this cast throws. By this point the
             // sub-circuit has already been added to the circuit.
-            connection.OutputPin = (Belravel.Atf.Controls.Adaptable.Graphs.ICircuitPin)pin;
+            connection.OutputPin = (Pin)pin;
 
             connection.InputModule = subCircuit;
-            connection.InputPin = (Belravel.Atf.Controls.Adaptable.Graphs.ICircuitPin)StateSubCircuit.InPin;
+            connection.InputPin = StateSubCircuit.InPin;
 
             // The connection links the given pin of the source module to this state's in pin.
             activeCircuit.Connections.Add( connection );

@@ -3,16 +3,15 @@ using System.Collections.Generic;
 using LanvalioApi.Data.Object;
 using LanvalioApi.RepertoireEditor.Animation;
 using Home.Editors.RepertoireEditor;
-using Home.Editors.RepertoireEditor.Commands;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.IO.DocumentProvider;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.Modules.Animation;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
-using Home.Editors.RepertoireEditor.Schema;
+using static Home.Editors.RepertoireEditor.Schema;
 using Home.Scripting.Attributes;
 using Belravel.Atf.Dom;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 
 namespace LanvalioApi.RepertoireEditor
 {

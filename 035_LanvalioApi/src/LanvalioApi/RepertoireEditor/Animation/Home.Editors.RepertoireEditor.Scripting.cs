@@ -1,13 +1,11 @@
 using System;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.Modules.Animation;
-using Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits.Animations;
 using LanvalioApi.Core.Collections;
 using Home.Editors.RepertoireEditor;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits.BlendTrees;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Scripting.Attributes;
-using Home.Editors.RepertoireEditor.Diagnostics;
 using Home.Editors.RepertoireEditor.Helpers;
 using Belravel.Atf.Dom;
 

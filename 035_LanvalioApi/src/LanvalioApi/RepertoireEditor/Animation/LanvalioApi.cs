@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using LanvalioApi.IO.Animation;
-using LanvalioApi.Entity.Animation;
 using LanvalioApi.Core.Collections;
 
 namespace LanvalioApi.RepertoireEditor.Animation

@@ -1,6 +1,6 @@
 #region Namespaces
 
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 
 #endregion

@@ -3,9 +3,8 @@ using IronPython.Runtime;
 using Belravel.Atf.Dom;
 using Home.Editors;
 using Home.Editors.RepertoireEditor;
-using Home.Editors.RepertoireEditor.Backend;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.SchemaTypes;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.IO.Adapters;
 using Home.Editors.RepertoireEditor.Repertoire;
@@ -14,7 +13,6 @@ using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
 using Home.Editors.RepertoireEditor.Runtime;
 using Home.Editors.RepertoireEditor.Scripting.Helpers;
-using Home.Editors.RepertoireEditor.Utils;
 using Home.Scripting.Attributes;
 
 

@@ -4,7 +4,7 @@ using Home.Editors.RepertoireEditor;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
-using Home.Editors.RepertoireEditor.Schema;
+using static Home.Editors.RepertoireEditor.Schema;
 using Home.Scripting.Attributes;
 using Belravel.Atf.Dom;
 

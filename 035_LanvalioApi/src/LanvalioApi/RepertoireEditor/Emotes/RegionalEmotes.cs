@@ -1,7 +1,7 @@
 using Home.Editors.RepertoireEditor;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
-using Home.Editors.RepertoireEditor.Schema;
+using static Home.Editors.RepertoireEditor.Schema;
 using Home.Object;
 using Home.Scripting.Attributes;
 using Belravel.Atf.Dom;

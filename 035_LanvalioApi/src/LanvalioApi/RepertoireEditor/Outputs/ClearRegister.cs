@@ -3,16 +3,16 @@ using Belravel.Atf.Dom;
 using Belravel.Atf.Controls.Adaptable.Graphs;
 using Home.Scripting.Attributes;
 using Home.Editors.RepertoireEditor;
-using Home.Editors.RepertoireEditor.Extensions;
 using Home.Editors.RepertoireEditor.Helpers;
-using Home.Editors.RepertoireEditor.Schema;
+using static Home.Editors.RepertoireEditor.Schema;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.Modules.Registers;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.Modules.Events;
 using Home.Editors.RepertoireEditor.Runtime;
+using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.IO.Adapters;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 
 namespace LanvalioApi.RepertoireEditor.Outputs
 {

@@ -2,7 +2,7 @@ using System;
 using Belravel.Atf.Dom;
 using Home.Scripting.Attributes;
 using Home.Editors.RepertoireEditor;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.Modules.Events;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
@@ -10,7 +10,7 @@ using Home.Editors.RepertoireEditor.Repertoire.Modules.Events;
 using Home.Editors.RepertoireEditor.Repertoire.Modules.Registers;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
-using Home.Editors.RepertoireEditor.Schema;
+using static Home.Editors.RepertoireEditor.Schema;
 
 namespace LanvalioApi.RepertoireEditor.Outputs
 {

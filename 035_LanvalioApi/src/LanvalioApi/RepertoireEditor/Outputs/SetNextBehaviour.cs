@@ -2,7 +2,7 @@ using System;
 using Home.Editors.RepertoireEditor;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.Modules.Events;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.SchemaTypes;

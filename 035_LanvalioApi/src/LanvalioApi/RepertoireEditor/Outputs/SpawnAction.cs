@@ -1,6 +1,6 @@
 using System;
 using Home.Editors.RepertoireEditor;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.Modules.Events;

@@ -3,7 +3,7 @@ using IronPython.Runtime;
 using Home.Editors.RepertoireEditor;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.Modules.Events;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits;
-using Home.Editors.RepertoireEditor.ElementType;
+using Pin = Home.Editors.RepertoireEditor.ElementType.Pin;
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.Modules.Registers;

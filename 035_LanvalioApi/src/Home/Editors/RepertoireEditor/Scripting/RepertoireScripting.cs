@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using System.ComponentModel.Composition.Hosting;
 using Home.Editors.RepertoireEditor.Scripting.Interface;
 using Home.Scripting.Documentation;
-using Home.Editors.Scripting;
 using System.Reflection;
 using Home.Scripting;
 
@@ -91,10 +90,10 @@ namespace Home.Editors.RepertoireEditor.Scripting
             if (m_scriptingService != null)
             {
                 LoadAssemblyTypes(Assembly.GetExecutingAssembly());
-                // These assemblies are loaded by relative path, so they are resolved from the
-                // process's current directory.
-                LoadAssemblyTypes(Assembly.LoadFrom("Home.Core.Scripting.dll"));
-                LoadAssemblyTypes(Assembly.LoadFrom("Home.Data.Scripting.dll"));
+                // These assemblies are loaded by name, so they are resolved from the program's
+                // folder whatever the process's current directory.
+                LoadAssemblyTypes(Assembly.Load("Home.Core.Scripting"));
+                LoadAssemblyTypes(Assembly.Load("Home.Data.Scripting"));
 
                 //Load up stuff for Points etc.
                 m_scriptingService.LoadAssembly(typeof(System.Drawing.Point).Assembly);

@@ -125,7 +125,7 @@ namespace Home.Editors.RepertoireEditor.Scripting.Interface
                     sb.AppendFormat("Trace : {0}", exception.StackTrace);
                 }
                 dialog.ExceptionTextBox.Text = sb.ToString();
-                dialog.Icon = Resources.RepertoireEditor;
+                dialog.Icon = Properties.Resources.RepertoireEditor;
 
                 // Show the dialog
                 dialogResult = dialog.ShowDialog(this.m_dialogOwner);
