@@ -10,9 +10,15 @@ dotnet build Home.sln -nologo -v q -clp:ErrorsOnly || exit 1
 log=$(mktemp)
 rc=0
 # One test project at a time, each with its own X server: GUI tests share no display.
+# A run whose X server could not be opened (a display number taken by another X server at the
+# same moment) is run once more.
 for proj in $(dotnet sln Home.sln list | grep '^tests/'); do
-  xvfb-run -a dotnet test "$proj" --no-build -nologo 2>&1 | tee -a "$log"
-  [ "${PIPESTATUS[0]}" -eq 0 ] || rc=1
+  out=$(xvfb-run -a dotnet test "$proj" --no-build -nologo 2>&1); prc=$?
+  if [ "$prc" -ne 0 ] && grep -q "Could not open display" <<<"$out"; then
+    out=$(xvfb-run -a dotnet test "$proj" --no-build -nologo 2>&1); prc=$?
+  fi
+  printf '%s\n' "$out" | tee -a "$log"
+  [ "$prc" -eq 0 ] || rc=1
 done
 passed=$(grep -oE "Passed: +[0-9]+" "$log" | awk '{s+=$2} END {print s+0}')
 failed=$(grep -oE "Failed: +[0-9]+" "$log" | awk '{s+=$2} END {print s+0}')

@@ -1,11 +1,9 @@
 using System;
 using LanvalioApi.Data;
-using LanvalioApi.Data.Collections;
 using Pridaren.Dom;
 using SceneEditor;
 using Pridaren.Dom.Rendering;
 using Pridaren.Dom.Editors;
-using SceneEditorLib;
 using Home.Scripting.Attributes;
 using LanvalioApi.Data.Scene;
 

@@ -11,18 +11,16 @@ using Pridaren.Dom.Editors;
 using Pridaren.Games.Editors;
 
 using Home.Editors.PropertyEditing;
-using Home.Editors.PropertyEditing.EditingContext;
 using Home.Object;
 
 using SceneEditor;
 using SceneEditor.Elements;
-using SceneEditor.Elements.Scene;
-using SceneEditor.Elements.Scene.Controls;
-using SceneEditor.Tests;
 using Home.Scene.Interfaces;
 
 using Home.Validation.Scene;
 using Pridaren.Dom.Rendering;
+using ChildEventArgs = Pridaren.Dom.ChildEventArgs;
+using AttributeEventArgs = Pridaren.Dom.AttributeEventArgs;
 
 namespace SceneEditor
 {

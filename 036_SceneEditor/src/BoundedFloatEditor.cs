@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ComponentDrawingDotNet;
 using Belravel.Atf.Controls;
 using Pridaren.Controls.PropertyEditing;
 

@@ -7,7 +7,6 @@ using Pridaren.Games.Editors;
 
 using Belravel.Atf.VectorMath;
 
-using Home.Editors.PropertyEditing.EditingContext;
 using Home.Scene;
 
 

@@ -18,7 +18,7 @@ namespace SceneEditor
         public static void PruneCollection(DomCollection collection)
         {
             string ns = collection.Schema.TargetNamespace;
-            DomSchemaType customDataAttributeType =
+            DomComplexType customDataAttributeType =
                 DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("customDataAttributeType", ns));
 
             if (collection.RootDomObject.Type.ToString().Contains("atgi:worldType"))

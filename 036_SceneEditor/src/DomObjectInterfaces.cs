@@ -5,20 +5,13 @@ using Belravel.Atf.VectorMath;
 using Pridaren.Dom.Editors;
 using System.Security.AccessControl;
 using Pridaren.Dom;
-using Home.Assets.DomProxies;
 using Pridaren.Dom.Internal;
 using System.Drawing;
 using System.Xml.Serialization;
 using Home.Object;
 using Home.Core;
-using Home.Scene.FrameworkElements;
 using Home.Scene;
-using Home.Assets.Impl.Spp;
-using Pridaren.Dom.Validation;
-using Home.Validation.Scene.ValidationItems;
-using Home.Scene.Scripting;
 using Belravel.Atf.Adaptation;
-using Home.Core.Validation;
 
 namespace SceneEditor
 {
@@ -87,23 +80,6 @@ namespace SceneEditor
         string[] GetAttributeEnum(string attr);
     }
 
-    /// <summary>
-    /// Sound Render Shape has been moved from the Sound translator impl.
-    /// At the time of moving this interface was needed by PropertyService.cs
-    /// </summary>
-    namespace Sound
-    {
-        internal interface ISoundRenderShape
-        {
-            /// <summary>
-            /// Members this shape must provide: drawing itself, reacting to attribute changes and
-            /// reporting its bounds.
-            /// </summary>
-            void Render();
-            void OnAttributeChanged(AttributeEventArgs e);
-            Box GetBoundingBox();
-        }
-    }
 
     namespace Modes
     {

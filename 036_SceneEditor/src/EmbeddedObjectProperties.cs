@@ -6,14 +6,7 @@ using Pridaren.Dom;
 using Pridaren.Dom.Editors;
 using Home.Object;
 using Home.Object.Controls;
-using PropertyNotificationContainerEditor = Pridaren.Controls.PropertyEditing.PropertyNotificationContainerEditor;
-using EditorEditingContext = Pridaren.Dom.Editors.EditorEditingContext;
-using ListValuePropertyEditor = Pridaren.Controls.PropertyEditing.ListValuePropertyEditor;
-using IValueEnumerator = Pridaren.Controls.PropertyEditing.IValueEnumerator;
-using ValueEnumerator = Pridaren.Controls.PropertyEditing.ValueEnumerator;
-using SingleLineTextEditBase = Pridaren.Controls.PropertyEditing.SingleLineTextEditBase;
 using IPropertyEditor = Pridaren.Controls.PropertyEditing.IPropertyEditor;
-using MultiValuePropertyEditor = Pridaren.Controls.PropertyEditing.MultiValuePropertyEditor;
 using BoolEditor = Pridaren.Controls.PropertyEditing.BoolEditor;
 using NumericEditor = Pridaren.Controls.PropertyEditing.NumericEditor;
 

@@ -14,7 +14,7 @@ namespace SceneEditor
 		{
 			var uri = asset.SourceUri;
 			if (uri == null) return false;
-			string file = uri.InternalUri.OriginalString;
+			string file = uri.OriginalString;
 			// This match is case-sensitive, while Resolve ignores case.
 			foreach (string extention in m_extensions)
 			{

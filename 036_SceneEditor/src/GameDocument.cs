@@ -5,12 +5,9 @@ using Belravel.Atf.Dom;
 using Belravel.Atf.Rendering;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Pridaren.Dom.Rendering.Interfaces;
 using Pridaren.Editors.Services;
 using Pridaren.Games.Editors;
-using Pridaren.Games.Editors.Rendering;
-using Pridaren.Licensing;
-using Pridaren.Core;
+using DomDocument = Pridaren.Dom.DomDocument;
 
 namespace SceneEditor
 {

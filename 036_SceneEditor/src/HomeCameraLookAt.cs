@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Pridaren.Games.Dom.Elements;
 
 namespace SceneEditor
 {

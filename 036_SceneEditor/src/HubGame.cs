@@ -4,9 +4,6 @@ using System.ComponentModel.Design;
 using Belravel.Atf.Applications;
 using Belravel.Atf.VectorMath;
 using Pridaren.Dom;
-using Pridaren.Core;
-using Pridaren.Games.Model.Internal;
-using Pridaren.Games.Model;
 using Pridaren.Games.Viewers;
 using Home.Scene.Interfaces;
 

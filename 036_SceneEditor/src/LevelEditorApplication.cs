@@ -21,17 +21,15 @@ using Pridaren.Editors.Plugins;
 using Pridaren.Editors.Services;
 using Pridaren.Games.Editors;
 using Pridaren.Games.Viewers;
-using Pridaren.ToolHost;
 using Pridaren.Utilities;
 
 using Home.Core;
 using Home.Core.FileUtils;
-using Home.Scene.SceneConverter;
+using static Home.Scene.SceneConverter;
 using Home.Object;
 using Home.Editors;
 using Home.Editors.Help;
 using Home.SceneEditor;
-using Home.SceneEditor.Modes;
 using Home.Scripting;
 using Home.Testing;
 
@@ -41,12 +39,13 @@ using SceneEditor.Graphics;
 using SceneEditor.Modes;
 using SceneEditor.Scripting;
 
-using AddReference;
 using Tao.OpenGl;
 using Belravel.Atf.Rendering.OpenGL;
 using Home.Assets;
 using System.Drawing;
-using Pridaren.Games.Editors.PropertyEditing;
+using PrototypeLister = Pridaren.Dom.Editors.PrototypeLister;
+using FileUtils = Home.Core.FileUtils;
+using Reporting = Home.Editors.Reporting;
 
 namespace SceneEditor
 {
@@ -519,7 +518,7 @@ namespace SceneEditor
         /// <summary>
         /// This namespace string is a compile-time constant exposed through SchemaNamespace.
         /// </summary>
-        public const string m_schemaNamespace = "http://sceneeditor.example/schema/sceneeditor/1_3_0";
+        public const string m_schemaNamespace = "http://home.soltaza.net/schema/sceneeditor/1_3_0";
         public static string s_startupPath;
         #endregion
 

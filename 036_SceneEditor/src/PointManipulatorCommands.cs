@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Pridaren.Editors.Services;
 using Belravel.Atf.Rendering.Dom;
-using Pridaren.Games.Apps;
-using Pridaren.Games.CommonApps;
 using System.IO;
 
 using Belravel.Atf;
@@ -24,19 +22,15 @@ using Pridaren.Editors.Plugins;
 using Pridaren.Games;
 using Pridaren.Games.Editors;
 using Pridaren.Games.Viewers;
-using Pridaren.ToolHost;
 using System.Xml.Serialization;
 using System.Collections;
 
 using Home.Core;
 using Home.Object;
 using Home.SceneEditor;
-using Home.SceneEditor.Graphics;
 using Home.Scripting;
-using Home.Scene.SceneConverter.Commands;
 using Home.Editors;
 using SceneEditor.Controls;
-using SceneEditor.Processing;
 using SceneEditor.Commands;
 using Home.Editors.Help;
 using SceneEditor.Scripting;

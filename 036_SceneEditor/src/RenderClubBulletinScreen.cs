@@ -11,8 +11,8 @@ using Pridaren.Dom.Editors;
 using Pridaren.Dom.Rendering;
 using Pridaren.Games.Editors;
 using Pridaren.Games.Viewers;
-using Pridaren.Pipelines.Geometry;
 using Tao.OpenGl;
+using Pridaren.Pipelines.Geometry;
 
 namespace SceneEditor
 {

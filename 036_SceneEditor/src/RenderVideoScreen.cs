@@ -11,16 +11,12 @@ using Belravel.Atf.VectorMath;
 using Tao.OpenGl;
 using Belravel.Atf.Rendering.OpenGL;
 
-using Pridaren.Pipelines.Geometry;
 using Pridaren.Dom.Editors;
 using Home.Scene.Interfaces;
-using Home.Scene.Elements;
 using Home.Object;
-using Pridaren.Games.Viewers.DataCollect;
-using Pridaren.Games.Editors.Interfaces;
-using Pridaren.Games.Elements;
 using Pridaren.Games;
-using Pridaren.Core;
+using Pridaren.Pipelines.Geometry;
+using Belravel.Atf;
 
 namespace SceneEditor
 {
@@ -63,7 +59,7 @@ namespace SceneEditor
         protected override bool CanAttach(DomObject domObject)
         {
             m_screen = domObject.CreateInterface<VideoScreen>();
-            m_region = As<RegionBase>() as RectangleRegion;
+            m_region = As<RectangleRegion>();
             m_node = As<IRenderableNode>();
             m_boundable = As<Pridaren.Games.Editors.IGameObject>() as IBoundable;
 

@@ -3,16 +3,13 @@ using System.ComponentModel.Composition;
 using System.Windows.Forms;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Pridaren.Diagnostics;
 using Pridaren.Editors;
 using Pridaren.Editors.Commands;
-using Pridaren.Editors.AssetServices;
 using Pridaren.Editors.PropertyEditing;
 using Pridaren.Editors.Services;
 using Home.Editors;
 using Home.Core;
 using Home.Scene;
-using DataPipeline;
 
 namespace SceneEditor
 {

@@ -12,6 +12,7 @@ using SceneEditor.Elements;
 using SceneEditor.Internal;
 using Pridaren.Dom;
 using Pridaren.Editors.Plugins;
+using IFileDialogService = Pridaren.Editors.Services.IFileDialogService;
 
 namespace SceneEditor
 {

@@ -13,6 +13,7 @@ using System.Windows.Forms;
 using Home.Core;
 using Home.Editors;
 using Home.Object;
+using ChildEventArgs = Pridaren.Dom.ChildEventArgs;
 
 namespace SceneEditor
 {
@@ -365,7 +366,7 @@ namespace SceneEditor
             if (schemaNamespace == "gap")
                 return "0.1.0";
 
-            string regexStr = @"http://home.studio.example/schema/sceneeditor/(?<version>\d+_\d+_\d+)";
+            string regexStr = @"http://home.soltaza.net/schema/sceneeditor/(?<version>\d+_\d+_\d+)";
             System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(schemaNamespace, regexStr, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             // Underscores in the namespace become dots, so "1_2_0" becomes "1.2.0". Null means no
             // version was found, which gives kInvalidResult.

@@ -10,6 +10,7 @@ using Pridaren.Dom;
 
 using SceneEditor.Elements;
 using SceneEditor.Internal;
+using StandardEditCommands = Pridaren.Dom.Editors.StandardEditCommands;
 
 namespace SceneEditor
 {

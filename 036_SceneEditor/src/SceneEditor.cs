@@ -2,11 +2,8 @@ using System.IO;
 using Pridaren.Dom;
 using Home.Editors;
 using Home.Editors.PropertyEditing;
-using Home.Assets.DomProxies;
 using Pridaren.Dom.Editors;
 using Pridaren.Games.Editors;
-using Home.Assets.Impl;
-using Home.Scene.FrameworkElements;
 
 namespace SceneEditor
 {
@@ -148,6 +145,7 @@ namespace SceneEditor
         Normal,
         UnitTesting,
         FunctionalTesting,
-        LaunchedWithFile
+        LaunchedWithFile,
+        Interactive = Normal
     };
 }

@@ -6,9 +6,7 @@ using Belravel.Atf.VectorMath;
 
 using Home.Profile;
 using Home.Plugin;
-using Home.Plugin.Types;
 using Home.Graphics;
-using Home.Graphics.ClientProfile;
 using Pridaren.Editors.Plugins;
 using Home.Editors;
 

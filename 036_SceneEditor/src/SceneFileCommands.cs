@@ -12,10 +12,8 @@ using Aga.Controls.Tree;
 
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Pridaren.Dom.Editors.Annotations;
 using Pridaren.Editors.Host;
 using Pridaren.Editors.Host.Internal;
-using Pridaren.Editors.Host.MessageService;
 using Pridaren.Editors.Plugins;
 using Pridaren.Editors.Services;
 using Pridaren.Games.Editors;
@@ -25,7 +23,7 @@ using Belravel.Atf;
 
 using Home.Assets;
 using Home.Assets.Packaging;
-using Home.Assets.Packaging.Events;
+using static Home.Assets.Packaging.Events;
 using Home.Core;
 using Home.Editors;
 using Home.Editors.Reporting;
@@ -47,6 +45,8 @@ using Exception = System.Exception;
 using GameResources = Pridaren.Games.Resources;
 using SceneSettings = SceneEditor.Settings.SceneSettings;
 using Belravel.Atf.Applications;
+using IPlugin = Home.Plugin.IPlugin;
+using Message = Home.Editors.Reporting.Message;
 
 namespace SceneEditor
 {
@@ -345,7 +345,7 @@ namespace SceneEditor
 			{
 				editor.EditorInfo.InitialDirectory = null;
 
-				Belravel.Atf.Applications.IFileDialogService service = LevelEditorApplication.Plugins.GetPlugin<Belravel.Atf.Applications.IFileDialogService>();
+				Pridaren.Editors.Services.IFileDialogService service = LevelEditorApplication.Plugins.GetPlugin<Pridaren.Editors.Services.IFileDialogService>();
 				// The build folder is forced only when the dialog's remembered folder lies outside
 				// it, otherwise the user's last folder is kept.
 				if (service.InitialDirectory != null && PathUtils.FileIsInBuildFolder(service.InitialDirectory) == false)
@@ -756,7 +756,7 @@ namespace SceneEditor
 
 			// pop up dialog for pre-download objects
 			// check game object folder for all, let user pick
-			PackageMethod packmethod = PackageMethod.PackageDirectory;
+			PackageMethod packmethod = PackageMethod.Single;
 			List<string> individualbarsources = new List<string>();
 			// In the retail profile the user must choose which assets to include; cancelling that
 			// dialog stops packaging.
@@ -771,7 +771,7 @@ namespace SceneEditor
 				}
 				if (exp.ShowDialog() == DialogResult.OK)
 				{
-					packmethod = PackageMethod.IndividualFiles;
+					packmethod = PackageMethod.Multiple;
 					individualbarsources.AddRange(exp.FileNames);
 				}
 				else
@@ -1991,24 +1991,24 @@ namespace SceneEditor
 			DomObject modelGameObj = CreateGameObject(Graphics.Model.Type);
 			SetObjectReference(modelGameObj, Graphics.Model.GeometryElement.Name, modelAssetobj);
 
-			DomComplexType collisionType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("collisionFileType", "http://home.scedev.net/schema/sceneeditor/1_3_0"));
+			DomComplexType collisionType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("collisionFileType", "http://home.soltaza.net/schema/sceneeditor/1_3_0"));
 			DomObject collisionGameObj = CreateGameObject(collisionType);
 			SetObjectReference(collisionGameObj, "file", collisionAssetobj);
 
-			DomComplexType spawnType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("spawnPointType", "http://home.scedev.net/schema/sceneeditor/1_3_0"));
+			DomComplexType spawnType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("spawnPointType", "http://home.soltaza.net/schema/sceneeditor/1_3_0"));
 			DomObject spawnPointObj = CreateGameObject(spawnType);
 
 			// Create Probe object
-			DomComplexType probeType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("probeFileType", "http://home.scedev.net/schema/sceneeditor/1_3_0"));
+			DomComplexType probeType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("probeFileType", "http://home.soltaza.net/schema/sceneeditor/1_3_0"));
 			DomObject probeGameObj = CreateGameObject(probeType);
 			SetObjectReference(probeGameObj, "file", probeAssetobj);
 
 			// Create Atmosphere object
-			DomComplexType atmosType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("atmosFileType", "http://home.scedev.net/schema/sceneeditor/1_3_0"));
+			DomComplexType atmosType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("atmosFileType", "http://home.soltaza.net/schema/sceneeditor/1_3_0"));
 			DomObject atmosGameObj = CreateGameObject(atmosType);
 			SetObjectReference(atmosGameObj, "file", atmosAssetobj);
 
-			DomComplexType envmapType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("envMapFileType", "http://home.scedev.net/schema/sceneeditor/1_3_0"));
+			DomComplexType envmapType = DomSchemaRegistry.GetComplexType(new System.Xml.XmlQualifiedName("envMapFileType", "http://home.soltaza.net/schema/sceneeditor/1_3_0"));
 			DomObject envmapGameObj = CreateGameObject(envmapType);
 			SetObjectReference(envmapGameObj, "file", envmapAssetobj);
 

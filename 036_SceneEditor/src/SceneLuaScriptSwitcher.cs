@@ -119,7 +119,7 @@ namespace SceneEditor
         /// </summary>
         private static void UpdateAsset(ScriptedAsset assetToUpdate, string newPath)
         {
-            newPath = newPath.ToWindowsPath();
+            newPath = PathUtils.ToWindowsPath(newPath);
             DomUri newUri = new DomUri(newPath);
             assetToUpdate.SourceUri = newUri;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows.Forms;
-using Pridaren.Diagnostics;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
 using Home.Editors;

@@ -44,8 +44,8 @@ namespace SceneEditor
             if (result && !m_initialised)
             {
                 ILockableAxis lockableAxis = InternalObject.CreateInterface<ILockableAxis>();
-                lockableAxis.LockAxis(Axis.X, TransformType.TranslationType);
-                lockableAxis.LockAxis(Axis.Z, TransformType.TranslationType);
+                lockableAxis.LockAxis(Axis.X, TransformType.Translation);
+                lockableAxis.LockAxis(Axis.Z, TransformType.Translation);
 
                 object height = InternalObject.GetAttribute(HeightAttribute);
                 // Missing attributes default to mid height without recline.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Pridaren.Dom;
 using Pridaren.Games.Editors;
-using Pridaren.Pipelines.Geometry;
 using Home.Scene.Interfaces;
 
 namespace SceneEditor
@@ -36,8 +35,8 @@ namespace SceneEditor
             if (result && !m_initialised)
             {
                 ILockableAxis lockableAxis = InternalObject.CreateInterface<ILockableAxis>();
-                lockableAxis.LockAxis(Axis.X, TransformType.TranslationType);
-                lockableAxis.LockAxis(Axis.Z, TransformType.TranslationType);
+                lockableAxis.LockAxis(Axis.X, TransformType.Translation);
+                lockableAxis.LockAxis(Axis.Z, TransformType.Translation);
 
                 m_initialised = true;
             }

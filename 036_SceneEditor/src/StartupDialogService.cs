@@ -11,17 +11,8 @@ using Home.Core;
 
 using Pridaren.Editors.Plugins;
 using Pridaren.Editors.Services;
-using LevelEditorApplication = Pridaren.Games.LevelEditorApplication;
-using Pridaren.Games.Services;
-using Pridaren.Games.Controls;
-using Pridaren.Games.DataSources.Services;
 using Pridaren.Games.Viewers;
-using Pridaren.Games.Viewers.Services;
-using Pridaren.Belravel.Atf.Direct2D.Controls;
-using Pridaren.Belravel.Atf.Direct2D.DomNodeRenderers;
 using Belravel.Atf.VectorMath;
-using Pridaren.Games.Tools;
-using SceneEditor.Effects;
 
 namespace SceneEditor
 {

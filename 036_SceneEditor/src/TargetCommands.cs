@@ -17,7 +17,7 @@ using Home.Scene;
 using Home.Validation;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
-using Pridaren.Diagnostics;
+using IPlugin = Home.Plugin.IPlugin;
 
 
 namespace SceneEditor
@@ -43,7 +43,7 @@ namespace SceneEditor
                 ICollection<object> keys = sceneValidator.ComponentKeys;
                 string configPath = Path.Combine(PathUtils.GetProjectRoot(), "build/");
                 m_onLaunchConfig = new PluginConfiguration();
-                m_onLaunchConfig.Add(sceneValidator, keys, configPath);
+                m_onLaunchConfig.Add(sceneValidator, new List<object>(keys), configPath);
             }
 
             m_pluginFramework = new PluginFramework();

@@ -10,10 +10,8 @@ using Home.Core;
 using Home.Object;
 using Home.Profile;
 using Home.Editors;
-using Home.Platform;
 using Home.Scene;
 using Home.Scripting;
-using Home.Profile.Server;
 using Home.Object.Controls.Browser;
 
 namespace SceneEditor
@@ -54,11 +52,11 @@ namespace SceneEditor
             // panel attributes only for panels in this dictionary, and the loop below indexes it
             // by every key in Profiler.PanelKeys. The dictionary is static and shared by all
             // instances, so it is cleared first, since Add throws on a panel already present.
-            AddProfilerCheckbox(Profiler.Panels.INFO,   "Information",  true);
-            AddProfilerCheckbox(Profiler.Panels.MEMORY, "Memory",       false);
-            AddProfilerCheckbox(Profiler.Panels.NET,    "Network",      false);
-            AddProfilerCheckbox(Profiler.Panels.CPU,    "Cpu",      false);
-            AddProfilerCheckbox(Profiler.Panels.GPU,    "Gpu",       false);
+            AddProfilerCheckbox(Profiler.Panels.kInfo,  "Information",  true);
+            AddProfilerCheckbox(Profiler.Panels.kMemory, "Memory",       false);
+            AddProfilerCheckbox(Profiler.Panels.kNetwork,   "Network",      false);
+            AddProfilerCheckbox(Profiler.Panels.kCpu,   "Cpu",      false);
+            AddProfilerCheckbox(Profiler.Panels.kGpu,   "Gpu",       false);
 
             // Get the active document path for reference.
             string activeDocumentPath = PathUtilities.GetActiveDocument(true);

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 
 using Home.Scene;
 using Home.Scene.Interfaces;
-using Home.Scene.Metadata;
 
 using Belravel.Atf.VectorMath;
 
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Pridaren.Dom.Editors.Annotations;
 using Pridaren.Dom.Rendering;
 using Pridaren.Games.Editors;
 

@@ -8,6 +8,7 @@ using Belravel.Atf;
 using Belravel.Atf.Applications;
 using Home.Scripting;
 using Home.Scripting.Attributes;
+using Home.Editors;
 
 namespace LanvalioApi.SceneEditor.UserInterface
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Home.Editors.Services;
 using Home;
 using System.Windows.Forms;
 using Pridaren.Editors.Services;

@@ -3,14 +3,13 @@ using System.ComponentModel.Composition;
 using System.Windows.Forms;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Pridaren.Editors.AssetServices;
 using Pridaren.Editors.Commands;
 using Pridaren.Editors.PropertyEditing;
 using Pridaren.Editors.Services;
-using Pridaren.Validator.ReportingTools;
 using Home.Scene.Interfaces;
 using Belravel.Atf;
 using Belravel.Atf.Applications;
+using IExportable = Home.Scene.Interfaces.IExportable;
 
 namespace SceneEditor.Commands
 {

@@ -7,7 +7,6 @@ using System.Xml;
 
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
-using Pridaren.Validator.ReportingTools;
 using Home.Editors.Reporting;
 using Home.Scene.Interfaces;
 

@@ -11,7 +11,6 @@ using Pridaren.Dom.Editors;
 using Pridaren.Editors;
 using Pridaren.Editors.Plugins;
 
-using Home.Scene.Editor;
 using Home.Scene.Interfaces;
 
 using SceneEditor.Elements;

@@ -4,13 +4,11 @@ using System.Windows.Forms;
 
 using Belravel.Atf.Applications;
 
-using Pridaren.Controls.Spreadsheet;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
 using Pridaren.Games;
 using Pridaren.Games.Editors;
 
-using Home.Scene.Editor;
 using Home.Scene.Interfaces;
 
 using SceneEditor.Elements;

@@ -8,6 +8,8 @@ using Pridaren.Dom.Editors;
 using Home.Scene.Interfaces;
 
 using SceneEditor.Properties;
+using IExportable = Home.Scene.Interfaces.IExportable;
+using Resources = SceneEditor.Properties.Resources;
 
 namespace SceneEditor.Controls
 {

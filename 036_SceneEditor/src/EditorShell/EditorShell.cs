@@ -8,13 +8,9 @@ using Belravel.Atf.DragDrop;
 using Pridaren.Editors.Services;
 using Pridaren.Editors.Plugins;
 using Pridaren.Dom;
-using Pridaren.Dom.ComponentModel;
 using Pridaren.Dom.Editors;
-using Pridaren.Dom.Events;
-using Pridaren.Core;
 using Pridaren.Games.Editors;
 using Pridaren.Games.Editors.DisplayProxies;
-using Pridaren.Games.Model;
 
 namespace EditorShell
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Pridaren.Dom;
-using Pridaren.Dom.Meta;
 using Pridaren.Dom.Rendering;
 using Belravel.Atf.VectorMath;
 using Belravel.Atf.Rendering;
@@ -18,14 +17,14 @@ namespace SceneEditor.Elements
         //<action_trigger action="action1" shape="point|sphere|cuboid|cylinder" .../>
 
         #region Meta data
-        [DomComplexType("actionTriggerType", "http://schemas.example/schema/sceneeditor/1_3_0")]
+        [DomComplexType("actionTriggerType", "http://home.soltaza.net/schema/sceneeditor/1_3_0")]
         public static DomComplexType Type;
 
         // Metadata
-        [DomMetaAttribute("action", "actionTriggerType", "http://schemas.example/schema/sceneeditor/1_3_0")]
+        [DomMetaAttribute("action", "actionTriggerType", "http://home.soltaza.net/schema/sceneeditor/1_3_0")]
         public static DomMetaAttribute ActionAttribute;
 
-        [DomMetaAttribute("shape", "actionTriggerType", "http://schemas.example/schema/sceneeditor/1_3_0")]
+        [DomMetaAttribute("shape", "actionTriggerType", "http://home.soltaza.net/schema/sceneeditor/1_3_0")]
         public static DomMetaAttribute ShapeAttribute;
 
         #endregion

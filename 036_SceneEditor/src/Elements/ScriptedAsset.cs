@@ -1,9 +1,7 @@
 using System;
 using Belravel.Atf;
 using Pridaren.Dom;
-using Pridaren.Pipelines.Geometry;
 using Home.Scene.Interfaces;
-using Home.Scene.Elements;
 
 namespace SceneEditor.Elements
 {

@@ -42,7 +42,7 @@ namespace SceneEditor.Elements
 		{
 			if (e.MetaAttribute.Name == "shape")
 			{
-				string shapeName = ((ValueEventArgs)e).NewValue.ToString();
+				string shapeName = e.NewValue.ToString();
 
 				// Set trigger volume shape
 				SetTriggerShape(shapeName);

@@ -8,7 +8,6 @@ using Belravel.Atf.Controls;
 using Belravel.Atf.Controls.PropertyEditing;
 using System.Reflection;
 
-using Pridaren.Pipelines;
 
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;

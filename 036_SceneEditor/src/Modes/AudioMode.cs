@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,13 +106,13 @@ namespace SceneEditor.Modes
 
         }
 
-        void BuildExpandedNodesList(TreeControl tree)
+        void BuildExpandedNodesList(TreeView tree)
         {
             m_expandedNodes.Clear();
 
-            foreach (TreeControl.Node node in tree.Nodes)
+            foreach (TreeNode node in tree.Nodes)
             {
-                m_expandedNodes.Add(node.Expanded);
+                m_expandedNodes.Add(node.IsExpanded);
             }
         }
 
@@ -119,16 +120,16 @@ namespace SceneEditor.Modes
         /// Expansion is restored by position; if the tree now has more nodes, the extra nodes keep
         /// their current state.
         /// </summary>
-        void ExpandNodes(TreeControl tree)
+        void ExpandNodes(TreeView tree)
         {
             int treeIndex = 0;
-            foreach (TreeControl.Node node in tree.Nodes)
+            foreach (TreeNode node in tree.Nodes)
             {
                 if (treeIndex >= m_expandedNodes.Count)
                 {
                     break;
                 }
-                node.Expanded = m_expandedNodes[treeIndex];
+                if (m_expandedNodes[treeIndex]) node.Expand(); else node.Collapse();
                 ++treeIndex;
             }
         }

@@ -1,5 +1,4 @@
 using Pridaren.Dom;
-using Pridaren.Core;
 using AgeRating;
 using Home.Scene.Interfaces;
 

@@ -10,7 +10,6 @@ using Belravel.Atf.Applications;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
 using Pridaren.Dom.Rendering;
-using Pridaren.Editors.Models;
 using Home.Scene.Interfaces;
 using Home.Editors.Reporting;
 using Home.Scene.Interfaces.Sound.SCREAM;

@@ -6,14 +6,12 @@ using Belravel.Atf.VectorMath;
 
 using Gl = Tao.OpenGl.Gl;
 using Pridaren.Dom.Rendering;
-using LevelEditorApplication=Pridaren.Games.LevelEditorApplication;
 using Pridaren.Games;
 using Pridaren.Games.Viewers;
 using RenderMode=Belravel.Atf.Rendering.RenderMode;
 using RenderState=Belravel.Atf.Rendering.RenderState;
 using SceneNode=Pridaren.Dom.Rendering.SceneNode;
 using Belravel.Atf.Rendering.OpenGL;
-using Pridaren.Pipelines;
 using SceneEditor.Modes;
 using Home.Scene.Interfaces;
 

@@ -1,29 +1,22 @@
+using System.Linq;
 using System;
 using Pridaren.Dom;
 using Pridaren.Dom.Editors;
 using Pridaren.Dom.Rendering;
 using Belravel.Atf.VectorMath;
 using Pridaren.Games;
-using LevelEditorApplication=Pridaren.Games.LevelEditorApplication;
 using RenderObject=Pridaren.Dom.Rendering.RenderObject;
 using Pridaren.Games.Editors;
 using Pridaren.Games.Viewers;
-using Pridaren.Games.Commands;
-using Pridaren.Core;
-using Pridaren.Core.Controls;
 using Belravel.Atf.Rendering;
 using Belravel.Atf.Rendering.OpenGL;
-using Pridaren.Logging;
 using SceneEditor.Modes;
 using Pridaren.Editors.Plugins;
-using Pridaren.Pipelines;
-using Pridaren.Game.Graphics;
-using Pridaren.Colour;
 using System.Collections.Generic;
-using Home.Editors.Filters;
 using Home.Scene.Interfaces;
 using Home.Assets;
 using Pridaren.Dom.Internal;
+using Asset = Home.Scene.Interfaces.Asset;
 
 namespace SceneEditor.Sound
 {

@@ -17,7 +17,7 @@ namespace Pridaren.Dom.Editors
     /// New, Open, Save, Save As and Close of the documents of the DOM document editors: New and
     /// Open once per document editor.
     /// </summary>
-    public class StandardFileCommands : CommandPlugin
+    public class StandardFileCommands : CommandPlugin, Pridaren.Editors.Services.IDocumentClient
     {
         public enum Command
         {
@@ -244,6 +244,11 @@ namespace Pridaren.Dom.Editors
         protected IDomDocument ActiveDocument
         {
             get { return DomDocument.ActiveDocument; }
+        }
+
+        void Pridaren.Editors.Services.IDocumentClient.OpenDocument(string path, string documentType)
+        {
+            OpenDocument(path, documentType);
         }
 
         /// <summary>

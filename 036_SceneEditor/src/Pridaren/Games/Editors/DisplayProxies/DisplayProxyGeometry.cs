@@ -4,7 +4,6 @@ using System.IO;
 using Belravel.Atf.Rendering;
 using Belravel.Atf.Rendering.OpenGL;
 using Belravel.Atf.VectorMath;
-using Pridaren.Core;
 using Pridaren.Dom;
 using Pridaren.Dom.Rendering;
 using Pridaren.Games.Viewers;

@@ -1,0 +1,3 @@
+class SynchronizationTests(Test):
+    def Run(self):
+        self.AssertIfFalse(SynchronizationObject.Get() is not None, "Get", "the main form")
