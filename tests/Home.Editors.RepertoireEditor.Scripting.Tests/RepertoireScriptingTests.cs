@@ -52,3 +52,22 @@ public class RepertoireScriptingTests
         Assert.Contains("Tools", outputs[2].Split(','));
     }
 }
+
+public class RepertoireExampleTests
+{
+    [Fact]
+    public void EveryExampleTheApiNamesIsEmbeddedAndCompiles()
+    {
+        var python = new Belravel.Atf.Applications.PythonService();
+        var scripting = new Home.Editors.RepertoireEditor.Scripting.RepertoireScripting(python, null, null, null, null, null, null);
+        Assembly api = typeof(Home.Editors.RepertoireEditor.Scripting.RepertoireScripting).Assembly;
+        scripting.LoadAssemblyTypes(api);
+
+        // The test service throws when an example an attribute names is not embedded.
+        Assert.Empty(new Home.Editors.RepertoireEditor.Scripting.Interface.RepertoireScriptingTestService(python, scripting).CompileExamples());
+        foreach (var example in scripting.RegisteredTypes[api].SelectMany(t => t.GetCustomAttributes(typeof(Home.Scripting.Attributes.LanvalioExampleAttribute), false)).Cast<Home.Scripting.Attributes.LanvalioExampleAttribute>())
+        {
+            python.CompileCommandAsFile(Home.Core.Embedded.EmbeddedHelper.ReadEmbeddedContents(api, Home.Core.Embedded.EmbeddedHelper.ResolveResourceOfName(api, example.Filepath)), true);
+        }
+    }
+}
