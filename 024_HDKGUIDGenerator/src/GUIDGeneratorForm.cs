@@ -52,6 +52,7 @@ namespace HDKGUIDGenerator
 			m_closeButton.Size = new Size(80, 26);
 			m_closeButton.Text = "Close";
 			m_closeButton.DialogResult = DialogResult.Cancel;
+			m_closeButton.Click += new EventHandler(OnCloseClick);
 
 			Text = "HDK GUID Generator";
 			ClientSize = new Size(464, 134);
@@ -94,6 +95,14 @@ namespace HDKGUIDGenerator
 
 			ShowExistingUID();
 			m_statusLabel.Text = "New client UID saved.";
+		}
+
+		/// <summary>
+		/// The form runs as the main window, not as a dialog, so the DialogResult alone does not close it.
+		/// </summary>
+		private void OnCloseClick(object sender, EventArgs e)
+		{
+			Close();
 		}
 	}
 }

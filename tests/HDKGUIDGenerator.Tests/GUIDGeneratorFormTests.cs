@@ -43,6 +43,18 @@ namespace HDKGUIDGenerator.Tests
         }
 
         [Fact]
+        public void CloseButtonClosesTheMainWindow()
+        {
+            UIDManager manager = new UIDManager();
+            manager.BuildPath = NewBuildFolder("close");
+
+            GUIDGeneratorForm form = new GUIDGeneratorForm(manager);
+            form.Show();
+            form.Controls.OfType<Button>().Single(b => b.Text == "Close").PerformClick();
+            Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
         public void MissingUnreadableOrUnwritableUidFile()
         {
             string build = NewBuildFolder("errors");
