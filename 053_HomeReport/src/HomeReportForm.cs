@@ -639,6 +639,9 @@ namespace HomeReport
             UpdateReportList();
 
             m_logTabCtrl.SelectTab(m_reportEntrySrvr.MostTroubledSubject);
+            // Selecting the tab already shown raises no SelectedIndexChanged: bring the current subject
+            // and the filter buttons in line with the shown tab here.
+            m_logTabCtrl_SelectedIndexChanged(m_logTabCtrl, EventArgs.Empty);
             return !bParsedOk;
         }
 

@@ -12,6 +12,7 @@ namespace HomeReport.Tests
             public string Counts { get { return m_btFilterErrors.Text + m_btFilterWarnings.Text + m_btFilterComments.Text; } }
             public void ToggleErrors() { m_btFilterErrors_Click(null, null); }
             public void SelectionTimerFires() { m_tLazySelection_Elapsed(null, null); }
+            public void SecondStart(string log) { ParseReport(log, true); }
         }
 
         [Fact]
@@ -45,6 +46,21 @@ namespace HomeReport.Tests
                 Assert.True(host.SceneHas("|r|wall\" selected=\"1\""));
             }
             File.Delete(log);
+        }
+
+        [Fact]
+        public void ASecondReportKeepsTheShownTabCurrent()
+        {
+            string first = Path.GetTempFileName(), second = Path.GetTempFileName();
+            File.WriteAllText(first, "<HomeExporterLog><Entry><Type>Error</Type><Message>Locked normals</Message></Entry></HomeExporterLog>");
+            File.WriteAllText(second, "<HomeExporterLog><Entry><Type>None</Type><Message>a</Message></Entry><Entry><Type>None</Type><Message>b</Message></Entry></HomeExporterLog>");
+            Viewer viewer = new Viewer(new[] { "-reportFile=" + first });
+            viewer.SecondStart(second);
+            // the first report is the more troubled one and stays shown; counts and list are its own
+            Assert.Equal("Errors (1)Warnings (0)Comments (0)", viewer.Counts);
+            Assert.Equal("Locked normals", viewer.CurrentListView.Items[0].SubItems[1].Text);
+            File.Delete(first);
+            File.Delete(second);
         }
     }
 }
