@@ -676,10 +676,8 @@ namespace ATGiReferenceLib
         {
             // The zip lands inside the output directory, which is also the directory being packed.
             // Entries from an existing zip are kept or replaced.
-            string destZip = string.Format("{0}\\{1}{2}",
-                                           info.OutputDirectory,
-                                           Path.GetFileNameWithoutExtension(info.SourceATGi), 
-                                           ".zip");
+            string destZip = Path.Combine(info.OutputDirectory,
+                                          Path.GetFileNameWithoutExtension(info.SourceATGi) + ".zip");
 
             string srcDir = Path.GetDirectoryName(destZip);
 

@@ -41,7 +41,9 @@ namespace ATGiReferenceLib.Tests
         {
             string root = NewFolder("copy");
             string atgi = MakeScene(root);
-            string dest = Path.Combine(root, "out");
+            // a relative destination, as typed on ATGiCopy's command line
+            Directory.SetCurrentDirectory(root);
+            string dest = "out";
 
             new ATGiReferenceProcessor(atgi, false, false, true).Process(dest);
 
