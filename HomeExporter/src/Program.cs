@@ -10,11 +10,12 @@ namespace HomeExporter
 {
     /// <summary>
     /// The pipeline runner that ExportConfigRunner starts:
-    /// -pipelinename name [-group group]... [-silent] [-log file].
+    /// -pipelinename name [-group group]... [-silent] [-log file] [$ALIAS=value]...
     /// It executes the named pipeline through the services the runner hosts, with the runner's
     /// aliases, and writes to the runner's log. Steps whose group is not named are skipped; steps
     /// without a group always run. Started on its own, it hosts the services itself, loads
-    /// config/HomePipeline.xml and logs to the -log file.
+    /// config/HomePipeline.xml and logs to the -log file; the aliases the runner would set are
+    /// then given as $ALIAS=value arguments.
     /// </summary>
     class Program
     {
@@ -24,6 +25,7 @@ namespace HomeExporter
             string pipelineName = null;
             string logFile = "HomeExporterLog.xml";
             List<string> groups = new List<string>();
+            List<string> aliases = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
                 string nextArg = (i + 1 < args.Length) ? args[i + 1] : "";
@@ -42,13 +44,17 @@ namespace HomeExporter
                         i++;
                         break;
                     default:
-                        // -silent: nothing is shown anyway.
+                        // -silent: nothing is shown anyway. $ALIAS=value: an alias for the steps.
+                        if (args[i].StartsWith("$"))
+                        {
+                            aliases.Add(args[i]);
+                        }
                         break;
                 }
             }
             if (pipelineName == null)
             {
-                Console.Error.WriteLine("Usage: HomeExporter -pipelinename name [-group group]... [-silent] [-log file]");
+                Console.Error.WriteLine("Usage: HomeExporter -pipelinename name [-group group]... [-silent] [-log file] [$ALIAS=value]...");
                 return 1;
             }
 
@@ -84,7 +90,12 @@ namespace HomeExporter
                 {
                     throw new PipelineExecutionException("Pipeline '" + pipelineName + "' was not found");
                 }
-                pipeline.Execute(services.GetStringResolver(), new ExporterListener(log, groups), new ManualResetEvent(false));
+                StringResolver resolver = services.GetStringResolver();
+                foreach (string alias in aliases)
+                {
+                    resolver.AddRawAlias(alias);
+                }
+                pipeline.Execute(resolver, new ExporterListener(log, groups), new ManualResetEvent(false));
             }
             catch (Exception e)
             {

@@ -14,7 +14,7 @@ namespace ExportConfigRunner.Tests
             "<DccCommand id=\"Meshes\"><DccChoice dcc=\"maya\"><Command>HomeExportMeshes \"$IN_REL_DIR/$IN_FILE\" $QUALITY</Command></DccChoice></DccCommand>" +
             "<DccCommand id=\"Lights\"><DccChoice dcc=\"maya\"><Command>HomeExportLights</Command></DccChoice></DccCommand></DccCommandSet>" +
             "<ProcessSet><Process id=\"Echo\"><ProcessType>Run</ProcessType><Command>/bin/echo</Command><Arguments><Arg>Warning: seams open</Arg></Arguments></Process>" +
-            "<Process id=\"Record\"><ProcessType>CreateFile</ProcessType><Command>$OUT/record.txt</Command><Arguments><Arg>chair</Arg></Arguments></Process>" +
+            "<Process id=\"Record\"><ProcessType>CreateFile</ProcessType><Command>$OUT/record.txt</Command><Arguments><Arg>$ITEM</Arg></Arguments></Process>" +
             "<Process id=\"Lights\"><ProcessType>CreateFile</ProcessType><Command>$OUT/lights.txt</Command></Process></ProcessSet>" +
             "<PipelineSet><Pipeline name=\"Scene\"><DccCommands><DccCommand id=\"Save\" /><DccCommand id=\"Meshes\" group=\"Meshes\" /><DccCommand id=\"Lights\" group=\"Lights\" /></DccCommands>" +
             "<ProcessSet><Process id=\"Echo\" group=\"Meshes\" /><Process id=\"Record\" /><Process id=\"Lights\" group=\"Lights\" /></ProcessSet></Pipeline></PipelineSet></PipelineSetClass>";
@@ -79,7 +79,7 @@ namespace ExportConfigRunner.Tests
             string log = Path.Combine(root, "log.xml");
             File.Delete(Path.Combine(root, "out/lights.txt"));
             string stdout, stderr;
-            Assert.Equal(0, Run(root, "HomeExporter.exe", "-pipelinename Scene -group Meshes -log " + log, out stdout, out stderr));
+            Assert.Equal(0, Run(root, "HomeExporter.exe", "-pipelinename Scene -group Meshes $ITEM=chair -log " + log, out stdout, out stderr));
             Assert.Equal("chair", File.ReadAllText(Path.Combine(root, "out/record.txt")).TrimEnd());
             Assert.False(File.Exists(Path.Combine(root, "out/lights.txt")));
             Assert.Contains("<Type>Warning</Type>", File.ReadAllText(log));
