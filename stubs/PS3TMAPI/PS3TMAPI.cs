@@ -2,8 +2,10 @@
 // can't be had here). Written from Home.TargetComms' calls. The targets are read from a text
 // file on this machine: the file named by the environment variable PS3TMAPI_TARGETS, else
 // config/PS3Targets.txt under the first folder above this DLL that has one. Each line is
-// "name ip port homeDir fileServeDir". Connect and disconnect change the target's status; a
-// line sent on the command TTY channel is echoed back on the reply channel at the next Kick.
+// "name ip port homeDir fileServeDir"; relative folders are taken from the folder above config/
+// (the tools root), or from the folder of the file PS3TMAPI_TARGETS names. Connect and disconnect
+// change the target's status; a line sent on the command TTY channel is echoed back on the reply
+// channel at the next Kick.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,6 +110,7 @@ public static class PS3TMAPI
 
     private static readonly string[] s_streams = { "USER 1", "USER 2", "USER 3", "USER 4", "USER 5", "USER 6", "USER 7", "USER 8", "USER 9" };
     private static List<Target> s_targets;
+    private static string s_root;
     private static readonly Queue<KeyValuePair<Target, string>> s_pendingReplies = new Queue<KeyValuePair<Target, string>>();
 
     public static bool SUCCEEDED(SNRESULT res) { return res >= 0; }
@@ -133,8 +136,8 @@ public static class PS3TMAPI
                     target.Info.Name = fields[0];
                     target.Info.Type = "PS3_DEH_TOOL";
                     target.Info.Info = line;
-                    target.Info.HomeDir = fields.Length > 3 ? fields[3] : "";
-                    target.Info.FSDir = fields.Length > 4 ? fields[4] : "";
+                    target.Info.HomeDir = fields.Length > 3 ? Path.Combine(s_root, fields[3]) : "";
+                    target.Info.FSDir = fields.Length > 4 ? Path.Combine(s_root, fields[4]) : "";
                     target.Connection.IPAddress = fields[1];
                     target.Connection.Port = uint.Parse(fields[2]);
                     s_targets.Add(target);
@@ -149,6 +152,7 @@ public static class PS3TMAPI
         string named = Environment.GetEnvironmentVariable("PS3TMAPI_TARGETS");
         if (!string.IsNullOrEmpty(named))
         {
+            s_root = Path.GetDirectoryName(Path.GetFullPath(named));
             return File.Exists(named) ? named : null;
         }
         for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(typeof(PS3TMAPI).Assembly.Location)); dir != null; dir = dir.Parent)
@@ -156,6 +160,7 @@ public static class PS3TMAPI
             string candidate = Path.Combine(dir.FullName, "config", "PS3Targets.txt");
             if (File.Exists(candidate))
             {
+                s_root = dir.FullName;
                 return candidate;
             }
         }
