@@ -1,4 +1,6 @@
+using System.IO;
 using Belravel.Atf.Adaptation;
+using Belravel.Atf.Applications;
 using Belravel.Atf.Dom;
 using Home.Editors.RepertoireEditor.Runtime;
 using Home.Object;
@@ -30,6 +32,8 @@ namespace Home.Editors.RepertoireEditor.IO.Import
 
             DomNode root = new DomNode(Schema.circuitDocumentType.Type, Schema.circuitRootElement);
             Document document = root.As<Document>();
+            // The document keeps its tab's name up to date once the client saves it under a Uri.
+            document.ControlInfo = new ControlInfo(Path.GetFileName(repertoireFilepath), repertoireFilepath, StandardControlGroup.CenterHybrid);
             Adapters.RepertoireAdapter.Import(objectDef, repertoire, emotes, root.As<Circuit>());
             return document;
         }
