@@ -160,6 +160,10 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
                 }
             }
 
+            // Force manager to be created if not already done
+            if (ObjectManager.Instance == null)
+                ObjectManager.Create();
+
             // remove object from cache to ensure we get a clean read of it
             ObjectManager.Instance.ClearCache(m_objectUuid);
 
