@@ -103,6 +103,13 @@ namespace Home.Editors.RepertoireEditor
             foreach (var initializable in container.GetExportedValues<IInitializable>())
                 initializable.Initialize();
 
+            // In unit-test mode the tests the service has imported run once the shell is up.
+            var testService = container.GetExportedValue<RepertoireScriptingTestService>();
+            if (testService.Mode == RepertoireScriptingTestService.ApplicationMode.UnitTesting)
+            {
+                testService.Run();
+            }
+
             Application.Run(mainForm);
             // Run returns when the main form closes; disposing the container then releases the
             // composed parts.

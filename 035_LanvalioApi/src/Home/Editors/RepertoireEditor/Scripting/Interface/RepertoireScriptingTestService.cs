@@ -107,6 +107,14 @@ namespace Home.Editors.RepertoireEditor.Scripting.Interface
             }
         }
 
+        /// <summary>
+        /// The mode the command line chose.
+        /// </summary>
+        public ApplicationMode Mode
+        {
+            get { return m_mode; }
+        }
+
         public TestManager TestManager
         {
             get { return m_testManager; }
