@@ -484,8 +484,6 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
         public static DialogResult PromptUserForExistingFilePath(IDocumentClient client, IFileDialogService fileDialogService, string filter, out string path)
         {
             string newPath = string.Empty;
-            // Converted to a Windows path so its separators match the path returned by the dialog
-            // in the containment check.
             string buildFolder = PathUtils.ToWindowsPath( PathUtils.GetBuildFolder() );
 
             fileDialogService.InitialDirectory = buildFolder;
@@ -498,7 +496,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
             {
                 // A path outside the build folder turns the result into Cancel. Callers must test
                 // the result, not the path.
-                if ( !CaseInsensitiveStringContains( newPath, buildFolder ) )
+                if ( !PathUtils.IsPathInFolder( newPath, buildFolder ) )
                 {
                     MessageBox.Show( string.Format( "This filepath is not under the build folder {0}", buildFolder ), "Filepath Error" );
                     result = DialogResult.Cancel;
@@ -524,7 +522,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
 
             if (result == DialogResult.OK)
             {
-                if (!CaseInsensitiveStringContains(newPath, buildFolder))
+                if (!PathUtils.IsPathInFolder(newPath, buildFolder))
                 {
                     MessageBox.Show(string.Format("This filepath is not under the build folder {0}", buildFolder), "Filepath Error");
                     result = DialogResult.Cancel;
