@@ -14,6 +14,7 @@ namespace Home.Editors.RepertoireEditor
         /// </summary>
         protected override void OnNodeSet()
         {
+            DomNode.AttributeChanged += FacadeAttributeChanged;
             if (!CopySubCircuit()) return;
             base.OnNodeSet();
         }
@@ -68,6 +69,19 @@ namespace Home.Editors.RepertoireEditor
                 SubCircuit = newCircuit;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The root module of the sub-circuit carries the facade's name, which the export reads, so
+        /// a rename of the facade renames the root too.
+        /// </summary>
+        private void FacadeAttributeChanged(object sender, AttributeEventArgs e)
+        {
+            if (e.DomNode == DomNode && e.AttributeInfo == Schema.moduleType.labelAttribute && SubCircuit != null && SubCircuit.Root != null)
+            {
+                SubCircuit.Root.Name = Name;
+                SubCircuit.Root.Synchronize();
+            }
         }
 
         public SubCircuit SubCircuit
