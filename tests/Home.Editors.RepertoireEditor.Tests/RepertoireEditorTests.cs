@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Belravel.Atf;
 using Belravel.Atf.Adaptation;
 using Belravel.Atf.Applications;
@@ -8,6 +10,8 @@ using Belravel.Atf.Controls.Adaptable.Graphs;
 using Belravel.Atf.Dom;
 using Home.Editors.RepertoireEditor;
 using Home.Editors.RepertoireEditor.IO.Adapters;
+using Home.Editors.RepertoireEditor.IO.DocumentProvider;
+using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
 using Home.Editors.RepertoireEditor.Runtime;
 using Xunit;
 using Repertoire = Home.Editors.RepertoireEditor.Runtime.Repertoire;
@@ -53,27 +57,114 @@ public class RepertoireEditorTests
         "<actions><action><name>wave</name><priority>1</priority><state><name>w</name><animation type='skeletal'>wave_anim</animation></state></action></actions>" +
         "<transitions/></repertoire>";
 
+    // Answers the editor's file prompts with the given paths, as a user picks them, then cancels.
+    class Dialogs : IFileDialogService
+    {
+        public Queue<string> Paths = new Queue<string>();
+        public string InitialDirectory { get; set; }
+        public DialogResult OpenFileName(ref string pathName, string filter) { return SaveFileName(ref pathName, filter); }
+        public DialogResult OpenFileNames(ref string[] pathNames, string filter) { return DialogResult.Cancel; }
+        public DialogResult SaveFileName(ref string pathName, string filter)
+        {
+            if (Paths.Count == 0) return DialogResult.Cancel;
+            pathName = Paths.Dequeue();
+            return DialogResult.OK;
+        }
+        public bool PathExists(string pathName) { return File.Exists(pathName); }
+        public FileDialogResult ConfirmFileClose(string message) { return FileDialogResult.No; }
+    }
+
+    // A content project whose build folder holds the runtime repertoire file.
+    static string BuildFolder()
+    {
+        string project = Path.Combine(Path.GetTempPath(), "reptests_" + System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(project, "build", "repertoires"));
+        Home.Core.Config.Instance.ProjectPath = project;
+        return Path.Combine(project, "build");
+    }
+
+    // A refused file shows a message box: it is closed at once and its title kept.
+    static List<string> CloseRefusals()
+    {
+        List<string> refusals = new List<string>();
+        Timer closer = new Timer { Interval = 200 };
+        closer.Tick += (s, e) =>
+        {
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().DeclaringType == typeof(MessageBox)).ToList())
+            {
+                refusals.Add(box.Text);
+                box.Close();
+            }
+        };
+        closer.Start();
+        return refusals;
+    }
+
     [Fact]
-    public void RepertoireDocumentSavesLoadsAndExportsThroughTheSchema()
+    public void FirstOpenOfARuntimeRepertoireImportsItAndExportsItBack()
     {
         SchemaLoader loader = Loader();
+        string runtime = Path.Combine(BuildFolder(), "repertoires", "hero.xml");
+        File.WriteAllText(runtime, c_repertoire);
 
-        Document document = Import(c_repertoire);
+        // File > Open Exported Repertoire: the editor's client imports the file, saves the circuit
+        // beside it and opens that.
+        List<string> refusals = CloseRefusals();
+        Form main = new MainForm();
+        Editor editor = new Editor(new ControlHostService(main), new CommandService(main), new ContextRegistry(), new DocumentRegistry(), loader, new DiagramTheme());
+        Dialogs dialogs = new Dialogs();
+        dialogs.Paths.Enqueue(runtime);
+        ExportedDocumentProvider provider = new ExportedDocumentProvider(editor, dialogs);
+        Document document = (Document)provider.Load();
 
-        string circuitPath = Path.Combine(Path.GetTempPath(), "rep_" + System.Guid.NewGuid().ToString("N") + ".repertoire_circuit");
-        new DomXmlWriter(loader.TypeCollection).Write(document.DomNode, circuitPath);
-        DomNode read = new DomXmlReader(loader).Read(circuitPath);
-        Document loaded = read.As<Document>();
+        Assert.Empty(refusals);
+        string circuitPath = Path.ChangeExtension(runtime, ".repertoire_circuit");
+        Assert.True(File.Exists(circuitPath));
+        Assert.Equal(circuitPath, document.Uri.LocalPath);
+        Assert.Contains(document.Cast<Circuit>().Modules, m => m.Name == "Repertoire");
 
-        Assert.Contains(loaded.Cast<Circuit>().Modules, m => m.Name == "Repertoire");
-        Assert.True(loaded.SubCircuits.Count >= 3);
-
-        Repertoire exported;
-        Emotes emotes;
-        RepertoireAdapter.Export(loaded, out exported, out emotes);
+        dialogs.Paths.Enqueue(circuitPath);
+        Assert.True(provider.Export());
+        Repertoire exported = Repertoire.Import(runtime, RepertoireConfig.GetInstance());
         Assert.Equal(new[] { "idle", "empty" }, exported.Behaviours.Select(b => b.Name).ToArray());
         Assert.Equal("stand_anim", exported.Behaviours[0].States[0].Animations[0].Resource);
         Assert.Equal("wave", exported.Actions.Single().Name);
+    }
+
+    [Fact]
+    public void RenamedBehaviourIsExportedUnderItsNewName()
+    {
+        Loader();
+        Document document = Import(c_repertoire);
+
+        // The name a user or script edits is the behaviour node's in the behaviour list.
+        BehaviourSubCircuit idle = document.SubCircuits.SelectMany(c => c.Modules).Select(m => m.As<BehaviourSubCircuit>()).First(b => b != null && b.Name == "idle");
+        idle.Name = "rest";
+
+        Repertoire exported;
+        Emotes emotes;
+        RepertoireAdapter.Export(document, out exported, out emotes);
+        Assert.Equal(new[] { "rest", "empty" }, exported.Behaviours.Select(b => b.Name).ToArray());
+    }
+
+    [Fact]
+    public void OnlyFilesUnderTheBuildFolderAreOffered()
+    {
+        Loader();
+        string build = BuildFolder();
+
+        List<string> refusals = CloseRefusals();
+
+        // The build folder is named lower-case and with backslashes; the dialog gives the path as it is on disk.
+        Dialogs dialogs = new Dialogs();
+        string path;
+        dialogs.Paths.Enqueue(Path.Combine(build, "repertoires", "hero.xml"));
+        Assert.Equal(DialogResult.OK, DocumentProviderHelper.PromptUserForExistingFilePath(null, dialogs, "", out path));
+        Assert.Empty(refusals);
+
+        dialogs.Paths.Enqueue(Path.Combine(Path.GetTempPath(), "elsewhere", "hero.xml"));
+        Assert.Equal(DialogResult.Cancel, DocumentProviderHelper.PromptUserForExistingFilePath(null, dialogs, "", out path));
+        Assert.Equal(new[] { "Filepath Error" }, refusals.ToArray());
     }
 
     [Fact]
