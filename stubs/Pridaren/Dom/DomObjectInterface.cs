@@ -206,20 +206,72 @@ namespace Pridaren.Dom
         }
 
         /// <summary>
-        /// The T interfaces of the children under the element.
+        /// The T interfaces of the children under the element: adding to the list or removing
+        /// from it changes this object.
         /// </summary>
         public IList<T> GetChildren<T>(DomMetaElement metaElement) where T : class
         {
-            List<T> result = new List<T>();
-            foreach (DomObject child in m_internalObject.GetChildren(metaElement))
+            return new InterfaceList<T>(m_internalObject.GetChildren(metaElement));
+        }
+
+        /// <summary>
+        /// The T interfaces of children, each added or removed also under their parent.
+        /// </summary>
+        private class InterfaceList<T> : System.Collections.ObjectModel.Collection<T> where T : class
+        {
+            private IList<DomObject> m_children;
+
+            public InterfaceList(IList<DomObject> children)
             {
-                T item = child.CreateInterface<T>();
-                if (item != null)
+                m_children = children;
+                foreach (DomObject child in children)
                 {
-                    result.Add(item);
+                    T item = child.CreateInterface<T>();
+                    if (item != null)
+                    {
+                        Items.Add(item);
+                    }
                 }
             }
-            return result;
+
+            private static DomObject Of(T item)
+            {
+                return ((IDomObjectInterface)item).InternalObject;
+            }
+
+            protected override void InsertItem(int index, T item)
+            {
+                if (index < Count)
+                {
+                    m_children.Insert(m_children.IndexOf(Of(this[index])), Of(item));
+                }
+                else
+                {
+                    m_children.Add(Of(item));
+                }
+                base.InsertItem(index, item);
+            }
+
+            protected override void RemoveItem(int index)
+            {
+                m_children.Remove(Of(this[index]));
+                base.RemoveItem(index);
+            }
+
+            protected override void SetItem(int index, T item)
+            {
+                m_children[m_children.IndexOf(Of(this[index]))] = Of(item);
+                base.SetItem(index, item);
+            }
+
+            protected override void ClearItems()
+            {
+                foreach (T item in this)
+                {
+                    m_children.Remove(Of(item));
+                }
+                base.ClearItems();
+            }
         }
 
         protected IList<T> GetChildren<T>(string name) where T : class

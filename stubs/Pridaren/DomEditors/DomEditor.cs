@@ -160,8 +160,31 @@ namespace Pridaren.Dom.Editors
             {
                 return null;
             }
-            document.RootDomObject.AddChild(domObject);
+            // What the root can't hold goes into its first child that can: game objects into the
+            // game object folder.
+            DomObject parent = document.RootDomObject;
+            foreach (DomObject child in document.RootDomObject.Children)
+            {
+                if (!CanHold(parent, domObject) && CanHold(child, domObject))
+                {
+                    parent = child;
+                    break;
+                }
+            }
+            parent.AddChild(domObject);
             return domObject;
+        }
+
+        private static bool CanHold(DomObject parent, DomObject domObject)
+        {
+            foreach (DomMetaElement element in parent.Type.Children)
+            {
+                if (element.Type != null && element.Type.IsAssignableFrom(domObject.Type))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 
