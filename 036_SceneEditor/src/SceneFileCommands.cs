@@ -50,7 +50,7 @@ using Message = Home.Editors.Reporting.Message;
 
 namespace SceneEditor
 {
-	public class SceneFileCommands : StandardFileCommands
+	public class SceneFileCommands : StandardFileCommands, ISceneFileCommandEvents
 	{
 		#region Commands
 
@@ -144,6 +144,18 @@ namespace SceneEditor
 		/// Event which fires when a scene has been packaged
 		/// </summary>
 		public event EventHandler OnScenePackaged;
+
+		event EventHandler ISceneFileCommandEvents.DocumentSaving
+		{
+			add { OnSceneSaving += value; }
+			remove { OnSceneSaving -= value; }
+		}
+
+		event EventHandler ISceneFileCommandEvents.DocumentPackaging
+		{
+			add { OnScenePackaging += value; }
+			remove { OnScenePackaging -= value; }
+		}
 
 		#endregion // Events
 
