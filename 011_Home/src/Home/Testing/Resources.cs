@@ -92,23 +92,11 @@ namespace Home.Testing
         }
 
 
-        // Provides the location of test data relative to the test application.
+        // Provides the location of test data: the content sits in the tools root, beside bin/ and
+        // config/, as the content project does ([LANVALIORoot]/Project).
         private static string GetContentPath()
         {
-            string assemblyFilename = Assembly.GetExecutingAssembly().Location;
-            string executableLocation = new FileInfo(assemblyFilename).DirectoryName;
-
-            // assume structure: 
-            //  {something}/SourceCode/{branch}/EngineTestCode/{solution}/bin/Debug/{application}
-            // e.g. 
-            //  D:/hts/Tools/LANVALIOBranch/SourceCode/Team1/TS4ERelease/EngineTestCode/TestUtils/bin/Debug/TestUtils.dll
-            // this derives the path
-            //  D:/hts/Tools/LANVALIOBranch/Content/Unittests
-            // by going up 6 parent folders, then appending parts from a relative location.
-            string relativeContentPath = Path.Combine(executableLocation, "../../../../../../Content/");
-
-            // switch to a simpler location
-            return PathUtils.SimplifyPath(relativeContentPath);
+            return PathUtils.GetToolsRoot();
         }
 
 
