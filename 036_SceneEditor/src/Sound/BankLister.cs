@@ -387,6 +387,7 @@ namespace SceneEditor.Sound
         void RegisterCommands(PluginDictionary plugins)
         {
             ICommandService commandService = plugins.GetPlugin<ICommandService>();
+            CommandServices.RegisterCommand(commandService, Command.kAddShoutCastUri, null, null, "Add ShoutCast URI", "Adds a ShoutCast stream to the scene's sound sources", this);
         }
         /// <summary>
         /// Only kAddShoutCastUri is handled; any other tag is reported as not doable.

@@ -68,7 +68,11 @@ namespace Pridaren.Dom.Editors
         private void Rebind()
         {
             m_context = SelectContext(DomEditorContext.OpenContexts);
-            Bind();
+            // An editor is bound to the document it chose: with none left open, there is none to bind.
+            if (m_context != null)
+            {
+                Bind();
+            }
         }
 
         /// <summary>
@@ -80,7 +84,7 @@ namespace Pridaren.Dom.Editors
         }
 
         /// <summary>
-        /// Called when the editor's context has changed.
+        /// Called when the editor's context has changed to a document.
         /// </summary>
         protected virtual void Bind()
         {
