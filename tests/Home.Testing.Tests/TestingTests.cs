@@ -12,6 +12,7 @@ namespace Home.Testing.Tests
             Resources.SwitchToTestContent();
             Assert.Equal(Resources.GetContentProjectRoot(), Config.Instance.ProjectPath);
             Assert.Contains("UnitTests/LANVALIO/", Config.Instance.ProjectPath.Replace('\\', '/'));
+            Assert.StartsWith(PathUtils.GetToolsRoot(), Config.Instance.ProjectPath);
             Assert.NotNull(Pridaren.Dom.DomSchemaRegistry.SchemaResolver);
             Resources.SwitchToOriginalContent();
             Assert.Equal(original, Config.Instance.ProjectPath);
