@@ -68,7 +68,11 @@ namespace Pridaren.Dom.Editors
         private void Rebind()
         {
             m_context = SelectContext(DomEditorContext.OpenContexts);
-            Bind();
+            // An editor is bound to the document it chose: with none left open, there is none to bind.
+            if (m_context != null)
+            {
+                Bind();
+            }
         }
 
         /// <summary>
@@ -80,7 +84,7 @@ namespace Pridaren.Dom.Editors
         }
 
         /// <summary>
-        /// Called when the editor's context has changed.
+        /// Called when the editor's context has changed to a document.
         /// </summary>
         protected virtual void Bind()
         {
@@ -160,8 +164,31 @@ namespace Pridaren.Dom.Editors
             {
                 return null;
             }
-            document.RootDomObject.AddChild(domObject);
+            // What the root can't hold goes into its first child that can: game objects into the
+            // game object folder.
+            DomObject parent = document.RootDomObject;
+            foreach (DomObject child in document.RootDomObject.Children)
+            {
+                if (!CanHold(parent, domObject) && CanHold(child, domObject))
+                {
+                    parent = child;
+                    break;
+                }
+            }
+            parent.AddChild(domObject);
             return domObject;
+        }
+
+        private static bool CanHold(DomObject parent, DomObject domObject)
+        {
+            foreach (DomMetaElement element in parent.Type.Children)
+            {
+                if (element.Type != null && element.Type.IsAssignableFrom(domObject.Type))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 
