@@ -12,7 +12,7 @@ using Home.Editors.RepertoireEditor.Runtime;
 using Xunit;
 using Repertoire = Home.Editors.RepertoireEditor.Runtime.Repertoire;
 
-public class RepertoireEditorTests
+public partial class RepertoireEditorTests
 {
     class Palette : IPaletteService
     {

@@ -190,6 +190,9 @@ namespace Belravel.Atf.Applications
             tabs.TabPages.Add(page);
             tabs.Visible = info.Group != StandardControlGroup.Hidden || tabs.TabPages.Count > 1;
             control.Enter += (s, e) => Activate(info);
+            // The new control comes to the front and becomes the active one.
+            tabs.SelectedTab = page;
+            Activate(info);
         }
 
         public void UnregisterControl(Control control)
@@ -278,6 +281,7 @@ namespace Belravel.Atf.Applications
             {
                 info.Client.Activate(info.Control);
             }
+            info.Control.Focus();
         }
     }
 }

@@ -27,6 +27,12 @@ namespace Belravel.Atf.Applications
         void Delete();
     }
 
+    /// <summary>A context that makes a batch of changes as one transaction, undone and redone as a whole.</summary>
+    public interface ITransactionContext
+    {
+        void DoTransaction(Action transaction, string description);
+    }
+
     public interface IHistoryContext
     {
         bool CanUndo { get; }

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Linq;
 using Belravel.Atf.Adaptation;
+using Belravel.Atf.Applications;
 
 namespace Belravel.Atf.Dom
 {
@@ -79,6 +80,20 @@ namespace Belravel.Atf.Dom
         {
             return false;
         }
+
+        /// <summary>Makes an edit in a transaction of the nearest context above the node that keeps them, if any.</summary>
+        protected void DoTransaction(DomNode node, Action edit)
+        {
+            ITransactionContext context = node.Lineage.Select(n => n.As<ITransactionContext>()).FirstOrDefault(c => c != null);
+            if (context != null)
+            {
+                context.DoTransaction(edit, DisplayName);
+            }
+            else
+            {
+                edit();
+            }
+        }
     }
 
     public class AttributePropertyDescriptor : PropertyDescriptor
@@ -117,7 +132,7 @@ namespace Belravel.Atf.Dom
             DomNode node = GetNode(component);
             if (node != null)
             {
-                node.SetAttribute(m_attributeInfo, value);
+                DoTransaction(node, () => node.SetAttribute(m_attributeInfo, value));
                 OnValueChanged(component, EventArgs.Empty);
             }
         }
@@ -133,7 +148,7 @@ namespace Belravel.Atf.Dom
             DomNode node = GetNode(component);
             if (node != null)
             {
-                node.SetAttribute(m_attributeInfo, null);
+                DoTransaction(node, () => node.SetAttribute(m_attributeInfo, null));
             }
         }
     }
@@ -199,20 +214,23 @@ namespace Belravel.Atf.Dom
             {
                 return;
             }
-            if (m_childInfo.IsList)
+            DoTransaction(node, () =>
             {
-                IList<DomNode> list = node.GetChildList(m_childInfo);
-                IEnumerable<DomNode> items = Adapters.AsIEnumerable<DomNode>(value as System.Collections.IEnumerable).ToArray();
-                list.Clear();
-                foreach (DomNode item in items)
+                if (m_childInfo.IsList)
                 {
-                    list.Add(item);
+                    IList<DomNode> list = node.GetChildList(m_childInfo);
+                    IEnumerable<DomNode> items = Adapters.AsIEnumerable<DomNode>(value as System.Collections.IEnumerable).ToArray();
+                    list.Clear();
+                    foreach (DomNode item in items)
+                    {
+                        list.Add(item);
+                    }
                 }
-            }
-            else
-            {
-                node.SetChild(m_childInfo, Adapters.As<DomNode>(value));
-            }
+                else
+                {
+                    node.SetChild(m_childInfo, Adapters.As<DomNode>(value));
+                }
+            });
             OnValueChanged(component, EventArgs.Empty);
         }
 
