@@ -49,6 +49,7 @@ namespace Home.ObjectEditor
             plugins.Add(new ObjectEditorSettingsPlugin());
             plugins.Add(new ExternalProgramSettingsPlugin());
             plugins.Add(new ScriptingUnhandledExceptionService());
+            plugins.Add(new Home.Editors.Help.ContextSensitiveHelpPlugin());
 
             s_host.Start();
             plugins.GetPlugin<ISettingsService>().LoadSettings();

@@ -1,33 +1,37 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
-using System.IO;
 using Pridaren.Editors.Plugins;
 using Home.Core;
 
 namespace Home.Editors.Help
 {
     /// <summary>
-    /// Opens the help page kept for a named control. The pages live under the tools root's Help
-    /// folder, one per control name (e.g. Help/SceneEditorHelp.html).
+    /// Opens the help page kept for a named control: the page of that name under the help wiki
+    /// (config/HomeToolsConfig.xml Help/@WikiUrl, where [LANVALIORoot] is the tools root).
     /// </summary>
     public class ContextSensitiveHelpPlugin : PluginBase
     {
         /// <summary>
-        /// Opens the help page for the named control. Returns false when no page is kept for it.
+        /// Opens the help page for the named control. Returns false when no wiki is set or no
+        /// program here opens the page.
         /// </summary>
         public bool TryLoadHelpForNamedControl(string controlName)
         {
-            string helpFolder = Path.Combine(PathUtils.GetToolsRoot(), "Help");
-            foreach (string extension in new string[] { ".html", ".htm", ".chm", ".pdf" })
+            string wikiUrl = Config.Instance.WikiUrlRoot;
+            if (string.IsNullOrEmpty(wikiUrl))
             {
-                string helpFile = Path.Combine(helpFolder, controlName + extension);
-                if (File.Exists(helpFile))
-                {
-                    Process.Start(helpFile);
-                    return true;
-                }
+                return false;
             }
-            return false;
+            try
+            {
+                Process.Start(wikiUrl.Replace("[LANVALIORoot]", PathUtils.GetToolsRoot()).TrimEnd('/') + "/" + controlName);
+                return true;
+            }
+            catch (Win32Exception)
+            {
+                return false;
+            }
         }
     }
 }

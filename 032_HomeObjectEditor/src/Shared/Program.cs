@@ -42,13 +42,14 @@ namespace Shared
             // Taken from the same dictionary the plugins above were added to.
             m_commandService = plugins.GetPlugin<ICommandService>();
             
-            // Only HelpAbout is registered here, as a menu-only command; HelpContents and
-            // HelpHelpTopics are still answered by CanDoCommand and DoCommand when issued.
+            // The three Help commands CanDoCommand and DoCommand answer, as menu-only commands.
             CommandServices.RegisterCommand(
                 m_commandService,
                 StandardCommand.HelpAbout,
                 CommandVisibility.Menu,
                 this);
+            CommandServices.RegisterCommand(m_commandService, StandardCommand.HelpContents, CommandVisibility.Menu, this);
+            CommandServices.RegisterCommand(m_commandService, StandardCommand.HelpHelpTopics, CommandVisibility.Menu, this);
 
             // Every property-editing error raised through PropertyUtils is routed to this handler.
             PropertyUtils.PropertyError +=

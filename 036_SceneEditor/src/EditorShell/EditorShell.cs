@@ -31,9 +31,10 @@ namespace EditorShell
 
             m_commandService = plugins.GetPlugin<ICommandService>();
 
-            // Only HelpAbout is registered here, yet CanDoCommand and DoCommand also accept
-            // HelpContents and HelpIndex.
+            // The three help commands CanDoCommand and DoCommand accept: About, F1 and ALT+F1.
             CommandServices.RegisterCommand(m_commandService, StandardCommand.HelpAbout, CommandVisibility.Menu, this);
+            CommandServices.RegisterCommand(m_commandService, StandardCommand.HelpContents, CommandVisibility.Menu, this);
+            CommandServices.RegisterCommand(m_commandService, StandardCommand.HelpIndex, CommandVisibility.Menu, this);
 
             IImageService imageService = plugins.GetPlugin<IImageService>();
             // One bitmap serves all three sizes under the key "PS3Viewer".

@@ -309,13 +309,29 @@ namespace Belravel.Atf.Applications
         }
 
         /// <summary>
-        /// Registers a standard command, shown where the visibility says.
+        /// Registers a standard command, shown where the visibility says; the Help commands go in the Help menu.
         /// </summary>
         public static void RegisterCommand(ICommandService service, object commandTag, CommandVisibility visibility, ICommandClient client)
         {
-            CommandInfo info = service.GetCommandInfo(commandTag) ?? new CommandInfo(commandTag, null, null, commandTag.ToString(), null);
+            CommandInfo info = service.GetCommandInfo(commandTag) ?? GetHelpCommandInfo(commandTag) ?? new CommandInfo(commandTag, null, null, commandTag.ToString(), null);
             info.Visibility = visibility;
             service.RegisterCommand(info, client);
+        }
+
+        private static CommandInfo GetHelpCommandInfo(object commandTag)
+        {
+            switch (commandTag as StandardCommand?)
+            {
+                case StandardCommand.HelpAbout:
+                    return new CommandInfo(commandTag, StandardMenu.Help, StandardCommandGroup.HelpAbout, "&About...", "Show the program's name and version");
+                case StandardCommand.HelpContents:
+                    return new CommandInfo(commandTag, StandardMenu.Help, StandardCommandGroup.HelpAbout, "&Contents", "Open the help", Keys.F1);
+                case StandardCommand.HelpIndex:
+                    return new CommandInfo(commandTag, StandardMenu.Help, StandardCommandGroup.HelpAbout, "&Index", "Open the help index", Keys.Alt | Keys.F1);
+                case StandardCommand.HelpHelpTopics:
+                    return new CommandInfo(commandTag, StandardMenu.Help, StandardCommandGroup.HelpAbout, "&Help Topics", "Open the help topics");
+            }
+            return null;
         }
     }
 }
