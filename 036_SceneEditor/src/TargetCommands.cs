@@ -229,6 +229,10 @@ namespace SceneEditor
             {
                 Error.Show(ex.Message);
             }
+            catch (InvalidOperationException ex)
+            {
+                Error.Show(ex.Message);
+            }
 
             return true;
         }

@@ -6,8 +6,8 @@ namespace Home.Core.Target
 {
     /// <summary>
     /// Runs HomeDeveloper.self from the build folder on the connected kit, through the target-run
-    /// tool in the native bin folder, with the given command line switches. A switch whose value is
-    /// null is passed on its own.
+    /// tool of the SN installation (bin/ps3run.exe under the folder SN_PS3_PATH names), with the
+    /// given command line switches. A switch whose value is null is passed on its own.
     /// </summary>
     public class Ps3
     {
@@ -47,7 +47,13 @@ namespace Home.Core.Target
         public void Launch()
         {
             string self = Path.Combine(PathUtils.GetBuildFolder(), "HomeDeveloper.self");
-            string tool = Path.Combine(Platform.GetNativeBinFolder(), "ps3run.exe");
+            // Without the SN installation the callers report "Could not find SN installation".
+            string snPs3Path = System.Environment.GetEnvironmentVariable("SN_PS3_PATH");
+            string tool = string.IsNullOrEmpty(snPs3Path) ? "" : Path.Combine(snPs3Path, "bin/ps3run.exe");
+            if (!File.Exists(tool))
+            {
+                throw new System.InvalidOperationException("Could not find SN installation: no bin/ps3run.exe under SN_PS3_PATH \"" + snPs3Path + "\"");
+            }
             System.Diagnostics.Process.Start(tool, string.Format("-r \"{0}\" {1}", self, Arguments));
         }
 
