@@ -1318,7 +1318,7 @@ namespace Home.ObjectEditor.Commands
 			if( ObjectEditorApplication.Editor.SelectedResources.Count > 0 && ObjectEditorApplication.Editor.SelectedResources[0] is ObjectLocalResource )
 			{
 				ObjectLocalResource resource = ObjectEditorApplication.Editor.SelectedResources[0] as ObjectLocalResource;
-				path = String.Format("/select, {0}", PathUtils.ToWindowsPath(resource.FullFilePath));
+				path = String.Format("/select, \"{0}\"", PathUtils.ToWindowsPath(resource.FullFilePath));
 			}
 
 			Process.Start("explorer.exe", path);
