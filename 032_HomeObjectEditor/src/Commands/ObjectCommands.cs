@@ -738,10 +738,10 @@ namespace Home.ObjectEditor.Commands
                         ObjectEditorApplication.Editor.ObjectBrowser.BrowserList.SelectedItems.Clear();
                         ObjectEditorApplication.Editor.CloseAllOpenObjects();
 
-                        string repertoireEditorPath = Path.Combine(path.Replace(@"/", @"\"), "RepertoireEditor.exe");
+                        string repertoireEditorPath = Path.Combine(path, "RepertoireEditor.exe");
                         System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo()
                             {
-                                FileName = string.Format("\"{0}\"", repertoireEditorPath),
+                                FileName = repertoireEditorPath,
                                 Arguments = string.Format("-ObjectUuid {0}", uuid)
                             });
                     }
