@@ -24,6 +24,12 @@ namespace SceneEditor
                 mode = ApplicationMode.FunctionalTesting;
                 rest.RemoveAt(0);
             }
+            // Run changes into the native bin folder, so a file named from where the editor was
+            // started is made absolute first.
+            if (mode == ApplicationMode.LaunchedWithFile)
+            {
+                rest[0] = System.IO.Path.GetFullPath(rest[0]);
+            }
             LevelEditorApplication.Run(mode, rest.ToArray());
         }
     }
