@@ -7,15 +7,23 @@ using System.Windows.Forms;
 using Pridaren.Editors.Host.Internal;
 using Pridaren.Editors.Plugins;
 using Pridaren.Editors.Services;
+using Pridaren.Editors.Commands;
 using CommandServices = Belravel.Atf.Applications.CommandServices;
+using CommandState = Belravel.Atf.Applications.CommandState;
+using CommandVisibility = Belravel.Atf.Applications.CommandVisibility;
 using ICommandService = Belravel.Atf.Applications.ICommandService;
+using ISourceControlService = Belravel.Atf.Applications.ISourceControlService;
+using SourceControlStatus = Belravel.Atf.Applications.SourceControlStatus;
+using StandardCommand = Belravel.Atf.Applications.StandardCommand;
+using StandardCommandGroup = Belravel.Atf.Applications.StandardCommandGroup;
 using StandardMenu = Belravel.Atf.Applications.StandardMenu;
 
 namespace Pridaren.Dom.Editors
 {
     /// <summary>
     /// New, Open, Save, Save As and Close of the documents of the DOM document editors: New and
-    /// Open once per document editor.
+    /// Open once per document editor. The standard Save, Save As, Save All and Close commands
+    /// that a derived class registers as its own and hands on are done here too.
     /// </summary>
     public class StandardFileCommands : CommandPlugin, Pridaren.Editors.Services.IDocumentClient
     {
@@ -25,6 +33,7 @@ namespace Pridaren.Dom.Editors
             OpenExisting,
             Save,
             SaveAs,
+            SaveAll,
             Close
         }
 
@@ -56,6 +65,27 @@ namespace Pridaren.Dom.Editors
 
         private static readonly object FileMenu = StandardMenu.File;
 
+        /// <summary>
+        /// The file commands the standard commands stand for.
+        /// </summary>
+        private static readonly Dictionary<StandardCommand, Command> s_standardCommands = new Dictionary<StandardCommand, Command>
+        {
+            { StandardCommand.FileSave, Command.Save },
+            { StandardCommand.FileSaveAs, Command.SaveAs },
+            { StandardCommand.FileSaveAll, Command.SaveAll },
+            { StandardCommand.FileClose, Command.Close },
+        };
+
+        private static FileCommandTag ToFileCommandTag(object commandTag)
+        {
+            Command command;
+            if (commandTag is StandardCommand && s_standardCommands.TryGetValue((StandardCommand)commandTag, out command))
+            {
+                return new FileCommandTag(command, null);
+            }
+            return commandTag as FileCommandTag;
+        }
+
         protected override bool Init(PluginDictionary plugins)
         {
             ICommandService commandService = plugins.GetPlugin<ICommandService>();
@@ -76,9 +106,20 @@ namespace Pridaren.Dom.Editors
 
         public override bool CanDoCommand(object commandTag)
         {
-            FileCommandTag tag = commandTag as FileCommandTag;
+            FileCommandTag tag = ToFileCommandTag(commandTag);
             if (tag == null)
             {
+                return false;
+            }
+            if (tag.Command == Command.SaveAll)
+            {
+                foreach (DomDocument document in DomDocument.OpenDocuments)
+                {
+                    if (document.Dirty)
+                    {
+                        return true;
+                    }
+                }
                 return false;
             }
             return tag.Editor != null || DomDocument.ActiveDocument != null;
@@ -86,7 +127,7 @@ namespace Pridaren.Dom.Editors
 
         public override void DoCommand(object commandTag)
         {
-            FileCommandTag tag = commandTag as FileCommandTag;
+            FileCommandTag tag = ToFileCommandTag(commandTag);
             if (tag == null)
             {
                 return;
@@ -105,9 +146,11 @@ namespace Pridaren.Dom.Editors
                 case Command.SaveAs:
                     SaveAs(DomDocument.ActiveDocument);
                     break;
+                case Command.SaveAll:
+                    SaveAll();
+                    break;
                 case Command.Close:
-                    DomDocument document = DomDocument.ActiveDocument;
-                    document.Editor.Close(document);
+                    Close(DomDocument.ActiveDocument, null);
                     break;
             }
         }
@@ -302,14 +345,15 @@ namespace Pridaren.Dom.Editors
 
         /// <summary>
         /// Closes the document, first asking to save it when it is dirty; false when the user
-        /// cancels or the save fails.
+        /// cancels or the save fails. The question names the document by its file; the caller's
+        /// key for the close is not shown (the stand-in has one way to close: ask, then close).
         /// </summary>
-        public virtual bool Close(IDomDocument document, string name)
+        public virtual bool Close(IDomDocument document, string closeKey)
         {
             DomDocument domDocument = document as DomDocument;
             if (domDocument.Dirty)
             {
-                DialogResult result = MessageBox.Show("Save changes to " + name + "?", "Close", MessageBoxButtons.YesNoCancel);
+                DialogResult result = MessageBox.Show("Save changes to " + domDocument.PathName + "?", "Close", MessageBoxButtons.YesNoCancel);
                 if (result == DialogResult.Cancel)
                 {
                     return false;
