@@ -513,11 +513,14 @@ namespace Pridaren.Dom
             {
                 return false;
             }
-            ChildEventArgs args = new ChildEventArgs(this, child.m_metaElement, child, null, index);
+            // The removed child is both the old and the new child of a removal, and keeps its
+            // parent until the removal is announced: the editors' handlers of removals read
+            // either child, and the parent through it.
+            ChildEventArgs args = new ChildEventArgs(this, child.m_metaElement, child, child, index);
             OnChildRemoving(args);
             m_children.Remove(child);
-            child.m_parent = null;
             OnChildRemoved(args);
+            child.m_parent = null;
             return true;
         }
 
@@ -669,6 +672,10 @@ namespace Pridaren.Dom
             {
                 return ((DomObjectInterface)item).InternalObject;
             }
+            if (item is Belravel.Atf.Path<DomObject>)
+            {
+                return ((Belravel.Atf.Path<DomObject>)item).Last;
+            }
             return null;
         }
 
@@ -805,14 +812,35 @@ namespace Pridaren.Dom
                 return instance;
             }
             instance = (DomObjectInterface)Activator.CreateInstance(implementation, true);
-            if (!instance.Attach(this))
+            s_attaching++;
+            try
             {
-                m_interfaces[implementation] = null;
-                return null;
+                if (!instance.Attach(this))
+                {
+                    m_interfaces[implementation] = null;
+                    return null;
+                }
+                m_interfaces[implementation] = instance;
+                instance.AfterAttach();
             }
-            m_interfaces[implementation] = instance;
-            instance.AfterAttach();
+            finally
+            {
+                s_attaching--;
+            }
             return instance;
+        }
+
+        [ThreadStatic]
+        private static int s_attaching;
+
+        /// <summary>
+        /// Whether an interface is being attached: the changes it makes to set its object up are
+        /// no edits. (Interfaces are made when first asked for, which may be after the document
+        /// has opened.)
+        /// </summary>
+        public static bool IsAttaching
+        {
+            get { return s_attaching > 0; }
         }
 
         /// <summary>

@@ -57,9 +57,10 @@ namespace Pridaren.Dom.Editors
         {
             s_repository.CollectionInserted += OnCollectionInserted;
             s_repository.CollectionRemoved += OnCollectionRemoved;
-            s_repository.ChildInserting += delegate(object sender, ChildEventArgs e) { OnChildInserting(e); };
-            s_repository.ChildRemoving += delegate(object sender, ChildEventArgs e) { OnChildRemoving(e); };
-            s_repository.ValueChanging += delegate(object sender, ValueEventArgs e) { OnValueChanging(e); };
+            // What an interface does to set its object up when attached is no edit to check.
+            s_repository.ChildInserting += delegate(object sender, ChildEventArgs e) { if (!DomObject.IsAttaching) OnChildInserting(e); };
+            s_repository.ChildRemoving += delegate(object sender, ChildEventArgs e) { if (!DomObject.IsAttaching) OnChildRemoving(e); };
+            s_repository.ValueChanging += delegate(object sender, ValueEventArgs e) { if (!DomObject.IsAttaching) OnValueChanging(e); };
             DomDocument.ActiveDocumentChanged += delegate { Rebind(); };
             RegisterPersisters();
             return true;

@@ -18,6 +18,7 @@ namespace Pridaren.Editors.Commands
         /// </summary>
         public void RecordAndDo(Command command)
         {
+            command.Do();
             m_queue.Add(command);
         }
 

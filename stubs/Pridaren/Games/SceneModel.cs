@@ -244,11 +244,10 @@ namespace Pridaren.Editors.Commands
         }
 
         /// <summary>
-        /// Does the command and puts it on the undo stack.
+        /// Puts a command already done on the undo stack.
         /// </summary>
         public void Add(Command command)
         {
-            command.Do();
             m_done.Push(command);
             m_undone.Clear();
         }
