@@ -21,7 +21,6 @@ namespace Pridaren.Dom.Editors
             repository.ChildInserted += OnChildInserted;
             repository.ChildRemoved += OnChildRemoved;
             repository.CollectionInserted += OnCollectionReloaded;
-            repository.CollectionRemoved += OnCollectionReloaded;
             IApplicationHostService host = plugins.GetPlugin<IApplicationHostService>();
             MainForm mainForm = host == null ? null : host.MainForm as MainForm;
             Control control = Control;
@@ -148,16 +147,15 @@ namespace Pridaren.Dom.Editors
             get { return m_treeView; }
         }
 
+        protected override bool Init(PluginDictionary plugins)
+        {
+            m_adaptor = CreateAdaptor();
+            return base.Init(plugins);
+        }
+
         protected TreeAdaptor Adaptor
         {
-            get
-            {
-                if (m_adaptor == null)
-                {
-                    m_adaptor = CreateAdaptor();
-                }
-                return m_adaptor;
-            }
+            get { return m_adaptor; }
         }
 
         protected abstract TreeAdaptor CreateAdaptor();
