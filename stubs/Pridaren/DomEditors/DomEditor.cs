@@ -246,10 +246,12 @@ namespace Pridaren.Dom.Editors
                 Repository.Add(collection);
             }
             DomDocument document = CreateDocument(collection);
-            if (read && collection.Uri != null && collection.Uri.IsFile && System.IO.File.Exists(collection.Uri.LocalPath))
+            // A document starts unchanged, also when its file can't be read.
+            collection.Dirty = false;
+            if (read && collection.Uri != null && collection.Uri.IsFile)
             {
                 // A document opened from disk is read through the document, so its reading and
-                // read events run.
+                // read events run; a missing file throws to the opener.
                 document.Read();
             }
             m_documents.Add(document);
