@@ -203,19 +203,40 @@ namespace Pridaren.Dom
             using (XmlWriter writer = XmlWriter.Create(stream, settings))
             {
                 writer.WriteStartDocument();
-                DomSchema schema = rootDomObject.MetaElement == null ? null : DomSchemaRegistry.GetSchema(rootDomObject.MetaElement.Namespace);
+                DomCollection collection = rootDomObject.Collection;
+                DomSchema schema = collection != null && collection.Schema != null ? collection.Schema
+                    : rootDomObject.MetaElement == null ? null : DomSchemaRegistry.GetSchema(rootDomObject.MetaElement.Namespace);
                 WriteElement(rootDomObject, writer, schema);
                 writer.WriteEndDocument();
             }
         }
 
         /// <summary>
-        /// Writes the object, and all below it, as an element.
+        /// Writes the object, and all below it, as an element. The root element makes the
+        /// schema's namespace the default one, and names its own namespace, when another, by the
+        /// prefix the schema file gives it.
         /// </summary>
         protected virtual void WriteElement(DomObject domObject, XmlWriter writer, DomSchema schema)
         {
             DomMetaElement metaElement = domObject.MetaElement;
-            writer.WriteStartElement(metaElement.Name, metaElement.Namespace);
+            if (domObject.Parent == null && schema != null && schema.Namespace != metaElement.Namespace)
+            {
+                string prefix = "p0";
+                foreach (XmlQualifiedName name in schema.XmlSchema == null ? new XmlQualifiedName[0] : schema.XmlSchema.Namespaces.ToArray())
+                {
+                    if (name.Namespace == metaElement.Namespace && name.Name.Length > 0)
+                    {
+                        prefix = name.Name;
+                    }
+                }
+                writer.WriteStartElement(prefix, metaElement.Name, metaElement.Namespace);
+                writer.WriteAttributeString("xmlns", schema.Namespace);
+                writer.WriteAttributeString("xmlns", "xsi", null, "http://www.w3.org/2001/XMLSchema-instance");
+            }
+            else
+            {
+                writer.WriteStartElement(metaElement.Name, metaElement.Namespace);
+            }
             if (metaElement.Type != domObject.Type)
             {
                 writer.WriteStartAttribute("xsi", "type", "http://www.w3.org/2001/XMLSchema-instance");
