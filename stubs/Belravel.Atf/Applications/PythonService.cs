@@ -243,7 +243,13 @@ namespace Belravel.Atf.Applications
 
         public void Initialize()
         {
-            if (m_controlHostService == null)
+            CreateConsole(m_controlHostService);
+        }
+
+        /// <summary>Makes the console and docks it at the bottom of the main form through the control host service.</summary>
+        protected void CreateConsole(IControlHostService controlHostService)
+        {
+            if (controlHostService == null)
             {
                 return;
             }
@@ -254,7 +260,7 @@ namespace Belravel.Atf.Applications
             m_console.Text = Prompt;
             m_console.KeyDown += ConsoleKeyDown;
             Output += (s, e) => Append(e.Text.EndsWith(Environment.NewLine) ? e.Text : e.Text + Environment.NewLine);
-            m_controlHostService.RegisterControl(m_console, new ControlInfo("Python", "Python console", StandardControlGroup.Bottom), this);
+            controlHostService.RegisterControl(m_console, new ControlInfo("Python", "Python console", StandardControlGroup.Bottom), this);
         }
 
         private void Append(string text)

@@ -6,8 +6,9 @@ namespace Pridaren.Editors.Services
 {
     /// <summary>
     /// Runs Python scripts in one IronPython scope that the editor's objects and types are put in;
-    /// being the Belravel.Atf service, it is found as either. What scripts print goes to the
-    /// output service when there is one.
+    /// being the Belravel.Atf service, it is found as either, and its console is docked in the
+    /// main form through the host's control host service. What scripts print goes to the output
+    /// service when there is one.
     /// </summary>
     public class PythonService : Belravel.Atf.Applications.PythonService, IPlugin
     {
@@ -22,6 +23,7 @@ namespace Pridaren.Editors.Services
         public bool Initialize(PluginDictionary plugins)
         {
             m_plugins = plugins;
+            CreateConsole(plugins.GetPlugin<Belravel.Atf.Applications.IControlHostService>());
             m_initialized = true;
             return m_initialized;
         }
