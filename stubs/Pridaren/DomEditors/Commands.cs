@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Pridaren.Editors.Host.Internal;
 using Pridaren.Editors.Plugins;
@@ -369,14 +370,257 @@ namespace Pridaren.Dom.Editors
     }
 
     /// <summary>
-    /// Cut, copy, paste and delete on the active document.
-    /// TODO(F/G): the command state update (G's command state) comes with G.
+    /// Puts objects under a parent, or takes them out of their tree, as one undoable step; undo
+    /// puts each object back in the place it had.
+    /// </summary>
+    internal class ChildrenCommand : Command
+    {
+        private DomObject m_parent;
+        private List<DomObject> m_children;
+        private List<ChildEventArgs> m_places = new List<ChildEventArgs>();
+
+        /// <summary>
+        /// With a parent the children are added under it; with none they are removed.
+        /// </summary>
+        public ChildrenCommand(string name, DomObject parent, IEnumerable<DomObject> children)
+            : base(name)
+        {
+            m_parent = parent;
+            m_children = new List<DomObject>(children);
+        }
+
+        /// <summary>
+        /// Moves every child, or none when a validator refuses one.
+        /// </summary>
+        public override void Do()
+        {
+            m_places.Clear();
+            try
+            {
+                foreach (DomObject child in m_children)
+                {
+                    if (m_parent != null)
+                    {
+                        DomLogicalHierarchy.AddChild(m_parent, child);
+                        m_places.Add(PlaceOf(child));
+                    }
+                    else if (child.Parent != null)
+                    {
+                        ChildEventArgs place = PlaceOf(child);
+                        child.Parent.RemoveChild(child);
+                        m_places.Add(place);
+                    }
+                }
+            }
+            catch (InvalidTransactionException)
+            {
+                Undo();
+                throw;
+            }
+        }
+
+        public override void Undo()
+        {
+            for (int i = m_places.Count - 1; i >= 0; i--)
+            {
+                ChildEventArgs place = m_places[i];
+                if (m_parent != null)
+                {
+                    place.Parent.RemoveChild(place.NewChild);
+                }
+                else
+                {
+                    place.Parent.InsertChild(place.MetaElement, place.Index, place.NewChild);
+                }
+            }
+        }
+
+        private static ChildEventArgs PlaceOf(DomObject child)
+        {
+            return new ChildEventArgs(child.Parent, child.MetaElement, null, child, child.Parent.GetChildren(child.MetaElement).IndexOf(child));
+        }
+    }
+
+    /// <summary>
+    /// Sets an attribute of several objects to one value as one undoable step.
+    /// </summary>
+    internal class AttributeCommand : Command
+    {
+        private List<KeyValuePair<DomObject, DomMetaAttribute>> m_targets;
+        private object m_value;
+        private List<object> m_oldValues = new List<object>();
+
+        public AttributeCommand(string name, IEnumerable<KeyValuePair<DomObject, DomMetaAttribute>> targets, object value)
+            : base(name)
+        {
+            m_targets = new List<KeyValuePair<DomObject, DomMetaAttribute>>(targets);
+            m_value = value;
+        }
+
+        public override void Do()
+        {
+            m_oldValues.Clear();
+            foreach (KeyValuePair<DomObject, DomMetaAttribute> target in m_targets)
+            {
+                m_oldValues.Add(target.Key.GetAttribute(target.Value));
+                target.Key.SetAttribute(target.Value, m_value);
+            }
+        }
+
+        public override void Undo()
+        {
+            for (int i = 0; i < m_targets.Count; i++)
+            {
+                m_targets[i].Key.SetAttribute(m_targets[i].Value, m_oldValues[i]);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Undo, Redo, Cut, Copy, Paste and Delete on the document of the active editor: on the
+    /// objects of its selection, through its command queue. Pasted copies go where the selected
+    /// object is (into it when it is a folder), else where the copies came from.
     /// </summary>
     public class StandardEditCommands : EditorCommandPlugin
     {
+        private static List<DomObject> s_clipboard = new List<DomObject>();
+        private static DomObject s_copiedFrom;
+
+        protected override bool Init(PluginDictionary plugins)
+        {
+            RegisterCommands(StandardMenu.Edit, StandardCommandGroup.EditUndo,
+                StandardCommand.EditUndo, "&Undo", "Undo the last change",
+                StandardCommand.EditRedo, "&Redo", "Redo the last change undone");
+            RegisterCommands(StandardMenu.Edit, StandardCommandGroup.EditCut,
+                StandardCommand.EditCut, "Cu&t", "Cut the selection to the clipboard",
+                StandardCommand.EditCopy, "&Copy", "Copy the selection to the clipboard",
+                StandardCommand.EditPaste, "&Paste", "Paste the clipboard",
+                StandardCommand.EditDelete, "&Delete", "Delete the selection");
+            return true;
+        }
+
         protected override bool DoCommand(object commandTag, DomEditor editor, bool doing)
         {
-            return false;
+            DomEditorContext context = editor.Context;
+            if (!(commandTag is StandardCommand) || context == null)
+            {
+                return false;
+            }
+            CommandQueue queue = context.CommandQueue;
+            IList<DomObject> selected = DomObject.GetRootDomObjects(editor.LogicalSelection);
+            bool canDo = false;
+            switch ((StandardCommand)commandTag)
+            {
+                case StandardCommand.EditUndo:
+                    canDo = queue.CanUndo;
+                    if (canDo && doing)
+                    {
+                        queue.Undo();
+                    }
+                    break;
+                case StandardCommand.EditRedo:
+                    canDo = queue.CanRedo;
+                    if (canDo && doing)
+                    {
+                        queue.Redo();
+                    }
+                    break;
+                case StandardCommand.EditCopy:
+                    canDo = selected.Count > 0;
+                    if (canDo && doing)
+                    {
+                        Copy(selected);
+                    }
+                    break;
+                case StandardCommand.EditCut:
+                case StandardCommand.EditDelete:
+                    canDo = selected.Count > 0 && selected.All(o => o.Parent != null);
+                    if (canDo && doing)
+                    {
+                        if ((StandardCommand)commandTag == StandardCommand.EditCut)
+                        {
+                            Copy(selected);
+                        }
+                        context.Recorder.RecordAndDo(new ChildrenCommand(GetCommandName(commandTag, editor), null, selected));
+                        context.Selection.Clear();
+                    }
+                    break;
+                case StandardCommand.EditPaste:
+                    DomObject start = selected.Count > 0 ? selected[selected.Count - 1] : s_copiedFrom;
+                    DomDocument document = context as DomDocument;
+                    DomObject parent = s_clipboard.Count == 0 || start == null || document == null || start.Collection != document.MasterCollection ? null : DomLogicalHierarchy.FindParent(start, s_clipboard);
+                    canDo = parent != null;
+                    if (canDo && doing)
+                    {
+                        List<DomObject> clones = s_clipboard.ConvertAll(o => o.Clone());
+                        OnPasting(new ClipboardEventArgs(clones));
+                        clones.ForEach(o => NameUniquely(o, document.MasterCollection));
+                        context.Recorder.RecordAndDo(new ChildrenCommand(GetCommandName(commandTag, editor), parent, clones));
+                        context.Selection.SetRange(clones.Select(o => new Belravel.Atf.Path<DomObject>(o.GetPath())));
+                    }
+                    break;
+            }
+            if (canDo && doing)
+            {
+                DoAfterCommand(commandTag, editor);
+            }
+            return canDo;
+        }
+
+        /// <summary>
+        /// Shows what Undo and Redo would undo and redo.
+        /// </summary>
+        protected override void UpdateCommand(object commandTag, CommandState state, DomEditor editor)
+        {
+            if (editor.Context == null)
+            {
+                return;
+            }
+            if (Equals(commandTag, StandardCommand.EditUndo))
+            {
+                state.Text = "&Undo " + editor.Context.CommandQueue.UndoName;
+            }
+            else if (Equals(commandTag, StandardCommand.EditRedo))
+            {
+                state.Text = "&Redo " + editor.Context.CommandQueue.RedoName;
+            }
+        }
+
+        /// <summary>
+        /// The command's menu text, as Undo shows it.
+        /// </summary>
+        protected override string GetCommandName(object commandTag, DomEditor editor)
+        {
+            return CommandService.GetCommandInfo(commandTag).DisplayedMenuText.Replace("&", string.Empty);
+        }
+
+        /// <summary>
+        /// Keeps copies of the objects, so later changes to them are not pasted.
+        /// </summary>
+        private static void Copy(IList<DomObject> selected)
+        {
+            s_clipboard = selected.Select(o => o.Clone()).ToList();
+            s_copiedFrom = selected[selected.Count - 1].Parent;
+        }
+
+        /// <summary>
+        /// Gives a pasted copy whose name the document already has the name with the next free
+        /// number (cabinet1 becomes cabinet2).
+        /// </summary>
+        private static void NameUniquely(DomObject copy, DomCollection collection)
+        {
+            DomMetaAttribute nameAttribute = copy.Type.GetAttribute("name");
+            string name = nameAttribute == null ? null : copy.GetAttribute(nameAttribute) as string;
+            if (string.IsNullOrEmpty(name) || collection.FindId(name) == null)
+            {
+                return;
+            }
+            string baseName = name.TrimEnd("0123456789".ToCharArray());
+            for (int i = 1; collection.FindId(name) != null; i++)
+            {
+                name = baseName + i;
+            }
+            copy.SetAttribute(nameAttribute, name);
         }
 
         /// <summary>
@@ -395,61 +639,371 @@ namespace Pridaren.Dom.Editors
     }
 
     /// <summary>
-    /// The Add menu: one command per type the palette offers.
+    /// Add commands, one per type the palette offers: a new object of the type goes where the
+    /// selected object is (into it when it is a folder), else under the first object of the
+    /// document that can hold it. The context menu of a view offers the types that can go under
+    /// the object clicked.
     /// </summary>
-    public class StandardAddCommands : CommandPlugin
+    public class StandardAddCommands : EditorCommandPlugin
     {
+        private static readonly object AddMenu = "Add";
+
+        /// <summary>
+        /// The tag of the command that adds an object of the type.
+        /// </summary>
+        private class AddCommandTag
+        {
+            public AddCommandTag(DomComplexType type)
+            {
+                Type = type;
+            }
+
+            public DomComplexType Type { get; private set; }
+
+            public override bool Equals(object obj)
+            {
+                AddCommandTag other = obj as AddCommandTag;
+                return other != null && other.Type == Type;
+            }
+
+            public override int GetHashCode()
+            {
+                return Type.GetHashCode();
+            }
+        }
+
+        private List<DomComplexType> m_types = new List<DomComplexType>();
+
+        protected override void OnAfterInitialization(PluginDictionary plugins)
+        {
+            DomPalette palette = plugins.GetPlugin<DomPalette>();
+            if (palette != null && CommandService != null)
+            {
+                CommandServices.RegisterMenu(CommandService, AddMenu, "&Add", "Add objects of the palette's types");
+                palette.TypesChanged += delegate { RegisterTypes(palette.Types); };
+                RegisterTypes(palette.Types);
+            }
+        }
+
+        /// <summary>
+        /// Makes the Add menu hold one command for each of the types.
+        /// </summary>
+        private void RegisterTypes(IEnumerable<DomComplexType> types)
+        {
+            foreach (DomComplexType type in m_types)
+            {
+                CommandService.UnregisterCommand(new AddCommandTag(type), this);
+            }
+            m_types = new List<DomComplexType>(types);
+            foreach (DomComplexType type in m_types)
+            {
+                string name = Annotations.GetDescription(type) ?? type.Name.Name;
+                CommandServices.RegisterCommand(CommandService, new AddCommandTag(type), AddMenu, null, name, "Add a new " + name, Keys.None, null, CommandVisibility.Menu | CommandVisibility.ContextMenu, this);
+            }
+        }
+
+        protected override bool DoCommand(object commandTag, DomEditor editor, bool doing)
+        {
+            AddCommandTag tag = commandTag as AddCommandTag;
+            DomDocument document = editor.Context as DomDocument;
+            if (tag == null || document == null || document.RootDomObject == null)
+            {
+                return false;
+            }
+            DomObject domObject = new DomObject(tag.Type);
+            Belravel.Atf.Path<DomObject> selected = document.Selection.LastSelected;
+            DomObject parent = DomLogicalHierarchy.FindParent(selected == null ? document.RootDomObject : selected.Last, new DomObject[] { domObject });
+            if (parent != null && doing)
+            {
+                SetDefaultName.Invoke(domObject);
+                document.Recorder.RecordAndDo(new ChildrenCommand("Add " + tag.Type.Name.Name, parent, new DomObject[] { domObject }));
+                document.Selection.Set(new Belravel.Atf.Path<DomObject>(domObject.GetPath()));
+            }
+            return parent != null;
+        }
+
+        /// <summary>
+        /// The Add commands whose objects can go under the object clicked.
+        /// </summary>
+        public override IEnumerable<object> GetPopupCommandTags(object target, object clicked)
+        {
+            DomObject domObject = clicked as DomObject;
+            List<object> tags = new List<object>();
+            foreach (DomComplexType type in m_types)
+            {
+                if (domObject != null && DomLogicalHierarchy.CanAddChild(domObject, new DomObject(type)))
+                {
+                    tags.Add(new AddCommandTag(type));
+                }
+            }
+            return tags;
+        }
     }
 
     /// <summary>
-    /// Select all, select none and invert selection.
+    /// Select All, Select None and Invert Selection over the objects of the active editor's
+    /// document: those the views show, every object below the root.
     /// </summary>
     public class StandardSelectionCommands : EditorCommandPlugin
     {
+        protected override bool Init(PluginDictionary plugins)
+        {
+            RegisterCommands(StandardMenu.Edit, StandardCommandGroup.EditSelectAll,
+                StandardCommand.EditSelectAll, "Select &All", "Select all objects",
+                StandardCommand.EditDeselectAll, "Select &None", "Clear the selection",
+                StandardCommand.EditInvertSelection, "&Invert Selection", "Select the objects not selected, and only those");
+            return true;
+        }
+
         protected override bool DoCommand(object commandTag, DomEditor editor, bool doing)
         {
-            return false;
+            DomDocument document = editor.Context as DomDocument;
+            if (!(commandTag is StandardCommand) || document == null || document.RootDomObject == null)
+            {
+                return false;
+            }
+            Belravel.Atf.Selection<Belravel.Atf.Path<DomObject>> selection = document.Selection;
+            List<Belravel.Atf.Path<DomObject>> all = new List<Belravel.Atf.Path<DomObject>>();
+            AddPaths(new Belravel.Atf.Path<DomObject>(document.RootDomObject), all);
+            IEnumerable<Belravel.Atf.Path<DomObject>> newSelection;
+            switch ((StandardCommand)commandTag)
+            {
+                case StandardCommand.EditSelectAll:
+                    newSelection = all;
+                    break;
+                case StandardCommand.EditDeselectAll:
+                    newSelection = new Belravel.Atf.Path<DomObject>[0];
+                    break;
+                case StandardCommand.EditInvertSelection:
+                    newSelection = all.Where(path => !selection.Contains(path)).ToList();
+                    break;
+                default:
+                    return false;
+            }
+            bool canDo = all.Count > 0 && (selection.Count > 0 || newSelection.Any());
+            if (canDo && doing)
+            {
+                selection.SetRange(newSelection);
+            }
+            return canDo;
+        }
+
+        private static void AddPaths(Belravel.Atf.Path<DomObject> parent, List<Belravel.Atf.Path<DomObject>> paths)
+        {
+            foreach (DomObject child in DomLogicalHierarchy.GetChildren(parent.Last))
+            {
+                Belravel.Atf.Path<DomObject> path = parent + child;
+                paths.Add(path);
+                AddPaths(path, paths);
+            }
         }
     }
 
     /// <summary>
-    /// Lock and unlock of the selected objects.
+    /// Lock and Unlock of the selected objects that can be locked.
     /// </summary>
     public class StandardLockCommands : EditorCommandPlugin
     {
+        public enum Command
+        {
+            Lock,
+            Unlock
+        }
+
+        protected override bool Init(PluginDictionary plugins)
+        {
+            RegisterCommands(StandardMenu.Edit, StandardCommandGroup.EditOther,
+                Command.Lock, "&Lock", "Lock the selected objects",
+                Command.Unlock, "U&nlock", "Unlock the selected objects");
+            return true;
+        }
+
         protected override bool DoCommand(object commandTag, DomEditor editor, bool doing)
         {
-            return false;
+            if (!(commandTag is Command) || editor.Context == null)
+            {
+                return false;
+            }
+            bool locking = (Command)commandTag == Command.Lock;
+            List<KeyValuePair<DomObject, DomMetaAttribute>> targets = new List<KeyValuePair<DomObject, DomMetaAttribute>>();
+            foreach (DomObject domObject in DomObject.GetRootDomObjects(editor.LogicalSelection))
+            {
+                ILockable lockable = domObject.CreateInterface<ILockable>();
+                if (lockable != null && lockable.IsLocked != locking)
+                {
+                    targets.Add(new KeyValuePair<DomObject, DomMetaAttribute>(domObject, lockable.LockedAttribute));
+                }
+            }
+            if (targets.Count > 0 && doing)
+            {
+                editor.Context.Recorder.RecordAndDo(new AttributeCommand(commandTag.ToString(), targets, locking));
+            }
+            return targets.Count > 0;
         }
     }
 
     /// <summary>
-    /// Check out, add and revert of the active document's file.
+    /// Check Out, Add and Check In of the active document's file, through the source control
+    /// service when the application has one.
     /// </summary>
     public class SourceControlCommands : CommandPlugin
     {
+        public enum Command
+        {
+            CheckOut,
+            Add,
+            CheckIn
+        }
+
+        private static readonly Dictionary<Command, SourceControlStatus[]> s_statuses = new Dictionary<Command, SourceControlStatus[]>
+        {
+            { Command.CheckOut, new SourceControlStatus[] { SourceControlStatus.CheckedIn } },
+            { Command.Add, new SourceControlStatus[] { SourceControlStatus.NotControlled } },
+            { Command.CheckIn, new SourceControlStatus[] { SourceControlStatus.CheckedOut, SourceControlStatus.Addded } },
+        };
+
+        protected override bool Init(PluginDictionary plugins)
+        {
+            RegisterCommands(StandardMenu.File, null,
+                Command.CheckOut, "Source Control/Check Out", "Check out the document's file",
+                Command.Add, "Source Control/Add", "Add the document's file to source control",
+                Command.CheckIn, "Source Control/Check In", "Check in the document's file");
+            return true;
+        }
+
+        public override bool CanDoCommand(object commandTag)
+        {
+            ISourceControlService service = Plugins.GetPlugin<ISourceControlService>();
+            DomDocument document = DomDocument.ActiveDocument;
+            return commandTag is Command && service != null && document != null && document.Uri != null
+                && Array.IndexOf(s_statuses[(Command)commandTag], service.GetStatus(document.Uri)) >= 0;
+        }
+
+        public override void DoCommand(object commandTag)
+        {
+            ISourceControlService service = Plugins.GetPlugin<ISourceControlService>();
+            Uri uri = DomDocument.ActiveDocument.Uri;
+            switch ((Command)commandTag)
+            {
+                case Command.CheckOut:
+                    service.CheckOut(uri);
+                    break;
+                case Command.Add:
+                    service.Add(uri);
+                    break;
+                case Command.CheckIn:
+                    service.CheckIn(new Uri[] { uri }, "Check in " + Path.GetFileName(uri.LocalPath));
+                    break;
+            }
+        }
     }
 
     /// <summary>
-    /// Turns dropped file paths into objects.
+    /// Turns what is dragged onto a view into the objects to add there; empty when it can't.
     /// </summary>
-    public class PathDropConverter : PluginBase
+    public abstract class DropConverter : PluginBase
     {
+        public abstract IList<DomObject> Convert(IDataObject data);
+
+        /// <summary>
+        /// The objects dragged from a view (a tree node's object), or none.
+        /// </summary>
+        protected static DomObject GetDraggedObject(IDataObject data)
+        {
+            return data.GetDataPresent(typeof(DomObject)) ? (DomObject)data.GetData(typeof(DomObject)) : null;
+        }
     }
 
     /// <summary>
-    /// Turns dropped palette types into objects.
+    /// Turns dropped files into assets: an object of the first loaded type that is an asset, named
+    /// after the file and with the file as its source.
     /// </summary>
-    public class TypeDropConverter : PluginBase
+    public class PathDropConverter : DropConverter
     {
+        public override IList<DomObject> Convert(IDataObject data)
+        {
+            List<DomObject> assets = new List<DomObject>();
+            string[] paths = data.GetData(DataFormats.FileDrop) as string[];
+            DomComplexType assetType = DomSchemaRegistry.GetComplexTypes().FirstOrDefault(type => !type.IsAbstract && new DomObject(type).CanCreateInterface<IAsset>());
+            if (paths == null || assetType == null)
+            {
+                return assets;
+            }
+            foreach (string path in paths)
+            {
+                IAsset asset = new DomObject(assetType).CreateInterface<IAsset>();
+                asset.Name = Path.GetFileNameWithoutExtension(path);
+                asset.SourceUri = new Uri(Path.GetFullPath(path));
+                assets.Add(asset.InternalObject);
+            }
+            return assets;
+        }
     }
 
-    public class AssetDropConverter : PluginBase
+    /// <summary>
+    /// Turns a type dragged from the palette into a new object of it, with a default name.
+    /// </summary>
+    public class TypeDropConverter : DropConverter
     {
+        public override IList<DomObject> Convert(IDataObject data)
+        {
+            List<DomObject> objects = new List<DomObject>();
+            DomComplexType type = data.GetData(typeof(DomComplexType)) as DomComplexType;
+            if (type != null)
+            {
+                DomObject domObject = new DomObject(type);
+                SetDefaultName.Invoke(domObject);
+                objects.Add(domObject);
+            }
+            return objects;
+        }
     }
 
-    public class PrototypeDropConverter : PluginBase
+    /// <summary>
+    /// Turns an asset dragged from the asset lister into a new locator placing it: an object of
+    /// the first loaded locator type, its asset slot referring to the asset.
+    /// </summary>
+    public class AssetDropConverter : DropConverter
     {
+        public override IList<DomObject> Convert(IDataObject data)
+        {
+            List<DomObject> objects = new List<DomObject>();
+            DomObject asset = GetDraggedObject(data);
+            if (asset == null || !asset.CanCreateInterface<IAsset>())
+            {
+                return objects;
+            }
+            foreach (DomComplexType type in DomSchemaRegistry.GetComplexTypes())
+            {
+                DomObject locator = new DomObject(type);
+                ObjectSlot slot = type.IsAbstract || !locator.CanCreateInterface<Pridaren.Games.Editors.ILocator>() ? null
+                    : type.Children.Select(element => new ObjectSlot(locator, element)).FirstOrDefault(s => s.CanAdd(asset));
+                if (slot != null)
+                {
+                    SetDefaultName.Invoke(locator);
+                    slot.Add(asset);
+                    objects.Add(locator);
+                    break;
+                }
+            }
+            return objects;
+        }
+    }
+
+    /// <summary>
+    /// Turns a prototype dragged from the prototype lister into copies of the objects it holds.
+    /// </summary>
+    public class PrototypeDropConverter : DropConverter
+    {
+        public override IList<DomObject> Convert(IDataObject data)
+        {
+            DomObject prototype = GetDraggedObject(data);
+            if (prototype == null || !prototype.CanCreateInterface<IPrototypeCategory>())
+            {
+                return new List<DomObject>();
+            }
+            return prototype.Children.Select(child => child.Clone()).ToList();
+        }
     }
 
     /// <summary>
@@ -463,7 +1017,19 @@ namespace Pridaren.Dom.Editors
         public DomPalette()
         {
             m_list.Dock = DockStyle.Left;
+            m_list.MouseMove += delegate(object sender, MouseEventArgs e)
+            {
+                if (e.Button == MouseButtons.Left && m_list.SelectedItem != null)
+                {
+                    m_list.DoDragDrop(new DataObject(typeof(DomComplexType).FullName, m_list.SelectedItem), DragDropEffects.Copy);
+                }
+            };
         }
+
+        /// <summary>
+        /// Raised when types are registered or unregistered.
+        /// </summary>
+        public event EventHandler TypesChanged;
 
         public override Control Control
         {
@@ -485,6 +1051,7 @@ namespace Pridaren.Dom.Editors
                     m_list.Items.Add(type);
                 }
             }
+            OnTypesChanged();
         }
 
         public void UnregisterTypes(IEnumerable<DomComplexType> types)
@@ -493,6 +1060,15 @@ namespace Pridaren.Dom.Editors
             {
                 m_types.Remove(type);
                 m_list.Items.Remove(type);
+            }
+            OnTypesChanged();
+        }
+
+        private void OnTypesChanged()
+        {
+            if (TypesChanged != null)
+            {
+                TypesChanged(this, EventArgs.Empty);
             }
         }
     }

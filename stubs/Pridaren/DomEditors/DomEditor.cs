@@ -283,15 +283,23 @@ namespace Pridaren.Dom.Editors
     }
 
     /// <summary>
-    /// A command plug-in whose commands act on the active document's editor.
+    /// A command plug-in whose commands act through the active editor on its document.
     /// </summary>
     public abstract class EditorCommandPlugin : CommandPlugin
     {
+        /// <summary>
+        /// The view of the active document the user worked in last, else the document's editor.
+        /// </summary>
         private DomEditor ActiveEditor
         {
             get
             {
                 DomDocument document = DomDocument.ActiveDocument;
+                DomView view = DomView.ActiveView;
+                if (document != null && view != null && view.Context == document)
+                {
+                    return view;
+                }
                 return document == null ? null : document.Editor;
             }
         }
@@ -302,12 +310,22 @@ namespace Pridaren.Dom.Editors
             return editor != null && DoCommand(commandTag, editor, false);
         }
 
+        /// <summary>
+        /// Does the command; a change that a validator refuses is told to the user.
+        /// </summary>
         public override void DoCommand(object commandTag)
         {
             DomEditor editor = ActiveEditor;
-            if (editor != null)
+            try
             {
-                DoCommand(commandTag, editor, true);
+                if (editor != null)
+                {
+                    DoCommand(commandTag, editor, true);
+                }
+            }
+            catch (InvalidTransactionException e)
+            {
+                System.Windows.Forms.MessageBox.Show(e.Message, GetCommandName(commandTag, editor));
             }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the outside Pridaren framework: DomLogicalHierarchy, the parent and child relation the editors show (which may differ from the DOM's). Written from this project's callers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Pridaren.Dom.Editors
 {
@@ -60,6 +61,39 @@ namespace Pridaren.Dom.Editors
             {
                 parent.AddChild(child);
             }
+        }
+
+        /// <summary>
+        /// Where new children put at an object go: into it when it is a folder of instances, else
+        /// beside it; failing that, the nearest of the parents that can hold them all, else the
+        /// first object of the tree, level by level from the root, that can; null when none can.
+        /// </summary>
+        public static DomObject FindParent(DomObject target, IList<DomObject> children)
+        {
+            DomObject start = target.Parent == null || target.CanCreateInterface<IInstanceFolder>() ? target : target.Parent;
+            DomObject root = start;
+            for (DomObject parent = start; parent != null; parent = parent.Parent)
+            {
+                if (children.All(child => CanAddChild(parent, child)))
+                {
+                    return parent;
+                }
+                root = parent;
+            }
+            Queue<DomObject> level = new Queue<DomObject>(GetChildren(root));
+            while (level.Count > 0)
+            {
+                DomObject parent = level.Dequeue();
+                if (children.All(child => CanAddChild(parent, child)))
+                {
+                    return parent;
+                }
+                foreach (DomObject child in GetChildren(parent))
+                {
+                    level.Enqueue(child);
+                }
+            }
+            return null;
         }
 
         public static void RaiseLogicalHierarchyChanged(DomLogicalHierarchyEventArgs e)

@@ -1,7 +1,9 @@
 // Stand-in for the outside Pridaren framework: the DOM views of the editor host (the tree listers of project, assets, layers and prototypes, and the property editor). Written from this project's callers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
+using Belravel.Atf;
 using Pridaren.Editors.Host;
 using Pridaren.Editors.Plugins;
 using Pridaren.Editors.Services;
@@ -9,10 +11,19 @@ using Pridaren.Editors.Services;
 namespace Pridaren.Dom.Editors
 {
     /// <summary>
-    /// A plug-in with a control that follows the changes of the editors' repository.
+    /// A plug-in with a control that follows the changes of the editors' repository and the
+    /// selection of its document. The view the user worked in last is the editor the edit
+    /// commands act through.
     /// </summary>
     public abstract class DomView : DomEditor
     {
+        private Selection<Path<DomObject>> m_selection;
+
+        /// <summary>
+        /// The view whose control the user entered last, or null.
+        /// </summary>
+        public static DomView ActiveView { get; protected set; }
+
         protected override bool Init(PluginDictionary plugins)
         {
             base.Init(plugins);
@@ -27,6 +38,10 @@ namespace Pridaren.Dom.Editors
             if (mainForm != null && control != null)
             {
                 mainForm.ClientPanel.Controls.Add(control);
+            }
+            if (control != null)
+            {
+                control.Enter += delegate { ActiveView = this; };
             }
             return true;
         }
@@ -59,11 +74,27 @@ namespace Pridaren.Dom.Editors
         {
         }
 
+        /// <summary>
+        /// Follows the selection of the newly chosen document.
+        /// </summary>
         protected override void Bind()
         {
+            if (m_selection != null)
+            {
+                m_selection.Changed -= OnSelectionChanged;
+            }
+            m_selection = Context == null ? null : Context.Selection;
+            if (m_selection != null)
+            {
+                m_selection.Changed += OnSelectionChanged;
+            }
             OnContextSelectionChanged();
         }
 
+        private void OnSelectionChanged(object sender, EventArgs e)
+        {
+            OnContextSelectionChanged();
+        }
     }
 
     /// <summary>
@@ -81,6 +112,18 @@ namespace Pridaren.Dom.Editors
         {
             INameable nameable = item.CreateInterface<INameable>();
             return nameable != null ? nameable.Name : item.ToString();
+        }
+
+        /// <summary>
+        /// Sets how the item is shown: its label, and what its listable interfaces add.
+        /// </summary>
+        public virtual void GetInfo(DomObject item, Belravel.Atf.Applications.ItemInfo info)
+        {
+            info.Label = GetLabel(item);
+            foreach (IListable listable in item.CreateInterfaces<IListable>())
+            {
+                listable.GetInfo(info);
+            }
         }
     }
 
@@ -106,35 +149,58 @@ namespace Pridaren.Dom.Editors
             DomObject domObject = item as DomObject;
             if (domObject != null)
             {
-                info.Label = GetLabel(domObject);
+                base.GetInfo(domObject, info);
             }
+        }
+
+        public override void GetInfo(DomObject item, Belravel.Atf.Applications.ItemInfo info)
+        {
+            GetInfo((object)item, info);
         }
     }
 
     public class LayerTreeAdaptor : TreeAdaptor
     {
-        /// <summary>
-        /// Sets how the item is shown: its label.
-        /// </summary>
-        public virtual void GetInfo(DomObject item, Belravel.Atf.Applications.ItemInfo info)
-        {
-            info.Label = GetLabel(item);
-        }
     }
 
     /// <summary>
-    /// A view showing a document's objects in a tree.
+    /// A view showing a document's objects in a tree. The node picked is the document's
+    /// selection, and follows it; a right click offers the command plug-ins' commands for the
+    /// object clicked; what is dropped on a node is turned into objects by the drop converters and
+    /// added where the node's object is (into it when it is a folder).
     /// </summary>
     public abstract class TreeLister : DomView
     {
         private TreeView m_treeView = new TreeView();
         private TreeAdaptor m_adaptor;
+        private HashSet<TreeNode> m_unselectable = new HashSet<TreeNode>();
+        private bool m_updating;
 
         protected TreeLister()
         {
             m_treeView.Dock = DockStyle.Left;
             m_treeView.Width = 250;
             m_treeView.HideSelection = false;
+            m_treeView.ImageList = new ImageList();
+            m_treeView.AllowDrop = true;
+            m_treeView.BeforeSelect += delegate(object sender, TreeViewCancelEventArgs e) { e.Cancel = m_unselectable.Contains(e.Node); };
+            m_treeView.AfterSelect += delegate(object sender, TreeViewEventArgs e)
+            {
+                if (!m_updating && Context != null)
+                {
+                    Context.Selection.Set(new Path<DomObject>(((DomObject)e.Node.Tag).GetPath()));
+                }
+            };
+            m_treeView.MouseUp += OnMouseUp;
+            m_treeView.ItemDrag += delegate(object sender, ItemDragEventArgs e)
+            {
+                m_treeView.DoDragDrop(new DataObject(typeof(DomObject).FullName, ((TreeNode)e.Item).Tag), DragDropEffects.Copy);
+            };
+            m_treeView.DragOver += delegate(object sender, DragEventArgs e)
+            {
+                e.Effect = new[] { DataFormats.FileDrop, typeof(DomComplexType).FullName, typeof(DomObject).FullName }.Any(e.Data.GetDataPresent) ? DragDropEffects.Copy : DragDropEffects.None;
+            };
+            m_treeView.DragDrop += OnDragDrop;
         }
 
         public TreeView TreeControl
@@ -170,18 +236,35 @@ namespace Pridaren.Dom.Editors
         }
 
         /// <summary>
+        /// Whether a child of the root is shown: all are, unless the lister shows only a part.
+        /// </summary>
+        protected virtual bool IsTopObject(DomObject child)
+        {
+            return true;
+        }
+
+        /// <summary>
         /// Shows the chosen document's objects again.
         /// </summary>
         public void Refresh()
         {
+            // The adaptors' item infos may ask for a refresh while the tree is being filled.
+            if (m_updating || m_adaptor == null)
+            {
+                return;
+            }
+            m_updating = true;
             m_treeView.BeginUpdate();
             m_treeView.Nodes.Clear();
+            m_unselectable.Clear();
             DomObject root = GetRoot(SelectContext(DomEditorContext.OpenContexts));
             if (root != null)
             {
-                AddNodes(m_treeView.Nodes, root);
+                AddNodes(m_treeView.Nodes, Adaptor.GetChildren(root).Where(IsTopObject));
             }
             m_treeView.EndUpdate();
+            m_updating = false;
+            OnContextSelectionChanged();
         }
 
         /// <summary>
@@ -192,14 +275,97 @@ namespace Pridaren.Dom.Editors
             Refresh();
         }
 
-        private void AddNodes(TreeNodeCollection nodes, DomObject parent)
+        private void AddNodes(TreeNodeCollection nodes, IEnumerable<DomObject> children)
         {
-            foreach (DomObject child in Adaptor.GetChildren(parent))
+            foreach (DomObject child in children)
             {
-                TreeNode node = new TreeNode(Adaptor.GetLabel(child));
+                Belravel.Atf.Applications.ItemInfo info = new Belravel.Atf.Applications.ItemInfo(m_treeView.ImageList);
+                Adaptor.GetInfo(child, info);
+                TreeNode node = new TreeNode(info.Label ?? Adaptor.GetLabel(child));
                 node.Tag = child;
+                node.ImageIndex = info.ImageIndex;
+                node.ForeColor = info.FontColour;
+                node.NodeFont = info.FontStyle == System.Drawing.FontStyle.Regular ? null : new System.Drawing.Font(m_treeView.Font, info.FontStyle);
+                if (!info.AllowSelect)
+                {
+                    m_unselectable.Add(node);
+                }
                 nodes.Add(node);
-                AddNodes(node.Nodes, child);
+                AddNodes(node.Nodes, Adaptor.GetChildren(child));
+            }
+        }
+
+        private IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(node => new[] { node }.Concat(AllNodes(node.Nodes)));
+        }
+
+        /// <summary>
+        /// Picks the node of the object selected last, without selecting it again.
+        /// </summary>
+        protected override void OnContextSelectionChanged()
+        {
+            Path<DomObject> selected = Context == null ? null : Context.Selection.LastSelected;
+            TreeNode node = selected == null ? null : AllNodes(m_treeView.Nodes).FirstOrDefault(n => n.Tag == selected.Last);
+            if (m_treeView.SelectedNode != node)
+            {
+                bool updating = m_updating;
+                m_updating = true;
+                m_treeView.SelectedNode = node;
+                m_updating = updating;
+            }
+        }
+
+        /// <summary>
+        /// Binds the tree to the newly chosen document.
+        /// </summary>
+        protected override void Bind()
+        {
+            Refresh();
+            base.Bind();
+        }
+
+        private void OnMouseUp(object sender, MouseEventArgs e)
+        {
+            TreeNode node = m_treeView.GetNodeAt(e.Location);
+            Belravel.Atf.Applications.ICommandService commandService = Plugins.GetPlugin<Belravel.Atf.Applications.ICommandService>();
+            if (e.Button != MouseButtons.Right || commandService == null)
+            {
+                return;
+            }
+            ActiveView = this;
+            if (node != null)
+            {
+                m_treeView.SelectedNode = node;
+            }
+            object clicked = node == null ? null : node.Tag;
+            List<object> commandTags = new List<object>();
+            foreach (CommandPlugin plugin in Plugins.GetPlugins<CommandPlugin>())
+            {
+                commandTags.AddRange(plugin.GetPopupCommandTags(this, clicked));
+            }
+            commandService.RunContextMenu(commandTags, m_treeView.PointToScreen(e.Location));
+        }
+
+        private void OnDragDrop(object sender, DragEventArgs e)
+        {
+            TreeNode node = m_treeView.GetNodeAt(m_treeView.PointToClient(new System.Drawing.Point(e.X, e.Y)));
+            DomDocument document = Context as DomDocument;
+            DomObject target = node != null ? (DomObject)node.Tag : GetRoot(Context);
+            if (document == null || target == null)
+            {
+                return;
+            }
+            foreach (DropConverter converter in Plugins.GetPlugins<DropConverter>())
+            {
+                IList<DomObject> objects = converter.Convert(e.Data);
+                DomObject parent = objects.Count == 0 ? null : DomLogicalHierarchy.FindParent(target, objects);
+                if (parent != null && CanInsert(objects[0]))
+                {
+                    document.Recorder.RecordAndDo(new ChildrenCommand("Drop", parent, objects));
+                    document.Selection.SetRange(objects.Select(o => new Path<DomObject>(o.GetPath())));
+                    return;
+                }
             }
         }
 
@@ -222,11 +388,6 @@ namespace Pridaren.Dom.Editors
         {
             Refresh();
         }
-
-        protected override void OnContextSelectionChanged()
-        {
-            Refresh();
-        }
     }
 
     /// <summary>
@@ -242,6 +403,11 @@ namespace Pridaren.Dom.Editors
         protected override TreeAdaptor CreateAdaptor()
         {
             return GetAdaptor();
+        }
+
+        protected override bool IsTopObject(DomObject child)
+        {
+            return child.CanCreateInterface<IInstanceFolder>();
         }
     }
 
@@ -288,6 +454,11 @@ namespace Pridaren.Dom.Editors
         {
             return new TreeAdaptor();
         }
+
+        protected override bool IsTopObject(DomObject child)
+        {
+            return child.CanCreateInterface<IAssetFolder>();
+        }
     }
 
     /// <summary>
@@ -311,6 +482,11 @@ namespace Pridaren.Dom.Editors
         {
             return GetAdaptor();
         }
+
+        protected override bool IsTopObject(DomObject child)
+        {
+            return child.CanCreateInterface<ILayer>();
+        }
     }
 
     /// <summary>
@@ -322,10 +498,15 @@ namespace Pridaren.Dom.Editors
         {
             return new TreeAdaptor();
         }
+
+        protected override bool IsTopObject(DomObject child)
+        {
+            return child.CanCreateInterface<IPrototypeFolder>();
+        }
     }
 
     /// <summary>
-    /// Shows the properties of the selected objects in a property grid.
+    /// Shows the properties of the objects selected in the document in a property grid.
     /// </summary>
     public class DomPropertyEditor : DomView
     {
@@ -364,6 +545,11 @@ namespace Pridaren.Dom.Editors
         protected override void OnAttributeChanged(object sender, AttributeEventArgs e)
         {
             m_propertyGrid.Refresh();
+        }
+
+        protected override void OnContextSelectionChanged()
+        {
+            SelectObjects(LogicalSelection.Select(path => path.Last));
         }
     }
 }

@@ -180,6 +180,18 @@ namespace Pridaren.Editors.Plugins
             get { return Plugins == null ? null : Plugins.GetPlugin<Belravel.Atf.Applications.ICommandService>(); }
         }
 
+        /// <summary>
+        /// Registers commands of one group of a menu, with this plug-in as their client: given
+        /// as tag, menu text and description in turn.
+        /// </summary>
+        protected void RegisterCommands(object menuTag, object groupTag, params object[] commands)
+        {
+            for (int i = 0; CommandService != null && i + 2 < commands.Length; i += 3)
+            {
+                Belravel.Atf.Applications.CommandServices.RegisterCommand(CommandService, commands[i], menuTag, groupTag, (string)commands[i + 1], (string)commands[i + 2], this);
+            }
+        }
+
         public virtual bool CanDoCommand(object commandTag)
         {
             return false;
