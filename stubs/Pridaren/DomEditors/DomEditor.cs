@@ -57,9 +57,10 @@ namespace Pridaren.Dom.Editors
         {
             s_repository.CollectionInserted += OnCollectionInserted;
             s_repository.CollectionRemoved += OnCollectionRemoved;
-            s_repository.ChildInserting += delegate(object sender, ChildEventArgs e) { OnChildInserting(e); };
-            s_repository.ChildRemoving += delegate(object sender, ChildEventArgs e) { OnChildRemoving(e); };
-            s_repository.ValueChanging += delegate(object sender, ValueEventArgs e) { OnValueChanging(e); };
+            // What an interface does to set its object up when attached is no edit to check.
+            s_repository.ChildInserting += delegate(object sender, ChildEventArgs e) { if (!DomObject.IsAttaching) OnChildInserting(e); };
+            s_repository.ChildRemoving += delegate(object sender, ChildEventArgs e) { if (!DomObject.IsAttaching) OnChildRemoving(e); };
+            s_repository.ValueChanging += delegate(object sender, ValueEventArgs e) { if (!DomObject.IsAttaching) OnValueChanging(e); };
             DomDocument.ActiveDocumentChanged += delegate { Rebind(); };
             RegisterPersisters();
             return true;
@@ -272,10 +273,12 @@ namespace Pridaren.Dom.Editors
                 Repository.Add(collection);
             }
             DomDocument document = CreateDocument(collection);
-            if (read && collection.Uri != null && collection.Uri.IsFile && System.IO.File.Exists(collection.Uri.LocalPath))
+            // A document starts unchanged, also when its file can't be read.
+            collection.Dirty = false;
+            if (read && collection.Uri != null && collection.Uri.IsFile)
             {
                 // A document opened from disk is read through the document, so its reading and
-                // read events run.
+                // read events run; a missing file throws to the opener.
                 document.Read();
             }
             m_documents.Add(document);
@@ -307,15 +310,23 @@ namespace Pridaren.Dom.Editors
     }
 
     /// <summary>
-    /// A command plug-in whose commands act on the active document's editor.
+    /// A command plug-in whose commands act through the active editor on its document.
     /// </summary>
     public abstract class EditorCommandPlugin : CommandPlugin
     {
+        /// <summary>
+        /// The view of the active document the user worked in last, else the document's editor.
+        /// </summary>
         private DomEditor ActiveEditor
         {
             get
             {
                 DomDocument document = DomDocument.ActiveDocument;
+                DomView view = DomView.ActiveView;
+                if (document != null && view != null && view.Context == document)
+                {
+                    return view;
+                }
                 return document == null ? null : document.Editor;
             }
         }
@@ -326,12 +337,22 @@ namespace Pridaren.Dom.Editors
             return editor != null && DoCommand(commandTag, editor, false);
         }
 
+        /// <summary>
+        /// Does the command; a change that a validator refuses is told to the user.
+        /// </summary>
         public override void DoCommand(object commandTag)
         {
             DomEditor editor = ActiveEditor;
-            if (editor != null)
+            try
             {
-                DoCommand(commandTag, editor, true);
+                if (editor != null)
+                {
+                    DoCommand(commandTag, editor, true);
+                }
+            }
+            catch (InvalidTransactionException e)
+            {
+                System.Windows.Forms.MessageBox.Show(e.Message, GetCommandName(commandTag, editor));
             }
         }
 
