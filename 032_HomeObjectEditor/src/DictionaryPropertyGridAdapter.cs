@@ -99,8 +99,9 @@ namespace Home.ObjectEditor
 
 		public object GetPropertyOwner(PropertyDescriptor pd) 
 		{
-			// The owner is the dictionary itself, not this adapter.
-			return m_dictionary;
+			// The adapter owns its properties: Mono's grid puts the owner in place of the adapter
+			// in SelectedObjects, and its Refresh then shows the dictionary's own members.
+			return this;
 		}
 	}
 

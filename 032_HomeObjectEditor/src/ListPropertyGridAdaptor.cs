@@ -179,14 +179,14 @@ namespace Home.ObjectEditor
         }
 
         /// <summary>
-        /// Sends back the list. The list is the owner of all the properties
+        /// Sends back this adapter, the owner of all the properties (their descriptors ignore it)
         /// </summary>
         /// <param name="pd">PropertyDescriptor who's owner we are retrieving</param>
-        /// <returns>List (Owner)</returns>
+        /// <returns>This adapter (Owner)</returns>
         public object GetPropertyOwner(PropertyDescriptor pd)
         {
-            // The owner of every descriptor is the list itself, not this adapter.
-            return m_l;
+            // Not the list: Mono's grid puts the owner in place of the adapter in SelectedObjects.
+            return this;
         }
     }
 

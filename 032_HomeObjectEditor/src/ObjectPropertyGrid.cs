@@ -40,6 +40,8 @@ namespace Home.ObjectEditor
 		private GridItem m_copiedGridItem = null;
 		private object m_copiedGridItemValue = null;
 		private bool m_highlighted = false;
+		private GridItem m_selectedGridItem = null;
+		private object m_selectedGridItemValue = null;
 
 		/// <summary>
 		/// Constructor
@@ -48,6 +50,14 @@ namespace Home.ObjectEditor
 		{
 			PropertyValueChanged += ObjectPropertyGrid_PropertyValueChanged;
 			SelectedGridItemChanged += ObjectPropertyGrid_SelectedGridItemChanged;
+			// Mono's grid selects the first row of new objects without raising SelectedGridItemChanged
+			SelectedObjectsChanged += delegate
+			{
+				if (SelectedObjects.Length > 0 && SelectedGridItem != m_selectedGridItem)
+				{
+					ObjectPropertyGrid_SelectedGridItemChanged(this, new SelectedGridItemChangedEventArgs(m_selectedGridItem, SelectedGridItem));
+				}
+			};
 
 			ToolbarVisible = true;
 			HelpVisible = true;
@@ -60,6 +70,11 @@ namespace Home.ObjectEditor
 		
 		private void ObjectPropertyGrid_SelectedGridItemChanged(object sender, SelectedGridItemChangedEventArgs e)
 		{
+			// Mono's grid raises PropertyValueChanged with the new value as OldValue, so the row's
+			// value is kept here, when the row is selected.
+			m_selectedGridItem = e.NewSelection;
+			m_selectedGridItemValue = e.NewSelection != null ? e.NewSelection.Value : null;
+
 			// Only the first selected object decides the viewer. A local resource shows its file,
 			// a resource of another kind leaves the viewer untouched, and anything else clears it.
 			ResourcePropertyGridAdapter r = SelectedObjects[0] as ResourcePropertyGridAdapter;
@@ -292,7 +307,7 @@ namespace Home.ObjectEditor
 
 			// Builds one undoable EditProperty covering every item of the active selection kind.
 			object newValue = e.ChangedItem.Value;
-			object oldValue = e.OldValue;
+			object oldValue = e.ChangedItem == m_selectedGridItem ? m_selectedGridItemValue : e.OldValue;
 
 			if (m_selectedComponents.Count > 0)
 			{
@@ -356,6 +371,10 @@ namespace Home.ObjectEditor
 			if (cmd.Success)
 			{
 				ObjectEditorApplication.Editor.Context.CommandQueue.Add(cmd);
+			}
+			if (e.ChangedItem == m_selectedGridItem)
+			{
+				m_selectedGridItemValue = e.ChangedItem.Value;
 			}
 		}
 

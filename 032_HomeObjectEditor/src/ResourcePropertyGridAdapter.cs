@@ -97,8 +97,9 @@ namespace Home.ObjectEditor
 
         public object GetPropertyOwner(PropertyDescriptor pd)
         {
-            // Every property is read and written on the resource, not on this adapter.
-            return m_objectResource;
+            // The descriptors read and write the resource itself; Mono's grid puts the owner in
+            // place of the adapter in SelectedObjects.
+            return this;
         }
 
         protected ObjectResource m_objectResource;
@@ -106,8 +107,8 @@ namespace Home.ObjectEditor
     }
 
     /// <summary>
-    /// Wraps one resource property. Values, conversion and reset are delegated unchanged to the
-    /// inner descriptor.
+    /// Wraps one resource property. Values, conversion and reset are delegated to the inner
+    /// descriptor, on the resource whatever component the grid passes.
     /// </summary>
     class ResourcePropertyDescriptor : PropertyDescriptor
     {
@@ -162,12 +163,12 @@ namespace Home.ObjectEditor
         /// </summary>
         public override void SetValue(object component, object value)
         {
-            m_descriptor.SetValue(component, value);
+            m_descriptor.SetValue(m_objectResource, value);
         }
 
         public override object GetValue(object component)
         {
-            return m_descriptor.GetValue(component);
+            return m_descriptor.GetValue(m_objectResource);
         }
 
         public override object GetEditor(Type editorBaseType)
@@ -198,17 +199,17 @@ namespace Home.ObjectEditor
 
         public override bool CanResetValue(object component)
         {
-            return m_descriptor.CanResetValue(component);
+            return m_descriptor.CanResetValue(m_objectResource);
         }
 
         public override void ResetValue(object component)
         {
-            m_descriptor.ResetValue(component);
+            m_descriptor.ResetValue(m_objectResource);
         }
 
         public override bool ShouldSerializeValue(object component)
         {
-            return m_descriptor.ShouldSerializeValue(component);
+            return m_descriptor.ShouldSerializeValue(m_objectResource);
         }
         #region Member Variables
         private ObjectResource m_objectResource = null;
