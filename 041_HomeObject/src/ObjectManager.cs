@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Text.RegularExpressions;
 using Pridaren.Dom;
@@ -291,6 +292,8 @@ namespace Home.Object
         private Dictionary<string, DomComplexType> m_componentComplexTypes;
 		
 		//A dictionary of all loaded objects
+		// Looked up, added to and cleared in Synchronized members: the object index is built on a
+		// thread through this cache (ObjectService) while the window reads objects
 		private Dictionary<string, IObjectDef> m_loadedObjects;
 
 
@@ -318,6 +321,7 @@ namespace Home.Object
 		/// </summary>
 		/// <param name="uuid"></param>
 		/// <returns></returns>
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public IObjectDef CreateObject(Uuid uuid)
 		{
 			//Make sure the object does't exist
@@ -570,6 +574,7 @@ namespace Home.Object
 		/// </summary>
 		/// <param name="uuid"></param>
 		/// <returns></returns>
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public IObjectDef TryGetObject(Uuid uuid)
 		{
 			Uri objUri = CreateObjectUri(uuid);
@@ -618,6 +623,7 @@ namespace Home.Object
         /// </summary>
         /// <param name="uuid"></param>
         /// <returns></returns>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public IObjectDef GetObject(Uuid uuid)
         {
             Uri objUri = CreateObjectUri(uuid);
@@ -1103,11 +1109,13 @@ namespace Home.Object
 		
 		#endregion //Components
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void ClearCache()
 		{
 			m_loadedObjects.Clear();
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void ClearCache(Uuid uuid)
 		{
 			m_loadedObjects.Remove(ToLoadedObjectKey(CreateObjectUri(uuid)));
@@ -1246,6 +1254,7 @@ namespace Home.Object
 			}
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		private bool IsObjectLoaded(Uuid uuid)
 		{
 			Uri objUri = CreateObjectUri(uuid);
