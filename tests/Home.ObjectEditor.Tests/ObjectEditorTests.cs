@@ -1,10 +1,13 @@
-using System.ComponentModel;
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Aga.Controls.Tree;
 using Home.Core;
 using Home.Core.FileUtils;
 using Home.Object;
 using Home.ObjectEditor;
-using Home.ObjectEditor.Commands;
 using Xunit;
 
 namespace Home.ObjectEditor.Tests
@@ -12,9 +15,10 @@ namespace Home.ObjectEditor.Tests
     public class ObjectEditorTests
     {
         /// <summary>
-        /// On a made tools root: the editor starts (command-line mode, no script), opens an
-        /// object through its file commands, a resource edit made through the property grid
-        /// adapter is saved by the file commands and is on disk when the object is read again.
+        /// On a made tools root: the editor starts (command-line mode, no script) and opens an
+        /// object; a header value and a resource's file are edited in the property grid after
+        /// picking them in the object tree, as a user types them, and File > Save Object writes
+        /// both to disk, where they are when the object is read again.
         /// </summary>
         [Fact]
         public void ObjectIsOpenedEditedInTheGridAndSaved()
@@ -48,23 +52,46 @@ namespace Home.ObjectEditor.Tests
             made.Write();
             ObjectManager.Instance.CreateEditorFile(made.Uuid);
 
-            ObjectEditorFileCommands fileCommands = editor.Plugins.GetPlugin<ObjectEditorFileCommands>();
-            fileCommands.OpenObject(made.Uuid);
+            ListView browser = editor.ObjectBrowser.BrowserList;
+            editor.ObjectBrowser.RefreshSync();
+            IntPtr handle = browser.Handle;
+            browser.Items.Cast<ListViewItem>().First(i => (string)i.Tag == made.Uuid.ToString()).Selected = true;
+            Application.DoEvents();
             Assert.Equal(made.Uuid, editor.LastSelectedObject.Uuid);
-            ObjectDocument document = editor.GetDocumentForObject(editor.LastSelectedObject);
-            Assert.NotNull(document);
 
-            ObjectResource resource = editor.LastSelectedObject.Resources[0];
-            ResourcePropertyGridAdapter adapter = new ResourcePropertyGridAdapter(resource);
-            PropertyDescriptor file = adapter.GetProperties()["File"];
-            Assert.False(file.IsReadOnly);
-            file.SetValue(adapter.GetPropertyOwner(file), "models/table.mdl");
-            Assert.True(fileCommands.Save(document));
+            EditInGrid(editor, "Header", "Author", "carol");
+            EditInGrid(editor, editor.LastSelectedObject.Resources[0].Name, "File", "models/table.mdl");
+            Assert.True(editor.LastSelectedObject.Dirty);
+            Assert.True(editor.Context.CommandQueue.CanUndo);
+
+            ToolStripMenuItem file = (ToolStripMenuItem)ObjectEditorApplication.Host.MainForm.MainMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text.Replace("&", "") == "File");
+            file.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Save Object").PerformClick();
 
             ObjectManager.Instance.ClearCache();
             IObjectDef back = ObjectManager.Instance.GetObject(made.Uuid);
+            Assert.Equal("carol", back.GetComponent("header").GetData("author"));
             Assert.Equal("models/table.mdl", ((ObjectLocalResource)back.Resources[0]).File);
             Directory.Delete(root, true);
+        }
+
+        /// <summary>
+        /// Picks the node in the object tree, then sets the grid row as the grid does when a value
+        /// is typed and Enter pressed (Mono's grid entry SetValue).
+        /// </summary>
+        private static void EditInGrid(ObjectDocumentEditor editor, string node, string label, string value)
+        {
+            editor.TreeLister.SelectedNode = editor.TreeLister.AllNodes.First(n => ((Node)n.Tag).Text == node);
+            GridItem item = editor.PropertyGrid.SelectedGridItem;
+            while (item.Parent != null)
+            {
+                item = item.Parent;
+            }
+            Func<GridItem, IEnumerable<GridItem>> all = null;
+            all = g => g.GridItems.Cast<GridItem>().SelectMany(c => new[] { c }.Concat(all(c)));
+            item = all(item).First(g => g.Label == label);
+            editor.PropertyGrid.SelectedGridItem = item;
+            object[] args = { value, null };
+            Assert.True((bool)item.GetType().GetMethod("SetValue").Invoke(item, args), (string)args[1]);
         }
     }
 }
