@@ -43,6 +43,7 @@ try:
     for step in Environment.GetEnvironmentVariable('STEPS').split(';'):
         if step.startswith('select '):
             editor.TreeLister.SelectedNode = [n for n in editor.TreeLister.AllNodes if n.Tag.Text == step[7:]][0]
+            editor.TreeLister.Select()  # a click makes the tree the active control
         else:
             editor.Plugins.GetPlugin[ICommandService]().GetCommandInfo(getattr(StandardCommand, step)).MenuItem.PerformClick()
             lines.append(step + ' ' + resources(o))
