@@ -644,6 +644,11 @@ namespace SceneEditor
 			DomCollection collection = DomDocument.ActiveDocument.MasterCollection;
 			Game game = collection.RootDomObject.CreateInterface<Game>();
 			GameObjectFolder objFolder = game.GetFolder<GameObjectFolder>();
+			if (objFolder == null)
+			{
+				// A scene with no table of contents keeps its game objects in the game's own folder.
+				objFolder = collection.RootDomObject.GetOrCreateChild("gameObjectFolder").CreateInterface<GameObjectFolder>();
+			}
 
 			DomObject sceneObject = objFolder.InternalObject.Collection.FindId("Scene Settings");
 			GameObject sceneGameObject;
