@@ -8,6 +8,9 @@ using Home.Editors.PropertyGridUtils.UnitTests;
 using Home.Editors.Wizard;
 using Xunit;
 
+// The tests make WinForms windows, which Mono's WinForms can't make on several threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Home.Editors.Tests
 {
     public class WizardTests
