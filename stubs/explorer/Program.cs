@@ -1,6 +1,7 @@
 // Stand-in for the host's file browser (explorer.exe, a host program): there is no window, so it
 // prints the folder it was asked to show, with the file "/select," names, and lists the folder.
-// Written from this project's callers (the object and scene editors' File > Explore...).
+// Written from this project's callers (the editors' File > Explore..., HomeReport's Find Log,
+// the project view, plug-in results and configuration results).
 using System;
 using System.IO;
 
@@ -10,11 +11,30 @@ namespace Explorer
     {
         static int Main(string[] args)
         {
+            // The callers write "/N,/SELECT,", "/select," and "/select, " before a quoted or bare path.
             string path = String.Join(" ", args).Trim();
             string selected = null;
-            if (path.StartsWith("/select,", StringComparison.OrdinalIgnoreCase))
+            bool select = false;
+            while (true)
             {
-                selected = path.Substring("/select,".Length).Trim().Trim('"').Replace('\\', '/');
+                if (path.StartsWith("/n,", StringComparison.OrdinalIgnoreCase))
+                {
+                    path = path.Substring("/n,".Length).TrimStart();
+                }
+                else if (path.StartsWith("/select,", StringComparison.OrdinalIgnoreCase))
+                {
+                    select = true;
+                    path = path.Substring("/select,".Length).TrimStart();
+                }
+                else
+                {
+                    break;
+                }
+            }
+            path = path.Trim('"').Replace('\\', '/');
+            if (select)
+            {
+                selected = path;
                 path = Path.GetDirectoryName(selected);
             }
             if (!Directory.Exists(path))

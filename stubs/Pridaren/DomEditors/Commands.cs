@@ -1017,6 +1017,13 @@ namespace Pridaren.Dom.Editors
         public DomPalette()
         {
             m_list.Dock = DockStyle.Left;
+            // Each entry is the type itself (dragged as is), shown by the Add menu's name for it.
+            m_list.FormattingEnabled = true;
+            m_list.Format += delegate(object sender, ListControlConvertEventArgs e)
+            {
+                DomComplexType type = (DomComplexType)e.ListItem;
+                e.Value = Annotations.GetDescription(type) ?? type.Name.Name;
+            };
             m_list.MouseMove += delegate(object sender, MouseEventArgs e)
             {
                 if (e.Button == MouseButtons.Left && m_list.SelectedItem != null)
