@@ -23,15 +23,7 @@ public class SceneDocumentTests
         plugins.Add(editor);
         plugins.InitializeAll();
 
-        string project = Path.Combine(Path.GetTempPath(), "SceneEditorTests");
-        Config.Instance.ProjectPath = project;
-        string path = Path.Combine(project, "build", "scenes", "room.scproj");
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
-        File.WriteAllText(path,
-            "<gap:game xmlns:gap=\"gap\" xmlns=\"http://home.soltaza.net/schema/sceneeditor/1_3_0\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" name=\"Room\">" +
-            "<gap:gameObjectFolder name=\"Game Objects\"><gap:gameObject xsi:type=\"videoScreenType\" name=\"screen\"/></gap:gameObjectFolder></gap:game>");
-
-        DomDocument document = editor.Open(new Uri(path));
+        DomDocument document = SceneEditorJobTests.Open(editor, "<gap:gameObject xsi:type=\"videoScreenType\" name=\"screen\"/>");
         DomObject screen = document.RootDomObject.GetChild("gameObjectFolder").GetChild("gameObject");
         foreach (PropertyDescriptor property in screen.CreateInterface<VideoScreenProperties>().GetPropertyDescriptors())
         {
@@ -42,6 +34,6 @@ public class SceneDocumentTests
         }
         document.Write();
 
-        Assert.Contains("trigger_radius=\"7.5\"", File.ReadAllText(path));
+        Assert.Contains("trigger_radius=\"7.5\"", File.ReadAllText(document.MasterCollection.Uri.LocalPath));
     }
 }

@@ -36,7 +36,7 @@ public class SceneEditorJobTests
         return editor;
     }
 
-    private static DomDocument Open(SceneConfigEditor editor, string objects)
+    internal static DomDocument Open(SceneConfigEditor editor, string objects)
     {
         string project = Path.Combine(Path.GetTempPath(), "SceneEditorJobTests");
         Config.Instance.ProjectPath = project;
