@@ -1,13 +1,15 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 /// <summary>
 /// SceneEditor.exe started on a scene project made for the run, in a tools root of its own (the
-/// built bin/, config/ and schema/ linked in). A startup script the editor runs clicks the menu
-/// items of the commands named in STEPS, as a user does, and writes the scene's game objects
-/// after each click; the saved project is then opened by a second start.
+/// built bin/, config/, schema/ and StyleSheets/ linked in). A startup script the editor runs
+/// clicks the menu items of the commands named in STEPS (or of Add > a type, or File > Export To
+/// Scene), as a user does, and writes the scene's game objects after each click; the saved project
+/// is then opened by a second start.
 /// </summary>
 public class SceneEditorMenuTests
 {
@@ -18,14 +20,17 @@ from System import Environment
 from System.IO import File
 from System.Windows.Forms import Application, Timer
 from Belravel.Atf import Path
-from Belravel.Atf.Applications import ICommandService, StandardCommand
+from Belravel.Atf.Applications import ICommandService, StandardCommand, StandardMenu
 from Pridaren.Dom import DomDocument, DomObject
+from Pridaren.Dom.Editors import StandardAddCommands
+from Pridaren.Editors.Host import OutputService
 from SceneEditor import LevelEditorApplication
 lines = []
 started = []
+def folder():
+    return DomDocument.ActiveDocument.RootDomObject.GetChild('gameObjectFolder')
 def names():
-    folder = DomDocument.ActiveDocument.RootDomObject.GetChild('gameObjectFolder')
-    return ','.join([o.GetAttribute('name') for o in folder.GetChildren('gameObject')])
+    return ','.join([o.GetAttribute('name') for o in folder().GetChildren('gameObject')])
 def tick(s, e):
     for f in list(Application.OpenForms):
         if f.Modal:
@@ -35,13 +40,23 @@ def tick(s, e):
     started.append(True)
     try:
         lines.append('opened ' + names())
+        commands = LevelEditorApplication.Plugins.GetPlugin[ICommandService]()
         for step in filter(None, Environment.GetEnvironmentVariable('STEPS').split(';')):
             if step.startswith('select '):
-                folder = DomDocument.ActiveDocument.RootDomObject.GetChild('gameObjectFolder')
-                o = [o for o in folder.GetChildren('gameObject') if o.GetAttribute('name') == step[7:]][0]
+                o = [o for o in folder().GetChildren('gameObject') if o.GetAttribute('name') == step[7:]][0]
                 DomDocument.ActiveDocument.Selection.Set(Path[DomObject](o.GetPath()))
+            elif step.startswith('add '):
+                DomDocument.ActiveDocument.Selection.Set(Path[DomObject](folder().GetPath()))
+                tags = LevelEditorApplication.Plugins.GetPlugin[StandardAddCommands]().GetPopupCommandTags(None, folder())
+                [commands.GetCommandInfo(t) for t in tags if commands.GetCommandInfo(t).MenuText == step[4:]][0].MenuItem.PerformClick()
+                lines.append(step + ' ' + names())
+            elif step == 'filemenu':
+                lines.append('File ' + ','.join([i.Text for i in commands.GetMenuInfo(StandardMenu.File).MenuItem.DropDownItems if i.Text]))
+            elif step == 'export':
+                [i for i in commands.GetMenuInfo(StandardMenu.File).MenuItem.DropDownItems if i.Text == 'Export To Scene'][0].PerformClick()
+                lines.append('export ' + LevelEditorApplication.Plugins.GetPlugin[OutputService]().Text)
             else:
-                LevelEditorApplication.Plugins.GetPlugin[ICommandService]().GetCommandInfo(getattr(StandardCommand, step)).MenuItem.PerformClick()
+                commands.GetCommandInfo(getattr(StandardCommand, step)).MenuItem.PerformClick()
                 lines.append(step + ' ' + names())
     except Exception as ex:
         lines.append('error ' + str(ex))
@@ -55,9 +70,13 @@ timer = Timer(); timer.Interval = 1000; timer.Tick += tick; timer.Start()
     /// The runs: the lines the edit run wrote, the saved project's text, the lines the second
     /// start wrote.
     /// </summary>
-    private static readonly Lazy<Tuple<string[], string, string[]>> s_runs = new Lazy<Tuple<string[], string, string[]>>(RunEditor);
+    private static readonly Lazy<Tuple<string[], string, string[]>> s_runs = new Lazy<Tuple<string[], string, string[]>>(
+        () => RunEditor("select seat1;EditCopy;EditPaste;EditDelete;EditUndo;select door;EditCut;FileSave", ""));
 
-    private static Tuple<string[], string, string[]> RunEditor()
+    private static readonly Lazy<Tuple<string[], string, string[]>> s_adds = new Lazy<Tuple<string[], string, string[]>>(
+        () => RunEditor("filemenu;add prefabInstanceType;add luaGameType;add collisionFileType;FileSave", "export"));
+
+    private static Tuple<string[], string, string[]> RunEditor(string editSteps, string reopenSteps)
     {
         string repo = AppDomain.CurrentDomain.BaseDirectory;
         while (!File.Exists(Path.Combine(repo, "bin", "SceneEditor.exe")) || !Directory.Exists(Path.Combine(repo, "config")))
@@ -67,7 +86,7 @@ timer = Timer(); timer.Interval = 1000; timer.Tick += tick; timer.Start()
         string root = Path.Combine(Path.GetTempPath(), "scene_menu_" + Path.GetRandomFileName());
         Directory.CreateDirectory(Path.Combine(root, "Project", "build", "scenes"));
         Directory.CreateDirectory(Path.Combine(root, "Scripts", "SceneEditor", "Startup"));
-        foreach (string[] link in new[] { new[] { "bin", "bin" }, new[] { "bin", "bin64" }, new[] { "config", "config" }, new[] { "schema", "schema" }, new[] { "schema", "Schema" } })
+        foreach (string[] link in new[] { new[] { "bin", "bin" }, new[] { "bin", "bin64" }, new[] { "config", "config" }, new[] { "schema", "schema" }, new[] { "schema", "Schema" }, new[] { "StyleSheets", "StyleSheets" } })
         {
             Process.Start("ln", string.Format("-s \"{0}\" \"{1}\"", Path.Combine(repo, link[0]), Path.Combine(root, link[1]))).WaitForExit();
         }
@@ -79,9 +98,9 @@ timer = Timer(); timer.Interval = 1000; timer.Tick += tick; timer.Start()
             "<gap:gameObject xsi:type=\"seatType\" name=\"seat1\"/></gap:gameObjectFolder></gap:game>");
         try
         {
-            string[] edited = Start(root, scene, "select seat1;EditCopy;EditPaste;EditDelete;EditUndo;select door;EditCut;FileSave");
+            string[] edited = Start(root, scene, editSteps);
             string saved = File.ReadAllText(scene);
-            return Tuple.Create(edited, saved, Start(root, scene, ""));
+            return Tuple.Create(edited, saved, Start(root, scene, reopenSteps));
         }
         finally
         {
@@ -133,5 +152,21 @@ timer = Timer(); timer.Interval = 1000; timer.Tick += tick; timer.Start()
     {
         Assert.Contains("xmlns=\"http://home.soltaza.net/schema/sceneeditor/1_3_0\"", s_runs.Value.Item2);
         Assert.Equal(new[] { "opened seat1,seat2" }, s_runs.Value.Item3);
+    }
+
+    [Fact]
+    public void AddedPrefabInstanceLuaGameAndCollisionFileSaveReopenAndValidate()
+    {
+        Assert.Equal("FileSave door,seat1,prefabInstance1,luaGame1,collisionFile1", s_adds.Value.Item1.Last());
+        Assert.Equal("opened door,seat1,prefabInstance1,luaGame1,collisionFile1", s_adds.Value.Item3[0]);
+        string validation = string.Join("\n", s_adds.Value.Item3.Skip(1));
+        Assert.Contains("Validation Results", validation);
+        Assert.DoesNotContain("threw an exception", validation);
+    }
+
+    [Fact]
+    public void FileMenuHoldsEachFileCommandOnce()
+    {
+        Assert.Equal("File New Scene Project,Open Scene Project...,Save,Save As...,Close,Explore...,Import...,Package Scene,Packager Options,Export To Scene", s_adds.Value.Item1[1]);
     }
 }

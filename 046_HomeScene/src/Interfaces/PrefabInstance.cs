@@ -50,6 +50,13 @@ namespace Home.Scene.Interfaces
 
 		#region DomNodeAdapter Members
 
+		protected override void OnAfterAttach()
+		{
+			// Every PrefabInstance has an override child, a new one too.
+			InternalObject.GetOrCreateChild(OverrideElement);
+			base.OnAfterAttach();
+		}
+
 		public override IEnumerable<DomObject> GetChildren()
 		{
 			return GetObjectRefs();
@@ -62,7 +69,6 @@ namespace Home.Scene.Interfaces
 		public IEnumerable<DomObject> GetListableChildren()
 		{
 			var children = new List<DomObject>();
-			// If there is no override child, a null entry is added to the list.
 			children.Add(InternalObject.GetChild(OverrideElement));
 			return children;
 		}
@@ -73,7 +79,6 @@ namespace Home.Scene.Interfaces
 
 		protected override List<DomObject> GetObjectRefs()
 		{
-			// With no override child this throws a NullReferenceException.
 			var overrideNode = GetChild<PrefabOverride>(OverrideElement);
 			// This is safe because every PrefabInstance must have a child node of type Override.
 			return overrideNode.GetAllReferences();

@@ -70,10 +70,9 @@ namespace Home.Scene.Interfaces
         {
             get
             {
-                // The getter assumes the attribute is set: if it is absent, the cast yields null
-                // and the Resolve call throws.
+                // With the attribute absent (a new override), the cast yields null and so does the getter.
                 DomUri uriPrefab = InternalObject.GetAttribute(PrefabAttribute) as DomUri;
-                DomObject dataPrefab = uriPrefab.Resolve();
+                DomObject dataPrefab = uriPrefab != null ? uriPrefab.Resolve() : null;
                 if (dataPrefab != null)
                 {
                     // A reference that does not resolve gives null rather than an error, so

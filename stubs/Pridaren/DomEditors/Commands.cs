@@ -94,13 +94,13 @@ namespace Pridaren.Dom.Editors
             {
                 foreach (IDomDocumentEditor editor in plugins.GetPlugins<IDomDocumentEditor>())
                 {
-                    string name = editor.GetType().Name;
+                    string name = editor.EditorInfo.FileType;
                     CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.New, editor), FileMenu, null, "New " + name, null, this);
                     CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.OpenExisting, editor), FileMenu, null, "Open " + name + "...", null, this);
                 }
-                CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.Save, null), FileMenu, null, "&Save", null, Keys.Control | Keys.S, null, this);
-                CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.SaveAs, null), FileMenu, null, "Save &As...", null, this);
-                CommandServices.RegisterCommand(commandService, new FileCommandTag(Command.Close, null), FileMenu, null, "&Close", null, this);
+                CommandServices.RegisterCommand(commandService, StandardCommand.FileSave, FileMenu, null, "&Save", null, Keys.Control | Keys.S, null, this);
+                CommandServices.RegisterCommand(commandService, StandardCommand.FileSaveAs, FileMenu, null, "Save &As...", null, this);
+                CommandServices.RegisterCommand(commandService, StandardCommand.FileClose, FileMenu, null, "&Close", null, this);
             }
             return true;
         }
