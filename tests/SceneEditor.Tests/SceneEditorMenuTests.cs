@@ -48,7 +48,7 @@ def tick(s, e):
             elif step.startswith('add '):
                 DomDocument.ActiveDocument.Selection.Set(Path[DomObject](folder().GetPath()))
                 tags = LevelEditorApplication.Plugins.GetPlugin[StandardAddCommands]().GetPopupCommandTags(None, folder())
-                [commands.GetCommandInfo(t) for t in tags if commands.GetCommandInfo(t).MenuText == step[4:]][0].MenuItem.PerformClick()
+                [i for i in map(commands.GetCommandInfo, tags) if i.MenuText == step[4:]][0].MenuItem.PerformClick()
                 lines.append(step + ' ' + names())
             elif step == 'filemenu':
                 lines.append('File ' + ','.join([i.Text for i in commands.GetMenuInfo(StandardMenu.File).MenuItem.DropDownItems if i.Text]))
