@@ -27,15 +27,17 @@ namespace Home.Dcc.CollisionFilter
         }
 
         /// <summary>
-        /// The reader is never disposed, so the file stays open until it is collected. Returns null
+        /// The reader is disposed before returning, so the file is closed afterwards. Returns null
         /// if the root cannot be cast to SystemSetup.
         /// </summary>
         public static SystemSetup LoadFromFile(string filePath)
         {
-            XmlReader reader = XmlReader.Create(filePath);
-            XmlSerializer deserializer = new XmlSerializer(typeof(SystemSetup), new Type[] { typeof(SystemSetup) });
-            SystemSetup collisionFilterSystem = deserializer.Deserialize(reader) as SystemSetup;
-            return collisionFilterSystem;
+            using (XmlReader reader = XmlReader.Create(filePath))
+            {
+                XmlSerializer deserializer = new XmlSerializer(typeof(SystemSetup), new Type[] { typeof(SystemSetup) });
+                SystemSetup collisionFilterSystem = deserializer.Deserialize(reader) as SystemSetup;
+                return collisionFilterSystem;
+            }
         }
 
         public static void SaveToFile(SystemSetup collisionFilterSystem, string file)
