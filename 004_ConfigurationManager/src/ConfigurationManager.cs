@@ -487,6 +487,7 @@ namespace ConfigurationManager
                 {
                     return;
                 }
+                forceOverwrite = true;
             }
 
             // Copy the file forcing the overwrite if needs be (we'll have already asked the user)

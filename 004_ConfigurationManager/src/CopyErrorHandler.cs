@@ -253,7 +253,7 @@ namespace ConfigurationManager
             if (m_overwriteReadOnly)
             {
                 // The attribute is cleared so the destination is writable for the copy that
-                // follows, which is not forced.
+                // follows.
                 File.SetAttributes(destFile, FileAttributes.Normal);
                 return true;
             }
