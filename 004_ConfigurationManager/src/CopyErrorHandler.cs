@@ -24,6 +24,7 @@ namespace ConfigurationManager
         private bool m_overwriteReadOnly;
         private bool m_retryFileInUse;
         private int m_numFilesProcessed;
+        private bool m_eventsHooked;
         private ConfigurationManager m_configManager;
         /// <summary>
         /// Keyed by path (the source for missing files, the destination otherwise), so a second
@@ -82,6 +83,7 @@ namespace ConfigurationManager
             m_configManager.OnFileError += HandleFileError;
             m_configManager.OnFileCopied += HandleFileCopied;
             m_configManager.OnFileAnalysed += HandleFileAnalysed;
+            m_eventsHooked = true;
 
         }
 
@@ -91,10 +93,9 @@ namespace ConfigurationManager
         public void End()
         {
             // If nothing gets processed, don't need to show/log anything
-            if (m_numFilesProcessed == 0)
+            if (m_numFilesProcessed == 0 && !m_eventsHooked)
             {
-                // This early return also skips stopping the progress bar and unhooking; both
-                // happen only once a file was counted.
+                // Nothing was started by Start, so there is nothing to stop or unhook.
                 return;
             }
 
@@ -108,6 +109,12 @@ namespace ConfigurationManager
             m_configManager.OnFileError -= HandleFileError;
             m_configManager.OnFileCopied -= HandleFileCopied;
             m_configManager.OnFileAnalysed -= HandleFileAnalysed;
+            m_eventsHooked = false;
+
+            if (m_numFilesProcessed == 0)
+            {
+                return;
+            }
 
             // Counted events minus recorded failures: 12 processed with 3 failures logs "Processed
             // 9 of 12 files". Analyse and copy events both add to the count.
