@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using DccValidationLib.FileSize;
+using DccValidationLib.Heap;
 using DccValidationLib.Limits;
 using DccValidationLib.Log;
 using DccValidationLib.Validation;
@@ -122,6 +124,20 @@ namespace DccValidationLib.Tests
             Assert.Equal(524288 + 393216 + 262144, RigLimits.GetVramLimit("Male01", "FullBodySuit"));
             Assert.Equal(0, RigLimits.GetVramLimit("Male01", "Cape"));
             Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void APoolOverItsLimitWithAMissingFileStillLogsTheError()
+        {
+            string missing = Path.Combine(Path.GetTempPath(), "dccval_" + Guid.NewGuid().ToString("N") + ".dds");
+            Heaps.Reset();
+            Heaps.AddFileToHeap(HeapType.VRAM, missing);
+            Heaps.AddBytesToHeap(HeapType.VRAM, 2048, "room.mdl");
+
+            LogEntries entries = Heaps.ValidateHeapUsage(HeapType.VRAM, 1, FileSizeUnit.KB, "VRAM usage");
+
+            Assert.Contains(entries, e => e.Severity == LogSeverity.Error && e.Category == "VRAM usage");
+            Heaps.Reset();
         }
     }
 }

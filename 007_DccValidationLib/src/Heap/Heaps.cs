@@ -110,7 +110,7 @@ namespace DccValidationLib.Heap
             entries = ValidateCommon.ValidateMemoryUsage(severity, usageBytes, limitBytes, category);
 
             // Per-file sizes are listed only when the pool is over its limit. Each file is re-read
-            // from disk, so a file deleted since it was added will throw here.
+            // from disk, and a file that no longer exists is skipped.
             if (entries.ContainsSeverity(severity))
             {
                 string prefix = "Check file size - ";
@@ -118,6 +118,10 @@ namespace DccValidationLib.Heap
                 foreach (var file in HeapFiles(type))
                 {
                     FileInfo fileInfo = new FileInfo(file);
+                    if ( ! fileInfo.Exists)
+                    {
+                        continue;
+                    }
                     string message = prefix + file + " (" + FileSize.FileSize.GetFileSizeString(fileInfo.Length) + ")";
                     LogEntry logEntry = new LogEntry(LogSeverity.Warning, null, null, category, message);
                     entries.Add(logEntry);
