@@ -185,6 +185,9 @@ namespace DccValidationLib.Limits
         {
             foreach (AssetType type in Enum.GetValues(typeof(AssetType)))
             {
+                if (Get().GetAssetTypeString(type) == "")
+                    continue;
+
                 foreach (HeapType heap in Enum.GetValues(typeof(HeapType)))
                 {
                     long bytes = Get().GetMemLimitBytes(type, heap);
