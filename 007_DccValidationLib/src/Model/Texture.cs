@@ -89,8 +89,8 @@ namespace DccValidationLib.Model
             {
                 case Hashes.MatType.water:
                     whyGenerated = string.Format("Water texture maps are generated.");
-                    // Water returns false even though the reason text says its maps are generated.
-                    return false;
+                    // Every water texture type is treated as generated.
+                    return true;
 
                 case Hashes.MatType.skin:
                     switch (m_texType)
