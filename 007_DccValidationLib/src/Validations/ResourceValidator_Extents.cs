@@ -49,6 +49,11 @@ namespace DccValidationLib.Validations
 
       float[] extents;
       extents = GetExtents(modelData);
+      if (extents == null)
+      {
+        logEntries.Add(new LogEntry(LogSeverity.Error, "", null, "Model extents could not be measured: an element has no position stream", file));
+        return logEntries;
+      }
 
       // Example: extents (0.66, 1.2, 0.4) display as "(0.66,1.20,0.40)".
       string extentsDisplay    = String.Format("({0:,0.00},{1:,0.00},{2:,0.00})", extents[0], extents[1], extents[2]);
