@@ -75,9 +75,10 @@ namespace DccValidationLib.Validations
                 logEntries.Add(new LogEntry(LogSeverity.Warning, null, null, "Missing file", "No collision file for scene"));
             }
 
-            // modelFile is dereferenced here and in the mesh count below, although the heap step
-            // above allowed it to be null.
-            logEntries.AddRange(ValidateCommon.ValidateMaximumTextureSize(modelFile.FullName,
+            // modelFile may be null, as the heap step above allows, so the texture size check here
+            // and the mesh count below only run when it is given.
+            if (modelFile != null)
+                logEntries.AddRange(ValidateCommon.ValidateMaximumTextureSize(modelFile.FullName,
                 LogSeverity.Warning, FileSizeUnit.KB1000, 40));
 
             logEntries.AddRange(Heaps.ValidateHeapUsage(HeapType.MAIN,
@@ -90,6 +91,7 @@ namespace DccValidationLib.Validations
                 AssetLimits.Get().GetMemLimitBytes(envType, HeapType.VRAM),
                 FileSizeUnit.B, "VRAM usage"));
 
+            if (modelFile != null)
             {
                 // A scene may hold up to 4096 meshes in its model file.
                 var validator = new ResourceValidator_MeshCount(4096, "Mesh count");
