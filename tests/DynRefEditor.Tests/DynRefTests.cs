@@ -40,5 +40,16 @@ namespace DynRefEditor.Tests
                 Assert.Contains("name=\"|r|wall\" reflectCode=\"2\"", scene);
             }
         }
+
+        [Fact]
+        public void MeshesWithoutMaterialsConvertBackToAModel()
+        {
+            ISceneView grid = new SceneView();
+            ModelView.ModelToView(SceneModel.GetMock(2, 0), grid);
+
+            ISceneModel model = ModelView.ViewToModel(grid);
+            Assert.Equal(2, model.Meshes.Count);
+            Assert.All(model.Meshes, m => Assert.Equal(0, m.ReflectCode));
+        }
     }
 }
