@@ -41,6 +41,8 @@ namespace ExportConfigRunner
 			process.StartInfo.RedirectStandardOutput = true;
 			process.StartInfo.UseShellExecute = false;
 			process.Start();
+			process.BeginErrorReadLine();
+			string output = process.StandardOutput.ReadToEnd();
 
 			// Polls every 50 ms and stops polling once the process is not responding, but
 			// WaitForExit still blocks until it ends.
@@ -55,9 +57,8 @@ namespace ExportConfigRunner
 
 			ProcessExitedInfo info = new ProcessExitedInfo();
 			info.exitCode = process.ExitCode;
-			// Output is read only after exit, so a process that fills the redirected pipe can
-			// block before it exits.
-			info.output = process.StandardOutput.ReadToEnd();
+			// Output is read before waiting for exit, so the redirected pipe is drained as it fills.
+			info.output = output;
 
 			return info;
 		}
