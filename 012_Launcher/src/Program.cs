@@ -95,9 +95,10 @@ namespace Launcher
             // during resolution.
             Dictionary<string, string> userAliasesDict = StringToDict(userAliases);
 
-            bool showDiagnostics = SimpleSettings.GetSetting<bool>("SHOULD_SHOW_DIAGNOSTICS");
-            // The diagnostics check runs only when popups are enabled and the setting is false.
-            if (popupsEnabled && !showDiagnostics)
+            // A first start, with no stored setting, runs the check too.
+            bool showDiagnostics = SimpleSettings.GetSetting<string>("SHOULD_SHOW_DIAGNOSTICS") != bool.FalseString;
+            // The diagnostics check runs only when popups are enabled and the setting is true.
+            if (popupsEnabled && showDiagnostics)
             {
                 LanvalioDiagnosticsDialog.DiagnosticsFormDialog diagnosticsForm = new LanvalioDiagnosticsDialog.DiagnosticsFormDialog();
                 diagnosticsForm.Setup(LanvalioDiagnosticsDialog.Apps.LauncherIdStringToApp(launcherId));
