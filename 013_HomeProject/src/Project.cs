@@ -148,9 +148,10 @@ namespace Home.Project
             // The trailing slash makes the last folder part of the base; without it, resolving
             // against the base would drop that folder.
             Uri relativeUri = new Uri(projectRoot + "/", UriKind.Absolute);
-            Uri absoluteUri = new Uri(relativeUri, path);
-            // LocalPath returns the path unescaped, with the platform's separators.
-            return absoluteUri.LocalPath;
+            Uri absoluteUri = new Uri(relativeUri, path.Replace("#", "%23"));
+            // LocalPath returns the path unescaped, with the platform's separators; Mono leaves
+            // the escaped hash as it is, so it is turned back.
+            return absoluteUri.LocalPath.Replace("%23", "#");
         }
 
         public static string ToRelativePath(Project prj, string path)
