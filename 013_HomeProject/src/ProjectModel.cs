@@ -11,7 +11,7 @@ namespace Home.Project
 
         /// <summary>
         /// This constructor sets only _list and leaves _node null, so GetChildren on an empty path
-        /// yields a single null.
+        /// yields the nodes of _list.
         /// </summary>
         public ProjectModel(Node parent)
         {
@@ -42,10 +42,14 @@ namespace Home.Project
 
         public System.Collections.IEnumerable GetChildren(TreePath treePath)
         {
-            // An empty path asks for the top level, which is the single project root.
+            // An empty path asks for the top level, which is the single project root or the nodes of _list.
             if (treePath.IsEmpty())
             {
-                yield return _node;
+                if (_node != null)
+                    yield return _node;
+                else if (_list != null)
+                    foreach (object n in _list)
+                        yield return n;
             }
             else
             {
