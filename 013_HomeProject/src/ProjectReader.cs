@@ -218,10 +218,12 @@ namespace Home.Project
 							if (parentNode != null)
 							{
 								parentNode.Nodes.Add(sceneNode);
+								sceneNode.Parent = parentNode;
 							}
 							else
 							{
 								prj.Root.Nodes.Add(sceneNode);
+								sceneNode.Parent = prj.Root;
 							}
 
 							if (!isEmptyElement)
@@ -270,9 +272,8 @@ namespace Home.Project
 
 					else if (reader.NodeType == XmlNodeType.EndElement)
 					{
-						// Only these three names pop back to the parent, so a non-empty file or
-						// scene element stays the parent of whatever follows it.
-						if (reader.Name == "group" || reader.Name == "object" || reader.Name == "resources")
+						// These names pop back to the parent when their non-empty element closes.
+						if (reader.Name == "group" || reader.Name == "object" || reader.Name == "resources" || reader.Name == "file" || reader.Name == "scene")
 						{
 							parentNode = (Node)parentNode.Parent;
 						}

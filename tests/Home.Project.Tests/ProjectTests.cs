@@ -50,6 +50,18 @@ namespace Home.Project.Tests
             Assert.True(((Node)back.Root.Nodes[2]).HasError);
             Assert.Equal(5, back.CountAllNodesInProject());
         }
+
+        [Fact]
+        public void AFileWithAnEndTagKeepsTheFollowingNodesBesideIt()
+        {
+            string file = Path.Combine(ContentProject.Root, "Project", "files.hdkproj");
+            File.WriteAllText(file, "<hdkproj name=\"Files\"><group name=\"Docs\"><file src=\"docs/a.txt\"></file>" +
+                "<file src=\"docs/b.txt\"/></group><file src=\"docs/c.txt\"/></hdkproj>");
+
+            Project back = new ProjectReader().Read(file);
+            Assert.Equal(new[] { "Docs", "c.txt" }, Array.ConvertAll(back.Root.Nodes.ToArrayOf(), n => n.Text));
+            Assert.Equal(new[] { "a.txt", "b.txt" }, Array.ConvertAll(back.Root.Nodes[0].Nodes.ToArrayOf(), n => n.Text));
+        }
     }
 
     static class NodeListExtensions
