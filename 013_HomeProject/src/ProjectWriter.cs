@@ -125,8 +125,9 @@ namespace Home.Project
 					break;
 
 				case "Home.Project.ObjectNode":
-					// An object inside another object clears this flag when the inner object ends,
-					// even though the outer one is still open.
+					// Objects are counted, so an inner object ending leaves the flag set while the
+					// outer one is still open.
+					m_objectDepth++;
 					m_inObject = true;
 					writer.WriteStartElement("object");
 					writer.WriteAttributeString("src", node.Src.ToString());
@@ -173,7 +174,8 @@ namespace Home.Project
 					break;
 
 				case "Home.Project.ObjectNode":
-					m_inObject = false;
+					m_objectDepth--;
+					m_inObject = m_objectDepth > 0;
 					writer.WriteEndElement();
 					break;
 
@@ -194,5 +196,6 @@ namespace Home.Project
 
 		private XmlWriter writer;
 		private bool m_inObject;
+		private int m_objectDepth;
 	}
 }

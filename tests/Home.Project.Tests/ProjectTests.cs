@@ -62,6 +62,31 @@ namespace Home.Project.Tests
             Assert.Equal(new[] { "Docs", "c.txt" }, Array.ConvertAll(back.Root.Nodes.ToArrayOf(), n => n.Text));
             Assert.Equal(new[] { "a.txt", "b.txt" }, Array.ConvertAll(back.Root.Nodes[0].Nodes.ToArrayOf(), n => n.Text));
         }
+
+        [Fact]
+        public void AnObjectInAGroupOfAnObjectIsWrittenInsideIt()
+        {
+            string file = Path.Combine(ContentProject.Root, "Project", "nested.hdkproj");
+            string outerUuid = "11111111-22222222-33333333-55555555";
+            string innerUuid = "11111111-22222222-33333333-66666666";
+            Project prj = new Project();
+            prj.Location = file;
+            prj.Root.Text = "Nested";
+            ObjectNode outer = new ObjectNode(outerUuid);
+            outer.Src = "build/objects/" + outerUuid + "/editor.oxml";
+            prj.Root.Nodes.Add(outer);
+            GroupNode group = new GroupNode("Parts");
+            outer.Nodes.Add(group);
+            ObjectNode inner = new ObjectNode(innerUuid);
+            inner.Src = "build/objects/" + innerUuid + "/editor.oxml";
+            group.Nodes.Add(inner);
+            prj.Root.Nodes.Add(new FileNode("docs/readme.txt"));
+            new ProjectWriter().Save(prj);
+
+            Project back = new ProjectReader().Read(file);
+            Assert.Equal(new[] { outerUuid + " missing", "readme.txt" }, Array.ConvertAll(back.Root.Nodes.ToArrayOf(), n => n.Text));
+            Assert.Equal(new[] { innerUuid + " missing" }, Array.ConvertAll(back.Root.Nodes[0].Nodes.ToArrayOf(), n => n.Text));
+        }
     }
 
     static class NodeListExtensions
