@@ -52,9 +52,8 @@ namespace NonAvatarAnimCompPreset
                 // ToString follows the current culture; Main sets the invariant culture so the
                 // decimal point is always a dot.
                 txtWriter.WriteAttributeString("absolute", value.ToString());
-                // Writes "True" or "False" with a capital letter, unlike the lowercase literals
-                // used elsewhere.
-                txtWriter.WriteAttributeString("bitpack", compData.Enbale.ToString());
+                // Writes "true" or "false" in lowercase, like the literals used elsewhere.
+                txtWriter.WriteAttributeString("bitpack", compData.Enbale.ToString().ToLowerInvariant());
                 txtWriter.WriteAttributeString("half", "false");
                 txtWriter.WriteEndElement();
                 txtWriter.WriteEndElement();

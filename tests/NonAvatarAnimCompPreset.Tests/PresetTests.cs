@@ -42,7 +42,7 @@ namespace NonAvatarAnimCompPreset.Tests
             Assert.Equal(new[] { "DefaultCompression", "group1", "group2" }, new[] { tolerances[0], tolerances[1], tolerances[2] }.Select(n => n.Attributes["name"].Value));
             Assert.Equal("0.001", tolerances[1].FirstChild.Attributes["absolute"].Value);
             Assert.Equal("0.005", tolerances[2].FirstChild.Attributes["absolute"].Value);
-            Assert.Equal("True", tolerances[2].FirstChild.Attributes["bitpack"].Value);
+            Assert.Equal("true", tolerances[2].FirstChild.Attributes["bitpack"].Value);
             Assert.Equal("^Root$", doc.SelectSingleNode("//c:jointSet[@name='group1']/c:below/@name", ns).Value);
             Assert.Equal(2, doc.SelectNodes("//c:jointSet[@name='group2']/c:joint", ns).Count);
             Assert.Equal(".*", doc.SelectSingleNode("//c:jointSet[@name='default' and @tolerance='DefaultCompression']/c:joint/@name", ns).Value);
