@@ -101,9 +101,8 @@ namespace Home.Editors.PropertyEditing
         // Must override this to allow assigning a new value to the dynamically added property:
         public override void SetValue(object component, object value)
         {
-            // The cast accepts only strings or null; any other type throws before the value is
-            // stored.
-            _value = (String)value;
+            // The value is stored as given, in the property's own type.
+            _value = value;
             // Fire the event to get the site invalidated
             ValueChanged(this);
         }
