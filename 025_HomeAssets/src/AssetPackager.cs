@@ -164,7 +164,14 @@ namespace Home.Assets
         private void OnArchiveComplete(IAsyncResult ar)
         {
             WriteArchiveAsyncDelegate worker = (WriteArchiveAsyncDelegate)ar.AsyncState;
-            worker.EndInvoke(ar);
+            try
+            {
+                worker.EndInvoke(ar);
+            }
+            catch (Exception e)
+            {
+                OnArchiveWriteProgress("Error: " + e.Message + "\n");
+            }
 
             // Done
             m_AsyncOpProgressWrite.PostOperationCompleted(new System.Threading.SendOrPostCallback(FireArchiveWriteComplete), string.Empty);
