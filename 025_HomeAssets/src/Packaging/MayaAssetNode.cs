@@ -119,11 +119,11 @@ namespace Home.Assets.Packaging
 			{
 				string path = Home.Core.PathUtils.SimplifyPath( match );
 				string root = null;
-				// For binary files a "//" path keeps a null root, unlike the ascii case where it
-				// gets m_artsource.
+				// For binary files a "//" path gets m_artsource as its root, as in the ascii case.
 				if ( path.StartsWith( "//" ) )
 				{
 					path = path.TrimStart( new char[] { '/' } );
+					root = m_artsource;
 				}
 				else
 				{
