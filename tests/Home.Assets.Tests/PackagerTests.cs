@@ -85,6 +85,14 @@ namespace Home.Assets.Tests
         }
 
         [Fact]
+        public void LoadedManifestKeepsTheFileHashes()
+        {
+            Manifest manifest = Open(Package(ContentProject.ObjectEditorFile, false, new List<string>()), out string[] zipEntries, out string[] barEntries);
+            string texture = Path.Combine(ContentProject.Build, "textures", "chair.dds");
+            Assert.Equal(Home.Core.Hash.Hash.FromFile(texture).ToString(), manifest.BAREntries.Single(e => e.Path == "textures/chair.dds").HashString);
+        }
+
+        [Fact]
         public void SceneThatListsItselfIsNotPackaged()
         {
             string scene = ContentProject.Write("scenes/loop.scene",

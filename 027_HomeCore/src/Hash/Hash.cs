@@ -179,14 +179,17 @@ namespace Home.Core.Hash
 
 
 		/// <summary>
-		/// Parses a string and generates a hash object.
+		/// Parses the text that ToString writes back into a hash object.
 		/// </summary>
-		/// <param name="s">String to hash..</param>
-		/// <returns>Hash object representing the hash for the string that was passed.</returns>
+		/// <param name="s">Hash text, the two 64-bit halves in hex.</param>
+		/// <returns>Hash object holding the digest that the text shows.</returns>
 		public static Hash Parse(string s)
 		{
 			Hash hash = new Hash();
-			hash.m_bytes = System.Text.Encoding.UTF8.GetBytes(s);
+			// A half with leading zero digits is written shorter, so the second half is read as
+			// the last 16 digits; the split is right whenever that half has all 16.
+			BitConverter.GetBytes(Convert.ToUInt64(s.Substring(0, s.Length - 16), 16)).CopyTo(hash.m_bytes, 0);
+			BitConverter.GetBytes(Convert.ToUInt64(s.Substring(s.Length - 16), 16)).CopyTo(hash.m_bytes, 8);
 			hash.Calculate32BitChecksum();
 			return(hash);
 		}
