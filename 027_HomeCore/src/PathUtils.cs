@@ -96,12 +96,14 @@ namespace Home.Core
             // This is a plain string-prefix test on lower-cased, simplified paths, so no
             // filesystem access or link resolution is involved.
             string buildPath = GetComparablePath(GetBuildFolder());
-            return filePath.StartsWith(buildPath);
+            return filePath == buildPath || filePath.StartsWith(buildPath.TrimEnd('/') + "/");
         }
 
         public static bool IsPathInFolder(string path, string folder)
         {
-            return GetComparablePath(path).StartsWith(GetComparablePath(folder));
+            string comparablePath = GetComparablePath(path);
+            string comparableFolder = GetComparablePath(folder);
+            return comparablePath == comparableFolder || comparablePath.StartsWith(comparableFolder.TrimEnd('/') + "/");
         }
 
         public static string GetBuildFolder()
@@ -343,7 +345,7 @@ namespace Home.Core
             bool anyValid = false; // Doesnt make sense to stack up a load of contiguous '..'
             foreach (string element in queue)
             {
-                if (element == ".." && anyValid != false)
+                if (element == ".." && anyValid != false && stack.Count != 0 && stack.Peek() != "..")
                 {
                     //If we get a valid ".." operator, we can discard a folder off the stack.
                     stack.Pop();

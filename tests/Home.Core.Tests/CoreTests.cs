@@ -61,6 +61,14 @@ namespace Home.Core.Tests
                 Directory.Delete(root, true);
             }
         }
+
+        [Fact]
+        public void FolderTestsAndSimplifyWorkOnWholeSegments()
+        {
+            Assert.False(PathUtils.IsPathInFolder("/p/Build2/a.txt", "/p/Build"));
+            Assert.True(PathUtils.IsPathInFolder("/p/Build/a.txt", "/p/Build"));
+            Assert.Equal("../b", PathUtils.SimplifyPath("a/../../b"));
+        }
     }
 
     public class LanvalioVersionTests
