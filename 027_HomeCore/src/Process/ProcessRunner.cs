@@ -86,7 +86,7 @@ namespace Home.Core.Process
 
             m_RunProcessThread = new Thread(new ThreadStart(RunProcess));
 
-            // The readers start first but only read once the run thread is alive. The child's
+            // The readers start first but only read once the run thread has started. The child's
             // output pipes must be drained while it runs, or a child that fills a pipe would never
             // exit.
             m_ReadStdOutThread.Start();
@@ -97,10 +97,9 @@ namespace Home.Core.Process
             // Blocks thread until the process has finished
             m_RunProcessThread.Join();
 
-            // Readers are aborted once the process exits. Lines still unread at that point are not
-            // reported.
-            m_ReadStdOutThread.Abort();
-            m_ReadStdErrThread.Abort();
+            // Wait for the readers to report every remaining line before returning.
+            m_ReadStdOutThread.Join();
+            m_ReadStdErrThread.Join();
 
             return m_TheProcess.ExitCode;
         }
@@ -133,7 +132,7 @@ namespace Home.Core.Process
         {
             while (true)
             {
-                if (m_RunProcessThread.IsAlive)
+                if (m_RunProcessThread.IsAlive || m_RunProcessThread.ThreadState == System.Threading.ThreadState.Stopped)
                 {
                     // Do this whole thing on a try loop - maybe we died when process expires.
                     try
@@ -166,7 +165,7 @@ namespace Home.Core.Process
         {
             while (true)
             {
-                if (m_RunProcessThread.IsAlive)
+                if (m_RunProcessThread.IsAlive || m_RunProcessThread.ThreadState == System.Threading.ThreadState.Stopped)
                 {
                     // Do this whole thing on a try loop - maybe we died when process expires.
                     try
