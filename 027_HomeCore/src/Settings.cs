@@ -112,11 +112,12 @@ namespace Home.Core
             {
                 char curChar = line[i];
 
-                // The loop keeps overwriting the position, so the line is split at the last
-                // unescaped ':'. Example: "a\:b: c" gives key "a:b" and value "c".
+                // The loop stops at the first unescaped ':', so the line is split there.
+                // Example: "a\:b: c" gives key "a:b" and value "c".
                 if (curChar == ':' && lastChar != '\\')
                 {
                     firstColonPos = i;
+                    break;
                 }
 
                 lastChar = curChar;

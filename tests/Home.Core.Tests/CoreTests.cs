@@ -114,6 +114,12 @@ namespace Home.Core.Tests
         }
 
         [Fact]
+        public void ValueMayHoldAColon()
+        {
+            Assert.Equal("http://host:8080/x", Load("[header]\nurl: http://host:8080/x\n").GetOptions("header")["url"]);
+        }
+
+        [Fact]
         public void DuplicateSectionAndLineOutsideSectionThrow()
         {
             Assert.Throws<InvalidDataException>(() => Load("[a]\nx\n[a]\n"));
