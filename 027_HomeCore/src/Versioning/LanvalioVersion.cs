@@ -128,7 +128,7 @@ namespace Home.Core.Versioning
 
         public int GetHashCode(object x)
         {
-            return GetHashCode();
+            return x.GetHashCode();
         }
         
         /// <summary>
