@@ -177,8 +177,8 @@ namespace Home.Core.CommandLine
 		}
 
         /// <summary>
-        /// Returns default(T) when no value was given. Only FormatException is mapped to
-        /// OptionValueTypeMisMatch; other converter errors pass through.
+        /// Returns default(T) when no value was given. Only format errors, direct or wrapped by the
+        /// converter, are mapped to OptionValueTypeMisMatch; other converter errors pass through.
         /// </summary>
         public T GetValue<T>()
         {
@@ -197,6 +197,15 @@ namespace Home.Core.CommandLine
                 }
                 catch ( FormatException )
                 {
+                    string message = string.Format("Option {0} cannot be converted to {1}", m_shortKey, convertType.ToString());
+                    throw new OptionValueTypeMisMatch(message);
+                }
+                catch ( Exception ex )
+                {
+                    if ( !(ex.InnerException is FormatException) )
+                    {
+                        throw;
+                    }
                     string message = string.Format("Option {0} cannot be converted to {1}", m_shortKey, convertType.ToString());
                     throw new OptionValueTypeMisMatch(message);
                 }
