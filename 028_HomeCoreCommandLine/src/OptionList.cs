@@ -187,9 +187,17 @@ namespace Home.Core.CommandLine
 		{
 			List<string> args2 = new List<string>(args);
 			int i = 0;
+			bool skipNext = false;
 
 			foreach (string a in args2)
 			{
+				if (skipNext)
+				{
+					skipNext = false;
+					++i;
+					continue;
+				}
+
 				bool hasMinus = false;
 				string arg = a;
 
@@ -228,6 +236,7 @@ namespace Home.Core.CommandLine
 							// Remove deletes the first equal string, so if the value text appears
 							// earlier in args, that earlier token is removed instead.
 							args.Remove(option_value);
+							skipNext = true;
 						}
 						else
 						{

@@ -51,6 +51,16 @@ namespace Home.Core.CommandLine.Tests
         }
 
         [Fact]
+        public void TakesANegativeNumberAsAnOptionValue()
+        {
+            string file = Path.GetTempFileName();
+            CommandLineFramework clf = Parse("-n", "-5", file);
+            Assert.Equal(-5, clf.Options.GetValue<int>("n"));
+            Assert.Equal(file, clf.Arguments[0]);
+            File.Delete(file);
+        }
+
+        [Fact]
         public void RejectsBadValuesAndMissingArguments()
         {
             string file = Path.GetTempFileName();
