@@ -292,8 +292,10 @@ namespace LanvalioApi.Core.Maths
             [LanvalioParameterDoc("v1", "Left hand vector")] Vector3 v1, 
             [LanvalioParameterDoc("v1", "Right hand vector")] Vector3 v2)
         {
-            // The comparison is on component values, not on references. A null operand throws
-            // NullReferenceException, because m_vec is read directly.
+            // The comparison is on component values, not on references. A null operand is equal
+            // only to another null.
+            if (ReferenceEquals(v1, null) || ReferenceEquals(v2, null))
+                return ReferenceEquals(v1, v2);
             return (v1.m_vec.Equals(v2.m_vec));
         }
 
@@ -312,6 +314,8 @@ namespace LanvalioApi.Core.Maths
             [LanvalioParameterDoc("v1", "Left hand vector")] Vector3 v1, 
             [LanvalioParameterDoc("v1", "Right hand vector")] Vector3 v2)
         {
+            if (ReferenceEquals(v1, null) || ReferenceEquals(v2, null))
+                return !ReferenceEquals(v1, v2);
             return !(v1.m_vec.Equals(v2.m_vec));
         }
 
