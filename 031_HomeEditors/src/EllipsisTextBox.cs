@@ -27,6 +27,9 @@ namespace Home.Editors
     protected override void OnResize(EventArgs e)
     {
       base.OnResize(e);
+      // Text typed by the user becomes the new full text before it is reapplied.
+      if (Modified)
+        m_wholeText = base.Text;
       // Reapplies the full text so the ellipsis is recalculated for the new width.
       Text = m_wholeText;
     }
