@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Home.Editors
 {
@@ -43,14 +44,14 @@ namespace Home.Editors
                 if (parse.Length > 1)
                 {
                     // Only the text between the first and second '=' is parsed. float.Parse uses
-                    // the current culture's decimal separator and throws on non-numeric text.
-                    autoIncrement = float.Parse(parse[1]);
+                    // the invariant culture's '.' decimal separator and throws on non-numeric text.
+                    autoIncrement = float.Parse(parse[1], CultureInfo.InvariantCulture);
                 }
                 else
                 {
                     // A bare entry must itself be a number. "4" becomes name "4" with value 4,
                     // while "Active" alone throws.
-                    autoIncrement = float.Parse(parse[0]);
+                    autoIncrement = float.Parse(parse[0], CultureInfo.InvariantCulture);
                 }
 
                 // Store off the value.
