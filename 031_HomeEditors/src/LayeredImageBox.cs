@@ -61,7 +61,7 @@ namespace Home.Editors
 
 			foreach (Layer l in m_layers.Values)
 			{
-				if (l.Visible)
+				if (l.Visible && l.Image != null)
 				{
 					g.DrawImage(l.Image, 0, 0, m_drawBufferSize.Width, m_drawBufferSize.Height);
 				}
