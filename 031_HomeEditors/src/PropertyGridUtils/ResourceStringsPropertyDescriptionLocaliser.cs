@@ -27,8 +27,8 @@ namespace Home.Editors.PropertyGridUtils
         public string Localise( string token )
         {
             // The lookup uses the UI culture at call time, so a culture change takes effect on the
-            // next read. An unknown token gives null from GetString, not the token back.
-            return _resMan.GetString( token, CultureInfo.CurrentUICulture );
+            // next read. An unknown token gives null from GetString, so the token itself is returned.
+            return _resMan.GetString( token, CultureInfo.CurrentUICulture ) ?? token;
         }
         #endregion
     }
