@@ -7,6 +7,7 @@ namespace Home.Editors.PropertyGridUtils.UnitTests
     [TestFixture]
     public class LocaliseTypeDescDecoratorTest
     {
+        [Test]
         public void Localisation()
         {
             Animal animal = new Animal();
