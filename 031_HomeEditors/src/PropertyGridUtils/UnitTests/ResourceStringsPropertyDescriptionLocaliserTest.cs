@@ -7,6 +7,7 @@ namespace Home.Editors.PropertyGridUtils.UnitTests
     [TestFixture]
     public class ResourceStringsPropertyDescriptionLocaliserTest
     {
+        [Test]
         public void Localisation()
         {
             ResourceManager rm = new ResourceManager( "GUILibDotNet.PropertyGridUtils.UnitTests.TestResource", typeof( TestResource ).Assembly );
