@@ -103,7 +103,7 @@ namespace Home.Editors
             }
             else if( propType == typeof( Int32 ) )
             {
-                result = Convert.ToInt32( yValue ) - Convert.ToInt32( xValue );
+                result = Convert.ToInt32( xValue ).CompareTo( Convert.ToInt32( yValue ) );
             }
             else if( propType == typeof( Boolean ) )
             {
