@@ -656,7 +656,7 @@ namespace Home.ObjectEditor.Commands
 					IDomDocument document = OpenNewDocument(tag.Editor);
 					// If no new document was created, the object that was selected before is
 					// reopened, but only if its folder still exists on disk.
-					if (document == null && lastSelectedObject != null && lastSelectedObject.Uri != null && File.Exists(lastSelectedObject.Uri.LocalPath))
+					if (document == null && lastSelectedObject != null && lastSelectedObject.Uri != null && Directory.Exists(lastSelectedObject.Uri.LocalPath))
 						OpenObject(lastSelectedObject.Uuid);
 					// Refresh all the settings for the open objects
 					ObjectEditorApplication.Editor.BindOpenObjects();
