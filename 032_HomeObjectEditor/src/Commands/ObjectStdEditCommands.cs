@@ -423,11 +423,10 @@ namespace Home.ObjectEditor.Commands
 						}
 						else if (parentable is ObjectBag || parentable is ObjectList)
 						{
-							// A bag or list can be deleted only when the first selected list or
-							// bag sits inside an ObjectList.
+							// A bag or list can be deleted only when it sits inside an ObjectList.
 							canDo =
-								(objEditor.SelectedObjectLists.Count != 0 && objEditor.SelectedObjectLists[0].Parent is ObjectList) ||
-								(objEditor.SelectedObjectBags.Count != 0 && objEditor.SelectedObjectBags[0].Parent is ObjectList);
+								(parentable is ObjectList && ((ObjectList)parentable).Parent is ObjectList) ||
+								(parentable is ObjectBag && ((ObjectBag)parentable).Parent is ObjectList);
 						}
 						else if (parentable is ObjectMetadata)
 						{
