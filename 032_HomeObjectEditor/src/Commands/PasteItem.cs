@@ -99,6 +99,7 @@ namespace Home.ObjectEditor.Commands
 								editor.LastSelectedObject.AddLocalisedItem(theClone);
 
 							editor.TreeLister.RefreshNodes();
+							m_copied = theClone;
 							added = true;
 						}
 						catch (ObjEdObjectAlreadyExistsException)
@@ -121,7 +122,7 @@ namespace Home.ObjectEditor.Commands
 				{
 					// add the bag
 					if (pasted != null)
-						pasted.AddExistingObjectBag(m_copied as ObjectBag, m_selected);
+						m_copied = pasted.AddExistingObjectBag(m_copied as ObjectBag, m_selected);
 					else
 						m_copied = editor.LastSelectedObject.AddExistingObjectBag(m_copied as ObjectBag, m_selected);
 
@@ -211,8 +212,8 @@ namespace Home.ObjectEditor.Commands
 		/// case we're going to remove a given IParenable object from the ObjectEditor.</summary>
 		public override void Undo()
         {
-			// Undo removes m_copied. The resource and bag branches replace it with the item that
-			// was actually added.
+			// Undo removes m_copied. The localisation, resource and bag branches replace it with
+			// the item that was actually added.
 			ObjectEditorApplication.Editor.RemoveItem(m_copied);
             m_success = false;
         }
