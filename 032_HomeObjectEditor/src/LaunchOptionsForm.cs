@@ -17,6 +17,8 @@ namespace Home.ObjectEditor
         private bool m_enableLuaDebugging;
         private bool m_runOnTestkit;
 
+        private bool m_guiSetUp;
+
         /// <summary>
         /// Gets the enable-Lua-debugging flag.
         /// </summary>
@@ -32,6 +34,8 @@ namespace Home.ObjectEditor
             bool runOnTestkit)
         {
             InitializeComponent();
+
+            this.VisibleChanged += (s, args) => { if (!Visible) m_guiSetUp = false; };
 
             m_enableLuaDebugging = enableLuaDebugging;
             m_runOnTestkit = runOnTestkit;
@@ -99,8 +103,8 @@ namespace Home.ObjectEditor
         /// </summary>
         public void SetupGui()
         {
-            // Called on every activation, including when the form regains focus, so the controls
-            // are reloaded from the stored values each time.
+            // Called on the first activation after the form is shown, so the controls are
+            // reloaded from the stored values each time the form opens.
             m_enableLuaDebuggingOriginal = m_enableLuaDebugging;
             m_runOnTestkitOriginal = m_runOnTestkit;
 
@@ -118,6 +122,11 @@ namespace Home.ObjectEditor
 
         private void LaunchOptionsForm_Activated(object sender, EventArgs e)
         {
+            if (m_guiSetUp)
+            {
+                return;
+            }
+            m_guiSetUp = true;
             SetupGui();
         }
     }
