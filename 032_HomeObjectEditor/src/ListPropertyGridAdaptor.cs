@@ -138,7 +138,7 @@ namespace Home.ObjectEditor
         /// <returns>Events about the list</returns>
         public EventDescriptorCollection GetEvents()
         {
-            return TypeDescriptor.GetEvents(this);
+            return TypeDescriptor.GetEvents(this, true);
         }
 		
         /// <summary>
