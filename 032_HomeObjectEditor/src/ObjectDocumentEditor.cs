@@ -498,6 +498,7 @@ namespace Home.ObjectEditor
             }
             // The file commands decide whether the close goes ahead and handle saving a dirty
             // object.
+            Uuid closedUuid = document.Object.Uuid;
             closed = fileCommands.Close(documentToClose, document.Object.ToString());
 
             // On success the object leaves the selection and the document drops its object
@@ -508,11 +509,11 @@ namespace Home.ObjectEditor
                 document.ResetCurrentObject();
             }
 
-            // After a successful close the reference is null, so the container view is told only
-            // when the close was refused.
-            if (document.Object != null)
+            // The uuid is taken before the close, so the container view is told only when the
+            // close succeeded.
+            if (closed)
             {
-                OnObjectClosed(document.Object.Uuid);
+                OnObjectClosed(closedUuid);
             }
             return closed;
         }
