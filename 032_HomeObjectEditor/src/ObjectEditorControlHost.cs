@@ -254,6 +254,9 @@ namespace Home.ObjectEditor
             public bool Close(Control control)
             {
                 ((CommandContext) m_editor).Deactivate(control);
+                ControlStatus status;
+                if (m_controls != null && m_controls.TryGetValue(control.GetType(), out status) && status.Control == control)
+                    status.Hidden = true;
                 return true;
             }
 
