@@ -77,7 +77,7 @@ namespace Home.ObjectEditor
 
 			// Only the first selected object decides the viewer. A local resource shows its file,
 			// a resource of another kind leaves the viewer untouched, and anything else clears it.
-			ResourcePropertyGridAdapter r = SelectedObjects[0] as ResourcePropertyGridAdapter;
+			ResourcePropertyGridAdapter r = SelectedObjects.Length > 0 ? SelectedObjects[0] as ResourcePropertyGridAdapter : null;
 			if (r != null)
 			{
 				ObjectLocalResource olr = r.Resource as ObjectLocalResource;
@@ -506,8 +506,7 @@ namespace Home.ObjectEditor
 		/// <param name="components">List of components to select</param>
 		public void SelectItems(List<ObjectComponent> components)
 		{
-			// ClearSelection empties the previously held list. After an earlier SelectItems call,
-			// that is the caller's own list.
+			// ClearSelection empties the previously held list, which is the grid's own copy.
 			ClearSelection();
 
 			object[] selectedComponents = new object[components.Count];
@@ -522,9 +521,9 @@ namespace Home.ObjectEditor
 			}
 
 			SelectedObjects = selectedComponents;
-			// The grid now holds the caller's list instance, so a later ClearSelection or single
-			// SelectItem empties the caller's list too.
-			m_selectedComponents = components;
+			// The grid holds its own copy, so a later ClearSelection or single SelectItem leaves
+			// the caller's list as it is.
+			m_selectedComponents = new List<ObjectComponent>(components);
 		}
 
 		private System.Windows.Forms.ToolTip toolTip1;
@@ -543,7 +542,10 @@ namespace Home.ObjectEditor
 			m_selectedComponents.Clear();
 			m_selectedComponents.Add(c);
 
-			toolTip1 = new ToolTip();
+			if (toolTip1 == null)
+			{
+				toolTip1 = new ToolTip();
+			}
 			toolTip1.SetToolTip(this, "sdfsdfsdfsd");
 		}
 
@@ -565,7 +567,7 @@ namespace Home.ObjectEditor
 			}
 
 			SelectedObjects = selectedResources;
-			m_selectedResources = resources;
+			m_selectedResources = new List<ObjectResource>(resources);
 		}
 
 		/// <summary>
@@ -606,7 +608,7 @@ namespace Home.ObjectEditor
 			}
 
 			SelectedObjects = selectedLists;
-			m_selectedLists = objectLists;
+			m_selectedLists = new List<ObjectList>(objectLists);
 		}
 
 		/// <summary>
@@ -649,7 +651,7 @@ namespace Home.ObjectEditor
 			}
 
 			SelectedObjects = selectedBags;
-			m_selectedBags = objectBags;
+			m_selectedBags = new List<ObjectBag>(objectBags);
 		}
 
 		/// <summary>
@@ -733,7 +735,7 @@ namespace Home.ObjectEditor
 			}
 						
 			SelectedObjects = selectedMetadata;
-			m_selectedMetadata = metadataList;
+			m_selectedMetadata = new List<ObjectMetadata>(metadataList);
 		}
 
 		/// <summary>
