@@ -90,11 +90,11 @@ namespace Home.ObjectEditor.PropertyEditing
             {
                 editor = GetEditorFromAnnotations(cleanKey);
             }
-            else if (m_annotations.GetComplexType(cleanKey) == ComponentDataTypeVector.Type)
+            if (editor == null && m_annotations != null && m_annotations.GetComplexType(cleanKey) == ComponentDataTypeVector.Type)
             {
                 editor = new VectorTupleEditor(3);
             }
-            else if (PropertyType == typeof(Single[]))
+            else if (editor == null && PropertyType == typeof(Single[]))
             {
                 editor = new NumericTupleEditor();
             }
