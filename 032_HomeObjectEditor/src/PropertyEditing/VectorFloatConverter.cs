@@ -25,10 +25,10 @@ namespace Home.ObjectEditor.PropertyEditing
             float[] array = value as float[];
             if (array == null)
             {
-                // Other collections are copied into exactly m_size elements, e.g. a three-value
-                // list with size 3.
+                // Other collections are copied into at least m_size elements, e.g. a three-value
+                // list with size 3; longer ones are trimmed below like arrays.
                 System.Collections.ICollection collection = value as System.Collections.ICollection;
-                array = new float[m_size];
+                array = new float[Math.Max(m_size, collection.Count)];
                 collection.CopyTo(array, 0);
             }
 
