@@ -54,13 +54,13 @@ namespace Home.ObjectEditor.PropertyEditing
                 collection.CopyTo(array, 0);
             }
 
-            // Arrays of length 3 are edited as they are. Any other length is cut to the first
-            // m_size values, e.g. [1,2,3,4] with m_size 3 becomes [1,2,3].
-            if (array.Length != 3)
+            // Arrays of length m_size are edited as they are. Any other length is cut to the first
+            // m_size values or padded with zeros, e.g. [1,2,3,4] with m_size 3 becomes [1,2,3].
+            if (array.Length != m_size)
             {
                 float[] trimmed = new float[m_size];
                 
-                for (int i = 0; i < m_size; i++)
+                for (int i = 0; i < m_size && i < array.Length; i++)
                 {
                     trimmed[i] = array[i];
                 }
