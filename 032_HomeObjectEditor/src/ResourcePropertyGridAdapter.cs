@@ -68,7 +68,7 @@ namespace Home.ObjectEditor
 
         public EventDescriptorCollection GetEvents()
         {
-            return TypeDescriptor.GetEvents(this);
+            return TypeDescriptor.GetEvents(this, true);
         }
 
         /// <summary>
