@@ -156,11 +156,12 @@ namespace Shared
             }
         }
         /// <summary>
-        /// Reports the message of the wrapped inner exception, then marks the event cancelled.
+        /// Reports the message of the wrapped inner exception, or of the exception itself when
+        /// none is wrapped, then marks the event cancelled.
         /// </summary>
         void PropertyUtils_PropertyError(object sender, Belravel.Atf.Controls.PropertyEditing.PropertyErrorEventArgs e)
         {
-            Home.Editors.Reporting.Error.Show(e.Exception.InnerException.Message);
+            Home.Editors.Reporting.Error.Show((e.Exception.InnerException ?? e.Exception).Message);
             e.Cancel = true;
         }
 
