@@ -40,9 +40,16 @@ namespace Home.ObjectEditor.Wizard
         {
             TemplateWizardFramework framework = m_framework as TemplateWizardFramework;
 
+            if (m_basicTemplate != null && framework.SelectedTemplate == m_basicTemplate)
+            {
+                framework.SelectedTemplate = m_originalTemplate;
+            }
+            m_basicTemplate = null;
+            m_originalTemplate = null;
+
             // Basic swaps in the template named with a "_basic" suffix, e.g. "Skateboard" gives
             // "Skateboard_basic". If no such template exists, the current one is kept. Advanced
-            // always keeps the current template.
+            // always keeps the template chosen before this step.
             if (m_body.SelectedType == LocomotionTypeBody.LocomotionType.Basic)
             {
                 string basicTemplateName = framework.SelectedTemplate.Name + "_basic";
@@ -50,6 +57,8 @@ namespace Home.ObjectEditor.Wizard
 
                 if (basicTemplate != null)
                 {
+                    m_originalTemplate = framework.SelectedTemplate;
+                    m_basicTemplate = basicTemplate;
                     framework.SelectedTemplate = basicTemplate;
                 }
             }
@@ -69,5 +78,7 @@ namespace Home.ObjectEditor.Wizard
         }
 
         private LocomotionTypeBody m_body;
+        private Template m_originalTemplate;
+        private Template m_basicTemplate;
     }
 }
