@@ -44,7 +44,7 @@ namespace Home.Editors.RepertoireEditor.Browser
             this.m_cancelButton.TabIndex = 0;
             this.m_cancelButton.Text = "Cancel";
             this.m_cancelButton.UseVisualStyleBackColor = true;
-            this.m_cancelButton.MouseClick += new System.Windows.Forms.MouseEventHandler(this.CancelClicked);
+            this.m_cancelButton.Click += (sender, e) => this.CancelClicked(sender, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 0, 0, 0));
             // 
             // m_okButton
             // 
@@ -55,7 +55,7 @@ namespace Home.Editors.RepertoireEditor.Browser
             this.m_okButton.TabIndex = 0;
             this.m_okButton.Text = "Ok";
             this.m_okButton.UseVisualStyleBackColor = true;
-            this.m_okButton.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OkClicked);
+            this.m_okButton.Click += (sender, e) => this.OkClicked(sender, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 0, 0, 0));
             // 
             // m_listView
             // 
