@@ -39,7 +39,7 @@ namespace Home.Editors.RepertoireEditor
             string tabName = Path.GetFileNameWithoutExtension(document.Uri.LocalPath);
             // A subcircuit is shown under its root's name instead, so several subcircuit tabs
             // opened from one document can be told apart.
-            if (circuit != null && circuit.Is<SubCircuit>())
+            if (circuit != null && circuit.Is<SubCircuit>() && circuit.As<SubCircuit>().Root != null)
             {
                 SubCircuit subCircuit = circuit.As<SubCircuit>();
                 tabName = subCircuit.Root.Name;
