@@ -53,6 +53,9 @@ namespace Home.Editors.RepertoireEditor.Controls.Comparisons
                 type.LHValue = control.LHValue;
                 type.RHValue = control.RHValue;
                 type.ComparisonType = control.ComparisonType;
+
+                m_form.Controls.Remove(control);
+                control.Dispose();
             }
 
             return type;
