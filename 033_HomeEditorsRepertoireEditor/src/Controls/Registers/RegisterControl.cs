@@ -95,13 +95,13 @@ namespace Home.Editors.RepertoireEditor.Controls.Registers
                 if (!string.IsNullOrEmpty(sr.Name))
                 {
                     // The name is checked against all registers, not the filtered list. If the
-                    // register was filtered out, FindString returns -1 and the selection stays
+                    // register was filtered out, FindStringExact returns -1 and the selection stays
                     // empty.
                     if (m_availableRegisters.ContainsKey(sr.Name))
-                        this.m_nameCombo.SelectedIndex = m_nameCombo.FindString(sr.Name);
+                        this.m_nameCombo.SelectedIndex = m_nameCombo.FindStringExact(sr.Name);
                 }
             }
-            else
+            else if (this.m_nameCombo.Items.Count > 0)
                 this.m_nameCombo.SelectedIndex = 0;
         }
 
