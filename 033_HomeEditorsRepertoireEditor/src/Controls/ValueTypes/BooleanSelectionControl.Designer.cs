@@ -128,6 +128,7 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
             // m_nodeComboBox
             // 
             this.m_nodeComboBox.DataPropertyName = "Value";
+            this.m_nodeComboBox.Column = 0;
             this.m_nodeComboBox.EditEnabled = true;
             // 
             // BooleanSelectionControl
