@@ -16,7 +16,7 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
         public NumberRangeControl(object value)
         {
             InitializeComponent();
-            // Min is loaded first so the linked bounds follow. Both values must lie in 0 to
+            // Min is loaded first, unless it exceeds the current Max, so the linked bounds follow. Both values must lie in 0 to
             // 100000, with Min not above Max, or ArgumentOutOfRangeException is thrown.
             Initialize(value);
         }
@@ -27,6 +27,8 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
             {
                 DomNode node = value.As<DomNode>();
                 NumberRangeValueType range = node.As<NumberRangeValueType>();
+                if (Convert.ToDecimal(range.Min) > m_minNumericUpDown.Maximum)
+                    m_maxNumericUpDown.Value = Convert.ToDecimal(range.Max);
                 m_minNumericUpDown.Value = Convert.ToDecimal(range.Min);
                 m_maxNumericUpDown.Value = Convert.ToDecimal(range.Max);
             }
