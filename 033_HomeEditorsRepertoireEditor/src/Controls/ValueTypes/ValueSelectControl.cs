@@ -68,8 +68,7 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
                 m_valueTypeComboBox.Items.Add(ValueControlAdapter.TypeToName[type]);
 
             m_valueTypeComboBox.SelectedIndex = 0;
-            if (m_valueTypeComboBox.Items.Count == 1)
-                m_valueTypeComboBox.Enabled = false;
+            m_valueTypeComboBox.Enabled = m_valueTypeComboBox.Items.Count != 1;
         }
         
 
