@@ -56,7 +56,7 @@ namespace Home.Editors.RepertoireEditor.Custom.Repertoire.Modules
         /// </summary>
         public void ForceRename()
         {
-            if (Comparison != null && Comparison.Is<CompareType>())
+            if (Comparison != null && Comparison.Is<CompareValueType>())
             {
                 var c = Comparison.As<CompareValueType>();
                 Rename(c);
