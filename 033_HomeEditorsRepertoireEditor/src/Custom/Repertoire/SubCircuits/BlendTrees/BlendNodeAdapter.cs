@@ -137,9 +137,9 @@ namespace Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits.BlendTrees
             Connection con7 = module.GetOutBoundConnectionFor(BlendNodeModule.AnimationOutPin7, circuit.Connections);
 
             BlendNode node = new BlendNode();
-            // module.Register must be set; its Name becomes the control variable.
-            RegisterType reg = module.Register.As<RegisterType>();
-            node.ControlVariable = reg.Name;
+            // The Name of module.Register, when set, becomes the control variable.
+            RegisterType reg = module.Register != null ? module.Register.As<RegisterType>() : null;
+            node.ControlVariable = reg != null ? reg.Name : null;
             node.Curve = module.Curve;
             node.Id = module.Id;
 
