@@ -107,7 +107,7 @@ namespace Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits.BlendTrees
             BlendTreeModule blendTreeModule = GetBlendTreeModule();
             // Only a blend node wired directly to the root's output pin starts a depth check; any
             // other target is skipped.
-            Connection lrmOutCon = ConnectionListHelper.GetOutBoundConnectionFor(blendTreeModule, BlendTreeModule.OutputPin, sc.Connections);
+            Connection lrmOutCon = sc != null ? ConnectionListHelper.GetOutBoundConnectionFor(blendTreeModule, BlendTreeModule.OutputPin, sc.Connections) : null;
             if (lrmOutCon != null && lrmOutCon.InputModule.Is<BlendNodeModule>())
             {
                 BlendNodeModule node = lrmOutCon.InputModule.As<BlendNodeModule>();
