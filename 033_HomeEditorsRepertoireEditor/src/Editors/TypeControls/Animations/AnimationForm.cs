@@ -197,14 +197,23 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.Animations
             // pattern makes Regex.Match throw.
             m_searchCache = new List<TreeNodeAdv>();
 
-            foreach (TreeNodeAdv node in m_treeView.AllNodes)
+            try
             {
-                Match match = Regex.Match((node.Tag as AnimationTreeNode).Name, searchString);
-
-                if (match.Success)
+                foreach (TreeNodeAdv node in m_treeView.AllNodes)
                 {
-                    m_searchCache.Add(node);
+                    Match match = Regex.Match((node.Tag as AnimationTreeNode).Name, searchString);
+
+                    if (match.Success)
+                    {
+                        m_searchCache.Add(node);
+                    }
                 }
+            }
+            catch (System.ArgumentException ex)
+            {
+                MessageBox.Show(ex.Message, "Invalid search pattern.");
+                m_searchBox.Focus();
+                return;
             }
 
             // With no match the previous enumerator is kept, so F3 still cycles the earlier
