@@ -33,13 +33,13 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange.BlendRan
 
         /// <summary>
         /// Insets 10 px on the left and right and keeps the full height. Example: at 820x410 the
-        /// sequence starts at Bounds.X + 10 and is 800 wide.
+        /// sequence starts at ClientRectangle.X + 10 and is 800 wide.
         /// </summary>
         private RectangleF CalculateBounds()
         {
             RectangleF bounds = new RectangleF();
-            bounds.X = Bounds.X + 10;
-            bounds.Y = Bounds.Y;
+            bounds.X = ClientRectangle.X + 10;
+            bounds.Y = ClientRectangle.Y;
             bounds.Width = Bounds.Width - 20;
             bounds.Height = Bounds.Height ;
 
