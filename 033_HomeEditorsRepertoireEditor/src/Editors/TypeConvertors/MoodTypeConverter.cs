@@ -27,7 +27,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
         /// <returns>true if this converter can perform the conversion; otherwise, false.</returns>
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
         {
-            // Text typed into the grid is accepted, and ConvertFrom returns it unchanged.
+            // Text typed into the grid is accepted; ConvertFrom turns a mood name into its numeric string.
             if (sourceType == typeof(string))
             {
                 return true;
@@ -46,6 +46,15 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
         /// <returns>An Object that represents the converted value.</returns>
         public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
         {
+            string s = value as string;
+            if (s != null)
+            {
+                Dictionary<string, Type> enums = RepertoireConfig.GetInstance().GetEnums();
+                if (enums.ContainsKey("mood_enum") && Enum.IsDefined(enums["mood_enum"], s))
+                {
+                    return Convert.ToInt32(Enum.Parse(enums["mood_enum"], s)).ToString();
+                }
+            }
             return value;
         }
 
