@@ -179,14 +179,14 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeEditors
                     if (!connectedPinValid)
                     {
                         MessageBox.Show("Please connect animation and or blend node modules before editing blend sequence");
-                        return null;
+                        return value;
                     }
 
-                    // Both refusals show a message and return null without opening the form.
+                    // Both refusals show a message and return the original value without opening the form.
                     if (blendModule.Register == null)
                     {
                         MessageBox.Show("Please choose register for blending before editing blend sequence");
-                        return null;
+                        return value;
                     }
 
                     RegisterTypeConverter converter = new RegisterTypeConverter();
