@@ -207,9 +207,9 @@ namespace Home.Editors.RepertoireEditor.Helpers
             IList<Connection> connects = GetConnectionsWithModule(module, connections);
             foreach (Connection connection in connects)
             {
-                if (pinConnectionMap.ContainsKey(connection.InputPin as ElementType.Pin))
+                if (connection.InputModule == module && pinConnectionMap.ContainsKey(connection.InputPin as ElementType.Pin))
                     pinConnectionMap[connection.InputPin as ElementType.Pin] = true;
-                if (pinConnectionMap.ContainsKey(connection.OutputPin as ElementType.Pin))
+                if (connection.OutputModule == module && pinConnectionMap.ContainsKey(connection.OutputPin as ElementType.Pin))
                     pinConnectionMap[connection.OutputPin as ElementType.Pin] = true;
             }
         }
