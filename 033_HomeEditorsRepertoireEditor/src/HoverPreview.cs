@@ -111,6 +111,7 @@ namespace Home.Editors.RepertoireEditor
 
             if (parentNode == null)
             {
+                tempPreviewControl.Dispose();
                 return image;
             }
 
@@ -133,6 +134,7 @@ namespace Home.Editors.RepertoireEditor
             // Only one level of grouping is followed, so a module in a nested group gets no image.
             if (circuit == null)
             {
+                tempPreviewControl.Dispose();
                 return image;
             }
 
@@ -208,6 +210,7 @@ namespace Home.Editors.RepertoireEditor
                 m.Hidden = false;
             }
 
+            tempPreviewControl.Dispose();
             return image;
         }
 
