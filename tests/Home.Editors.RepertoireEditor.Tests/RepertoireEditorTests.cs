@@ -11,6 +11,7 @@ using Belravel.Atf.Dom;
 using Home.Editors.RepertoireEditor;
 using Home.Editors.RepertoireEditor.IO.Adapters;
 using Home.Editors.RepertoireEditor.IO.DocumentProvider;
+using Home.Editors.RepertoireEditor.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Repertoire.SubCircuits;
 using Home.Editors.RepertoireEditor.Runtime;
 using Xunit;
@@ -165,6 +166,18 @@ public partial class RepertoireEditorTests
         dialogs.Paths.Enqueue(Path.Combine(Path.GetTempPath(), "elsewhere", "hero.xml"));
         Assert.Equal(DialogResult.Cancel, DocumentProviderHelper.PromptUserForExistingFilePath(null, dialogs, "", out path));
         Assert.Equal(new[] { "Filepath Error" }, refusals.ToArray());
+    }
+
+    [Fact]
+    public void NetworkAgeConditionImportsAsTheModuleItExportsFrom()
+    {
+        Loader();
+        Document document = Import(c_repertoire.Replace("<animation type='skeletal'>stand_anim</animation>",
+            "<conditions><condition comparison='equal'><compare_network_age/><compare_to type='number'>1.5</compare_to></condition></conditions>" +
+            "<animation type='skeletal'>stand_anim</animation>"));
+
+        // The module that the export maps back to a runtime network-age comparison.
+        Assert.Single(document.SubCircuits.SelectMany(s => s.Modules).Where(m => m.Is<CompareNetworkAgeModule>()));
     }
 
     [Fact]

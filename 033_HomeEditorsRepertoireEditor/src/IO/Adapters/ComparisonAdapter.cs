@@ -144,7 +144,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             var runtimeComparison = (ReRepertoire.CompareNetworkAge)comparison;
 
 
-            var module = new DomNode(CompareCurrentNetworkAgeModule.Metadata.s_type).As<CompareNetworkAgeModule>();
+            var module = new DomNode(CompareNetworkAgeModule.Metadata.s_type).As<CompareNetworkAgeModule>();
 
             module.Name = runtimeComparison.Name;
             module.Id = UniqueNameHelper.Namer.Name(runtimeComparison.Name);
