@@ -149,6 +149,19 @@ public partial class RepertoireEditorTests
     }
 
     [Fact]
+    public void StateConditionsSurviveImportAndExport()
+    {
+        Loader();
+        Document document = Import(
+            "<repertoire version='1.00.00'><behaviours><behaviour><name>idle</name><initial_state>stand</initial_state>" +
+            "<state><name>stand</name><conditions><condition comparison='equal'><compare_state_age/><compare_to type='number'>1.5</compare_to></condition></conditions>" +
+            "<animation type='skeletal'>stand_anim</animation></state></behaviour></behaviours><actions/><transitions/></repertoire>");
+
+        ConditionSubCircuit condition = document.SubCircuits.SelectMany(c => c.Modules).Select(m => m.As<ConditionSubCircuit>()).First(c => c != null);
+        Assert.Single(ConditionAdapter.Export(condition).Root.Children);
+    }
+
+    [Fact]
     public void OnlyFilesUnderTheBuildFolderAreOffered()
     {
         Loader();

@@ -77,8 +77,8 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
         }
 
         /// <summary>
-        /// Only operator and condition nodes add a module; for any other node type currentModule
-        /// stays null and its children are connected to a null parent.
+        /// Only operator and condition nodes add a module; for any other node type no module is
+        /// added and its children are connected to the parent module and in-pin.
         /// </summary>
         public static void TraverseConditionTree(IObjectDef objectDef, BaseNode node, SubCircuit circuit, ModuleType parentModule, ElementType.Pin parentOutPin, ElementType.Pin parentInPin, int columnIndex, CircuitPartition partition)
         {
@@ -110,10 +110,11 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             }
 
             // Children receive this node's in-pin as their target, so every child wires into the
-            // module just created.
+            // module just created, or into the parent module when none was created.
             foreach (var baseNode in node.Children)
             {
-                TraverseConditionTree(objectDef, baseNode, circuit, currentModule, outPin, inPin, columnIndex, partition);
+                TraverseConditionTree(objectDef, baseNode, circuit, currentModule ?? parentModule,
+                    currentModule != null ? outPin : parentOutPin, currentModule != null ? inPin : parentInPin, columnIndex, partition);
             }
         }
 
