@@ -162,6 +162,20 @@ public partial class RepertoireEditorTests
     }
 
     [Fact]
+    public void LocomotionWithoutResourceIsExported()
+    {
+        Loader();
+        Document document = Import(
+            "<repertoire version='1.00.00'><behaviours><behaviour><name>move</name><initial_state>walk</initial_state>" +
+            "<state><name>walk</name><locomotion><speed>2</speed></locomotion></state></behaviour></behaviours><actions/><transitions/></repertoire>");
+
+        Repertoire exported;
+        Emotes emotes;
+        RepertoireAdapter.Export(document, out exported, out emotes);
+        Assert.Equal(2f, exported.Behaviours[0].States[0].Locomotions.Single().Speed);
+    }
+
+    [Fact]
     public void OnlyFilesUnderTheBuildFolderAreOffered()
     {
         Loader();

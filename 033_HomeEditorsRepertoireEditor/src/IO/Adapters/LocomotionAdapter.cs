@@ -236,8 +236,8 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                         locomotion.Threshold = locomotionModule.Threshold;
                         state.Locomotions.Add(locomotion);
 
-                        // Assumes every connected locomotion module has an outbound connection;
-                        // the result is dereferenced without a check.
+                        // A locomotion module with no outbound connection leaves the resource
+                        // unset.
                         Connection animationResourceConnection = Helpers.ConnectionListHelper.GetOutBoundConnectionFor(
                             locomotionModule,
                             LocomotionModule.OutPin,
@@ -246,13 +246,13 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
 
                         // Anything other than a skeletal or blend tree module leaves the resource
                         // unset.
-                        if (animationResourceConnection.InputModule.Is<SkeletalAnimationModule>())
+                        if (animationResourceConnection != null && animationResourceConnection.InputModule.Is<SkeletalAnimationModule>())
                         {
                             SkeletalAnimationModule skeletalAnimationModule = animationResourceConnection.InputModule.As<SkeletalAnimationModule>();
                             locomotion.Resource = skeletalAnimationModule.Resource;
                         }
 
-                        if (animationResourceConnection.InputModule.Is<BlendTreeAnimationModule>())
+                        if (animationResourceConnection != null && animationResourceConnection.InputModule.Is<BlendTreeAnimationModule>())
                         {
                             BlendTreeAnimationModule blendTreeAnimationModule = animationResourceConnection.InputModule.As<BlendTreeAnimationModule>();
                             locomotion.IsBlendTreeResource = true;
