@@ -52,6 +52,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
 			if(subCircuit != null)
 			{
 				var blendTreeListModule = subCircuit.Root.As<Custom.Repertoire.Modules.BlendTrees.BlendTreeListModule>();
+				var blendTreePartition = new CircuitPartition(new System.Drawing.Size(2000, 4000), 10, 50);
 				foreach(Runtime.BlendTree blendTree in repertoire.BlendTrees)
 				{
 					var blendTreeSubCircuit = new DomNode(Custom.Repertoire.SubCircuits.BlendTrees.BlendTreeSubCircuit.Metadata.s_type).As<Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits.BlendTrees.BlendTreeSubCircuit>();
@@ -59,11 +60,10 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
 					// give distinct ids, while Name keeps the original text for export.
 					blendTreeSubCircuit.Id = UniqueNameHelper.Namer.Name(blendTree.Name);
 					blendTreeSubCircuit.Name = blendTree.Name;
-					// Unlike the other lists, Synchronize runs here before Position is set, and
-					// every blend tree is laid out on the shared top-level partition rather than a
-					// partition of its own.
+					// As with the other lists, Position is set before Synchronize, and the blend
+					// trees are laid out on a partition of their own.
+					blendTreeSubCircuit.Position = blendTreePartition.Request(3);
 					blendTreeSubCircuit.Synchronize();
-					blendTreeSubCircuit.Position = partition.Request(3);
 					subCircuit.Modules.Add(blendTreeSubCircuit);
 
 					var connection = blendTreeListModule.Connect(Custom.Repertoire.Modules.BlendTrees.BlendTreeListModule.OutPin, blendTreeSubCircuit, Custom.Repertoire.SubCircuits.BlendTrees.BlendTreeSubCircuit.InPin);
