@@ -130,6 +130,14 @@ public partial class RepertoireEditorTests
         Assert.Equal(new[] { "idle", "empty" }, exported.Behaviours.Select(b => b.Name).ToArray());
         Assert.Equal("stand_anim", exported.Behaviours[0].States[0].Animations[0].Resource);
         Assert.Equal("wave", exported.Actions.Single().Name);
+
+        // A circuit file opened afterwards with the same client is the one opened.
+        editor.Close(document);
+        string other = Path.Combine(Path.GetDirectoryName(runtime), "other.repertoire_circuit");
+        File.Copy(circuitPath, other);
+        dialogs.Paths.Enqueue(other);
+        Assert.Equal(other, ((Document)provider.Load()).Uri.LocalPath);
+        Assert.Empty(refusals);
     }
 
     [Fact]

@@ -55,6 +55,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
                 else if (Path.GetExtension(selectedFilePath) == ".repertoire_circuit")
                 {
                     m_repertoireCircuitFilepath = selectedFilePath;
+                    m_loadFromExportedFiles = false;
 
                     return true;
                 }
