@@ -342,8 +342,10 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
             foreach (ObjectResource objectResource in ObjectDef.Resources)
             {
                 // Duplicate if the name or the local file path matches an existing resource; the
-                // casts assume local resources.
-                if (objectResource.Name == resource.Name || (objectResource as ObjectLocalResource).FullFilePath == (resource as ObjectLocalResource).FullFilePath)
+                // path is compared only when both resources are local.
+                ObjectLocalResource existingLocal = objectResource as ObjectLocalResource;
+                ObjectLocalResource newLocal = resource as ObjectLocalResource;
+                if (objectResource.Name == resource.Name || (existingLocal != null && newLocal != null && existingLocal.FullFilePath == newLocal.FullFilePath))
                 {
                     found = true;
                 }
