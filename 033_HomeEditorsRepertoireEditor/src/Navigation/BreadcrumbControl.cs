@@ -165,7 +165,7 @@ namespace Home.Editors.RepertoireEditor.Navigation
                 return;
 
             ViewingContext vc = context.As<ViewingContext>();
-            if (vc == null)
+            if (vc == null || vc.Control == null)
                 return;
 
             GraphAdapter<Module, Connection, ICircuitPin> control_adapter = vc.Control.As<GraphAdapter<Module, Connection, ICircuitPin>>();
@@ -193,7 +193,7 @@ namespace Home.Editors.RepertoireEditor.Navigation
                 m_pictureBox.MouseHover += BreadcrumbControlHover;
                 m_pictureBox.MouseLeave += BreadcrumbControlHoverLeave;
 
-                UpdateImage(module.As<ModuleType>(), m_renderer);
+                UpdateImage(module.As<ModuleType>(), renderer);
             }
         }
 
