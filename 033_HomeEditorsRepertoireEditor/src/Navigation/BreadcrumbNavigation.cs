@@ -127,7 +127,7 @@ namespace Home.Editors.RepertoireEditor.Navigation
                         circuit.DomNode, m_diagramTheme, m_statusService, renderer, m_controlHostService, m_contextRegistry,
                         m_documentRegistry, m_commandService, m_contextMenuCommandProviders, m_schemaLoader, controlInfo);
 
-                    m_controlHostService.RegisterControl(vc.Control, controlInfo, this);
+                    m_controlHostService.RegisterControl(ct, controlInfo, this);
                     m_controlHostService.Show(ct);
                 }
             }
@@ -195,7 +195,7 @@ namespace Home.Editors.RepertoireEditor.Navigation
                 if (m_documentRegistry.ActiveDocument == null || context == null)
                     return;
 
-                if (parentDocument != null && parentDocument.ControlInfo == null)
+                if (parentDocument == null || parentDocument.ControlInfo == null)
                     return;
 
                 // Subscription happens each time the context becomes active. A context activated
@@ -220,7 +220,7 @@ namespace Home.Editors.RepertoireEditor.Navigation
 
             Document document = m_documentRegistry.ActiveDocument as Document;
 
-            if (document == null)
+            if (document == null || document.ControlInfo == null)
                 return;
 
             if (document.ControlInfo.Description == document.Uri.LocalPath)
@@ -240,7 +240,7 @@ namespace Home.Editors.RepertoireEditor.Navigation
 
             Document parentDocument = m_documentRegistry.ActiveDocument as Document;
 
-            if (parentDocument == null)
+            if (parentDocument == null || parentDocument.ControlInfo == null)
                 return;
 
             if (parentDocument.ControlInfo.Description == parentDocument.Uri.LocalPath)
@@ -263,6 +263,9 @@ namespace Home.Editors.RepertoireEditor.Navigation
                 return;
 
             Document parentDocument = e.Item as Document;
+
+            if (parentDocument == null)
+                return;
 
             if (parentDocument.ControlInfo.Description == parentDocument.Uri.LocalPath)
                 m_trailTabControl.Bind(parentDocument, context);
