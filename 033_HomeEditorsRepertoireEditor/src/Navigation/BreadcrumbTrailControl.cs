@@ -150,7 +150,12 @@ namespace Home.Editors.RepertoireEditor.Navigation
 
         public void RemoveBreadcrumbs()
         {
+            List<Control> removed = new List<Control>();
+            foreach (Control c in m_panel.Controls)
+                removed.Add(c);
             m_panel.Controls.Clear();
+            foreach (Control c in removed)
+                c.Dispose();
         }
 
         #region OnBreadcrumbSelected Members
