@@ -400,8 +400,15 @@ namespace Home.Editors.RepertoireEditor.Navigation.TreeView
 
                 foreach (var node in m_treeView.AllNodes)
                 {
-                    System.Text.RegularExpressions.Match match =
-                        System.Text.RegularExpressions.Regex.Match((node.Tag as Aga.Controls.Tree.Node).Text, search, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    System.Text.RegularExpressions.Match match;
+                    try
+                    {
+                        match = System.Text.RegularExpressions.Regex.Match((node.Tag as Aga.Controls.Tree.Node).Text, search, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    }
+                    catch (System.ArgumentException)
+                    {
+                        return;
+                    }
                     if (match.Success)
                     {
                         matches.Add(node);
