@@ -136,9 +136,8 @@ namespace Home.Editors.RepertoireEditor.Navigation
                 var view = CircuitEditorControl.Create( circuit.DomNode, m_diagramTheme, m_statusService, renderer, m_controlHostService,
                                              m_contextRegistry, m_documentRegistry, m_commandService, m_contextMenuCommandProviders, m_schemaLoader, ctrlInfo);
 
-                // The control registered here is the viewing context's control, which may not be
-                // the view that gets shown next.
-                m_controlHostService.RegisterControl((Control) evc.Control, ctrlInfo, this);
+                // The control registered here is the newly created view, which is shown next.
+                m_controlHostService.RegisterControl(view, ctrlInfo, this);
                 m_controlHostService.Show(view);
             }
         
@@ -244,6 +243,9 @@ namespace Home.Editors.RepertoireEditor.Navigation
              }
 
              m_treeView.Clear();
+
+             if (e.Item != m_documentRegistry.ActiveDocument)
+                 Refresh();
         }
 
 
