@@ -63,11 +63,11 @@ namespace Home.Editors.RepertoireEditor.ObjectEditor.ObjectWizard.ComponentSetup
         }
         public void SelectTargetRig(string targetRigName, bool disableControl)
         {
-            // FindString is a case-insensitive prefix match, so the name only needs to begin an
+            // FindStringExact is a case-insensitive whole-text match, so the name must equal an
             // item's text to select that item.
-            if(m_rigComboBox.FindString(targetRigName) >= 0)
+            if(m_rigComboBox.FindStringExact(targetRigName) >= 0)
             {
-                m_rigComboBox.SelectedIndex = m_rigComboBox.FindString(targetRigName);
+                m_rigComboBox.SelectedIndex = m_rigComboBox.FindStringExact(targetRigName);
             }
             m_rigComboBox.Enabled = disableControl;
         }
