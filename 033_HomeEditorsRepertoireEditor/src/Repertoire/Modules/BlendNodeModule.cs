@@ -162,7 +162,8 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
             if (root != null)
             {
                 Connection conn = Home.Editors.RepertoireEditor.Helpers.ConnectionListHelper.GetInBoundConnectionFor(this, AnimationInPin, root.Connections);
-                while (conn != null && conn.OutputModule.Is<BlendNodeModule>())
+                var visited = new HashSet<DomNode>();
+                while (conn != null && conn.OutputModule.Is<BlendNodeModule>() && visited.Add(conn.OutputModule.DomNode))
                 {
                     conn = Home.Editors.RepertoireEditor.Helpers.ConnectionListHelper.GetInBoundConnectionFor(conn.OutputModule, AnimationInPin, root.Connections);
                 }
