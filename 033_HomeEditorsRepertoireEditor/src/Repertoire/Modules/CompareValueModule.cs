@@ -77,9 +77,9 @@ namespace Home.Editors.RepertoireEditor.Repertoire.Modules
 
         public void ForceRename()
         {
-            // Renames only when the comparison child exists and is a CompareType; otherwise the
+            // Renames only when the comparison child exists and is a CompareValueType; otherwise the
             // name is left as it is.
-            if (Comparison != null && Comparison.Is<CompareType>())
+            if (Comparison != null && Comparison.Is<CompareValueType>())
             {
                 var comparison = Comparison.As<CompareValueType>();
                 Rename(comparison);
