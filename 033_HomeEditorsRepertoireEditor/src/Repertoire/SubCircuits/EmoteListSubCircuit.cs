@@ -58,15 +58,18 @@ namespace Home.Editors.RepertoireEditor.Repertoire.SubCircuits
             SubCircuit subCircuitFacade = GetSubCircuit();
             // The count covers every child module in the inner circuit, whether or not it is
             // connected to the root.
-            foreach (Module childModule in subCircuitFacade.Modules)
+            if (subCircuitFacade != null)
             {
-                if (childModule.Is<RegionalEmotesSubCircuit>())
+                foreach (Module childModule in subCircuitFacade.Modules)
                 {
-                    regionalEmotesCount = regionalEmotesCount + 1;
-                }
-                if (childModule.Is<GlobalEmotesSubCircuit>())
-                {
-                    globalEmotesCount = globalEmotesCount + 1;
+                    if (childModule.Is<RegionalEmotesSubCircuit>())
+                    {
+                        regionalEmotesCount = regionalEmotesCount + 1;
+                    }
+                    if (childModule.Is<GlobalEmotesSubCircuit>())
+                    {
+                        globalEmotesCount = globalEmotesCount + 1;
+                    }
                 }
             }
 
