@@ -84,6 +84,10 @@ namespace Home.Editors.RepertoireEditor.Runtime
             if (objectDef != null)
             {
                 Object.ObjectList stringRegisters = GetObjectList(objectDef, RepertoireRegisterSchemaNames.s_stringRegistersKey);
+                if (stringRegisters == null)
+                {
+                    return null;
+                }
                 // Expects all four lists to exist; a null list makes foreach throw.
                 foreach (Object.ObjectBag data in stringRegisters)
                 {
