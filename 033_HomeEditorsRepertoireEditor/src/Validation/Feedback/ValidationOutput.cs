@@ -186,9 +186,13 @@ namespace Home.Editors.RepertoireEditor.Validation.Feedback
         {
             if (e.Item != null)
             {
-                // If a non-Repertoire document is added, the as-cast yields null and the next line
-                // throws.
+                // If a non-Repertoire document is added, the as-cast yields null and the document
+                // is skipped.
                 Home.Editors.RepertoireEditor.Document repertoireDocument = e.Item as Home.Editors.RepertoireEditor.Document;
+                if (repertoireDocument == null)
+                {
+                    return;
+                }
                 RepertoireValidator validator = (RepertoireValidator)repertoireDocument.As<RepertoireValidator>();
                 // Each added document's validator gets both handlers. They are never removed on
                 // DocumentRemoved.
