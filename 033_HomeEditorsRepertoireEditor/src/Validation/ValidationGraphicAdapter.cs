@@ -320,6 +320,7 @@ namespace Home.Editors.RepertoireEditor.Validation
                 }
 
                 m_graph = graph;
+                m_cachedHitRecord = null;
 
                 if (m_graph != null)
                 {
@@ -341,7 +342,7 @@ namespace Home.Editors.RepertoireEditor.Validation
                     m_visibilityContext = AdaptedControl.ContextAs<IVisibilityContext>();
 
                     // Paint dereferences this context for every IValidatable node with a result. A
-                    // graph context that lacks it makes Paint fail.
+                    // graph context that lacks it draws no validation overlay.
                     m_validationContext = AdaptedControl.ContextAs<IValidationContextExtended>();
                     if(m_validationContext != null)
                     {
@@ -394,7 +395,7 @@ namespace Home.Editors.RepertoireEditor.Validation
                 if (node is IValidatable)
                 {
                     IValidatable validatable = node as IValidatable;
-                    if (validatable.LastResult != null)
+                    if (validatable.LastResult != null && m_validationContext != null)
                     {
                         // Only the worst enabled severity is drawn. With fatals filtered out, a
                         // node that has both fatals and errors shows the error tint.
