@@ -200,7 +200,7 @@ namespace Home.Editors.RepertoireEditor
                 var module = item.As<Module>();
                 // Modules keep their current size. Only the X or Y named in specified is taken
                 // from the constrained bounds.
-                var oldBounds = GetBounds(module);
+                var oldBounds = module.Bounds;
 
                 if ((specified & BoundsSpecified.X) != 0)
                     oldBounds.X = bounds.X;
