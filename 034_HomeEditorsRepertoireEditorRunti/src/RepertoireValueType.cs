@@ -79,10 +79,10 @@ namespace Home.Editors.RepertoireEditor.Runtime
         public string Name { get { return m_name; } set { m_name = value; } }
 
         /// <summary>
-        /// Declares a new abstract ToString without override, so it hides Object.ToString. A call
-        /// made through an object reference does not reach the subclass versions.
+        /// Redeclares ToString as abstract, so each subclass must supply its own text. A call
+        /// made through an object reference reaches the subclass versions.
         /// </summary>
-        public abstract string ToString();
+        public abstract override string ToString();
 
         /// <summary>
         /// Parses text in the comma-separated form that ToString produces. For example, a number

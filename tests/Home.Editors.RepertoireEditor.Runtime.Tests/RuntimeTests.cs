@@ -85,4 +85,12 @@ public class RuntimeTests
         Assert.Throws<System.Exception>(() => RegisteredComparisons.CreateComparisonInstance("compare_nothing"));
         Assert.Equal("integer:range", new RepertoireValueTypes().CreateValueTypeInstance("integer:range").Name);
     }
+
+    [Fact]
+    public void ValueFormatsItsTextThroughObjectReference()
+    {
+        RepertoireValue range = new RepertoireValueTypes().CreateValueTypeInstance("integer:range");
+        range.Initialise("1,4");
+        Assert.Equal("range 1,4", string.Format("range {0}", range));
+    }
 }
