@@ -17,8 +17,7 @@ namespace Home.Editors.RepertoireEditor.Runtime {
             set { m_value = value; }
         }
         /// <summary>
-        /// If the config knows no event by this name, import stops quietly with no value. A later
-        /// Export of that item then throws.
+        /// If the config knows no event by this name, import throws.
         /// </summary>
         public override void Import(XmlNode node, RepertoireConfig config) {
             XmlNode eventName = XmlHelper.GetChildNode( node, "name" );
@@ -27,7 +26,7 @@ namespace Home.Editors.RepertoireEditor.Runtime {
             }
             m_event = config.Events.CreateEventInstance( eventName.InnerText );
             if( m_event == null ) {
-                return;
+                throw new System.Exception("Failed to import TriggerEvent, unknown event name" );
             }
             XmlNode dataNode = XmlHelper.GetChildNode( node, "data" );
             if( dataNode == null ) {
