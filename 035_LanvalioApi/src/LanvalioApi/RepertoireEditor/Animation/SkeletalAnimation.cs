@@ -115,9 +115,9 @@ namespace LanvalioApi.RepertoireEditor.Animation
                 {
                     Home.Editors.RepertoireEditor.IO.DocumentProvider.ObjectEditorDocumentProvider provider = document.DocumentProvider as Home.Editors.RepertoireEditor.IO.DocumentProvider.ObjectEditorDocumentProvider;
                     Home.Object.ObjectLocalResource resource = provider.ObjectDef.GetResource(resourceName) as Home.Object.ObjectLocalResource;
-                    // If the named resource is missing or not local, the wrapper is still created
-                    // around null rather than returning null.
-                    return new LanvalioApi.Data.Object.ObjectResource(resource);
+                    // If the named resource is missing or not local, null is returned rather than
+                    // a wrapper around null.
+                    return resource != null ? new LanvalioApi.Data.Object.ObjectResource(resource) : null;
                 }
             }
 
