@@ -300,7 +300,7 @@ namespace LanvalioApi.RepertoireEditor
                         // gathered there and removed first; removing the module alone would leave
                         // connections pointing at a node no longer in the circuit.
                         Circuit myCircuit = Module.DomNode.Parent.As<Circuit>();
-                        IList<Connection> connections = ConnectionListHelper.GetConnectionsWithModule(this.Module, myCircuit.Connections);
+                        IList<Connection> connections = myCircuit != null ? ConnectionListHelper.GetConnectionsWithModule(this.Module, myCircuit.Connections) : new List<Connection>();
 
                         foreach(Connection connection in connections)
                         {
