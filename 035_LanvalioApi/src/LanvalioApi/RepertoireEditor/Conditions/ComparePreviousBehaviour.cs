@@ -38,11 +38,10 @@ namespace LanvalioApi.RepertoireEditor.Conditions
         private ComparePreviousBehaviourModule m_module;
 
         /// <summary>
-        /// The base class receives CompareNetworkAgeModule's value pin rather than this module's
-        /// own pin metadata.
+        /// The base class receives this module's own value pin metadata.
         /// </summary>
         internal ComparePreviousBehaviour(ComparePreviousBehaviourModule module)
-            : base(module, CompareNetworkAgeModule.Metadata.s_valuePin)
+            : base(module, ComparePreviousBehaviourModule.Metadata.s_valuePin)
         {
             m_module = module;
         }
