@@ -45,7 +45,7 @@ namespace LanvalioApi.RepertoireEditor.Outputs
             newConnection.OutputModule = module;
             newConnection.OutputPin = pin;
             newConnection.InputModule = newModule;
-            newConnection.InputPin = SetRegisterModule.Metadata.s_inPin;
+            newConnection.InputPin = SpawnActionModule.Metadata.s_inPin;
             circuit.Connections.Add(newConnection);
 
             newModule.Synchronize();
