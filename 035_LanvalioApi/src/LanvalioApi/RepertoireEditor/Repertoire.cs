@@ -278,12 +278,13 @@ namespace LanvalioApi.RepertoireEditor
             if(c != null && c.InputModule != null)
             {
                 // Either an action list or a condition sub-circuit on the action pin is accepted
-                // here. Both are then read through the ActionListSubCircuit adapter.
+                // here. Both are then read through the ActionListSubCircuit adapter, which lists
+                // no actions when that adapter is unavailable.
                 if (c.InputModule.As<DomNodeAdapter>().Is<ActionListSubCircuit>() ||
                     c.InputModule.As<DomNodeAdapter>().Is<ConditionSubCircuit>())
                 {
                     ActionListSubCircuit actionListSubCircuit = c.InputModule.As<DomNodeAdapter>().As<ActionListSubCircuit>();
-                    List<ActionSubCircuit> actionSubCircuits = actionListSubCircuit.GetActions();
+                    List<ActionSubCircuit> actionSubCircuits = actionListSubCircuit != null ? actionListSubCircuit.GetActions() : new List<ActionSubCircuit>();
                     
                     foreach(var ssc in actionSubCircuits)
                     {
@@ -320,8 +321,7 @@ namespace LanvalioApi.RepertoireEditor
         
         /// <summary>
         /// Only a genuine action list sub-circuit yields a module here. With a condition
-        /// sub-circuit on the pin this returns null, so CreateAction returns None even though
-        /// GetActions can still list actions.
+        /// sub-circuit on the pin this returns null, so CreateAction returns None.
         /// </summary>
         internal ActionListModule GetActionListModule()
         {
