@@ -55,7 +55,7 @@ namespace SceneEditor.Controls.Converters
                 // Components are comma separated and parsed with Convert.ToSingle, so a
                 // non-numeric entry throws out of this method. Empty entries are dropped, so
                 // "0.5,,1" gives two components.
-                List<float> floats = new List<string>(str.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)).ConvertAll<float>(Convert.ToSingle);
+                List<float> floats = new List<string>(str.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)).ConvertAll<float>(s => Convert.ToSingle(s, CultureInfo.InvariantCulture));
                 float[] components = floats.ToArray();
 
                 // Each component is clamped to 0..1, so "1.5, -2" becomes { 1, 0 }. The array
@@ -150,7 +150,7 @@ namespace SceneEditor.Controls.Converters
             {
                 // ConvertFrom splits this text back on the comma. The space after each comma is
                 // accepted by Convert.ToSingle.
-                List<string> strings = new List<float>(value as float[]).ConvertAll<string>(Convert.ToString);
+                List<string> strings = new List<float>(value as float[]).ConvertAll<string>(f => f.ToString(CultureInfo.InvariantCulture));
 
                 return string.Join(", ", strings.ToArray());
             }
