@@ -161,7 +161,7 @@ namespace SceneEditor.Controls
             foreach (DomUri uri in referers)
             {
                 IDomObjectReference referer = uri.Parent.CreateInterface<IDomObjectReference>();
-                if (referer.InternalObject.Parent != null && referer != reference)
+                if (referer != null && referer.InternalObject.Parent != null && referer != reference)
                     return false;
             }
             return true;
