@@ -33,9 +33,11 @@ namespace SceneEditor.Elements
 
         protected override bool CanAttach(DomObject domObject)
         {
-            // Every newly attached trigger is given the "box" shape, overwriting any value already
-            // present.
-            base.InternalObject.SetAttribute("shape", "box");
+            // A newly attached trigger with no shape yet is given the "box" shape; a stored shape
+            // is kept.
+            object shape = base.InternalObject.GetAttribute("shape");
+            if (shape == null || shape.ToString().Length == 0)
+                base.InternalObject.SetAttribute("shape", "box");
 
             return base.CanAttach(domObject);
         }
