@@ -173,10 +173,9 @@ namespace SceneEditor
                     if (modelString != "default")
                     {
                         Home.Object.ObjectResource resource = m_objDef.GetResource(modelString);
-                        // Returns null when the resource is missing or not local, which leaves
-                        // m_atgiFile null here, unlike SetDisplayModel, which falls back to the
-                        // proxy.
-                        m_atgiFile = GetAtgiFromResource(resource);
+                        // Returns null when the resource is missing or not local, in which case
+                        // the proxy model is kept, as in SetDisplayModel.
+                        m_atgiFile = GetAtgiFromResource(resource) ?? GetDefaultProxyPath();
                     }
                 }
             }
