@@ -315,8 +315,8 @@ namespace SceneEditor.Graphics
 
         protected override bool CanAttach(DomObject obj)
         {
-            var node = this.As<IRenderableNode>();
-            return node != null && obj.CanCreateInterface<IPointManipulatable>();
+            bool node = obj.CanCreateInterface<IRenderableNode>();
+            return node && obj.CanCreateInterface<IPointManipulatable>();
         }
 
         /// <summary>
