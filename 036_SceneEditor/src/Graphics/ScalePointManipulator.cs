@@ -64,6 +64,7 @@ namespace SceneEditor.Graphics
         {
             Matrix4F world = new Matrix4F();
             world.Invert(m_node.Transform);
+            world = worldToParent * world;
             Vec3F translated;
             // The snap point is converted to node-local space and becomes the selected point's
             // position directly.
