@@ -90,8 +90,8 @@ namespace SceneEditor
                     // it's possible we didn't find the root because it's unknown
                     throw new InvalidOperationException("Unknown root element");
                 }
-                // The parsed element is not assigned to result, so this method returns null.
-                ReadElement(rootElement, xmlReader);
+                // The parsed element is assigned to result, which this method returns.
+                result = ReadElement(rootElement, xmlReader);
                 xmlReader.Close();
             }
             return result;
