@@ -32,8 +32,11 @@ namespace SceneEditor
             m_boundable = As<IGameObject>() as IBoundable;
             // Circle regions may be scaled on each axis separately, which can stretch the disc
             // into an ellipse. Zero scale is removed so it cannot collapse.
-            m_node.TransformationType |= TransformationTypes.NonUniformScale;
-            m_node.TransformationType &= ~TransformationTypes.ZeroScale;
+            if (m_node != null)
+            {
+                m_node.TransformationType |= TransformationTypes.NonUniformScale;
+                m_node.TransformationType &= ~TransformationTypes.ZeroScale;
+            }
 
             // The node's transformation flags are changed even when this returns false because the
             // object is not a CircleRegion.
