@@ -118,7 +118,7 @@ namespace SceneEditor
             if (drawWireframe || ownSolidAndWireframe || ownWireframeOnly)
             {
                 RenderState wireframeState = new RenderState(globalState);
-                wireframeState.RenderMode &= ~(RenderMode.Wireframe | RenderMode.Textured | RenderMode.Lit | RenderMode.CullBackFace | RenderMode.SolidColor);
+                wireframeState.RenderMode &= ~(RenderMode.Smooth | RenderMode.Textured | RenderMode.Lit | RenderMode.CullBackFace | RenderMode.SolidColor);
                 // When the view is not already in wireframe, the object's own colour and alpha are
                 // used for the lines.
                 if (!drawWireframe)
