@@ -331,9 +331,13 @@ namespace SceneEditor
                     if (screen != null)
                         bbox.Extend(screen.CreateInterface<RenderRectangleRegion>().BoundingBox);
                     break;
+                case "Chess":
+                case "Draughts":
+                    bbox.Extend(new Box(new Vec3F(-ms_kChessHalfWidth, 0, -ms_kChessHalfWidth),
+                        new Vec3F(ms_kChessHalfWidth, ms_kChessHeight, ms_kChessHalfWidth)));
+                    break;
             }
-            // The local box is converted to world space by the node transform; chess gets only the
-            // trigger extent here.
+            // The local box is converted to world space by the node transform.
             bbox.Transform(m_node.Transform);
             return bbox;
         }
