@@ -127,16 +127,16 @@ namespace SceneEditor
                     return;
                 SceneNode proxy;
 
-                // The change is applied only when a proxy is cached for the current URI.
+                // Any proxy cached for the current URI is detached before the change.
                 m_proxyGeometries.TryGetValue(m_uri, out proxy);
 
                 if (proxy != null)
                 {
                     m_parentNode.Children.Remove(proxy);
-                    m_node = null;
-                    m_uri = value;
-                    SetupGeometry();
                 }
+                m_node = null;
+                m_uri = value;
+                SetupGeometry();
 
             }
         }
@@ -249,7 +249,8 @@ namespace SceneEditor
             }
             set
             {
-                m_node.IsVisibile = value;
+                if (m_node != null)
+                    m_node.IsVisibile = value;
             }
         }
         #endregion
