@@ -149,8 +149,9 @@ namespace SceneEditor
             }
             set
             {
-                // Requires a proxy node; with none, m_node is null.
-                m_node.IsVisibile = value;
+                // Has no effect while no proxy node exists.
+                if (m_node != null)
+                    m_node.IsVisibile = value;
             }
         }
         #endregion
