@@ -80,9 +80,10 @@ namespace SceneEditor
 
                 if (selected.Parent != null && selected.Parent.CanCreateInterface<IProtectedChildren>())
                 {
-                    // The first selected root whose parent protects its children decides the
-                    // result; roots after it are not checked.
-                    return selected.Parent.CreateInterface<IProtectedChildren>().CanDeleteChild(selected);
+                    // Any selected root whose parent protects it from deletion blocks the
+                    // whole deletion.
+                    if (!selected.Parent.CreateInterface<IProtectedChildren>().CanDeleteChild(selected))
+                        return false;
                 }
             }
 
