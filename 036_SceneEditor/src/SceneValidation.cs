@@ -59,7 +59,7 @@ namespace SceneEditor
                     // The dialog is shown only when there are errors or fatals. Otherwise r stays
                     // OK and the call returns true.
                     DialogResult r = DialogResult.OK;
-                    if (m_lastResults.Results[0].Errors.Count > 0 || m_lastResults.Results[0].Fatals.Count > 0)
+                    if (m_lastResults.Results.Count > 0 && (m_lastResults.Results[0].Errors.Count > 0 || m_lastResults.Results[0].Fatals.Count > 0))
                     {
                         if (m_lastFramework.EnableLogging)
                         {
@@ -82,7 +82,7 @@ namespace SceneEditor
                 else
                 {
 
-                    if (m_lastResults.Results[0].Errors.Count > 0 || m_lastResults.Results[0].Fatals.Count > 0)
+                    if (m_lastResults.Results.Count > 0 && (m_lastResults.Results[0].Errors.Count > 0 || m_lastResults.Results[0].Fatals.Count > 0))
                     {
                         return false;
                     }
