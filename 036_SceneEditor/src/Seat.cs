@@ -74,10 +74,10 @@ namespace SceneEditor
             if (e.MetaAttribute.Name == HeightAttribute.Name || e.MetaAttribute.Name == ReclineAttribute.Name)
             {
                 object heightValueAttribute = InternalObject.GetAttribute(HeightAttribute);
-                float height = float.Parse(heightValueAttribute.ToString());
+                float height = heightValueAttribute != null ? float.Parse(heightValueAttribute.ToString()) : 0.5f; // mid default
 
                 object reclineAttribute = InternalObject.GetAttribute(ReclineAttribute);
-                bool recline = bool.Parse(reclineAttribute.ToString());
+                bool recline = reclineAttribute != null ? bool.Parse(reclineAttribute.ToString()) : false;
 
                 // No reclined model exists at height 0.75, so recline is turned off; that change
                 // raises this handler again, which then updates the model.
@@ -89,7 +89,8 @@ namespace SceneEditor
                 {
                     UpdateModel(height, recline);
                     RenderModel model = InternalObject.CreateInterface<RenderModel>();
-                    model.AtgiUri = new System.Uri(m_atgiFile);
+                    if (m_atgiFile != null)
+                        model.AtgiUri = new System.Uri(m_atgiFile);
 
                 }
 
