@@ -184,10 +184,10 @@ namespace SceneEditor.Settings
             Country = item.CountryCode;
             RatingSystem = item.RatingSystem;
             Rating = item.Rating;
-            // Value throws InvalidOperationException if the item has no parental control level.
+            // If the item has no parental control level, the existing value is kept.
             // The same applies to MinimumAge on the next line.
-            ParentalControlLevel = item.ParentalControlLevel.Value;
-            MinimumAge = item.MinimumAge.Value;
+            if (item.ParentalControlLevel.HasValue) ParentalControlLevel = item.ParentalControlLevel.Value;
+            if (item.MinimumAge.HasValue) MinimumAge = item.MinimumAge.Value;
             ContentType = "";
             // Descriptors are joined with commas and the trailing comma is trimmed. For example,
             // ["Violence","Language"] gives "Violence,Language,", then "Violence,Language". An
@@ -213,10 +213,9 @@ namespace SceneEditor.Settings
             item.MinimumAge = MinimumAge;
 
             item.ContentDescriptors.Clear();
-            // Splitting "" yields one empty string, so an empty ContentType becomes a single ""
-            // descriptor, not an empty list. A descriptor that contained a comma comes back as
-            // two.
-            string[] contentTypes = ContentType.Split(',');
+            // An empty ContentType becomes an empty list. A descriptor that contained a comma
+            // comes back as two.
+            string[] contentTypes = ContentType == "" ? new string[0] : ContentType.Split(',');
             foreach (string content in contentTypes)
             {
                 item.ContentDescriptors.Add(content);
