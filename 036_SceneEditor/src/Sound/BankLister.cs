@@ -134,12 +134,18 @@ namespace SceneEditor.Sound
         }
         /// <summary>
         /// The tree is cleared first so nodes from a previously bound document do not remain.
-        /// Handlers are attached on every call and never detached here, so binding the same
-        /// document twice subscribes twice.
+        /// Handlers on the previously bound document are detached before new ones are attached,
+        /// so binding the same document twice subscribes once.
         /// </summary>
         protected override void Bind()
         {
             Unload();
+            if (m_gameDocument != null)
+            {
+                m_gameDocument.MasterCollection.ChildInserted -= new EventHandler<ChildEventArgs>(game_ChildInserted);
+                m_gameDocument.MasterCollection.ChildRemoved -= new EventHandler<ChildEventArgs>(game_ChildRemoved);
+                m_gameDocument.DocumentRead -= new EventHandler(m_gameDocument_DocumentRead);
+            }
             m_gameDocument = Context as GameDocument;
             m_gameDocument.MasterCollection.ChildInserted += new EventHandler<ChildEventArgs>(game_ChildInserted);
             m_gameDocument.MasterCollection.ChildRemoved += new EventHandler<ChildEventArgs>(game_ChildRemoved);
