@@ -70,9 +70,8 @@ namespace SceneEditor.Sound
                         bankNode.Nodes.Add(sound.Name);
                     }
                 }
-                // This counts categories under the root, not banks under ScreamBank, so the
-                // reported index does not necessarily match the bank's real position.
-                int position = m_root.GetNodeCount(false);
+                // This counts banks under ScreamBank before the Add, so it equals the new bank's index.
+                int position = m_root.Nodes[rootName].GetNodeCount(false);
 
                 m_root.Nodes[rootName].Nodes.Add(bankNode);
                 if (ItemInserted != null)
