@@ -74,12 +74,12 @@ namespace SceneEditor.Sound
         protected override void OnAttributeChanged(Pridaren.Dom.AttributeEventArgs e)
         {
             // Changing the sound asset also rewrites sound_type with the root type that BankLister
-            // reports for the new value. The value is converted with ToString, so a null new value
-            // would throw here.
+            // reports for the new value. The value is converted with ToString; a null new value
+            // clears sound_type.
             if (e.MetaAttribute.Name == "sound")
             {
                 BankLister bankLister = LevelEditorApplication.Plugins.GetPlugin<BankLister>();
-                string root = bankLister.GetRootType(e.NewValue.ToString());
+                string root = e.NewValue == null ? null : bankLister.GetRootType(e.NewValue.ToString());
                 InternalObject.SetAttribute("sound_type", root);
             }
             base.OnAttributeChanged(e);
