@@ -150,8 +150,10 @@ namespace SceneEditor
             if (!File.Exists("launchoptions.xml"))
                 return null;
 
-            XmlReader reader = XmlReader.Create("launchoptions.xml");
-            xmlDoc.Load(reader);
+            using (XmlReader reader = XmlReader.Create("launchoptions.xml"))
+            {
+                xmlDoc.Load(reader);
+            }
 
             XmlNodeList sceneTargets = xmlDoc.DocumentElement.GetElementsByTagName("SCENE");
 
