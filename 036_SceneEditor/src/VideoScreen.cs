@@ -228,6 +228,7 @@ namespace SceneEditor
 			}
 
 			// Put points in dictionary on their index attribute
+			m_pointsMap.Clear();
 			foreach (var pointObj in Points)
 			{
 				int index = (int)pointObj.GetAttribute("index");
