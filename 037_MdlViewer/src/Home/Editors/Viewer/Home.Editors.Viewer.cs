@@ -33,6 +33,7 @@ namespace Home.Editors.Viewer
             if (ctrl != null)
             {
                 Controls.Remove(ctrl);
+                ctrl.Dispose();
                 ctrl = null;
             }
 
