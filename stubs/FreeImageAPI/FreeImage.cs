@@ -71,6 +71,18 @@ namespace FreeImageAPI
             return new Bitmap(dib.m_bitmap);
         }
 
+        /// <summary>
+        /// Releases the loaded image and leaves dib null.
+        /// </summary>
+        public static void UnloadEx(ref FIBITMAP dib)
+        {
+            if (!dib.IsNull)
+            {
+                dib.m_bitmap.Dispose();
+                dib.m_bitmap = null;
+            }
+        }
+
         private static Bitmap FromPfim(Pfim.IImage image)
         {
             // Pfim gives its pixels in B, G, R(, A) byte order, which is the GDI+ memory layout.

@@ -45,6 +45,7 @@ namespace Home.Editors.Viewer.Views
             // decompress DXT image using FreeImage
             dib = FreeImage.Load(FREE_IMAGE_FORMAT.FIF_DDS, Settings.m_curPathname, FREE_IMAGE_LOAD_FLAGS.DEFAULT);
             img = FreeImage.GetBitmap(dib);
+            FreeImage.UnloadEx(ref dib);
 
             picture.Image = img;
             picture.Refresh();
