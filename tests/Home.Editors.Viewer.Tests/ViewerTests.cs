@@ -64,6 +64,22 @@ namespace Home.Editors.Viewer.Tests
             File.Delete(path);
         }
 
+        [Fact]
+        public void ShowsModelWhoseElementNamesNoMaterial()
+        {
+            byte[] model = MakeModel();
+            U(model, 120, 8); // the material's instance hash no longer matches the element's 7
+            string path = TempFile(".mdl", model);
+            Home.Object.ObjectManager.ResourceRoot = Path.GetTempPath();
+            Viewer viewer = new Viewer();
+            viewer.SetView(path);
+
+            Assert.IsType<GLView>(viewer.Controls[0]);
+            Assert.Equal(1, Settings.numMaterials);
+            Assert.Equal(0, Settings.numTriangles);
+            File.Delete(path);
+        }
+
         /// <summary>
         /// A 4x4 DXT1 texture, one block: colour0 pure red, colour1 pure blue, the top row picking
         /// colour1 and the rest colour0.

@@ -174,7 +174,7 @@ namespace MdlViewer
                     if (md.elements[i].numVertices > 0)
                     {
                         // Picks the first material whose instance hash matches the element's
-                        // material hash.
+                        // material hash; an element that matches none is left out.
                         int matNum = 0;
                         for (; matNum < md.materials.Length; matNum++)
                         {
@@ -182,6 +182,10 @@ namespace MdlViewer
                             {
                                 break;
                             }
+                        }
+                        if (matNum == md.materials.Length)
+                        {
+                            continue;
                         }
                         RenderMesh rm = RenderMesh.Create(md.elements[i], md.materials[matNum]);
                         rm.CalcLocalBound(ref m_sceneBound);
