@@ -59,15 +59,23 @@ namespace MdlViewer
             GL.ShaderSource( m_fp, fpSource );
             GL.CompileShader( m_fp );
 
-            // The program is linked and also made current, so Create leaves this program bound.
+            // The program is linked and, if the link succeeds, made current, so Create leaves this
+            // program bound. A failed link (including one caused by a stage that did not compile)
+            // destroys the program so IsValid reports false.
             m_p = GL.CreateProgram();
             GL.AttachShader( m_p, m_vp );
             GL.AttachShader( m_p, m_fp );
             GL.LinkProgram( m_p );
+            int linkStatus;
+            GL.GetProgram( m_p, GetProgramParameterName.LinkStatus, out linkStatus );
+            if ( linkStatus == 0 )
+            {
+                Destroy();
+                return;
+            }
             GL.UseProgram( m_p );
 
-            // The info log is fetched but not acted on, so a failed link still leaves m_p nonzero
-            // and IsValid true.
+            // The info log is fetched but not acted on.
             string infoLogProg = GL.GetProgramInfoLog( m_p );
         }
 
