@@ -75,7 +75,8 @@ namespace TextureLoaders
                         byte[] buff = new byte[width * height * 4];
                         Array.Copy(imgContents, pitch, buff, 0, buff.Length);
                         GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba8, width, height, 0,
-                            PixelFormat.Rgba, PixelType.Byte, buff);
+                            PixelFormat.Rgba, PixelType.UnsignedByte, buff);
+                        GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMaxLevel, 0);
                     }
                     GL.Finish();
                     return;
@@ -105,8 +106,8 @@ namespace TextureLoaders
 
                             // Power-of-two sizes halve exactly per level, e.g. 256x128 then
                             // 128x64.
-                            width /= 2;
-                            height /= 2;
+                            width = (ushort)Math.Max(1, width / 2);
+                            height = (ushort)Math.Max(1, height / 2);
                         }
                         GL.Finish();
 
@@ -114,6 +115,7 @@ namespace TextureLoaders
                         GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinLod, 0);
                         // top layer for maximum MIPmap level:
                         GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMaxLod, mipmap - 1);
+                        GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMaxLevel, mipmap - 1);
 
                     }
                     return;
@@ -138,8 +140,8 @@ namespace TextureLoaders
                             GL.CompressedTexImage2D(TextureTarget.Texture2D, i, TextureFormatCompMips, width, height, 0, blockSize, _buff);
                             pitch += (UInt32)blockSize;
 
-                            width /= 2;
-                            height /= 2;
+                            width = (ushort)Math.Max(1, width / 2);
+                            height = (ushort)Math.Max(1, height / 2);
                         }
                         GL.Finish();
 
@@ -147,6 +149,7 @@ namespace TextureLoaders
                         GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinLod, 0);
                         // top layer for maximum MIPmap level:
                         GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMaxLod, mipmap - 1);
+                        GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMaxLevel, mipmap - 1);
 
                     }
                     return;
@@ -170,8 +173,8 @@ namespace TextureLoaders
                             GL.CompressedTexImage2D(TextureTarget.Texture2D, i, TextureFormatCompMips, width, height, 0, blockSize, _buff);
                             pitch += (UInt32)blockSize;
 
-                            width /= 2;
-                            height /= 2;
+                            width = (ushort)Math.Max(1, width / 2);
+                            height = (ushort)Math.Max(1, height / 2);
                         }
 
                         GL.Finish();
@@ -180,6 +183,7 @@ namespace TextureLoaders
                         GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinLod, 0);
                         // top layer for maximum MIPmap level:
                         GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMaxLod, mipmap - 1);
+                        GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMaxLevel, mipmap - 1);
 
                     }
                     return;
