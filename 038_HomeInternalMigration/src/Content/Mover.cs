@@ -125,6 +125,10 @@ namespace Home.Internal.Migration.Content
                 m_backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(
                         (object sender, RunWorkerCompletedEventArgs args) =>
                         {
+                            if (args.Error != null)
+                            {
+                                this.Progress(0, String.Format("Error: {0}", args.Error.Message));
+                            }
                             this.Completed();
                         });
 
@@ -153,6 +157,10 @@ namespace Home.Internal.Migration.Content
                 m_backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(
                         (object sender, RunWorkerCompletedEventArgs args) =>
                         {
+                            if (args.Error != null)
+                            {
+                                this.Progress(0, String.Format("Error: {0}", args.Error.Message));
+                            }
                             this.Completed();
                         });
 
