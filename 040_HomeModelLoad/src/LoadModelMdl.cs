@@ -275,7 +275,7 @@ namespace Home.Model.Load
                             float z = (float)((pack) >> (32 - 10));
                             vertexStreamData.data[dataIndex++] = x / 1023.0f;
                             vertexStreamData.data[dataIndex++] = y / 1023.0f;
-                            vertexStreamData.data[dataIndex++] = z / 1023.0f;
+                            vertexStreamData.data[dataIndex++] = z / 511.0f;
                             break;
 
                         case (uint)ModelData.StreamTypes.kUnsignedByte:

@@ -65,6 +65,20 @@ namespace Home.Model.Load.Tests
         }
 
         [Fact]
+        public void UnpacksNormalizedX11Y11Z10Streams()
+        {
+            string path = BuildModel();
+            string error;
+            // the stream as one packed 11/11/10 element; the first vertex holds the largest x and z
+            m_data[249] = 6; m_data[250] = 1;
+            U(208, (511u << 22) | 1023u);
+            File.WriteAllBytes(path, m_data);
+            float[] data = LoadModelMdl.Load(path, out error).elements[0].vertexStreams[0].data;
+            Assert.Equal(new[] { 1f, 0f, 1f }, new[] { data[0], data[1], data[2] });
+            File.Delete(path);
+        }
+
+        [Fact]
         public void RejectsBadHeaderVersionAndCounts()
         {
             string path = BuildModel();
