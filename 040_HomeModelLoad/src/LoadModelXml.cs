@@ -219,7 +219,7 @@ namespace Home.Model.Load {
 					} else if (reader.Name == "alphaTestFunc") {
 						material.alphaTestFunc = UInt32.Parse(reader.Value);
 					} else if (reader.Name == "alphaTestRef") {
-						material.alphaTestRef = Single.Parse(reader.Value);
+						material.alphaTestRef = Single.Parse(reader.Value, CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -278,11 +278,11 @@ namespace Home.Model.Load {
 					} else if (reader.Name == "borderColour") {
 						texture.borderColour = ParseHash(reader.Value);
 					} else if (reader.Name == "lodMin") {
-						texture.lodMin = Single.Parse(reader.Value);
+						texture.lodMin = Single.Parse(reader.Value, CultureInfo.InvariantCulture);
 					} else if (reader.Name == "lodMax") {
-						texture.lodMax = Single.Parse(reader.Value);
+						texture.lodMax = Single.Parse(reader.Value, CultureInfo.InvariantCulture);
 					} else if (reader.Name == "lodBias") {
-						texture.lodBias = Single.Parse(reader.Value);
+						texture.lodBias = Single.Parse(reader.Value, CultureInfo.InvariantCulture);
 					}
 				}
 			}
