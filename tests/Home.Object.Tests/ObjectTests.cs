@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Home.Core;
 using Home.Object;
+using Home.Object.AgeRating;
 using Xunit;
 
 namespace Home.Object.Tests
@@ -47,6 +49,32 @@ namespace Home.Object.Tests
             Assert.False(om.DoesObjectExist(uuid));
             Assert.False(Directory.Exists(Path.Combine(ObjectManager.ObjectFolder, uuid.ToString())));
             Assert.Null(om.GetObject(uuid));
+        }
+
+        [Fact]
+        public void EditingTwoHeadersKeepsTheirDifferingAges()
+        {
+            ObjectManager om = ObjectManager.Instance;
+            List<ObjectComponent> headers = new List<ObjectComponent>();
+            foreach (int age in new[] { 12, 16 })
+            {
+                IObjectDef o = om.CreateObject();
+                om.SetDefaultHeaderData(o, "Chair", "A chair", true);
+                headers.Add(o.GetComponent("header"));
+                Converters.UpdateAgeRating("GB", new global::AgeRating.AgeRatingDataItem { CountryCode = "GB", RatingSystem = "pegi", Rating = "12", MinimumAge = age, ParentalControlLevel = 5 }, headers[headers.Count - 1]);
+            }
+
+            // the age rating form's round trip with nothing changed
+            global::AgeRating.SimpleAgeRatingData data = new global::AgeRating.SimpleAgeRatingData();
+            Converters.ObjectHeaderToAgeRatingData(headers, data);
+            global::AgeRating.SimpleAgeRatingData original = new global::AgeRating.SimpleAgeRatingData();
+            original.AgeRatingData.AddRange(data.AgeRatingData);
+            foreach (ObjectComponent header in headers)
+            {
+                Converters.AgeRatingDataToObjectHeader(data, original, header);
+            }
+
+            Assert.Equal(new object[] { 12, 16 }, headers.Select(h => ((ObjectBag)((ObjectList)h.GetData("legal"))[0])["minimum_age"]).ToArray());
         }
     }
 }

@@ -351,13 +351,11 @@ namespace Home.Object.AgeRating
             ageRatingItem.RatingSystem = SetAgeRatingProperty( "rating_system", bag, ageRatingItem );
             ageRatingItem.Rating = SetAgeRatingProperty( "rating", bag, ageRatingItem );
             int minAge;
-            // Failed parsing leaves 0, so differing or blank ages become 0 rather than null.
-            Int32.TryParse( SetAgeRatingProperty( "minimum_age", bag, ageRatingItem ), out minAge );
-            ageRatingItem.MinimumAge = minAge;
+            // Failed parsing gives null, so differing or blank ages leave the stored value untouched.
+            ageRatingItem.MinimumAge = Int32.TryParse( SetAgeRatingProperty( "minimum_age", bag, ageRatingItem ), out minAge ) ? minAge : (int?)null;
             ageRatingItem.AdditionalData = SetAgeRatingProperty( "additional_data", bag, ageRatingItem );
             int ptl;
-            Int32.TryParse( SetAgeRatingProperty( "parental_control_level", bag, ageRatingItem ), out ptl );
-            ageRatingItem.ParentalControlLevel = ptl;
+            ageRatingItem.ParentalControlLevel = Int32.TryParse( SetAgeRatingProperty( "parental_control_level", bag, ageRatingItem ), out ptl ) ? ptl : (int?)null;
 
             if ( IsAgeRatingPropertyCommon( bag, "content_type", ageRatingItem.Owners ) )
             {
