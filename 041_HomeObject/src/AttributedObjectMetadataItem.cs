@@ -86,9 +86,9 @@ namespace Home.Object
             }
             set
             {
-                // Appends to the entry for the current attribute value and throws if that entry
-                // does not exist yet.
-                m_attributedValues[AttributeValue] += " " + value;
+                // Replaces the entry for the current attribute value with the words joined by
+                // single spaces, as the base class does.
+                m_attributedValues[AttributeValue] = string.Join(" ", value);
             }
         }
 
