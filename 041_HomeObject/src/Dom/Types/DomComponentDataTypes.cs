@@ -206,8 +206,8 @@ namespace Home.Object.Dom.Types
             }
 
             // Every child declared on the bag's type but absent from the data is created in the
-            // DOM, so the bag always holds every declared member. Reading therefore also changes
-            // the DOM.
+            // DOM, so the bag holds every declared member that exposes IComponentDataType.
+            // Reading therefore also changes the DOM.
             foreach (DomMetaElement dme in this.InternalObject.MetaElement.Type.Children)
             {
                 if (!b.ContainsKey(dme.Name))
@@ -219,7 +219,10 @@ namespace Home.Object.Dom.Types
                     domObject.SetAttribute("type", Utils.GetBaseTypeName(domObject.MetaElement.Type));
 
                     IComponentDataType cdt = domObject.CreateInterface<IComponentDataType>();
-                    b.Add(dme.Name, cdt.GetData(b));
+                    if (cdt != null)
+                    {
+                        b.Add(dme.Name, cdt.GetData(b));
+                    }
                 }
             }
 
