@@ -124,7 +124,7 @@ namespace Home.Dcc.Object
         }
 
         /// <summary>
-        /// AbsolutePath keeps percent-escapes, so a space in a file name comes back as %20.
+        /// LocalPath decodes percent-escapes, so a space in a file name comes back as a space.
         /// </summary>
         public static List<string> GetExistingObjectPaths(Uuid uuid)
         {
@@ -134,7 +134,7 @@ namespace Home.Dcc.Object
             List<string> paths = new List<string>();
             foreach (Uri u in files)
             {
-                string path = u.AbsolutePath;
+                string path = u.LocalPath;
                 // The test is case-insensitive and matches any name ending in that text, so
                 // "myvalidations.xml" is excluded as well.
                 if (path.ToLower().EndsWith("validations.xml") == false)
