@@ -61,7 +61,7 @@ namespace Home.Object
             // Lock the lua file so the compiler doesn't build at the same time
             using (FileStream fs = new FileStream(luaScriptToCompile, FileMode.Open))
             {
-                string args = string.Format("{0} -o {1} {2}", flags, luacFile, luaScriptToCompile);
+                string args = string.Format("{0} -o \"{1}\" \"{2}\"", flags, luacFile, luaScriptToCompile);
                 string executeablePath = Path.Combine(Core.Platform.GetBin32Folder(), "HomeLuaC.exe");
 
                 ProcessRunner processRunner = new ProcessRunner(executeablePath, args);
