@@ -156,7 +156,7 @@ namespace Home.Object.ObjectCatalogue
             newObject.SetAttribute("uuid", uuid.ToString());
 
             // add the metadata items
-            if (metadata.All.Count > 0)
+            if (metadata != null && metadata.All.Count > 0)
             {
                 foreach (ObjectMetadataItem item in metadata.All)
                 {
