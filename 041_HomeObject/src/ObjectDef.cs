@@ -852,9 +852,9 @@ namespace Home.Object
 				
 				foreach (DomObject lang in localisedPhraseDomObject)
 				{
-					// Any language whose text equals the reference matches, not only REF. The item
+					// Only the REF language whose text equals the reference matches. The item
 					// is removed from the list even when no phrase matched.
-					if (lang.Value.ToString() == item.Reference)
+					if (lang.GetAttribute("ID") != null && lang.GetAttribute("ID").ToString() == "REF" && (lang.Value as string) == item.Reference)
 					{
 						m_localisationCollection.RootDomObject.RemoveChild(localisedPhraseCollectionDomObject);
 						m_localisationFileDirty = true;
@@ -1488,6 +1488,8 @@ namespace Home.Object
 				DomObject newPhraseLanguageDomObject = newLocalisedPhraseCollectionDomObject.CreateChild("LANG");
 				newPhraseLanguageDomObject.SetAttribute("ID", e.Lang);
 				newPhraseLanguageDomObject.Value = e.Phrase;
+				newLocalisedPhraseCollectionDomObject.AddChild("LANG", newPhraseLanguageDomObject);
+				m_localisationCollection.RootDomObject.AddChild("PHRASE", newLocalisedPhraseCollectionDomObject);
 			}
 			else
 			{
@@ -2068,9 +2070,8 @@ namespace Home.Object
 					
 					ObjectResource res = new ObjectExternalResource(resName, resType, resExternalName, resUuid, useDeferredLoading, asProtected, this);
 
-					// Unlike local resources, an id that is present but empty is passed to
-					// uint.Parse.
-					if (child.GetAttribute("id") != null)
+					// As for local resources, an id that is present but empty is skipped.
+					if (child.GetAttribute("id") != null && !string.IsNullOrEmpty(child.GetAttribute("id").ToString()))
 					{
 						res.Id = uint.Parse(child.GetAttribute("id").ToString());
 					}
@@ -2298,7 +2299,7 @@ namespace Home.Object
 					{
 						ovr.SetAttribute("locale", ro.Locale);
 					}
-					if (ro.ParentalControlLevel > 0)
+					if (ro.ParentalControlLevel != -1)
 					{
 						ovr.SetAttribute("parental_control", ro.ParentalControlLevel.ToString());
 					}

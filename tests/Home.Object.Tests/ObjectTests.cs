@@ -76,5 +76,25 @@ namespace Home.Object.Tests
 
             Assert.Equal(new object[] { 12, 16 }, headers.Select(h => ((ObjectBag)((ObjectList)h.GetData("legal"))[0])["minimum_age"]).ToArray());
         }
+
+        [Fact]
+        public void AResourceOverrideKeepsParentalLevelZero()
+        {
+            ObjectManager om = ObjectManager.Instance;
+
+            IObjectDef o = om.CreateObject();
+            om.SetDefaultHeaderData(o, "Lamp", "A lamp", true);
+            ObjectLocalResource model = o.CreateLocalResource("model", "models/lamp.mdl");
+            o.AddLocalResource(model);
+            // as the override form makes it by default: minimum age and parental level 0
+            model.AddResourceOverride("fr-FR", "models/lamp_fr.mdl", 0, 0);
+            o.Write();
+
+            om.ClearCache();
+            ResourceOverride back = om.GetObject(o.Uuid).Resources[0].Overrides[0];
+            Assert.Equal("models/lamp_fr.mdl", back.Filename);
+            Assert.Equal(0, back.ParentalControlLevel);
+            om.DeleteObject(o.Uuid);
+        }
     }
 }
