@@ -182,9 +182,9 @@ namespace Home.Object
 			int index = m_list.IndexOf(item);
 			bool b = m_list.Remove(item);
 			INamedChild child = item as INamedChild;
-			// Reports the child's own name rather than the list name, so items must implement
-			// INamedChild.
-			OnRemoved(child.Name, index, item);
+			// Reports the child's own name when the item implements INamedChild, otherwise the
+			// list's child element name.
+			OnRemoved(child != null ? child.Name : this.ChildName, index, item);
 			return b;
 		}
 
