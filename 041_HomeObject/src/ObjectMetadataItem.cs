@@ -41,9 +41,8 @@ namespace Home.Object
             }
             set
             {
-                // The setter appends rather than replaces: the array's type name is appended as
-                // text, and a null value gains a leading space.
-                m_value += " " + value;
+                // The setter replaces the text with the words joined by single spaces.
+                m_value = string.Join(" ", value);
             }
         }
 
