@@ -883,8 +883,8 @@ namespace Home.Object
 
 		public IParentable Clone(IObjectDef parent)
 		{
-			// The clone copies protection explicitly but takes the memory pool default of main.
-			ObjectLocalResource clone = new ObjectLocalResource(Name, Type, File, DeferredLoading, Protected, parent);
+			// The clone copies protection and the memory pool explicitly.
+			ObjectLocalResource clone = new ObjectLocalResource(Name, Type, File, DeferredLoading, Protected, Memory, parent);
 
 			// Overrides are recreated rather than shared, and added straight to the list, so the
 			// clone raises no override events.
@@ -932,9 +932,9 @@ namespace Home.Object
 
 		public IParentable Clone(IObjectDef parent)
 		{
-			// The clone keeps the same external name and UUID but uses memory pool main regardless
-			// of this resource's pool.
+			// The clone keeps the same external name, UUID and memory pool.
 			ObjectExternalResource clone = new ObjectExternalResource(Name, Type, ExternalName, ObjectUuid, DeferredLoading, Protected, parent);
+			clone.Memory = Memory;
 
 			return clone;
 		}
