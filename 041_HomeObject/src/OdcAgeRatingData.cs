@@ -212,10 +212,10 @@ namespace Home.Object
             }
 
             // Minimum Age.
-            MinimumAge = (int)bag["minimum_age"];
+            MinimumAge = Convert.ToInt32(bag["minimum_age"]);
 
             // Parental Control Level.
-            ParentalControlLevel = (int)bag["parental_control_level"];
+            ParentalControlLevel = Convert.ToInt32(bag["parental_control_level"]);
 
             // Content Descriptors.
             if (bag["content_type"] != null)
