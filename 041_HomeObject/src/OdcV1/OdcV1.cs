@@ -873,6 +873,15 @@ namespace Home.Object.OdcV1
             odc.Entitlements.EntitlementIds.AddRange(Entitlements.EntitlementIds);           
             odc.Entitlements.ProductIds.AddRange(Entitlements.ProductIds);
 
+            // Legal Data
+            odc.Legal.AgeRatings.AddRange(Legal.AgeRatings);
+
+            if (HeatData != null)
+            {
+                // The heat object is shared by reference with this odc, not copied.
+                odc.HeatData = HeatData;
+            }
+
             return odc;
         }
 
