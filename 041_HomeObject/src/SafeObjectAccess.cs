@@ -494,8 +494,12 @@ namespace Home.Object
             //Collect a resource name for each lod
             IObjectDef object_def = ObjectManager.Instance.GetObject(uuid);
 
-            // ObjectManager.Instance.GetObject may return null. Unlike the other clothing helpers,
-            // this method does not check for that.
+            // ObjectManager.Instance.GetObject may return null. An unknown object gives an empty list.
+            if (object_def == null)
+            {
+                return resources;
+            }
+
             ObjectComponent component = object_def.GetComponent("clothing");
             if (component == null)
             {
@@ -854,7 +858,7 @@ namespace Home.Object
             }
 
             ObjectList clothing_items = compo.GetData("clothing_items") as ObjectList;
-            if (compo == null)
+            if (clothing_items == null)
             {
                 return;
             }
