@@ -83,7 +83,7 @@ namespace Home.Object.Search.Controllers
         {
             // Hide the initializing indicator.
             this.picInitalize.Visible = false;
-            if (ObjectManager.ObjectService.IsBlankDatabase())
+            if (!ObjectManager.ObjectService.IsBlankDatabase())
             {
                 this.SearchButton.Enabled = true;
                 this.ShowAllButton.Enabled = true;
