@@ -99,7 +99,7 @@ namespace Home.Object.Search.Views
                         {
                             // The list follows the order SelectedIndices reports, and
                             // LastSelectedObjectUuid returns its last entry.
-                            m_selectedObjectUuids.Add(m_objectViewList[index].Uuid);
+                            m_selectedObjectUuids.Add((Uuid)view.Items[index].Tag);
                         }
                     }
                 }
@@ -124,7 +124,7 @@ namespace Home.Object.Search.Views
                         int index = view.SelectedIndices[i];
                         if ((index >= 0) && (index < m_objectViewList.Count))
                         {
-                            m_selectedObjectUuids.Add(m_objectViewList[index].Uuid);
+                            m_selectedObjectUuids.Add((Uuid)view.Items[index].Tag);
                         }
                     }
                 }
@@ -197,8 +197,8 @@ namespace Home.Object.Search.Views
                     if (item.Thumbnail != null)
                     {
                         Image resizedThumb = ImageUtils.ResizeImage(item.Thumbnail, new Size(ms_kThumbnailWidth, ms_kThumbnailHeight));
-                        // Relies on the item's position equalling its image index.
-                        m_objectList.LargeImageList.Images[i.Index] = resizedThumb;
+                        // Replaces the image at the item's own image index.
+                        m_objectList.LargeImageList.Images[i.ImageIndex] = resizedThumb;
                     }
                 }
                 m_objectList.EndUpdate();
@@ -289,7 +289,7 @@ namespace Home.Object.Search.Views
 
                 // The caller's list is kept, not copied. Later mouse or key releases clear and
                 // refill that same instance.
-                m_selectedObjectUuids = value;
+                m_selectedObjectUuids = value ?? new List<Uuid>();
                 if (m_selectedObjectUuids != null)
                 {
                     foreach (ListViewItem item in BrowserList.Items)
