@@ -135,7 +135,14 @@ namespace Home.Object.Templates
 			// the readable templates, so m_templates is already set when it throws.
 			if (m_templates == null)
 			{
-				LoadTemplates();
+				try
+				{
+					LoadTemplates();
+				}
+				catch (TemplateLoadException)
+				{
+					// the readable templates are already registered; unreadable files are skipped here
+				}
 			}
 
 			if (m_templates.ContainsKey(templateName))
