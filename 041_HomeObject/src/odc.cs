@@ -467,9 +467,9 @@ namespace Home.Object
                     ComponentDataElement element = component_data.GetElement(annotation);
                     if (element != null)
                     {
-                        // A null objData throws here. The comparison is against the string form,
+                        // A null objData compares as null. The comparison is against the string form,
                         // because loaded element values are plain text.
-                        if (element.Value != objData.ToString())
+                        if (element.Value != (objData == null ? null : objData.ToString()))
                             return false;
                     }
                     else
