@@ -301,7 +301,7 @@ namespace Home.Object.Database
                             resource.CommandText = "INSERT INTO [ResourceDb] ([ResourceId],[Name],[Path],[Type],[ObjectId]) VALUES (?,?,?,?,?)";
                             localizartion.CommandText = "INSERT INTO [LocalizationDb] ([LocalizationId],[Ref],[Lang],[Phrase],[ObjectId]) VALUES (?,?,?,?,?)";
                             component.CommandText = "INSERT INTO [ComponentDb] ([ComponentId],[Name],[ObjectId]) VALUES (?,?,?)";
-                            entry.CommandText = "INSERT INTO [EntryDb] ([EntryId],[ObjectId],[KeyName],[Value],[Type]) VALUES (?,?,?,?,?)";
+                            entry.CommandText = "INSERT INTO [EntryDb] ([EntryId],[ObjectId],[KeyName],[Value],[Type],[ComponentType]) VALUES (?,?,?,?,?,?)";
                             images.CommandText = "INSERT INTO [ImagesDb] ([ImageId],[Lang],[Small],[Large],[Maker],[ObjectId]) VALUES (?,?,?,?,?,?)";
                             hoFile.CommandText = "INSERT INTO HomeObjectFile([FullName],[LastWriteTime],[ObjectId]) VALUES(?,?,?)";
 

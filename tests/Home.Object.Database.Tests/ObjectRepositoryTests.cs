@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.IO;
 using Home.Object.Database;
 using Home.Object.Database.Objects;
@@ -83,6 +84,23 @@ namespace Home.Object.Database.Tests
             ObjectDb localized = found.Find(o => o.Uuid == chair.Uuid);
             Assert.Equal("Swivel Chair (fr)", localized.NameLocalized);
             Assert.Equal("small_en.png", localized.ThumbLocalized);
+        }
+
+        [Fact]
+        public void UpdateBulkStoresTheComponentTypeOfEachEntry()
+        {
+            ObjectDb rug = MakeObject("Woven Rug", "furniture");
+            rug.DefaultBag[0].ComponentType = "furniture";
+            m_repository.UpdateBulk(new List<ObjectDb> { rug });
+
+            using (var cn = new SQLiteConnection("Data Source=" + Path.Combine(m_folder, "object.db") + ";Version=3"))
+            using (SQLiteCommand select = cn.CreateCommand())
+            {
+                cn.Open();
+                select.CommandText = "SELECT e.ComponentType FROM EntryDb e JOIN ObjectDb o ON e.ObjectId = o.ObjectId WHERE o.Uuid = ?";
+                select.Parameters.Add(new SQLiteParameter { Value = rug.Uuid });
+                Assert.Equal("furniture", select.ExecuteScalar());
+            }
         }
 
         [Fact]
