@@ -130,10 +130,10 @@ namespace Home.Project.View
                 // can be opened.
                 listviewItem.ImageIndex = 0;
 
-                var properties = (Dictionary<string, object>)item.Tag;
-                // Folder nodes keep Tag = false, so this cast and key lookup assume every listed
-                // node was created with a dictionary.
-                if (Convert.ToBoolean(properties["IsDocument"]))
+                var properties = item.Tag as Dictionary<string, object>;
+                // Folder nodes keep Tag = false and carry no dictionary, so they stay listed as
+                // plain folders.
+                if (properties != null && Convert.ToBoolean(properties["IsDocument"]))
                 {
                     listviewItem.ImageIndex = 4;
 

@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Aga.Controls.Tree;
 using Home.Object;
 using Home.Project.Tests;
@@ -35,6 +38,23 @@ namespace Home.Project.View.Tests
             Assert.Equal((int)ImageType.Object, rows[2].ImageIndex);
             Assert.Equal((int)ImageType.MissingFile, rows[3].ImageIndex);
             Assert.NotNull(rows[3].ToolTipText);
+        }
+
+        [Fact]
+        public void FolderViewListsAFolderEntryAsAFolder()
+        {
+            string file = Path.Combine(ContentProject.Root, "Project", "folders.hdkproj");
+            File.WriteAllText(file, "<hdkproj name='Docs'><file src='build/docs/'/></hdkproj>");
+
+            ContainerView container = new ContainerView();
+            container.LoadProject(file);
+
+            Func<Control, IEnumerable<Control>> all = null;
+            all = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(all(x)));
+            ListView folders = all(container).OfType<FolderView>().Single().Controls.OfType<ListView>().Single();
+            ListViewItem build = Assert.Single(folders.Items.Cast<ListViewItem>());
+            Assert.Equal("build", build.Text);
+            Assert.Equal(0, build.ImageIndex);
         }
 
         [Fact]
