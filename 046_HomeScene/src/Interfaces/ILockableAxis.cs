@@ -27,7 +27,7 @@ namespace Home.Scene.Interfaces
         /// <summary>
         /// Scaling.
         /// </summary>
-        Scale = 0x3
+        Scale = 0x4
     }
 
     /// <summary>
