@@ -164,15 +164,16 @@ namespace Home.Scene.Interfaces
 		{
 			Matrix4F result = null;
 			float length = lengths[ControlPoints.Count - 1];
-			// An exact hit moves to the next segment; a miss uses the insertion point. With
+			// An exact hit moves to the next segment, except a hit on the last length, which stays
+			// in the last segment; a miss uses the insertion point. With
 			// {0,3,7} and t=0.5 (distance 3.5) the index is 2, the second segment.
 			int index = Array.BinarySearch(lengths, t * length);
 			if (index < 0)
 				index = -index - 1;
-			else
+			else if (index < lengths.Length - 1 || length == 0)
 				index += 1;
 			
-			// At t=1 or beyond, or with a zero total length, no segment matches and null is
+			// Beyond t=1, or with a zero total length, no segment matches and null is
 			// returned.
 			if (index < lengths.Length)
 			{
