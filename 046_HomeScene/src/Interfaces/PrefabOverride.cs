@@ -552,9 +552,14 @@ namespace Home.Scene.Interfaces
 
             List<DomObject> newHier = new List<DomObject>();
             newHier.AddRange(oldHier);
-            // This runs after the removal, so newHier is normally the same as oldHier; the lists
-            // are passed in reverse order compared with the add event.
+            // This runs after the removal, so GetChildren no longer includes the removed reference;
+            // adding it back to oldHier rebuilds the earlier state. The lists are passed in
+            // reverse order compared with the add event.
             newHier.Remove(newRef.InternalObject);
+            if (!oldHier.Contains(newRef.InternalObject))
+            {
+                oldHier.Add(newRef.InternalObject);
+            }
 
             DomLogicalHierarchyEventArgs args = new DomLogicalHierarchyEventArgs(InternalObject, oldHier, newHier);
             DomLogicalHierarchy.RaiseLogicalHierarchyChanged(args);
