@@ -40,5 +40,23 @@ namespace Home.Scene.Tests
             Assert.Equal(2, again.Legal[0].ParentalControlLevel);
             File.Delete(sdc);
         }
+
+        [Fact]
+        public void LaterLanguageKeepsItsArchivesWhenItsTextMatchesTheFirst()
+        {
+            if (!Home.Core.FileUtils.Primer.IsInitialised)
+            {
+                Home.Core.FileUtils.Primer.Initialise();
+            }
+            string sdc = Path.Combine(Path.GetTempPath(), "scene_description_archives_test.sdc");
+            File.WriteAllText(sdc,
+                "<XML lanvalio_version=\"1.0.0\"><LANGUAGE REGION=\"en-GB\"><NAME>Room</NAME></LANGUAGE>" +
+                "<LANGUAGE REGION=\"fr-FR\"><NAME>Room</NAME><ARCHIVES><ARCHIVE size=\"5\">room_fr.bar</ARCHIVE></ARCHIVES></LANGUAGE></XML>");
+
+            SceneDescription.LoadFromFile(sdc, "/tmp/build").Save(sdc);
+            SceneDescription again = SceneDescription.LoadFromFile(sdc, "/tmp/build");
+            Assert.Equal("room_fr.bar", again.GetData("fr-FR").Archives.Archives[0].Value);
+            File.Delete(sdc);
+        }
     }
 }

@@ -355,7 +355,7 @@ namespace Home.Scene.Interfaces
                 }
 
                 // Only add the lang tag if there are children
-                if (root.HasChildNodes)
+                if (root.HasChildNodes || item.Archives.Archives.Count > 0)
                 {
                     // Archives
                     if (item.Archives.Archives.Count > 0)
