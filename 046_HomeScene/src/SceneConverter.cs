@@ -105,6 +105,9 @@ namespace Home.Scene
 
                 // Copy the file and give the new one a scproj extension
                 File.Copy(sceneToConvert, scproj, true);
+                // The copy carries the source's attributes, so this clears a read-only flag before
+                // the transform rewrites the file in place.
+                File.SetAttributes(scproj, FileAttributes.Normal);
 
                 // The version is read from the copy, which holds the same content as the source at
                 // this point.
