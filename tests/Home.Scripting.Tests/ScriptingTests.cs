@@ -40,6 +40,15 @@ namespace Home.Scripting.Tests
     {
     }
 
+    // A published type with a method that carries no access attribute.
+    [LanvalioAccess(LanvalioAccessType.Public)]
+    public class GadgetApi
+    {
+        public void Spin()
+        {
+        }
+    }
+
     public class ScriptingTests
     {
         private static readonly Assembly s_coreApi = typeof(Vector3).Assembly;
@@ -147,6 +156,15 @@ namespace Home.Scripting.Tests
             Assert.Equal(6, tests[0].Fixtures.Count(f => f.Result));
             Assert.Equal(new[] { false, true }, tests[1].Fixtures.Select(f => f.Result));
             Assert.Contains("broken", manager.Exceptions["Throwing"].Message);
+        }
+
+        [Fact]
+        public void DocumentationListsMethodWithoutAccessAttribute()
+        {
+            var registered = new Dictionary<Assembly, List<Type>> { { typeof(GadgetApi).Assembly, new List<Type> { typeof(GadgetApi) } } };
+            var documentation = new Home.Scripting.Documentation.Documentation(registered);
+
+            Assert.Contains("Spin", documentation.ForType("GADGETAPI"));
         }
 
         [Fact]

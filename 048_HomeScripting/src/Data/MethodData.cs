@@ -48,9 +48,13 @@ namespace Home.Scripting.Data
       /// <returns>True if Status equals status</returns>
       public bool IsSetToStatus(LanvalioAccessType status)
       {
-        // Enum.Parse throws ArgumentException when Status is empty or not a member name, and
-        // ArgumentNullException when it is null, so check HasStatus before calling. The name match
-        // is case sensitive.
+        // An empty or null Status returns false. Enum.Parse throws ArgumentException when Status
+        // is not a member name. The name match is case sensitive.
+        if (!HasStatus)
+        {
+          return false;
+        }
+
         object status0 = Enum.Parse(typeof(LanvalioAccessType), m_status);
         // Enum.Parse either returns a value or throws, so the null test never decides the result.
         bool retVal = (status0 != null && (LanvalioAccessType)status0 == status);

@@ -59,7 +59,7 @@ namespace Home.Scripting.Data
       {
         // Returns a new list, possibly empty, never null. Adding to it does not change Methods.
         List<MethodData> retVal = new List<MethodData>();
-        // Calls IsSetToStatus on every method, so any method whose Status is empty or not a
+        // Calls IsSetToStatus on every method, so any method whose Status is not empty and not a
         // LanvalioAccessType name throws here before the name comparison runs.
         foreach (MethodData methodCur in m_methods)
         {
