@@ -168,6 +168,19 @@ namespace Home.Scripting.Tests
         }
 
         [Fact]
+        public void DictionaryProxyKeepsEntriesThroughXml()
+        {
+            var proxy = new Home.Scripting.Documentation.Data.DictionaryProxy.DictionaryProxy<string, string>();
+            proxy.Data["colour"] = "red";
+            var serializer = new System.Xml.Serialization.XmlSerializer(proxy.GetType());
+            StringWriter writer = new StringWriter();
+            serializer.Serialize(writer, proxy);
+
+            var again = (Home.Scripting.Documentation.Data.DictionaryProxy.DictionaryProxy<string, string>)serializer.Deserialize(new StringReader(writer.ToString()));
+            Assert.Equal("red", again.Data["colour"]);
+        }
+
+        [Fact]
         public void DocumentationValidatorReportsMissingAttribute()
         {
             DocumentationValidator validator = new DocumentationValidator();

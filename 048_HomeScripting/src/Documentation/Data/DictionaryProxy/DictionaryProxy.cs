@@ -19,7 +19,7 @@ namespace Home.Scripting.Documentation.Data.DictionaryProxy
       public DictionaryProxy()
       {
         m_data = new Dictionary<K, V>();
-        m_proxy = new Collection<KeyAndValue>();
+        m_proxy = new ProxyCollection(this);
       }
 
     #endregion
@@ -50,12 +50,13 @@ namespace Home.Scripting.Documentation.Data.DictionaryProxy
       {
         get
         {
-          // Rebuilt from Data on every read, so edits made to the returned collection are lost on
-          // the next read and never reach Data.
+          // Rebuilt from Data on every read; items added to the returned collection are also
+          // stored in Data.
           m_proxy.Clear();
           
           KeyAndValue kv;
-          foreach (KeyValuePair<K, V> entry in m_data)
+          // A copy of Data is walked, because each pair added below is stored in Data again.
+          foreach (KeyValuePair<K, V> entry in new List<KeyValuePair<K, V>>(m_data))
           {
             // Each pair is copied into a new KeyAndValue, so changing an item does not change the
             // dictionary.
@@ -66,8 +67,8 @@ namespace Home.Scripting.Documentation.Data.DictionaryProxy
           return m_proxy;
         }
         
-        // XmlSerializer fills collections through this property while it deserializes. Data holds
-        // only what this setter copied in.
+        // XmlSerializer fills collections through the getter while it deserializes; the items it
+        // adds reach Data through the collection.
         set
         {
           // Clears the existing contents, so the incoming pairs replace the dictionary instead of
@@ -147,6 +148,25 @@ namespace Home.Scripting.Documentation.Data.DictionaryProxy
       private V m_value;
     }
     #endregion
+
+    /// <summary>
+    /// Collection that also stores added pairs in the owner's data
+    /// </summary>
+    private class ProxyCollection : Collection<KeyAndValue>
+    {
+      public ProxyCollection(DictionaryProxy<K, V> owner)
+      {
+        m_owner = owner;
+      }
+
+      protected override void InsertItem(int index, KeyAndValue item)
+      {
+        base.InsertItem(index, item);
+        m_owner.m_data[item.Key] = item.Value;
+      }
+
+      private DictionaryProxy<K, V> m_owner;
+    }
 
     #region Private Members
     private IDictionary<K, V> m_data;
