@@ -44,8 +44,7 @@ namespace DccValidationLib.Validations
     }
 
     /// <summary>
-    /// Stdout is read fully before stderr; if the child fills the stderr pipe first, both processes
-    /// can block.
+    /// Stderr is read alongside stdout, so a child that fills either pipe does not block.
     /// </summary>
     static void RunProcess(string runFile, string args, string workingDir, out string stdout, out string stderr, out int exitCode)
     {
@@ -58,8 +57,9 @@ namespace DccValidationLib.Validations
 
       Process proc = Process.Start(rbcStartInfo);
 
+      System.Threading.Tasks.Task<string> stderrRead = proc.StandardError.ReadToEndAsync();
       stdout = proc.StandardOutput.ReadToEnd();
-      stderr = proc.StandardError.ReadToEnd();
+      stderr = stderrRead.Result;
       proc.WaitForExit();
       exitCode = proc.ExitCode;
     }
