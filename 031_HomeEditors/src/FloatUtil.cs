@@ -91,11 +91,11 @@ namespace Home.Editors
                 // If we have more than 1, we have our name, value pair.
                 if (parse.Length > 1)
                 {
-                    autoIncrement = float.Parse(parse[1]);
+                    autoIncrement = float.Parse(parse[1], CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    autoIncrement = float.Parse(parse[0]);
+                    autoIncrement = float.Parse(parse[0], CultureInfo.InvariantCulture);
                 }
 
                 // Store off the value.
