@@ -13,7 +13,7 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
     public partial class IntegerRangeControl : UserControl, IValueControl
     {
         /// <summary>
-        /// Min is set first so its handler raises the max box's Minimum before Max is loaded. Both
+        /// Min is set first (after Max when it exceeds the current Max) so its handler raises the max box's Minimum before Max is loaded. Both
         /// stored values must lie in 0 to 100000, with Min not above Max, or NumericUpDown throws
         /// ArgumentOutOfRangeException.
         /// </summary>
@@ -29,6 +29,8 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
             {
                 DomNode node = value.As<DomNode>();
                 IntRangeValueType range = node.As<IntRangeValueType>();
+                if (range.Min > m_minNumericUpDown.Maximum)
+                    m_maxNumericUpDown.Value = range.Max;
                 m_minNumericUpDown.Value = range.Min;
                 m_maxNumericUpDown.Value = range.Max;
             }
