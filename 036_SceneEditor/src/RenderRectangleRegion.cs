@@ -40,8 +40,11 @@ namespace SceneEditor
             m_boundable = As<IGameObject>() as IBoundable;
             // Regions allow non-uniform scaling but not zero scaling, so a rectangle can be
             // stretched on one axis but never flattened to nothing.
-            m_node.TransformationType |= TransformationTypes.NonUniformScale;
-            m_node.TransformationType &= ~TransformationTypes.ZeroScale;
+            if (m_node != null)
+            {
+                m_node.TransformationType |= TransformationTypes.NonUniformScale;
+                m_node.TransformationType &= ~TransformationTypes.ZeroScale;
+            }
 
             // The texture path comes from a schema annotation on the DOM type and is resolved
             // against the native bin folder. If the annotation is already rooted, Path.Combine
