@@ -167,6 +167,7 @@ namespace SceneEditor
             }
 
             //Create mapping to point elements
+            m_pointsMap.Clear();
             foreach (DomObject point in Points)
             {
                 int pointIndex = (int)point.GetAttribute("index");
