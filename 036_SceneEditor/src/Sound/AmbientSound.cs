@@ -31,7 +31,7 @@ namespace SceneEditor.Sound
             if (e.MetaAttribute.Name == "ambient_sound")
             {
                 BankLister plugin = LevelEditorApplication.Plugins.GetPlugin<BankLister>();
-                string s = plugin.GetRootType(e.NewValue.ToString());
+                string s = e.NewValue == null ? null : plugin.GetRootType(e.NewValue.ToString());
 
                 InternalObject.SetAttribute("sound_type", s);
             }
