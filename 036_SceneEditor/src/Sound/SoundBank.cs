@@ -281,12 +281,12 @@ namespace SceneEditor.Sound
         {
             #region MetaRef
             // Changing "sound" sets "sound_type" to the root type of the new sound in the bank.
-            // This assumes NewValue is not null.
+            // A null NewValue clears sound_type.
             if (((Pridaren.Dom.Internal.DomMetaRef)(e.MetaAttribute)).Name == "sound")
             {
                 BankLister bankLister = LevelEditorApplication.Plugins.GetPlugin<BankLister>();
 
-                string soundType = bankLister.GetRootType(e.NewValue.ToString());
+                string soundType = e.NewValue == null ? null : bankLister.GetRootType(e.NewValue.ToString());
                 InternalObject.SetAttribute("sound_type", soundType);
             }
             #endregion
