@@ -25,8 +25,7 @@ namespace Home.Model.Load {
         }
 
         public static void ParseFloat(string s, out float v) {
-            // Parses with the current culture, so a comma-decimal locale misreads "1.5".
-            v = float.Parse(s);
+            v = float.Parse(s, CultureInfo.InvariantCulture);
         }
 
         public static void ParseUShort(string s, out ushort v) {
