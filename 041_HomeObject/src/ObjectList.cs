@@ -100,7 +100,7 @@ namespace Home.Object
 		{
 			object obj = m_list[index];
 			m_list.RemoveAt(index);
-			OnRemoved(this.Name, index, obj);
+			OnRemoved(this.ChildName, index, obj);
 		}
 
 		public object this[int index]
