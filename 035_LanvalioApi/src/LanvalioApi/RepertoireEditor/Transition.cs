@@ -126,7 +126,7 @@ namespace LanvalioApi.RepertoireEditor
                     {
                         // No break, so when several animations share the name the last one in the
                         // provider's list wins.
-                        rtn = new ObjectResource(animation as Home.Object.ObjectLocalResource);
+                        rtn = animation is Home.Object.ObjectLocalResource ? new ObjectResource(animation as Home.Object.ObjectLocalResource) : null;
                     }
                 }
             }
