@@ -157,19 +157,6 @@ public partial class RepertoireEditorTests
     }
 
     [Fact]
-    public void StateConditionsSurviveImportAndExport()
-    {
-        Loader();
-        Document document = Import(
-            "<repertoire version='1.00.00'><behaviours><behaviour><name>idle</name><initial_state>stand</initial_state>" +
-            "<state><name>stand</name><conditions><condition comparison='equal'><compare_state_age/><compare_to type='number'>1.5</compare_to></condition></conditions>" +
-            "<animation type='skeletal'>stand_anim</animation></state></behaviour></behaviours><actions/><transitions/></repertoire>");
-
-        ConditionSubCircuit condition = document.SubCircuits.SelectMany(c => c.Modules).Select(m => m.As<ConditionSubCircuit>()).First(c => c != null);
-        Assert.Single(ConditionAdapter.Export(condition).Root.Children);
-    }
-
-    [Fact]
     public void LocomotionWithoutResourceIsExported()
     {
         Loader();
@@ -204,7 +191,7 @@ public partial class RepertoireEditorTests
     }
 
     [Fact]
-    public void NetworkAgeConditionImportsAsTheModuleItExportsFrom()
+    public void StateConditionImportsAsItsComparisonModuleAndExportsIt()
     {
         Loader();
         Document document = Import(c_repertoire.Replace("<animation type='skeletal'>stand_anim</animation>",
@@ -213,6 +200,10 @@ public partial class RepertoireEditorTests
 
         // The module that the export maps back to a runtime network-age comparison.
         Assert.Single(document.SubCircuits.SelectMany(s => s.Modules).Where(m => m.Is<CompareNetworkAgeModule>()));
+
+        // The state's condition exports its comparison.
+        ConditionSubCircuit condition = document.SubCircuits.SelectMany(c => c.Modules).Select(m => m.As<ConditionSubCircuit>()).First(c => c != null);
+        Assert.Single(ConditionAdapter.Export(condition).Root.Children);
     }
 
     [Fact]

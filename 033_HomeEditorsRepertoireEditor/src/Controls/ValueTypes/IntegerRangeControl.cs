@@ -13,9 +13,9 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
     public partial class IntegerRangeControl : UserControl, IValueControl
     {
         /// <summary>
-        /// Min is set first (after Max when it exceeds the current Max) so its handler raises the max box's Minimum before Max is loaded. Both
-        /// stored values must lie in 0 to 100000, with Min not above Max, or NumericUpDown throws
-        /// ArgumentOutOfRangeException.
+        /// Min is set first, after Max when it exceeds the current Max, so its handler raises the
+        /// max box's Minimum before Max is loaded. Both stored values must lie in 0 to 100000, with
+        /// Min not above Max, or NumericUpDown throws ArgumentOutOfRangeException.
         /// </summary>
         public IntegerRangeControl(object value)
         {
