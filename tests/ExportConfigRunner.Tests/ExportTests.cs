@@ -32,8 +32,9 @@ namespace ExportConfigRunner.Tests
             {
                 Directory.CreateDirectory(Path.Combine(root, "config"));
                 Directory.CreateDirectory(Path.Combine(root, "project/artsource/props"));
-                Process.Start("ln", "-s " + bin + " " + Path.Combine(root, "bin")).WaitForExit();
             }
+            // Linked again on each run, so a root left by another checkout runs this one's bin.
+            Process.Start("ln", "-sfn " + bin + " " + Path.Combine(root, "bin")).WaitForExit();
             File.WriteAllText(Path.Combine(root, "config/HomeToolsConfig.xml"), "<HomeToolsConfig><ProjectRoots><Path>[LANVALIORoot]/project</Path></ProjectRoots></HomeToolsConfig>");
             File.WriteAllText(Path.Combine(root, "config/HomePipeline.xml"), string.Format(Pipeline, root));
             File.WriteAllText(Path.Combine(root, "project/artsource/props/chair.ma"), "");
