@@ -168,6 +168,15 @@ namespace Home.Scripting.Tests
         }
 
         [Fact]
+        public void DocumentationGivesOnlyTheMethodNamesOfAType()
+        {
+            var registered = new Dictionary<Assembly, List<Type>> { { typeof(GadgetApi).Assembly, new List<Type> { typeof(GadgetApi), typeof(NoAuthorApi) } } };
+            var documentation = new Home.Scripting.Documentation.Documentation(registered);
+
+            Assert.Equal(new[] { "Spin" }, documentation.GetMethodNames("GADGETAPI"));
+        }
+
+        [Fact]
         public void DictionaryProxyKeepsEntriesThroughXml()
         {
             var proxy = new Home.Scripting.Documentation.Data.DictionaryProxy.DictionaryProxy<string, string>();

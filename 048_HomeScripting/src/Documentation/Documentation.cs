@@ -125,11 +125,10 @@ namespace Home.Scripting.Documentation
         [LanvalioVersion("1.60")]
         public List<string> GetMethodNames([LanvalioParameterDoc("typeName", "")] string typeName)
         {
-            // The list starts out filled with every upper-cased type key, so the result holds type
-            // keys followed by the method names.
-            List<string> methodNames = new List<string>(this.m_typeData.Keys);
+            // The list starts out empty, so the result holds only the method names.
+            List<string> methodNames = new List<string>();
             // The lookup is case-sensitive against the upper-cased keys; an unknown name returns
-            // just the type keys.
+            // an empty list.
             if (!this.m_typeData.ContainsKey(typeName))
             {
                 return methodNames;
