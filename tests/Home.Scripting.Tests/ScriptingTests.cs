@@ -17,6 +17,15 @@ using Microsoft.Scripting.Hosting;
 using Xunit;
 using static Belravel.Atf.Applications.BasicPythonService;
 
+// A published type declared without a namespace, with a static method.
+[LanvalioAccess(LanvalioAccessType.Public)]
+public class GlobalWidget
+{
+    public static void Make()
+    {
+    }
+}
+
 namespace Home.Scripting.Tests
 {
     [LanvalioAccess(LanvalioAccessType.Deprecated)]
@@ -174,6 +183,15 @@ namespace Home.Scripting.Tests
             var documentation = new Home.Scripting.Documentation.Documentation(registered);
 
             Assert.Equal(new[] { "Spin" }, documentation.GetMethodNames("GADGETAPI"));
+        }
+
+        [Fact]
+        public void DocumentationGivesStaticMethodOfTypeWithoutNamespace()
+        {
+            var registered = new Dictionary<Assembly, List<Type>> { { typeof(GlobalWidget).Assembly, new List<Type> { typeof(GlobalWidget) } } };
+            var documentation = new Home.Scripting.Documentation.Documentation(registered);
+
+            Assert.Contains("GlobalWidget.Make(", documentation.ForMethodOfType("GLOBALWIDGET", "Make"));
         }
 
         [Fact]

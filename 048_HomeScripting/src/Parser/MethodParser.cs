@@ -127,7 +127,7 @@ namespace Home.Scripting.Parser
 		  {
 			  // Static methods are shown qualified by their declaring type, e.g. "Widget.Create( a
 			  // )".
-			  sb.AppendFormat("{0}.", m_declaringType.Name.Replace(m_declaringType.Namespace,""));
+			  sb.AppendFormat("{0}.", string.IsNullOrEmpty(m_declaringType.Namespace) ? m_declaringType.Name : m_declaringType.Name.Replace(m_declaringType.Namespace,""));
 		  }
 
       sb.AppendFormat("{0}(", m_method.Name);
