@@ -73,7 +73,13 @@ namespace Home.TargetComms
 			// Continue with the result of the connect when done - we schedule the completion to occur
 			// when the control is back in the form message loop, this is why the CallbackMethod can 
 			// access user interface features etc.
-			connectTask.ContinueWith(task => CallbackMethod(task.Result), TaskScheduler.FromCurrentSynchronizationContext());
+			connectTask.ContinueWith(task =>
+			{
+				if (task.IsFaulted)
+					PS3TargetManager.AsyncConnectException(((PS3ConnectWorkerData)task.AsyncState).Target, task.Exception.InnerException ?? task.Exception);
+				else
+					CallbackMethod(task.Result);
+			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
 		/// <summary>
