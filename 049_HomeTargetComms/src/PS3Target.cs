@@ -31,9 +31,8 @@ namespace Home.TargetComms
 			ulong entryPoint;
 			SNRESULT result;
 
-			// The exePath argument is not used; the load goes through the fixed name and number
-			// shown here.
-			result = PS3TMAPI.ProcessLoad(m_hId, 999u, "Home.self", null, null, out processID, out entryPoint, default(LoadFlag));
+			// The load goes through the given exePath and the fixed number shown here.
+			result = PS3TMAPI.ProcessLoad(m_hId, 999u, exePath, null, null, out processID, out entryPoint, default(LoadFlag));
 			PS3TargetUtils.ThrowOnError(result);
 		}
 
