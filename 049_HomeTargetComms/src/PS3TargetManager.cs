@@ -216,6 +216,15 @@ namespace Home.TargetComms
 						Disconnect();
 						ConnectToTargetAsync(targetName, null);		
 					}
+					else
+					{
+						PS3Target lostTarget = ConnectedTarget;
+						ConnectedTarget = null;
+						if(OnDisconnected != null)
+						{
+							OnDisconnected(lostTarget);
+						}
+					}
 				}
 
 				// Fire the reinitialised event

@@ -37,5 +37,25 @@ namespace Home.TargetComms.Tests
             PS3TargetManager.Disconnect();
             Assert.False(PS3TargetManager.IsConnectedToTarget);
         }
+
+        [Fact]
+        public void TargetManagerRestartWithoutConnectedTargetDisconnects()
+        {
+            string targets = Path.GetTempFileName();
+            File.WriteAllText(targets, "KitA 127.0.0.1 1000 /home /fs\nKitB 127.0.0.1 1001 /home /fs\n");
+            Environment.SetEnvironmentVariable("PS3TMAPI_TARGETS", targets);
+            PS3TMAPI.CloseTargetComms();
+            PS3TargetManager.Update();
+            PS3TargetManager.ConnectToTarget("KitB");
+
+            // The target manager restarts and no longer lists KitB.
+            File.WriteAllText(targets, "KitA 127.0.0.1 1000 /home /fs\n");
+            List<string> disconnected = new List<string>();
+            PS3TargetManager.OnDisconnected += t => disconnected.Add(t.Name);
+            PS3TMAPI.CloseTargetComms();
+            PS3TargetManager.Update();
+            Assert.Equal(new[] { "KitB" }, disconnected);
+            Assert.False(PS3TargetManager.IsConnectedToTarget);
+        }
     }
 }
