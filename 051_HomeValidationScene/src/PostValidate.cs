@@ -67,8 +67,8 @@ namespace Home.Validation.Scene
             PluginResult result = null;
             List<string> modelPaths = null;
             // The scene validator fills both the result and the model paths. The same result
-            // object collects the environment entries below and is returned even if an exception
-            // stops the loop partway, keeping whatever was added by then.
+            // object collects the environment entries below. An exception is added to it as a
+            // fatal: one from a model ends only that model's check, any other ends the step.
             SceneValidator.GetModelPathsAndValidationResults(m_document, m_resourceRoot, out result, out modelPaths);
             try
             {
@@ -101,13 +101,21 @@ namespace Home.Validation.Scene
                 foreach (string modelPath in modelPaths)
                 {
                     // Model paths are taken relative to the build folder.
-                    FileInfo modelInfo = new FileInfo(Path.Combine(buildFolder, modelPath));
-                    LogEntries log = ValidateEnvironment.Validate(modelInfo, probeInfo, collisionInfo, envType, envDirs);
-                    AddToPluginResult(result, log, CategoryType.Scene);
+                    try
+                    {
+                        FileInfo modelInfo = new FileInfo(Path.Combine(buildFolder, modelPath));
+                        LogEntries log = ValidateEnvironment.Validate(modelInfo, probeInfo, collisionInfo, envType, envDirs);
+                        AddToPluginResult(result, log, CategoryType.Scene);
+                    }
+                    catch (Exception e)
+                    {
+                        result.Fatal("Environment validation of " + modelPath + ": " + e.Message, CategoryType.Scene);
+                    }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                result.Fatal("Environment validation: " + e.Message, CategoryType.Scene);
             }
             return result;
         }
