@@ -420,13 +420,18 @@ namespace Home.Validation.Scene
             string objectParameterType = XmlUtils.GetAttributeValue(parameter, "type");
             // Maps the parameter's declared type to the name of the list in the embedded_object
             // component that holds definitions of that type.
-            string listName = m_parameterTypeToListType[objectParameterType];
+            string listName = null;
+            if (objectParameterType != null)
+            {
+                m_parameterTypeToListType.TryGetValue(objectParameterType, out listName);
+            }
 
-            var parameterList = embeddedObjectComponent.GetData(listName) as Home.Object.ObjectList;
+            var parameterList = listName == null ? null : embeddedObjectComponent.GetData(listName) as Home.Object.ObjectList;
 
             // A parameter counts as still defined only if some entry in the list has a "name"
             // equal to it. Matching is exact and case-sensitive.
             bool foundParam = false;
+            if (parameterList != null)
             foreach (Home.Object.ObjectBag objectBag in parameterList)
             {
                 object value = null;
@@ -969,6 +974,11 @@ namespace Home.Validation.Scene
                 if(propAssetNode != null)
                 {
                     string propAssetName = XmlUtils.GetAttributeValue(propAssetNode, "ref");
+                    if (string.IsNullOrEmpty(propAssetName))
+                    {
+                        result.Error(string.Format("The {0} asset for the prop '{1}' is not set", property, propName));
+                        continue;
+                    }
                     propAssetName = propAssetName.Remove(0, 1);
 
                     // get the geo nodes

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using Home.Core;
@@ -84,6 +85,29 @@ namespace Home.Validation.Scene.Tests
             Assert.Equal(result.Errors.Count, log.SelectNodes("/validations/error").Count);
             Assert.Equal(result.Warnings.Count, log.SelectNodes("/validations/warning[@category='Scene']").Count);
             Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void PropWithoutCollisionReferenceIsReportedNotThrown()
+        {
+            string scene = Path.Combine(Path.GetTempPath(), "sceneval_" + Guid.NewGuid().ToString("N") + ".scene");
+            File.WriteAllText(scene,
+                "<game xmlns=\"gap\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\n" +
+                "  <assetFolder name=\"assets\"><asset name=\"crate_mdl\" source=\"file:///resource_root/build/crate.mdl\" scripted=\"true\"/></assetFolder>\n" +
+                "  <gameObjectFolder name=\"objects\">\n" +
+                "    <gameObject xsi:type=\"propType\" name=\"crate\"><geometry ref=\"#crate_mdl\"/><collision/></gameObject>\n" +
+                "  </gameObjectFolder>\n" +
+                "</game>\n");
+
+            SceneValidator validator = new SceneValidator();
+            PluginConfiguration config = new PluginConfiguration();
+            config.Add(validator, new List<object> { SceneValidator.ComponentKey.kProps }, Path.GetTempPath());
+
+            PluginResult result = Assert.Single(new PluginFramework(scene, config).ProcessPlugins().Results);
+            File.Delete(scene);
+
+            Assert.Empty(result.Fatals);
+            Assert.Equal("The collision asset for the prop 'crate' is not set", Assert.Single(result.Errors).Message);
         }
     }
 }
