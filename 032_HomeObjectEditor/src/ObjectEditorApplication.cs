@@ -64,7 +64,7 @@ namespace Home.ObjectEditor
                 {
                     PythonService python = plugins.GetPlugin<PythonService>();
                     python.SetObject("editor", Editor);
-                    python.RunFile(Path.GetFullPath(scriptFile), false);
+                    python.RunFile(Path.GetFullPath(scriptFile), true);
                 }
                 return;
             }
