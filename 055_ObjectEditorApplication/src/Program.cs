@@ -39,7 +39,8 @@ namespace ObjectEditor.Application
 
                 } catch( Exception E ) {
                     String Error = E.Message;
-                    ObjectEditorApplication.Run( ApplicationMode.GUI, "" );
+                    Console.Error.WriteLine( Error );
+                    Environment.ExitCode = 1;
                 }
 
             } else {

@@ -111,5 +111,51 @@ File.WriteAllLines(Environment.GetEnvironmentVariable('OUT'), lines)
         {
             Assert.Equal(new[] { "FileSave chair.mdl", "read again chair.mdl" }, s_lines.Value.Skip(3));
         }
+
+        /// <summary>
+        /// A script that raises ends the run with exit code 1 and the error on the error output,
+        /// rather than opening the editor's window.
+        /// </summary>
+        [Fact]
+        public void ScriptThatRaisesEndsTheRunWithAnError()
+        {
+            string repo = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "bin", "ObjectEditor.exe")) || !Directory.Exists(Path.Combine(repo, "config")))
+            {
+                repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            string root = Path.Combine(Path.GetTempPath(), "objed_raise_" + Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(root, "Project", "build", "objects"));
+            Directory.CreateDirectory(Path.Combine(root, "templates"));
+            foreach (string folder in new[] { "bin", "config", "schema" })
+            {
+                Process.Start("ln", string.Format("-s \"{0}\" \"{1}\"", Path.Combine(repo, folder), Path.Combine(root, folder))).WaitForExit();
+            }
+            File.WriteAllText(Path.Combine(root, "raise.py"), "raise ValueError('no chairs here')\n");
+            ProcessStartInfo start = new ProcessStartInfo("mono", "bin/ObjectEditor.exe -s raise.py");
+            start.WorkingDirectory = root;
+            start.UseShellExecute = false;
+            start.RedirectStandardError = true;
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(root, "cfg");
+            try
+            {
+                using (Process editor = Process.Start(start))
+                {
+                    System.Threading.Tasks.Task<string> error = editor.StandardError.ReadToEndAsync();
+                    bool ended = editor.WaitForExit(60000);
+                    if (!ended)
+                    {
+                        editor.Kill();
+                    }
+                    Assert.True(ended && editor.ExitCode == 1, "the editor did not end with exit code 1");
+                    Assert.Contains("no chairs here", error.Result);
+                }
+            }
+            finally
+            {
+                // rm leaves the linked folders alone.
+                Process.Start("rm", string.Format("-rf \"{0}\"", root)).WaitForExit();
+            }
+        }
     }
 }
