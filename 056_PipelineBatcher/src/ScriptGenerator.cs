@@ -88,7 +88,7 @@ namespace PipelineBatcher
                 {
                     str += ",\n";
                 }
-                str += strLocal + "\"" + s + "\"";
+                str += strLocal + "\"" + ( s ?? "" ).Replace( "\\", "\\\\" ).Replace( "\"", "\\\"" ) + "\"";
                 ++i;
             }
             str += "\n   };\n\n";
@@ -124,8 +124,8 @@ namespace PipelineBatcher
         }
 
         /// <summary>
-        /// Needs an asset list named CatalogueName and a pipeline list named PipelineName. The five
-        /// asset arrays share one index per asset.
+        /// A missing asset list or pipeline list gives empty arrays. The five asset arrays share one
+        /// index per asset.
         /// </summary>
         public static string GetTaskScript( Data data, Task task, string id )
         {
@@ -134,7 +134,8 @@ namespace PipelineBatcher
             {
                 strLocal += "global proc " + id + "()\n";
                 strLocal += "{\n";
-                List<Asset> assets = GetNamedAssetList( data, task.CatalogueName ).List;
+                AssetList assetList = GetNamedAssetList( data, task.CatalogueName );
+                List<Asset> assets = assetList != null ? assetList.List : new List<Asset>();
 
                 List<string> paths =  new List<string>();
                 List<string> enables = new List<string>();
@@ -151,7 +152,8 @@ namespace PipelineBatcher
                     regexes.Add( asset.Regexp );
                 }
 
-                List<Pipeline> processes = GetNamedPipelineList( data, task.PipelineName ).List;
+                PipelineList pipelineList = GetNamedPipelineList( data, task.PipelineName );
+                List<Pipeline> processes = pipelineList != null ? pipelineList.List : new List<Pipeline>();
 
                 List<string> commands = new List<string>();
                 foreach (Pipeline process in processes)

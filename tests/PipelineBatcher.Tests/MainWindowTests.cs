@@ -52,5 +52,25 @@ namespace PipelineBatcher.Tests
                 File.Delete(DataIO.GetDefaultConfigFile());
             }
         }
+
+        [Fact]
+        public void EscapesValuesForMelAndWritesTasksWhoseListsAreGone()
+        {
+            Data data = new Data();
+            AssetList props = new AssetList();
+            props.Name = "Props";
+            props.List.Add(new Asset { Regexp = @".*\.ma", Comment = "the \"old\" set", Enable = true });
+            data.AssetLists.Add(props);
+            TaskList tasks = new TaskList();
+            tasks.List.Add(new Task { CatalogueName = "Props", PipelineName = "Renamed", Enabled = true });
+            tasks.List.Add(new Task { CatalogueName = "Renamed", PipelineName = "Renamed", Enabled = true });
+            data.TaskLists.Add(tasks);
+
+            string script = ScriptGenerator.MakeScript(data);
+            // MEL reads \\ as one backslash and \" as a quote.
+            Assert.Contains("      \".*\\\\.ma\"\n", script);
+            Assert.Contains("      \"the \\\"old\\\" set\"\n", script);
+            Assert.Contains("   BatchTask_0_1();\n", script);
+        }
     }
 }
