@@ -140,8 +140,18 @@ namespace PipelineLib
             p.Description = resolver.ResolveString(Description);
             p.Command = resolver.ResolveString(Command);
 
-            string conargs = resolver.ResolveString(ConcatenatedArguments);
-            p.ConcatenatedArguments = conargs.Replace('^', '$');
+            if (ProcessType == ProcessType.RunPipeline)
+            {
+                foreach (string a in Arguments)
+                {
+                    p.Arguments.Add(resolver.ResolveString(a).Replace('^', '$'));
+                }
+            }
+            else
+            {
+                string conargs = resolver.ResolveString(ConcatenatedArguments);
+                p.ConcatenatedArguments = conargs.Replace('^', '$');
+            }
 
             p.StartDir = resolver.ResolveString(StartDir);
             p.StdinFile = resolver.ResolveString(StdinFile);
@@ -855,13 +865,25 @@ namespace PipelineLib
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(line);
 
-            String type = doc.SelectSingleNode("*/type").InnerText;
-            String message = doc.SelectSingleNode("*/message").InnerText;
-            String cause = doc.SelectSingleNode("*/cause").InnerText;
-            String causeString = doc.SelectSingleNode("*/causestring").InnerText;
-            String aliases = doc.SelectSingleNode("*/aliases").InnerText;
+            String type = NodeText(doc, "*/type");
+            String message = NodeText(doc, "*/message");
+            String cause = NodeText(doc, "*/cause");
+            String causeString = NodeText(doc, "*/causestring");
+            String aliases = NodeText(doc, "*/aliases");
 
-            OnParsedOutput(ValidationTypeToEntryType(type), message, cause, causeString, aliases);
+            EntryType entryType;
+            try {
+                entryType = ValidationTypeToEntryType(type);
+            } catch (ArgumentException) {
+                entryType = EntryType.Report;
+            }
+
+            OnParsedOutput(entryType, message, cause, causeString, aliases);
+        }
+
+        private static String NodeText(XmlDocument doc, String xpath) {
+            XmlNode node = doc.SelectSingleNode(xpath);
+            return (node != null) ? node.InnerText : null;
         }
 
         private EntryType ValidationTypeToEntryType(String type) {

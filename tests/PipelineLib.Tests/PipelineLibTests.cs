@@ -78,5 +78,27 @@ namespace PipelineLib.Tests
             File.WriteAllText(file, "<Other />");
             Assert.Equal("Xml document does not conform to known types", Assert.Throws<InvalidOperationException>(() => ExportSettingsSet.Load(file)).Message);
         }
+
+        [Fact]
+        public void SubPipelineStepKeepsEachArgument()
+        {
+            PipelineLib.Process step = new PipelineLib.Process();
+            step.ProcessType = ProcessType.RunPipeline;
+            step.Arguments.Add("^A=$IN");
+            step.Arguments.Add("^B=2");
+            StringResolver resolver = new StringResolver();
+            resolver.Add("$IN", "in");
+            Assert.Equal(new[] { "$A=in", "$B=2" }, step.Resolve(resolver).Arguments);
+        }
+
+        [Fact]
+        public void ValidationEntryOfAnUnknownTypeIsAReport()
+        {
+            ProcessOutputParse parse = new ProcessOutputParse();
+            List<string> entries = new List<string>();
+            parse.ParsedOutput += (type, message, cause, detail, aliases) => entries.Add(type + ": " + message);
+            parse.LogProcessOutput_SingleLine("<entry><type>Info</type><message>3 meshes</message></entry>");
+            Assert.Equal(new[] { "Report: 3 meshes" }, entries);
+        }
     }
 }
