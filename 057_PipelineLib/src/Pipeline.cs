@@ -242,7 +242,11 @@ namespace PipelineLib
 
                 // Every child element must be named ExportSettings. The loop stops at any other
                 // name, and ReadEndElement then requires the closing root tag.
+                reader.MoveToElement();
+                bool isEmptyRoot = reader.IsEmptyElement;
                 reader.ReadStartElement("ExportSettingsSet");
+                if (isEmptyRoot)
+                    return;
                 while (reader.IsStartElement("ExportSettings"))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(ExportSettings));

@@ -80,6 +80,16 @@ namespace PipelineLib.Tests
         }
 
         [Fact]
+        public void AnEmptySettingsSetLoadsBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "pipelinelibtests.empty.xml");
+            new ExportSettingsSet("Scene").Save(file);
+            ExportSettingsSet loaded = ExportSettingsSet.Load(file);
+            Assert.Equal("Scene", loaded.PipelineId);
+            Assert.Empty(loaded);
+        }
+
+        [Fact]
         public void SubPipelineStepKeepsEachArgument()
         {
             PipelineLib.Process step = new PipelineLib.Process();
