@@ -30,6 +30,13 @@ namespace Belravel.Live.Client
 
         public event EventHandler<LiveItemEventArgs> ItemDirtied
         {
+            add
+            {
+                lock (this)
+                {
+                    this.m_itemDirtied = (EventHandler<LiveItemEventArgs>)Delegate.Combine(this.m_itemDirtied, value);
+                }
+            }
             remove
             {
                 lock (this)
@@ -60,6 +67,13 @@ namespace Belravel.Live.Client
 
         public event EventHandler<LiveItemEventArgs> ItemDirtiedWithData
         {
+            add
+            {
+                lock (this)
+                {
+                    this.m_itemDirtiedWithData = (EventHandler<LiveItemEventArgs>)Delegate.Combine(this.m_itemDirtiedWithData, value);
+                }
+            }
             remove
             {
                 lock (this)
