@@ -22,8 +22,8 @@ namespace Belravel.StateMachine.Debugger
 
 		public override void Process (JobProcessor processor)
 		{
-			 // A failed connect still falls through to the debugger check below, so one failure
-			 // can raise two error events.
+			 // A failed connect returns after its error event, so the debugger check below is
+			 // skipped.
 			 try
       { 
         processor.m_connection.Connect( hostname, port );
@@ -35,6 +35,7 @@ namespace Belravel.StateMachine.Debugger
         ErrorEventArgs errorEvent = new ErrorEventArgs( "Error attempting to connect to server" );
         errorEvent.m_originalErrorMessage = e.Message;
         processor.m_bridge.Raise( errorEvent );
+        return;
       }  
       
       //check if the remote debugger exists
@@ -84,6 +85,7 @@ namespace Belravel.StateMachine.Debugger
         ErrorEventArgs errorEvent = new ErrorEventArgs( "Error attempting to connect to server" );
         errorEvent.m_originalErrorMessage = e.Message;
         processor.m_bridge.Raise( errorEvent );
+        return;
       }  
       
       //check if the remote debugger exists

@@ -56,7 +56,10 @@ public class StateMachineDebuggerTests
             debugger.OnBreakpointHit += (s, e) => m_events.Add(e);
             debugger.OnError += (s, e) => m_events.Add(e);
 
-            debugger.ConnectToTarget("localhost", 5151, project);
+            // A connect that fails leaves the next one queued.
+            debugger.ConnectToTarget("localhost", 5155, project);
+            debugger.ConnectToTarget("localhost", 5151);
+            Next<Belravel.StateMachine.Debugger.ErrorEventArgs>();
             StateMachineInstance hero = Next<ConnectedEventArgs>().masterMachineInstance;
             Assert.Equal("/Hero", hero.Name);
 
@@ -80,6 +83,7 @@ public class StateMachineDebuggerTests
 
             debugger.UnpauseBehavior();
             Assert.True(SpinWait.SpinUntil(() => !instance.Paused, 5000));
+
         }
         finally
         {
