@@ -226,6 +226,7 @@ namespace Belravel.StateMachine.Debugger
         byte[] m_lastStateUpdateData;
         bool m_newStateAvailable;
         Timer m_stateUpdateDeliveryTimer;
+        readonly object m_stateUpdateLock = new object();
 
 		#region CTor
         /// <summary>
@@ -278,12 +279,12 @@ namespace Belravel.StateMachine.Debugger
                 {
                     BreakpointHitEventArgs bhea = new BreakpointHitEventArgs();
                     bhea.stateUpdate.stopped = currentState.stopped;
-                    // The lists are shared with the StateUpdate that was passed in, not copied, so
-                    // the handler sees the same lists the debugger reuses for the next decode.
-                    bhea.stateUpdate.enteredStates = currentState.enteredStates;
-                    bhea.stateUpdate.exitedStates = currentState.exitedStates;
-                    bhea.stateUpdate.transitionsTaken = currentState.transitionsTaken;
-                    bhea.stateUpdate.activeStates = currentState.activeStates;
+                    // The lists are copied from the StateUpdate that was passed in, so the handler
+                    // keeps this update's data when the debugger reuses its lists for the next decode.
+                    bhea.stateUpdate.enteredStates = new List<StateInstance>( currentState.enteredStates );
+                    bhea.stateUpdate.exitedStates = new List<StateInstance>( currentState.exitedStates );
+                    bhea.stateUpdate.transitionsTaken = new List<TransitionInstance>( currentState.transitionsTaken );
+                    bhea.stateUpdate.activeStates = new List<StateInstance>( currentState.activeStates );
 
                     // If a state has more than one matching breakpoint entry, it is added once for
                     // each entry.
@@ -327,19 +328,33 @@ namespace Belravel.StateMachine.Debugger
         /// </summary>
         public void StateUpdateTimerCallback( object state )
         {
-            if ( m_newStateAvailable )
+            lock ( m_stateUpdateLock )
             {
-				bool serverEndianNeedsSwap	= (m_liveConnection.ConnectionInfo.ServerEndian == Belravel.Live.Client.Endian.Big );
-				// The first word of the payload is the stopped flag, read here with the byte order
-				// of the server.
-				bool stateMachineBreakpoint	= (Utils.GetUint16( m_lastStateUpdateData, 0, serverEndianNeedsSwap ) > 0 );
+                if ( m_newStateAvailable )
+                {
+					try
+					{
+						bool serverEndianNeedsSwap	= (m_liveConnection.ConnectionInfo.ServerEndian == Belravel.Live.Client.Endian.Big );
+						// The first word of the payload is the stopped flag, read here with the byte order
+						// of the server.
+						bool stateMachineBreakpoint	= (Utils.GetUint16( m_lastStateUpdateData, 0, serverEndianNeedsSwap ) > 0 );
 
-                if ( stateMachineBreakpoint == true )
-				{                
-					StateUpdate newState = GenerateStateUpdateFromData( m_lastStateUpdateData );
-					PostBreakpointHit( newState );
-					m_newStateAvailable = false;
-				}
+                        if ( stateMachineBreakpoint == true )
+						{                
+							StateUpdate newState = GenerateStateUpdateFromData( m_lastStateUpdateData );
+							PostBreakpointHit( newState );
+							m_newStateAvailable = false;
+						}
+					}
+					catch ( IndexOutOfRangeException )
+					{
+						m_newStateAvailable = false;
+					}
+					catch ( ArgumentOutOfRangeException )
+					{
+						m_newStateAvailable = false;
+					}
+                }
             }
         }
 
@@ -353,24 +368,27 @@ namespace Belravel.StateMachine.Debugger
 			bool ok			= false;
 			lastState		= null;
 
-			if ( m_newStateAvailable )
+			lock ( m_stateUpdateLock )
 			{
-				try
+				if ( m_newStateAvailable )
 				{
-					lastState = GenerateStateUpdateFromData( m_lastStateUpdateData );
-					m_newStateAvailable = false;
-					
-					bool serverEndianNeedsSwap	= ( m_liveConnection.ConnectionInfo.ServerEndian == Belravel.Live.Client.Endian.Big );
-					bool stateMachineBreakpoint	= ( Utils.GetUint16( m_lastStateUpdateData, 0, serverEndianNeedsSwap ) > 0 );
-					if ( stateMachineBreakpoint == true )
-					{                
-						PostBreakpointHit( lastState );
+					try
+					{
+						lastState = GenerateStateUpdateFromData( m_lastStateUpdateData );
 						m_newStateAvailable = false;
-					}
+					
+						bool serverEndianNeedsSwap	= ( m_liveConnection.ConnectionInfo.ServerEndian == Belravel.Live.Client.Endian.Big );
+						bool stateMachineBreakpoint	= ( Utils.GetUint16( m_lastStateUpdateData, 0, serverEndianNeedsSwap ) > 0 );
+						if ( stateMachineBreakpoint == true )
+						{                
+							PostBreakpointHit( lastState );
+							m_newStateAvailable = false;
+						}
 
-					ok = true;
+						ok = true;
+					}
+					catch {}
 				}
-				catch {}
 			}
 
 			return ok;
@@ -990,13 +1008,19 @@ namespace Belravel.StateMachine.Debugger
             {
                 // Only the latest payload is kept; a newer one overwrites an older one that has
                 // not been delivered.
-                m_lastStateUpdateData = ( ( LiveItemEventArgs )erg ).Data;
-                m_newStateAvailable = true;
+                lock ( m_stateUpdateLock )
+                {
+                    m_lastStateUpdateData = ( ( LiveItemEventArgs )erg ).Data;
+                    m_newStateAvailable = true;
+                }
             }
             else if ( erg.GetType() == typeof( StateFetchedEventArgs ) )
             {
-                m_lastStateUpdateData = ( ( StateFetchedEventArgs )erg ).Data;
-                m_newStateAvailable = true;
+                lock ( m_stateUpdateLock )
+                {
+                    m_lastStateUpdateData = ( ( StateFetchedEventArgs )erg ).Data;
+                    m_newStateAvailable = true;
+                }
             }
 			else if ( erg.GetType() == typeof( ProjectValidatedEventArgs ) )
 			{

@@ -84,6 +84,19 @@ public class StateMachineDebuggerTests
             debugger.UnpauseBehavior();
             Assert.True(SpinWait.SpinUntil(() => !instance.Paused, 5000));
 
+            // The hit keeps its states when the next update is read.
+            Assert.True(instance.EnterState(0, -1));
+            StateUpdate next = null;
+            Assert.True(SpinWait.SpinUntil(() => debugger.GetLastObservedStateUpdate(out next), 5000));
+            Assert.Same(hero.States[0], Assert.Single(next.enteredStates));
+            Assert.Same(walkInstance, Assert.Single(hit.stateUpdate.enteredStates));
+
+            // The target stops in Walk by a transition the editor's project does not have; the
+            // delivery tick, which the timer makes on a pool thread where a throw ends the process,
+            // drops it.
+            Assert.True(instance.EnterState(1, 9));
+            Thread.Sleep(500);
+            debugger.StateUpdateTimerCallback(null);
         }
         finally
         {
