@@ -17,7 +17,8 @@ namespace TextureConvert
         public override void doIt()
         {
             int buildPos = m_output.IndexOf("/build/");
-            string pathToProject = m_output.Substring(0, buildPos);
+            // An output folder need not be under build; the project is then the one above the source's artsource.
+            string pathToProject = buildPos >= 0 ? m_output.Substring(0, buildPos) : m_input.Substring(0, m_input.IndexOf("/artsource/"));
             
             string ddsOutput = Path.ChangeExtension(m_output, ".dds");
 
@@ -45,6 +46,7 @@ namespace TextureConvert
                 proc.BeginErrorReadLine();
                 proc.BeginOutputReadLine();
                 proc.WaitForExit();
+                checkExit(proc);
                 
             }
             if (Path.GetExtension(m_output) == ".gtf")
@@ -61,7 +63,18 @@ namespace TextureConvert
                 proc.BeginErrorReadLine();
                 proc.BeginOutputReadLine();
                 proc.WaitForExit();
+                checkExit(proc);
                 
+            }
+        }
+
+        private void checkExit(Process proc)
+        {
+            if (proc.ExitCode != 0)
+            {
+                if (File.Exists(m_output))
+                    File.Delete(m_output);
+                throw new Exception(String.Format("{0} exited with code {1}", proc.StartInfo.FileName, proc.ExitCode));
             }
         }
 

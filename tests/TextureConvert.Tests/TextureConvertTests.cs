@@ -74,9 +74,9 @@ namespace TextureConvert.Tests
         }
 
         // The program ends itself with Environment.Exit on these errors, so it runs in its own process.
-        private static string RunProcess(string atgi, out int exitCode)
+        private static string RunProcess(string atgi, out int exitCode, string[] args = null)
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + typeof(ConvertUtils).Assembly.Location + "\" \"" + string.Join("\" \"", Args(atgi)) + "\"");
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + typeof(ConvertUtils).Assembly.Location + "\" \"" + string.Join("\" \"", args ?? Args(atgi)) + "\"");
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             using (Process process = Process.Start(info))
@@ -104,6 +104,21 @@ namespace TextureConvert.Tests
             Assert.Equal(255, exitCode);
             Assert.Contains("Error: could not convert file - check write permissions: ../../../other/a.dds", output);
             Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(outside), "out.atgi")));
+        }
+
+        [Fact]
+        public void FailingTextureToolAbortsAndLeavesNoOutput()
+        {
+            int exitCode;
+            string atgi = MakeScene("toolfails", "../../artsource/textures/wall.png");
+            string[] args = Args(atgi);
+            args[4] = "/bin/false";
+            string output = RunProcess(atgi, out exitCode, args);
+            string dir = Path.GetDirectoryName(atgi);
+            Assert.Equal(255, exitCode);
+            Assert.Contains("Error: could not convert file", output);
+            Assert.False(File.Exists(Path.Combine(dir, "../../build/textures/wall.dds")));
+            Assert.False(File.Exists(Path.Combine(dir, "out.atgi")));
         }
     }
 }
