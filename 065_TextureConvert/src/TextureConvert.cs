@@ -150,7 +150,7 @@ namespace TextureConvert
                                 }
                                 else
                                 {
-                                    node.Value = Path.GetFileName(sourceFile);
+                                    node.Value = Path.GetFileName(destFile);
                                 }
                             }
                         }

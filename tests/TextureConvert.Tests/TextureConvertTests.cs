@@ -120,5 +120,20 @@ namespace TextureConvert.Tests
             Assert.False(File.Exists(Path.Combine(dir, "../../build/textures/wall.dds")));
             Assert.False(File.Exists(Path.Combine(dir, "out.atgi")));
         }
+
+        [Fact]
+        public void OutputFolderRunConvertsAndPointsAtConvertedFiles()
+        {
+            int exitCode;
+            string atgi = MakeScene("folder", "../../artsource/textures/wall.png");
+            string[] args = Args(atgi);
+            Array.Resize(ref args, 7);
+            args[6] = "textures";
+            RunProcess(atgi, out exitCode, args);
+            string dir = Path.GetDirectoryName(atgi);
+            Assert.Equal(0, exitCode);
+            Assert.Contains("<texture uri=\"wall.dds\" />", File.ReadAllText(Path.Combine(dir, "out.atgi")));
+            Assert.Equal("wall.png", File.ReadAllText(Path.Combine(dir, "../../textures/wall.dds")));
+        }
     }
 }
