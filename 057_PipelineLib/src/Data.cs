@@ -871,14 +871,7 @@ namespace PipelineLib
             String causeString = NodeText(doc, "*/causestring");
             String aliases = NodeText(doc, "*/aliases");
 
-            EntryType entryType;
-            try {
-                entryType = ValidationTypeToEntryType(type);
-            } catch (ArgumentException) {
-                entryType = EntryType.Report;
-            }
-
-            OnParsedOutput(entryType, message, cause, causeString, aliases);
+            OnParsedOutput(ValidationTypeToEntryType(type), message, cause, causeString, aliases);
         }
 
         private static String NodeText(XmlDocument doc, String xpath) {
@@ -893,7 +886,8 @@ namespace PipelineLib
             case "Warning": return EntryType.Warning;
             case "Error": return EntryType.Error;
             }
-            throw new ArgumentException("The passed type is not known");
+            // An unknown or missing type is shown as a report, like a plain output line.
+            return EntryType.Report;
         }
     }
 
