@@ -60,20 +60,29 @@ File.WriteAllLines(Environment.GetEnvironmentVariable('OUT'), lines)
         /// </summary>
         private static readonly Lazy<string[]> s_lines = new Lazy<string[]>(RunEditor);
 
-        private static string[] RunEditor()
+        /// <summary>
+        /// A tools root in a new temp folder with this checkout's bin, config and schema linked in.
+        /// </summary>
+        private static string MakeToolsRoot(string prefix)
         {
             string repo = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(repo, "bin", "ObjectEditor.exe")) || !Directory.Exists(Path.Combine(repo, "config")))
             {
                 repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
             }
-            string root = Path.Combine(Path.GetTempPath(), "objed_menu_" + Path.GetRandomFileName());
+            string root = Path.Combine(Path.GetTempPath(), prefix + Path.GetRandomFileName());
             Directory.CreateDirectory(Path.Combine(root, "Project", "build", "objects"));
             Directory.CreateDirectory(Path.Combine(root, "templates"));
             foreach (string folder in new[] { "bin", "config", "schema" })
             {
                 Process.Start("ln", string.Format("-s \"{0}\" \"{1}\"", Path.Combine(repo, folder), Path.Combine(root, folder))).WaitForExit();
             }
+            return root;
+        }
+
+        private static string[] RunEditor()
+        {
+            string root = MakeToolsRoot("objed_menu_");
             string script = Path.Combine(root, "menu.py");
             File.WriteAllText(script, Script);
             ProcessStartInfo start = new ProcessStartInfo("mono", string.Format("bin/ObjectEditor.exe -s \"{0}\"", script));
@@ -119,18 +128,7 @@ File.WriteAllLines(Environment.GetEnvironmentVariable('OUT'), lines)
         [Fact]
         public void ScriptThatRaisesEndsTheRunWithAnError()
         {
-            string repo = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "bin", "ObjectEditor.exe")) || !Directory.Exists(Path.Combine(repo, "config")))
-            {
-                repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
-            }
-            string root = Path.Combine(Path.GetTempPath(), "objed_raise_" + Path.GetRandomFileName());
-            Directory.CreateDirectory(Path.Combine(root, "Project", "build", "objects"));
-            Directory.CreateDirectory(Path.Combine(root, "templates"));
-            foreach (string folder in new[] { "bin", "config", "schema" })
-            {
-                Process.Start("ln", string.Format("-s \"{0}\" \"{1}\"", Path.Combine(repo, folder), Path.Combine(root, folder))).WaitForExit();
-            }
+            string root = MakeToolsRoot("objed_raise_");
             File.WriteAllText(Path.Combine(root, "raise.py"), "raise ValueError('no chairs here')\n");
             ProcessStartInfo start = new ProcessStartInfo("mono", "bin/ObjectEditor.exe -s raise.py");
             start.WorkingDirectory = root;
