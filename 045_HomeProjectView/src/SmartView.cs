@@ -117,9 +117,9 @@ namespace Home.Project.View
             // The object list is taken once before the loop, so nodes added during regrouping are
             // not walked.
             Node[] objectArray = this.m_projectWalker.GetNodesOfType<ObjectNode>(this.m_project.Root);
-            foreach (Node node2 in objectArray)
+            foreach (Node objectItem in objectArray)
             {
-                ObjectNode objNode = (ObjectNode) node2;
+                ObjectNode objNode = (ObjectNode) objectItem;
                 // Groups are per object, so two objects with the same category each get their own
                 // group node.
                 Dictionary<string, GroupNode> groups = new Dictionary<string, GroupNode>();
@@ -132,11 +132,11 @@ namespace Home.Project.View
                     resNode.Parent = objNode;
                 }
 
-                foreach (Node node3 in this.m_projectWalker.GetNodesOfType<FileNode>(objNode.GetNodeByName(kResources.ToLower())))
+                foreach (Node resourceItem in this.m_projectWalker.GetNodesOfType<FileNode>(objNode.GetNodeByName(kResources.ToLower())))
                 {
-                    FileNode fileNode = (FileNode) node3;
+                    FileNode fileNode = (FileNode) resourceItem;
                     string filePath = fileNode.Src.ToString();
-                    string text = string.Empty;
+                    string resourceType = string.Empty;
 
                     // The file's own Uuid is used for the lookup.
                     Object.IObjectDef obj = Object.ObjectManager.Instance.GetObject(fileNode.Uuid);
@@ -151,14 +151,14 @@ namespace Home.Project.View
                         // first declared resource that matches decides the type.
                         if (lowerRes.EndsWith(filePath.ToLower()))
                         {
-                            // An empty text means no declared resource matched, so the category
+                            // An empty resourceType means no declared resource matched, so the category
                             // comes from the file name alone.
-                            text = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(res.Type);
+                            resourceType = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(res.Type);
                             break;
                         }
                     }
 
-                    string type = this.pv_CategoriseFile(filePath, text);
+                    string type = this.pv_CategoriseFile(filePath, resourceType);
                     if (!groups.ContainsKey(type))
                     {
                         GroupNode groupNode = new GroupNode( type );
@@ -168,11 +168,11 @@ namespace Home.Project.View
                         groups[type] = groupNode;
 
                     }
-                    FileNode fileNode2 = new FileNode(filePath);
-                    fileNode2.Uuid = fileNode.Uuid;
+                    FileNode groupedFile = new FileNode(filePath);
+                    groupedFile.Uuid = fileNode.Uuid;
 
-                    groups[type].Nodes.Add(fileNode2);
-                    fileNode2.Parent = groups[type];
+                    groups[type].Nodes.Add(groupedFile);
+                    groupedFile.Parent = groups[type];
                 }
                 // The original resources node is removed only after all its files have been copied
                 // into groups.
