@@ -94,7 +94,7 @@ namespace Home.Project.View
         {
             // A new root node each call, so rebuilding never merges with the previous tree.
             m_node = new TreeNode();
-            var walker = ((Node)m_project.Root).GetDepthFirstEnumerator();
+            var walker = m_project.Root.GetDepthFirstEnumerator();
 
             while (walker.MoveNext())
             {

@@ -1085,7 +1085,7 @@ namespace Home.Project.View {
             trvProject.BeginUpdate();
             foreach(var node in onDiskObjects) {
                 if(ObjectTemplateRequiresUpdate((ObjectNode)node)) {
-                    TreeNodeAdv fn = this.FindNodeInWrapper(projTNA, (Node)node);
+                    TreeNodeAdv fn = this.FindNodeInWrapper(projTNA, node);
                     if(fn != null) {
                         fn.IsSelected = true;
                     }
