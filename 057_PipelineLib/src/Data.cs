@@ -942,8 +942,7 @@ namespace PipelineLib
             // A client channel already there is no problem; Mono reports it with other exception types.
             catch (Exception) {}
 
-            Object remote = Activator.GetObject(t, "ipc://HomePipeline/" + service);
-            return remote;
+            return Activator.GetObject(t, "ipc://HomePipeline/" + service);
         }
 
         public static PipelineLog GetPipelineLog() {

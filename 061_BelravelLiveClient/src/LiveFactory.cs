@@ -30,8 +30,7 @@ namespace Belravel.Live.Client
                 EnsureInitialized();
                 Type t = s_liveClientAssembly.GetType("Belravel.Live.Client.Utilities");
                 MethodInfo mi = t.GetMethod("Deci4pSupported");
-                bool ret = (bool)mi.Invoke(null, new object[0]);
-                return ret;
+                return (bool)mi.Invoke(null, new object[0]);
             }
         }
 
@@ -43,8 +42,7 @@ namespace Belravel.Live.Client
                 EnsureInitialized();
                 Type t = s_liveClientAssembly.GetType("Belravel.Live.Client.Utilities");
                 MethodInfo mi = t.GetMethod("Deci3Supported");
-                bool ret = (bool)mi.Invoke(null, new object[0]);
-                return ret;
+                return (bool)mi.Invoke(null, new object[0]);
             }
         }
 

@@ -241,8 +241,7 @@ namespace Belravel.StateMachine
 			Point p1, p2, p3, p4;
 			GetTransitionPoints(trans, mode, out p1, out p2, out p3, out p4);
 			BezierCurve2F bezier = new BezierCurve2F(p1, p2, p3, p4);
-			var result = GdiUtil.Intersects(bezier, rect, 1.0f);
-			return result;
+			return GdiUtil.Intersects(bezier, rect, 1.0f);
 		}
 		/// <summary>
 		/// Hit-tests in model space. States are tried topmost first (last in the list), then
@@ -562,8 +561,7 @@ namespace Belravel.StateMachine
 		}
 		public static Rectangle GetBounds(IState state)
 		{
-			var rect = new Rectangle(state.TopLeft, state.Size);
-			return rect;
+			return new Rectangle(state.TopLeft, state.Size);
 		}
 		public static Rectangle GetBounds(ICollection<IState> states)
 		{

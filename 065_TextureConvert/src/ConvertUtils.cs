@@ -10,8 +10,7 @@ namespace TextureConvert
     {
         public static XmlNodeList GetTexturePathsFromAtgi(XmlDocument sourceAtgiFileDoc, XmlNamespaceManager nsmgr)
         {
-            XmlNodeList uris = sourceAtgiFileDoc.SelectNodes("/atg:ATG/atg:texture/@uri", nsmgr);
-            return uris;
+            return sourceAtgiFileDoc.SelectNodes("/atg:ATG/atg:texture/@uri", nsmgr);
         }
 
         public static string GetConvertedTextureFilePath(string sourceFile, string outputFolder, string destExtension)
