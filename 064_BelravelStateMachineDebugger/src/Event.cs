@@ -30,7 +30,7 @@ namespace Belravel.StateMachine.Debugger
     kTransition
   }
 
-  public enum BrekapointActionType : int
+  public enum BreakpointActionType : int
   {
     kEnter = 0,
     kExit,
