@@ -292,7 +292,7 @@ namespace Belravel.StateMachine.Debugger
                     {
                         for ( int i = 0; i < m_currentInstanceBreakpointData.count; i++ )
                         {
-                            if ( m_currentInstanceBreakpointData.breakpoints[i].m_targetType == 0
+                            if ( m_currentInstanceBreakpointData.breakpoints[i].m_targetType == (byte)BreakpointTargetType.kState
                                 && ReferenceEquals( m_states[ m_currentInstanceBreakpointData.breakpoints[i].m_targetIndex ], stateEntered ) )
                             {
                                 bhea.breakpointedStates.Add( stateEntered );
@@ -304,7 +304,7 @@ namespace Belravel.StateMachine.Debugger
                     {
                         for ( int i = 0; i < m_currentInstanceBreakpointData.count; i++ )
                         {
-                            if ( m_currentInstanceBreakpointData.breakpoints[i].m_targetType == 2
+                            if ( m_currentInstanceBreakpointData.breakpoints[i].m_targetType == (byte)BreakpointTargetType.kTransition
                                 && ReferenceEquals( m_transitions[ m_currentInstanceBreakpointData.breakpoints[i].m_targetIndex ], transitionTaken ) )
                             {
                                 bhea.breakpointedTransitions.Add( transitionTaken );
@@ -591,8 +591,8 @@ namespace Belravel.StateMachine.Debugger
                 // If the transition is not in the master list, GetTransitionIndex returns
                 // InvalidIndex and that value is stored as the target index.
                 m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_targetIndex = GetTransitionIndex( t );
-                m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_targetType = 2;
-                m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_actionType = 2;
+                m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_targetType = (byte)BreakpointTargetType.kTransition;
+                m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_actionType = (byte)BreakpointActionType.kTake;
                 m_currentInstanceBreakpointData.count++;
 
                 EnqueueJob( new SetBreakpointRequest( m_currentInstanceBreakpointsItem, m_currentInstanceBreakpointData ) );
@@ -613,8 +613,8 @@ namespace Belravel.StateMachine.Debugger
 			if ( m_currentInstanceBreakpointData.count < MaxBreakpoints )
             {
                 m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_targetIndex = GetStateIndex( s );
-                m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_targetType = 0;
-                m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_actionType = 0;
+                m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_targetType = (byte)BreakpointTargetType.kState;
+                m_currentInstanceBreakpointData.breakpoints[m_currentInstanceBreakpointData.count].m_actionType = (byte)BreakpointActionType.kEnter;
                 m_currentInstanceBreakpointData.count++;
 
                 EnqueueJob( new SetBreakpointRequest( m_currentInstanceBreakpointsItem, m_currentInstanceBreakpointData ) );
@@ -648,7 +648,7 @@ namespace Belravel.StateMachine.Debugger
                     // before it. The stale copy left in the last slot lies past the new count.
                     m_currentInstanceBreakpointData.breakpoints[i - 1] = m_currentInstanceBreakpointData.breakpoints[i];
                 }
-                else if ( m_currentInstanceBreakpointData.breakpoints[i].m_targetType == 2 && m_currentInstanceBreakpointData.breakpoints[i].m_targetIndex == index )
+                else if ( m_currentInstanceBreakpointData.breakpoints[i].m_targetType == (byte)BreakpointTargetType.kTransition && m_currentInstanceBreakpointData.breakpoints[i].m_targetIndex == index )
                 {
                     breakpointFound = true;
                 }
@@ -678,7 +678,7 @@ namespace Belravel.StateMachine.Debugger
                 {
                     m_currentInstanceBreakpointData.breakpoints[i - 1] = m_currentInstanceBreakpointData.breakpoints[i];
                 }
-                else if ( m_currentInstanceBreakpointData.breakpoints[i].m_targetType == 0 && m_currentInstanceBreakpointData.breakpoints[i].m_targetIndex == index )
+                else if ( m_currentInstanceBreakpointData.breakpoints[i].m_targetType == (byte)BreakpointTargetType.kState && m_currentInstanceBreakpointData.breakpoints[i].m_targetIndex == index )
                 {
                     breakpointFound = true;
                 }
