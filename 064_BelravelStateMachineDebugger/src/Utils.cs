@@ -78,7 +78,7 @@ namespace Belravel.StateMachine.Debugger
       breakpointData.count = Utils.GetUint16( data, 0, swizzle );
       int index = 2;
       // All 32 slots are read whatever count says; count does not limit the loop.
-      for( int i = 0; i < 32; ++i )
+      for( int i = 0; i < StateMachineDebugger.MaxBreakpoints; ++i )
       {
         breakpointData.breakpoints[i].m_targetIndex = Utils.GetUint16( data, index, swizzle );
         index += 2;
@@ -95,12 +95,12 @@ namespace Belravel.StateMachine.Debugger
     public static byte[] GetByteArrayFromBreakpointData( BreakpointData data, bool swizzle )
     {
       // Same 130-byte layout as GetBreakpointDataFromByteArray; the two must change together.
-      byte[] byteArray = new Byte[2 + (32 * 4)];
+      byte[] byteArray = new Byte[2 + (StateMachineDebugger.MaxBreakpoints * 4)];
       int index = 0;
       // count is cast to 16 bits, so values above 65535 wrap.
       Utils.SetUint16( byteArray, index, (UInt16)data.count, swizzle );
       index += 2;
-      for( int i = 0; i < 32; ++i )
+      for( int i = 0; i < StateMachineDebugger.MaxBreakpoints; ++i )
       {
         Utils.SetUint16( byteArray, index, data.breakpoints[i].m_targetIndex, swizzle );
         index += 2;
