@@ -83,10 +83,10 @@ namespace Belravel.StateMachine.Debugger
         breakpointData.breakpoints[i].m_targetIndex = Utils.GetUint16( data, index, swizzle );
         index += 2;
         
-        breakpointData.breakpoints[i].m_targetType = (byte)data[index];
+        breakpointData.breakpoints[i].m_targetType = data[index];
         index += 1;
         
-        breakpointData.breakpoints[i].m_actionType = (byte)data[index];
+        breakpointData.breakpoints[i].m_actionType = data[index];
         index += 1;        
       }
       return breakpointData;
@@ -104,9 +104,9 @@ namespace Belravel.StateMachine.Debugger
       {
         Utils.SetUint16( byteArray, index, data.breakpoints[i].m_targetIndex, swizzle );
         index += 2;
-        byteArray[index] = (byte)data.breakpoints[i].m_targetType;
+        byteArray[index] = data.breakpoints[i].m_targetType;
         index += 1;
-        byteArray[index] = (byte)data.breakpoints[i].m_actionType;
+        byteArray[index] = data.breakpoints[i].m_actionType;
         index += 1;
       }
       
