@@ -528,7 +528,7 @@ namespace Belravel.StateMachine.Debugger
         byte[] data = Utils.GetByteArrayFromBreakpointData( m_breakpointData, swizzle );
         // 130 bytes is 2 for the count plus 32 entries of 4 bytes, matching
         // GetByteArrayFromBreakpointData.
-        m_breakpointControlItem.SendData( 0, data, 130, true );
+        m_breakpointControlItem.SendData( 0, data, StateMachineDebugger.BreakpointDataSize, true );
       }
       catch
       {
