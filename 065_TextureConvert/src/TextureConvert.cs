@@ -183,13 +183,13 @@ namespace TextureConvert
                             string filename = p4FilesToCheckout[i];
                             strBuilder.AppendFormat(" -f \"{0}\"", filename);
                         }
-                        string args2 = strBuilder.ToString();
-                        Console.WriteLine("\"{0}\" {1}", p4, args2);
+                        string p4Args = strBuilder.ToString();
+                        Console.WriteLine("\"{0}\" {1}", p4, p4Args);
                         Console.WriteLine("Perforce operations for converted texture files.");
                         {
                             Process proc = new Process();
                             proc.StartInfo.FileName = p4;
-                            proc.StartInfo.Arguments = args2;
+                            proc.StartInfo.Arguments = p4Args;
                             proc.StartInfo.CreateNoWindow = true;
                             proc.StartInfo.UseShellExecute = false;
                             proc.Start();
