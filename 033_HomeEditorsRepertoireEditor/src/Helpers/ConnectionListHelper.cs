@@ -207,10 +207,10 @@ namespace Home.Editors.RepertoireEditor.Helpers
             IList<Connection> connects = GetConnectionsWithModule(module, connections);
             foreach (Connection connection in connects)
             {
-                if (connection.InputModule == module && pinConnectionMap.ContainsKey(connection.InputPin as ElementType.Pin))
-                    pinConnectionMap[connection.InputPin as ElementType.Pin] = true;
-                if (connection.OutputModule == module && pinConnectionMap.ContainsKey(connection.OutputPin as ElementType.Pin))
-                    pinConnectionMap[connection.OutputPin as ElementType.Pin] = true;
+                if (connection.InputModule == module && pinConnectionMap.ContainsKey(connection.InputPin))
+                    pinConnectionMap[connection.InputPin] = true;
+                if (connection.OutputModule == module && pinConnectionMap.ContainsKey(connection.OutputPin))
+                    pinConnectionMap[connection.OutputPin] = true;
             }
         }
     }

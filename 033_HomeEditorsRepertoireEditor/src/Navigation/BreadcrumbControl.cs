@@ -116,7 +116,7 @@ namespace Home.Editors.RepertoireEditor.Navigation
             m_circuit   = circuit;
             m_context   = context;
 
-            ViewingContext vc = context.As<ViewingContext>() as ViewingContext;
+            ViewingContext vc = context.As<ViewingContext>();
 
             if (vc == null || vc.Control == null)
                 return;

@@ -41,12 +41,12 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
 		{
 			// The spinner accepts 0 to 100000; assigning a value outside that range throws
 			// ArgumentOutOfRangeException.
-			m_numericUpDown.Value = (decimal)(int)value.Value;
+			m_numericUpDown.Value = (decimal)value.Value;
 		}
 
 		public void Initialize( IntRepertoireAttributeType value )
 		{
-			m_numericUpDown.Value = (decimal)(int)value.Value;
+			m_numericUpDown.Value = (decimal)value.Value;
 		}
 
 		public RepertoireValueType GetValue()

@@ -236,7 +236,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
         {
             // Each call appends a new bag, so calling this twice for the same rig gives duplicate
             // entries.
-            ObjectBag targetRig = objectDefinition.AddObjectBag("target", targetRigs) as ObjectBag;
+            ObjectBag targetRig = objectDefinition.AddObjectBag("target", targetRigs);
 
             // A null resource is stored as an empty name rather than leaving the key absent, so
             // every target bag carries all four keys.
@@ -261,7 +261,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
             // ContainsRepertoireComponent first.
             objectDefinition.AddComponent( repertoireComponent );
 
-            ObjectList targetRigs = objectDefinition.AddObjectList("target_rigs", repertoireComponent) as ObjectList;
+            ObjectList targetRigs = objectDefinition.AddObjectList("target_rigs", repertoireComponent);
             AddTargetRig(
                 objectDefinition, 
                 targetRigs, 
@@ -298,7 +298,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
             // definition untouched.
             objectDefinition.AddComponent(repertoireComponent);
 
-            ObjectList targetRigs = objectDefinition.AddObjectList("target_rigs", repertoireComponent) as ObjectList;
+            ObjectList targetRigs = objectDefinition.AddObjectList("target_rigs", repertoireComponent);
             AddTargetRig(
                 objectDefinition, 
                 targetRigs, 

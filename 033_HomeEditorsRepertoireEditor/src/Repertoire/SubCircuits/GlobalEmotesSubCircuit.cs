@@ -126,17 +126,17 @@ namespace Home.Editors.RepertoireEditor.Repertoire.SubCircuits
 
         public EmoteContextSubCircuit GetStandIdleModule()
         {
-            return GetModuleType(s_standIdle) as EmoteContextSubCircuit;
+            return GetModuleType(s_standIdle);
         }
 
         public EmoteContextSubCircuit GetSitIdleModule()
         {
-            return GetModuleType(s_sitIdle) as EmoteContextSubCircuit;
+            return GetModuleType(s_sitIdle);
         }
 
         public EmoteContextSubCircuit GetSitOnFloorModule()
         {
-            return GetModuleType(s_sitOnFloor) as EmoteContextSubCircuit;
+            return GetModuleType(s_sitOnFloor);
         }
 
         public EmoteContextListModule GetEmoteContextListModule()

@@ -193,7 +193,7 @@ namespace Home.Editors.RepertoireEditor.Validation.Feedback
                 {
                     return;
                 }
-                RepertoireValidator validator = (RepertoireValidator)repertoireDocument.As<RepertoireValidator>();
+                RepertoireValidator validator = repertoireDocument.As<RepertoireValidator>();
                 // Each added document's validator gets both handlers. They are never removed on
                 // DocumentRemoved.
                 validator.m_onValidationStarted += ValidationBeginning;
@@ -249,7 +249,7 @@ namespace Home.Editors.RepertoireEditor.Validation.Feedback
             }
 
             // Get the validator
-            RepertoireValidator validator = (RepertoireValidator)repertoireDocument.As<RepertoireValidator>();
+            RepertoireValidator validator = repertoireDocument.As<RepertoireValidator>();
             if (validator != null)
             {
                 // Refresh the control
