@@ -75,7 +75,7 @@ namespace Home.Editors.RepertoireEditor
             DiagramTheme theme,
             IStatusService statusService,
             CircuitRenderer<Module, Connection, ICircuitPin> renderer,
-            IControlHostService controlHoseService,
+            IControlHostService controlHostService,
             IContextRegistry contextRegistry,
             IDocumentRegistry documentRegistry,
             ICommandService commandService,
@@ -89,7 +89,7 @@ namespace Home.Editors.RepertoireEditor
             m_diagramTheme = theme;
             m_statusService = statusService;
             m_renderer = renderer;
-            m_controlHostService = controlHoseService;
+            m_controlHostService = controlHostService;
             m_contextRegistry = contextRegistry;
             m_documentRegistry = documentRegistry;
             m_commandService = commandService;

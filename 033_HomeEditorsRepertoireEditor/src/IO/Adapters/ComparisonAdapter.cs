@@ -5,10 +5,10 @@ using Belravel.Atf.Dom;
 
 using Home.Editors.RepertoireEditor.Helpers;
 using Home.Editors.RepertoireEditor.Repertoire.Modules;
-using RadomModules = Home.Editors.RepertoireEditor.Custom.Repertoire.Modules;
+using CustomModules = Home.Editors.RepertoireEditor.Custom.Repertoire.Modules;
 using Home.Editors.RepertoireEditor.Custom.Repertoire.SchemaTypes;
 
-using ReRepertoire = Home.Editors.RepertoireEditor.Runtime;
+using Runtime = Home.Editors.RepertoireEditor.Runtime;
 
 
 
@@ -27,13 +27,13 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             // GetType(). A subclass of one of these comparisons will not match its base entry and
             // needs its own line here.
             s_importHandlers = new Dictionary<Type, ImportComparison>();
-            s_importHandlers[typeof(ReRepertoire.CompareCurrentBehaviour)] = ImportCompareCurrentBehaviour;
-            s_importHandlers[typeof(ReRepertoire.CompareNetworkAge)] = ImportCompareNetworkAge;
-            s_importHandlers[typeof(ReRepertoire.ComparePreviousBehaviour)] = ImportComparePreviousBehaviour;
-            s_importHandlers[typeof(ReRepertoire.ComparePreviousState)] = ImportComparePreviousState;
-            s_importHandlers[typeof(ReRepertoire.CompareRegister)] = ImportCompareRegister;
-            s_importHandlers[typeof(ReRepertoire.CompareStateAge)] = ImportCompareStateAge;
-            s_importHandlers[typeof(ReRepertoire.CompareValue)] = ImportCompareValue;
+            s_importHandlers[typeof(Runtime.CompareCurrentBehaviour)] = ImportCompareCurrentBehaviour;
+            s_importHandlers[typeof(Runtime.CompareNetworkAge)] = ImportCompareNetworkAge;
+            s_importHandlers[typeof(Runtime.ComparePreviousBehaviour)] = ImportComparePreviousBehaviour;
+            s_importHandlers[typeof(Runtime.ComparePreviousState)] = ImportComparePreviousState;
+            s_importHandlers[typeof(Runtime.CompareRegister)] = ImportCompareRegister;
+            s_importHandlers[typeof(Runtime.CompareStateAge)] = ImportCompareStateAge;
+            s_importHandlers[typeof(Runtime.CompareValue)] = ImportCompareValue;
 
             // Export dispatch is keyed on the DomNodeType of the editor node. Every module type
             // that an import handler can create needs an entry here, or that node exports as null.
@@ -48,7 +48,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             // Random modules come only from ImportCompareValue, for integer range or selection
             // checks. They map back to a runtime CompareValue, so the check survives a round trip
             // even though the editor shows it as a different node.
-            s_exportHandlers[RadomModules.RandomModule.Metadata.s_type] = ExportRandomValue;
+            s_exportHandlers[CustomModules.RandomModule.Metadata.s_type] = ExportRandomValue;
         }
         
         /// <summary>Imports the specified comparison</summary>
@@ -98,7 +98,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             out ModuleType comparisonModule,
             out ElementType.Pin valuePin)
         {
-            var runtimeComparison = (ReRepertoire.CompareCurrentBehaviour)comparison;
+            var runtimeComparison = (Runtime.CompareCurrentBehaviour)comparison;
 
             var module = new DomNode(CompareCurrentBehaviourModule.Metadata.s_type).As<CompareCurrentBehaviourModule>();
             
@@ -141,7 +141,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 out ModuleType comparisonModule,
                 out ElementType.Pin valuePin)
         {
-            var runtimeComparison = (ReRepertoire.CompareNetworkAge)comparison;
+            var runtimeComparison = (Runtime.CompareNetworkAge)comparison;
 
 
             var module = new DomNode(CompareNetworkAgeModule.Metadata.s_type).As<CompareNetworkAgeModule>();
@@ -176,7 +176,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 out ModuleType comparisonModule,
                 out ElementType.Pin valuePin)
         {
-            var runtimeComparison = (ReRepertoire.ComparePreviousBehaviour)comparison;
+            var runtimeComparison = (Runtime.ComparePreviousBehaviour)comparison;
 
             var module = new DomNode(ComparePreviousBehaviourModule.Metadata.s_type).As<ComparePreviousBehaviourModule>();
 
@@ -210,7 +210,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 out ModuleType comparisonModule,
                 out ElementType.Pin valuePin)
         {
-            var runtimeComparison = (ReRepertoire.ComparePreviousState)comparison;
+            var runtimeComparison = (Runtime.ComparePreviousState)comparison;
 
             var module = new DomNode(ComparePreviousStateModule.Metadata.s_type).As<ComparePreviousStateModule>();
            
@@ -245,7 +245,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 out ModuleType comparisonModule,
                 out ElementType.Pin valuePin)
         {
-            var runtimeComparison = (ReRepertoire.CompareRegister)comparison;
+            var runtimeComparison = (Runtime.CompareRegister)comparison;
 
             var module = new DomNode(CompareRegisterModule.Metadata.s_type).As<CompareRegisterModule>();
 
@@ -292,7 +292,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 out ModuleType comparisonModule,
                  out ElementType.Pin valuePin)
         {
-            var runtimeComparison = (ReRepertoire.CompareStateAge)comparison;
+            var runtimeComparison = (Runtime.CompareStateAge)comparison;
 
             var module = new DomNode(CompareStateAgeModule.Metadata.s_type).As<CompareStateAgeModule>();
 
@@ -327,7 +327,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 out ModuleType comparisonModule,
                 out ElementType.Pin valuePin)
         {
-            var runtimeComparison = (ReRepertoire.CompareValue)comparison;
+            var runtimeComparison = (Runtime.CompareValue)comparison;
 
             var value = new DomNode(Schema.compareValueType.Type).As<CompareValueType>();
 
@@ -348,7 +348,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                 if (value.RHValue.Is<Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.IntRangeValueType>()
                     || value.RHValue.Is<Home.Editors.RepertoireEditor.Repertoire.SchemaTypes.IntSelectionValueType>())
                 {
-                    var module = new DomNode(RadomModules.RandomModule.Metadata.s_type).As<RadomModules.RandomModule>();
+                    var module = new DomNode(CustomModules.RandomModule.Metadata.s_type).As<CustomModules.RandomModule>();
 
                     module.Name = runtimeComparison.Name;
                     module.Id = UniqueNameHelper.Namer.Name(runtimeComparison.Name);
@@ -356,7 +356,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
                     module.Comparison = value.As<DomNode>();
 
                     comparisonModule = module;
-                    valuePin = RadomModules.RandomModule.ValuePin;
+                    valuePin = CustomModules.RandomModule.ValuePin;
 
                     return;
                 }
@@ -597,7 +597,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
         {
             Home.Editors.RepertoireEditor.Runtime.CompareValue comparison = null;
 
-            var value = module.As<RadomModules.RandomModule>();
+            var value = module.As<CustomModules.RandomModule>();
             if ( value != null )
             {
                 // A random node with no comparison child exports as null, not as an empty
