@@ -87,10 +87,10 @@ namespace Home.Editors.RepertoireEditor.Controls.ValueTypes
         {
             // Height is the split container's top, plus the type row, plus the editor. For example
             // 16 + 25 + an editor 100 high gives 141.
-            int newHieght = m_splitContainer.Location.Y;
-            newHieght += m_splitContainer.Panel1.Height;
-            newHieght += (m_control as Control).Height;
-            this.Height = newHieght;
+            int newHeight = m_splitContainer.Location.Y;
+            newHeight += m_splitContainer.Panel1.Height;
+            newHeight += (m_control as Control).Height;
+            this.Height = newHeight;
         }
 
         private void SwapControl(string typename, object value)

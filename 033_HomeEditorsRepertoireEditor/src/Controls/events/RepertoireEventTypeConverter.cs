@@ -56,14 +56,14 @@ namespace Home.Editors.RepertoireEditor.Controls.events
                 {
                     if (repertoireValue.Value.Type == Schema.intValueType.Type)
                     {
-                        IntegerValue value2 = repertoireValue.Value.As<IntegerValue>();
-                        builder.AppendFormat(":: {0}", value2.Value);
+                        IntegerValue intValue = repertoireValue.Value.As<IntegerValue>();
+                        builder.AppendFormat(":: {0}", intValue.Value);
                     }
                     else
                     {
                         // Any value that is not an integer value type is read as a string value.
-                        StringValueType value2 = repertoireValue.Value.As<StringValueType>();
-                        builder.AppendFormat(":: {0}", value2.Value);
+                        StringValueType stringValue = repertoireValue.Value.As<StringValueType>();
+                        builder.AppendFormat(":: {0}", stringValue.Value);
                     }
                 }
                 

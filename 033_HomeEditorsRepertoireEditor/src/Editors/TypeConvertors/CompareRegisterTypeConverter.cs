@@ -74,10 +74,10 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
 
                 // Each side uses the converter its own property type uses, so the text matches how
                 // registers and values appear elsewhere in the grid.
-                TypeConverter c2 = new RegisterTypeConverter();
-                string lhv = (string)c2.ConvertTo(type.Register, typeof(string));
-                c2 = new RepertoireValueTypeConverter();
-                string rhv = (string)c2.ConvertTo(type.Value, typeof(string));
+                TypeConverter converter = new RegisterTypeConverter();
+                string lhv = (string)converter.ConvertTo(type.Register, typeof(string));
+                converter = new RepertoireValueTypeConverter();
+                string rhv = (string)converter.ConvertTo(type.Value, typeof(string));
 
                 // build a comparison string
                 StringBuilder sb = new StringBuilder();

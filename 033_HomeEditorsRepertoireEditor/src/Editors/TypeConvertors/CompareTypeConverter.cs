@@ -70,8 +70,8 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
 
                 // The single value is formatted the same way as values elsewhere in the grid, so
                 // ranges and selections keep their usual text.
-                RepertoireValueTypeConverter c2 = new RepertoireValueTypeConverter();
-                string lhv = (string)c2.ConvertTo(type.Value, typeof(string));
+                RepertoireValueTypeConverter converter = new RepertoireValueTypeConverter();
+                string lhv = (string)converter.ConvertTo(type.Value, typeof(string));
 
                 // build a comparison string
                 StringBuilder sb = new StringBuilder();

@@ -69,9 +69,9 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
 
                 // Both sides use the value converter. An int range therefore shows as "min:max",
                 // and selections show fixed labels such as "Number List".
-                RepertoireValueTypeConverter c2 = new RepertoireValueTypeConverter();
-                string lhv = (string)c2.ConvertTo(type.LHValue, typeof(string));
-                string rhv = (string)c2.ConvertTo(type.RHValue, typeof(string));
+                RepertoireValueTypeConverter converter = new RepertoireValueTypeConverter();
+                string lhv = (string)converter.ConvertTo(type.LHValue, typeof(string));
+                string rhv = (string)converter.ConvertTo(type.RHValue, typeof(string));
 
                 // build a comparison string
                 StringBuilder sb = new StringBuilder();

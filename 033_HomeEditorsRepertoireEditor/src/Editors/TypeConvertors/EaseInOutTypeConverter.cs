@@ -69,10 +69,10 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
                 DomNode typeNode = Belravel.Atf.Adaptation.Adapters.As<DomNode>(value);
                 EaseInOutType type = typeNode.As<EaseInOutType>();
 
-                RepertoireValueTypeConverter c2 = new RepertoireValueTypeConverter();
+                RepertoireValueTypeConverter converter = new RepertoireValueTypeConverter();
                 // The duration goes through the value converter, so a number range duration shows
                 // as "min:max".
-                string duration = (string)c2.ConvertTo(type.Duration, typeof(string));
+                string duration = (string)converter.ConvertTo(type.Duration, typeof(string));
 
                 // build an ease in/out string
                 StringBuilder sb = new StringBuilder();

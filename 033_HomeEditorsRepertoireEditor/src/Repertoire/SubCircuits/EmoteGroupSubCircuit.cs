@@ -65,20 +65,20 @@ namespace Home.Editors.RepertoireEditor.Repertoire.SubCircuits
             DomNode rootFacadeDomNode = DomNode.GetRoot();
             Document rootDocument = rootFacadeDomNode.As<Document>();
 
-            SubCircuit subCircuik = GetSubCircuit();
-            if (subCircuik != null)
+            SubCircuit subCircuit = GetSubCircuit();
+            if (subCircuit != null)
             {
-                Module module = subCircuik.Root;
+                Module module = subCircuit.Root;
                 if(module != null)
                 {
                     // An emote counts only when it is an outbound connection from the root module
                     // of the group's own inner circuit.
-                    IList<Connection> connections = ConnectionListHelper.GetOutBoundConnectionsFor(subCircuik.Root, subCircuik.Connections);
+                    IList<Connection> connections = ConnectionListHelper.GetOutBoundConnectionsFor(subCircuit.Root, subCircuit.Connections);
                     if(connections.Count == 0)
                     {
                         PluginMessage message = new PluginMessage("Emote group must contain at least one emote",
                            PluginResult.PluginLevel.Fatal);
-                        message.SetTag(subCircuik);
+                        message.SetTag(subCircuit);
                         pluginResult.Fatals.Add(message);
                     }
                 }
@@ -141,18 +141,18 @@ namespace Home.Editors.RepertoireEditor.Repertoire.SubCircuits
 
                 // The reserved-name check applies only when animation packs are used. The reserved
                 // names are looked up by the name of the enclosing sub-circuit's facade.
-                if(rootDocument.DocumentProvider.UsesAnimationPack() && subCircuik.Facade != null)
+                if(rootDocument.DocumentProvider.UsesAnimationPack() && subCircuit.Facade != null)
                 {
-                    if(subCircuik.Facade.DomNode.Parent.Is<SubCircuit>())
+                    if(subCircuit.Facade.DomNode.Parent.Is<SubCircuit>())
                     {
-                        SubCircuit subCircuik2 = subCircuik.Facade.DomNode.Parent.As<SubCircuit>();
-                        if(subCircuik2 != null)
+                        SubCircuit parentSubCircuit = subCircuit.Facade.DomNode.Parent.As<SubCircuit>();
+                        if(parentSubCircuit != null)
                         {
                             RepertoireConfig repertoireConfig = RepertoireConfig.GetInstance();
                             RepertoireEmotes repertoireEmotes = repertoireConfig.GetEmotes();
-                            if(repertoireEmotes.ReservedContextGroupNames.ContainsKey(subCircuik2.Facade.Name))
+                            if(repertoireEmotes.ReservedContextGroupNames.ContainsKey(parentSubCircuit.Facade.Name))
                             {
-                                List<string> reservedNamesArr = repertoireEmotes.ReservedContextGroupNames[subCircuik2.Facade.Name];
+                                List<string> reservedNamesArr = repertoireEmotes.ReservedContextGroupNames[parentSubCircuit.Facade.Name];
                                 if(reservedNamesArr.Contains(Name))
                                 {
                                     PluginMessage message = new PluginMessage("Emote group names must not clash with standard emote groups when animation packs are used",

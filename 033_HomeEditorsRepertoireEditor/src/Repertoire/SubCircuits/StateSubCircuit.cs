@@ -104,10 +104,10 @@ namespace Home.Editors.RepertoireEditor.Repertoire.SubCircuits
                 pluginResult.Fatals.Add(message);
             }
 
-            PluginResult result2 = Validate();
-            if (result2 != null)
+            PluginResult validationResult = Validate();
+            if (validationResult != null)
             {
-                pluginResult.AddResult(result2);
+                pluginResult.AddResult(validationResult);
             }
 
             return pluginResult;

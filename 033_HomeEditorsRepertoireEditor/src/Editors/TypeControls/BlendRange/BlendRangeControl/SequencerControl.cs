@@ -299,8 +299,8 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange.BlendRan
                 {
                     // Both points start at the press location, so the first move's delta is
                     // measured from here.
-                    m_temp0 = e.Location;
-                    m_temp1 = e.Location;
+                    m_lastMouseLocation = e.Location;
+                    m_mouseLocation = e.Location;
 
                     if (m_selectedMarker.HitLeftHandle(e.X, e.Y))
                     {
@@ -338,30 +338,30 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange.BlendRan
                 if (m_selectedTrack != null && m_selectedMarker != null)
                 {          
                     // Set current marker position.
-                    // We'll use M_temp0 for applying deltas
-                    m_temp1 = e.Location;
+                    // We'll use m_lastMouseLocation for applying deltas
+                    m_mouseLocation = e.Location;
 
                     if (m_extendingLeft)
                     {
                         // Moving left gives a negative delta, which this turns into a positive
                         // amount; the left edge then moves out and the bar grows.
-                        m_selectedTrack.Marker.ResizeLeft(m_temp0.X - m_temp1.X);
+                        m_selectedTrack.Marker.ResizeLeft(m_lastMouseLocation.X - m_mouseLocation.X);
                     }
                     
                     if(m_extendingRight)
                     {
-                        m_selectedTrack.Marker.ResizeRight(m_temp1.X - m_temp0.X);
+                        m_selectedTrack.Marker.ResizeRight(m_mouseLocation.X - m_lastMouseLocation.X);
                     }
 
                     if(m_dragging)
                     {
-                        m_selectedTrack.MoveMarker(m_temp1.X - m_temp0.X);
+                        m_selectedTrack.MoveMarker(m_mouseLocation.X - m_lastMouseLocation.X);
                     }
 
                     // Make current position delta the last position
-                    m_temp0 = m_temp1;
+                    m_lastMouseLocation = m_mouseLocation;
                     
-                    // m_temp0 now equals this position, so the next event applies only the
+                    // m_lastMouseLocation now equals this position, so the next event applies only the
                     // movement since this one.
                     Invalidate();
                 }
@@ -408,8 +408,8 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange.BlendRan
         private Sequence m_sequence;
         private SequenceMarker m_selectedMarker;
         private SequenceTrack m_selectedTrack;
-        private Point m_temp0;
-        private Point m_temp1;
+        private Point m_lastMouseLocation;
+        private Point m_mouseLocation;
         private bool m_extendingLeft;
         private bool m_extendingRight;
         private bool m_dragging;
