@@ -64,8 +64,7 @@ namespace Home.Editors.RepertoireEditor
         {
             var subCircuitRef = this.As<CustomSubCircuitInstance>();
             subCircuitRef.CopySubCircuit();
-            SubCircuit subCircuit = subCircuitRef.SubCircuit;
-            return subCircuit;
+            return subCircuitRef.SubCircuit;
         }
 
         /// <summary>

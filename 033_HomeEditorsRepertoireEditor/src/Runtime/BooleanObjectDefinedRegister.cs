@@ -71,7 +71,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
         {
             ObjectList list = ObjectDefinedRegisterHelper.GetObjectList(obj, RepertoireRegisterSchemaNames.s_boolRegistersKey);
 
-            BooleanObjectDefinedRegister register = new BooleanObjectDefinedRegister(
+            return new BooleanObjectDefinedRegister(
                                                                                     obj,
                                                                                     (IParentable)list,
                                                                                     name,
@@ -79,7 +79,6 @@ namespace Home.Editors.RepertoireEditor.Runtime
                                                                                     true,
                                                                                     true,
                                                                                     true);
-            return register;
         }
 
         #endregion

@@ -115,8 +115,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
         public static IntegerObjectDefinedRegister Create(Object.IObjectDef obj, string name)
         {
             Object.ObjectList list = ObjectDefinedRegisterHelper.GetObjectList(obj, RepertoireRegisterSchemaNames.s_integerRegistersKey);
-            IntegerObjectDefinedRegister register = new IntegerObjectDefinedRegister(obj, (Object.IParentable)list, name, true, true, true, true, 0, 0);
-            return register;
+            return new IntegerObjectDefinedRegister(obj, (Object.IParentable)list, name, true, true, true, true, 0, 0);
         }
 
         /// <summary>

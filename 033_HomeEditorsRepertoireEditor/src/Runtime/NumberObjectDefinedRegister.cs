@@ -90,7 +90,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
         {
             ObjectList list = ObjectDefinedRegisterHelper.GetObjectList(obj, RepertoireRegisterSchemaNames.s_numberRegistersKey);
 
-            NumberObjectDefinedRegister register = new NumberObjectDefinedRegister(
+            return new NumberObjectDefinedRegister(
                                                                                     obj,
                                                                                     (IParentable)list,
                                                                                     name,
@@ -100,7 +100,6 @@ namespace Home.Editors.RepertoireEditor.Runtime
                                                                                     true,
                                                                                     -1f,
                                                                                     1f);
-            return register;
         }
 
         #endregion

@@ -75,7 +75,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
         {
             ObjectList list = ObjectDefinedRegisterHelper.GetObjectList(obj, RepertoireRegisterSchemaNames.s_stringRegistersKey);
 
-            StringObjectDefinedRegister register = new StringObjectDefinedRegister(
+            return new StringObjectDefinedRegister(
                                                                                     obj,
                                                                                     (IParentable)list,
                                                                                     name,
@@ -83,7 +83,6 @@ namespace Home.Editors.RepertoireEditor.Runtime
                                                                                     true,
                                                                                     true,
                                                                                     true);
-            return register;
         }
 
         /// <summary>

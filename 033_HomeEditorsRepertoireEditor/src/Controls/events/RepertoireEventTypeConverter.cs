@@ -36,8 +36,7 @@ namespace Home.Editors.RepertoireEditor.Controls.events
         {
             // value must adapt to a DomNode. The result is the EventType adapter over that node.
             DomNode node = value.As<DomNode>();
-            EventType evt = node.As<EventType>();
-            return evt;
+            return node.As<EventType>();
         }
 
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)

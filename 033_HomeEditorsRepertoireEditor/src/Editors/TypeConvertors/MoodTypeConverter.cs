@@ -88,8 +88,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
                     // Enum.GetName returns null when no member has that value, and the grid then
                     // receives null. Without a "mood_enum" entry the base converter shows the raw
                     // value.
-                    string name = Enum.GetName(e, iValue);
-                    return name;
+                    return Enum.GetName(e, iValue);
                 }
             }
 

@@ -122,19 +122,17 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeConvertors
                 {
                     // Ranges show as "min:max". For example, a range from 0.5 to 2 shows as
                     // "0.5:2".
-                    string value2 = string.Format(
+                    return string.Format(
                         "{0}:{1}",
                         type.As<NumberRangeValueType>().Min,
                         type.As<NumberRangeValueType>().Max);
-                    return value2;
                 }
                 else if (typeNode.Type == Schema.intRangeValueType.Type)
                 {
-                    string value2 = string.Format(
+                    return string.Format(
                         "{0}:{1}",
                         type.As<IntRangeValueType>().Min,
                         type.As<IntRangeValueType>().Max);
-                    return value2;
                 }
                 else if (typeNode.Type == Schema.stringSelectionValueType.Type)
                 {

@@ -418,8 +418,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             {
                 scriptType = (FocusAppScriptType)Enum.Parse(typeof(FocusAppScriptType), module.ScriptType);
             }
-            ActionEmote emote = new ActionEmote(module.Name, module.Resource, module.ObjectID, scriptType);
-            return emote;
+            return new ActionEmote(module.Name, module.Resource, module.ObjectID, scriptType);
         }
 
         private static BehaviourEmote HandleBehaviourEmoteExport(BehaviourEmoteModule module)
@@ -429,8 +428,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             {
                 scriptType = (FocusAppScriptType)Enum.Parse(typeof(FocusAppScriptType), module.ScriptType);
             }
-            BehaviourEmote emote = new BehaviourEmote(module.Name, module.Resource, module.ObjectID, scriptType);
-            return emote;
+            return new BehaviourEmote(module.Name, module.Resource, module.ObjectID, scriptType);
         }
 
         private static MoodEmote HandleMoodEmoteExport(MoodEmoteModule module)
@@ -440,8 +438,7 @@ namespace Home.Editors.RepertoireEditor.IO.Adapters
             {
                 scriptType = (FocusAppScriptType) Enum.Parse(typeof(FocusAppScriptType), module.ScriptType);
             }
-            MoodEmote emote = new MoodEmote(module.Name, module.Resource, module.ObjectID, scriptType);
-            return emote;
+            return new MoodEmote(module.Name, module.Resource, module.ObjectID, scriptType);
         }
         #endregion
     }

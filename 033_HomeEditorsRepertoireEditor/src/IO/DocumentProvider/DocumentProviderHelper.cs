@@ -192,12 +192,9 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
         public static bool IsSceneAnimationPack(IObjectDef objectDefinition)
         {
             // All three components must be present, and their contents are not inspected.
-            bool bResult = (objectDefinition.GetComponent("header") != null &&
+            return (objectDefinition.GetComponent("header") != null &&
                 objectDefinition.GetComponent("lua_environment") != null &&
                 objectDefinition.GetComponent("embedded_object") != null);
-
-            
-            return bResult;
         }
 
         /// <summary>

@@ -443,8 +443,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
             {
                 return null;
             }
-            IRegister register = StringObjectDefinedRegister.Create(ObjectDef, name);
-            return register;
+            return StringObjectDefinedRegister.Create(ObjectDef, name);
         }
 
         public override IRegister CreateDefaultNumberRegister(string name)
@@ -454,8 +453,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
             {
                 return null;
             }
-            IRegister register = NumberObjectDefinedRegister.Create(ObjectDef, name);
-            return register;
+            return NumberObjectDefinedRegister.Create(ObjectDef, name);
         }
 
         public override IRegister CreateDefaultIntegerRegister(string name)
@@ -465,8 +463,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
             {
                 return null;
             }
-            IRegister register = IntegerObjectDefinedRegister.Create(ObjectDef, name);
-            return register;
+            return IntegerObjectDefinedRegister.Create(ObjectDef, name);
         }
 
         public override IRegister CreateDefaultBooleanRegister(string name)
@@ -476,8 +473,7 @@ namespace Home.Editors.RepertoireEditor.IO.DocumentProvider
             {
                 return null;
             }
-            IRegister register = BooleanObjectDefinedRegister.Create(ObjectDef, name);
-            return register;
+            return BooleanObjectDefinedRegister.Create(ObjectDef, name);
         }
 
         /// <summary>

@@ -180,8 +180,7 @@ namespace Home.Editors.RepertoireEditor.Custom.Repertoire.SubCircuits.BlendTrees
             if (module.Is<SkeletalAnimationModule>())
             {
                 SkeletalAnimationModule inputModule = module.As<SkeletalAnimationModule>();
-                ResourceInput input = new ResourceInput(inputModule.Resource);
-                return input;
+                return new ResourceInput(inputModule.Resource);
             }
 
             if (module.Is<BlendNodeModule>())

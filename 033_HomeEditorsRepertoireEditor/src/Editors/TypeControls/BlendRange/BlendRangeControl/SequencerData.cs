@@ -47,8 +47,7 @@ namespace Home.Editors.RepertoireEditor.Editors.TypeControls.BlendRange.BlendRan
         {
            // Same mapping as Normalize; the result is not limited to 0–1. Example: parent X 10,
            // width 800, value 410 gives 0.5.
-           float x = (1.0f/m_parentBounds.Width) * (value - m_parentBounds.X);
-           return x;
+           return (1.0f/m_parentBounds.Width) * (value - m_parentBounds.X);
         }
 
         private void CalculateLabelRectangles(Graphics graphics)
