@@ -199,8 +199,7 @@ namespace LanvalioApi.Data.AgeRating
                     return m_ratingDataItem.DisplayedRatingSystem;
                 }
 
-                string rating = String.Format("{0}_{1}", m_ratingDataItem.DisplayedRatingSystem, m_ratingDataItem.DisplayedRating);
-                return rating;
+                return String.Format("{0}_{1}", m_ratingDataItem.DisplayedRatingSystem, m_ratingDataItem.DisplayedRating);
             }
         }
 

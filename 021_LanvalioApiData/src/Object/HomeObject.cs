@@ -113,9 +113,7 @@ namespace LanvalioApi.Data.Object
         {
             Dictionary<string, string> metadataDictionary = GetMetadataDictionaryForType( type );
 
-            LanvalioDictionary<string, string> lanvalioDict = new LanvalioDictionary<string, string>( false, metadataDictionary );
-
-            return lanvalioDict;
+            return new LanvalioDictionary<string, string>( false, metadataDictionary );
         }
 
         /// <summary>

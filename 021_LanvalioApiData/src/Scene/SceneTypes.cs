@@ -38,8 +38,7 @@ namespace LanvalioApi.Data.Scene
 			// Single() throws if no supported type or more than one has this export name, so an
 			// unknown or ambiguous sceneType fails here instead of passing on a default; a null
 			// sceneType fails earlier, at ToLower.
-			var sceneTypeConfigType = Config.Instance.SupportedSceneTypes.Where(kvp => kvp.Value.ExportName.ToLower() == sceneTypeToConvert).Select(kvp => kvp.Key).Single();
-			return sceneTypeConfigType;
+			return Config.Instance.SupportedSceneTypes.Where(kvp => kvp.Value.ExportName.ToLower() == sceneTypeToConvert).Select(kvp => kvp.Key).Single();
 		}
 	}
 }
