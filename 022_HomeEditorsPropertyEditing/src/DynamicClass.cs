@@ -187,8 +187,7 @@ namespace Home.Editors.PropertyEditing
             {
                 props[i] = visibleProperties[i];
             }
-            PropertyDescriptorCollection pdc = new PropertyDescriptorCollection(props);
-            return pdc;
+            return new PropertyDescriptorCollection(props);
         }
 
         public PropertyDescriptorCollection GetProperties()
