@@ -22,9 +22,7 @@ namespace LanvalioDiagnosticsDialog.Queries
             if (keyPython == null)
                 { return null; }
             
-            string      value           = (string) keyPython.GetValue("");
-                
-            return value;
+            return (string) keyPython.GetValue("");
         }
         
         public static RequirementResult PythonInstalled(string[] args)
