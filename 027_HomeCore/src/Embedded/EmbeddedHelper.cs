@@ -14,8 +14,7 @@ namespace Home.Core.Embedded
         /// Returns null when no resource has exactly this name.
         /// </summary>
         public static Stream GetEmbeddedResourceStream(Assembly asm, string filename) {
-            Stream s = asm.GetManifestResourceStream(filename);
-            return s;
+            return asm.GetManifestResourceStream(filename);
         }
 
         /// <summary>Reads contents of embedded resourcefile</summary>        
@@ -39,15 +38,12 @@ namespace Home.Core.Embedded
             Stream stream = asm.GetManifestResourceStream(fileName);
             // The stream is not disposed here, because a Bitmap needs its source stream kept open
             // for as long as the image is alive.
-            Bitmap bitmap = new Bitmap(stream);
-            return bitmap;
+            return new Bitmap(stream);
         }
 
         public static string[] GetEmbeddedResourceNames(Assembly asm)
         {
-            string[] names = asm.GetManifestResourceNames();
-
-            return names;
+            return asm.GetManifestResourceNames();
         }
 
         /// <summary>

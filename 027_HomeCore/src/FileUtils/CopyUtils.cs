@@ -228,8 +228,7 @@ namespace Home.Core.FileUtils
 			try
 			{
 				Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
-				Stream stream = asm.GetManifestResourceStream(Name);        
-				return stream;
+				return asm.GetManifestResourceStream(Name);
 			}
 			catch
 			{
