@@ -231,8 +231,7 @@ namespace Home.Core.CommandLine
 						if ((i + 1) < args2.Count)
 						{
 							string option_value = args2[i + 1];
-							string value = option_value;
-							option.ProvideValue(value);
+							option.ProvideValue(option_value);
 							// Remove deletes the first equal string, so if the value text appears
 							// earlier in args, that earlier token is removed instead.
 							args.Remove(option_value);
