@@ -131,13 +131,11 @@ namespace Home.Dcc.Object
             bool firstEntry = true;
             foreach (float fl in m_data)
             {
-                float asFloat = (float)fl;
-                
                 if (!firstEntry)
                 {
                     sb.Append(" ");
                 }
-                sb.Append(asFloat);
+                sb.Append(fl);
                 firstEntry = false;
             }
 

@@ -52,8 +52,7 @@ namespace Home.Dcc.Object
             float dx = m_x - point3D.X;
             float dy = m_y - point3D.Y;
             float dz = m_z - point3D.Z;
-            double dist = System.Math.Sqrt(dx*dx + dy*dy + dz*dz);
-            return dist;
+            return System.Math.Sqrt(dx*dx + dy*dy + dz*dz);
         }
 
         /// <summary>
