@@ -230,19 +230,19 @@ namespace Home.Core
             // matching searchPattern.
             foreach (string directory in directories)
             {
-                string source2 = PathUtils.GetComparablePath(directory);
-                string destination2 = source2.Replace(sourceCanonical, destCanonical);
-                if (!Directory.Exists(destination2))
-                    Directory.CreateDirectory(destination2);
+                string comparableDirectory = PathUtils.GetComparablePath(directory);
+                string destDirectory = comparableDirectory.Replace(sourceCanonical, destCanonical);
+                if (!Directory.Exists(destDirectory))
+                    Directory.CreateDirectory(destDirectory);
             }
 
             // Process all the files
             string[] files = Directory.GetFiles(sourceCanonical, searchPattern, searchOption);
             foreach (string file in files)
             {
-                string source2 = PathUtils.GetComparablePath(file);
-                string destination2 = source2.Replace(sourceCanonical, destCanonical);
-                CopyFile(file, destination2, force);
+                string comparableFile = PathUtils.GetComparablePath(file);
+                string destFile = comparableFile.Replace(sourceCanonical, destCanonical);
+                CopyFile(file, destFile, force);
             }
         }
 
