@@ -35,7 +35,7 @@ namespace Home.Assets
       foreach (XmlElement assetsElement in assets)
       {
         XmlAttribute source = (XmlAttribute)assetsElement.Attributes.GetNamedItem("source");
-        XmlAttribute protectedset = (XmlAttribute)assetsElement.Attributes.GetNamedItem("protected");
+        XmlAttribute protectedAttribute = (XmlAttribute)assetsElement.Attributes.GetNamedItem("protected");
                 
         if (source != null)
         {
@@ -48,9 +48,9 @@ namespace Home.Assets
           bool protectable = false;
   
           // Only the exact value "true", ignoring case, marks an asset protected.
-          if (protectedset != null)
+          if (protectedAttribute != null)
           {
-            if (protectedset.Value.ToLower() == "true")
+            if (protectedAttribute.Value.ToLower() == "true")
             {
               protectable = true;
             }

@@ -40,10 +40,10 @@ namespace Home.Assets.Packaging
 				if ( Path.GetExtension( file ) == SceneConverter.SceneExtension )
 				{
 					string filePath = PathUtils.GetComparablePath( FilePath );
-					string filePath2 = PathUtils.GetComparablePath( file );
-					if ( filePath2 == filePath )
+					string dependencyPath = PathUtils.GetComparablePath( file );
+					if ( dependencyPath == filePath )
 					{
-						string error = String.Format( "The scene must not contain itself within its own assets list, please remove the asset '{0}'", filePath2 );
+						string error = String.Format( "The scene must not contain itself within its own assets list, please remove the asset '{0}'", dependencyPath );
 						throw new Exception( error );
 					}
 				}
