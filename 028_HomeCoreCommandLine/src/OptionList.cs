@@ -185,11 +185,11 @@ namespace Home.Core.CommandLine
 		/// </summary>
 		public void Parse(ref List<string> args)
 		{
-			List<string> args2 = new List<string>(args);
+			List<string> argsCopy = new List<string>(args);
 			int i = 0;
 			bool skipNext = false;
 
-			foreach (string a in args2)
+			foreach (string a in argsCopy)
 			{
 				if (skipNext)
 				{
@@ -228,9 +228,9 @@ namespace Home.Core.CommandLine
 
 					if (option.ValueExpected)
 					{
-						if ((i + 1) < args2.Count)
+						if ((i + 1) < argsCopy.Count)
 						{
-							string option_value = args2[i + 1];
+							string option_value = argsCopy[i + 1];
 							option.ProvideValue(option_value);
 							// Remove deletes the first equal string, so if the value text appears
 							// earlier in args, that earlier token is removed instead.
