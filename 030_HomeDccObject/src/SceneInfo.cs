@@ -107,10 +107,10 @@ namespace Home.Dcc.Object
 			// Clothing items have all the character, gender and component data we want in their folder paths, see if
             // we can get it from there.
 
-            string ObjectPath=GetLastPathToken(_sceneFolder);
+            string lastFolderName=GetLastPathToken(_sceneFolder);
             // Looks up the component from the last folder token only. For example, "a/b/Shirt"
             // looks up "Shirt".
-            _characterComponent = HomeIds.GetComponentIdFromAlt( ObjectPath );
+            _characterComponent = HomeIds.GetComponentIdFromAlt( lastFolderName );
 			// Uses the objectType argument, not the type read from the XML, to decide whether to
 			// prompt.
 			if (objectType == ObjectType.Clothing && _characterComponent == null)
