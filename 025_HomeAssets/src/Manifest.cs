@@ -443,8 +443,7 @@ namespace Home.Assets
 				if (value != null)
 				{
 					// bool.Parse throws on anything but true/false (case-insensitive).
-					bool val = bool.Parse(value);
-					m_Protected = val;
+					m_Protected = bool.Parse(value);
 				}
 			}
 		}
