@@ -21,8 +21,8 @@ namespace Home.Assets.Packaging
 			{
 				// The intermediate sits next to the file under the same name with a
 				// .repertoire_circuit extension.
-				string sdc = Path.ChangeExtension( FullPath, ".repertoire_circuit" );
-				return PathUtils.SimplifyPath( sdc );
+				string circuitPath = Path.ChangeExtension( FullPath, ".repertoire_circuit" );
+				return PathUtils.SimplifyPath( circuitPath );
 			}
 		}
 	}
