@@ -78,10 +78,9 @@ namespace ATGiCopy
                 lUsePerforce = true;
             }
 
-            string lInputStr = lDestination;
             // Only trailing spaces are trimmed; a quoted path ending in spaces would otherwise
             // name a different folder. Leading spaces and other whitespace are kept.
-            lDestination = lInputStr.TrimEnd(' ');
+            lDestination = lDestination.TrimEnd(' ');
 
             ATGiReferenceProcessor lRefProcessor = new ATGiReferenceProcessor(lSourceFile, lAutoSync, lUsePerforce, lAutoZip);
             lRefProcessor.IgnoreErrors = lIgnoreErrors;

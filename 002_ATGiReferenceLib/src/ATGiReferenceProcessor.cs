@@ -355,10 +355,8 @@ namespace ATGiReferenceLib
             absPath = absPath.Replace('\\', '/');
 
             // replace the drive separator :/ with an underscore
-            string newPath = String.Format("References/{0}",
+            return String.Format("References/{0}",
                           absPath.Replace(":/", "_"));
-
-            return newPath;
         }
     }
 

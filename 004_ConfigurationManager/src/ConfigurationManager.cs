@@ -199,8 +199,7 @@ namespace ConfigurationManager
             }
 
             // Paths are split on '|', which cannot appear in a Windows path.
-            string[] paths2 = paths.Split("|".ToArray());
-            return paths2;
+            return paths.Split("|".ToArray());
         }
 
         /// <summary>

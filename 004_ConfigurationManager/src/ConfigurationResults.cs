@@ -152,8 +152,7 @@ namespace ConfigurationManager
                 colonIndex = item.LastIndexOf(":");
             }
 
-            string filePath = item.Substring(0, colonIndex);
-            return filePath;
+            return item.Substring(0, colonIndex);
         }
     }
 }

@@ -182,8 +182,7 @@ namespace Launcher
             {
                 // Any parse error is logged as fatal and then rethrown, so the launcher never runs
                 // with a partial config.
-                Config myLauncher = deserialiser.Deserialize(xmlReader) as Config;
-                return myLauncher;
+                return deserialiser.Deserialize(xmlReader) as Config;
             }
             catch (Exception err)
             {

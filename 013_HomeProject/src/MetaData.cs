@@ -15,8 +15,7 @@ namespace Home.Project
         /// </summary>
         public override object Clone()
         {
-            MetaData myClone = new MetaData();
-            return myClone;
+            return new MetaData();
         }
 
         private DateTime m_saveDateTime = DateTime.Now;

@@ -63,8 +63,7 @@ namespace Home.Graphics
 			Bitmap imgTemp = new Bitmap( imageToScale );
 			// Width and height are used exactly as given, so the aspect ratio is not kept; a
 			// 200x100 image asked for 50x50 comes out squashed.
-			Image scaledImage = imgTemp.GetThumbnailImage( size.Width, size.Height, myCallback, new IntPtr() );
-			return scaledImage;
+			return imgTemp.GetThumbnailImage( size.Width, size.Height, myCallback, new IntPtr() );
 		}
 	}
 }

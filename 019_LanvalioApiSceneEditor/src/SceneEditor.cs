@@ -123,8 +123,7 @@ namespace LanvalioApi.SceneEditor
                 if (scene == null)
                     return null;
 
-                var item = new HomeScene(scene);
-                return item;
+                return new HomeScene(scene);
             }
         }
 
@@ -140,8 +139,7 @@ namespace LanvalioApi.SceneEditor
             var fileCommands = LevelEditorApplication.Plugins.GetPlugin<SceneFileCommands>();
             // The first argument is always false here; only validation is exposed to scripts, and
             // the call's result is returned unchanged.
-            var result = fileCommands.ExportToScene(false, validate);
-            return result;
+            return fileCommands.ExportToScene(false, validate);
         }
 
 	}

@@ -41,8 +41,7 @@ namespace DynRefEditor.Convert
             for (int i = 0; i < boolArray.Length; i++)
                 { charArray[i] = boolArray[i] ? '1' : '0'; }
             Array.Reverse(charArray);
-            var value = charArray.Length == 0 ? 0 : System.Convert.ToInt32(new string(charArray), 2);
-            return value;
+            return charArray.Length == 0 ? 0 : System.Convert.ToInt32(new string(charArray), 2);
         }
     }
 }

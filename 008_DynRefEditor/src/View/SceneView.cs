@@ -435,8 +435,7 @@ namespace DynRefEditor.View {
             if(meshRow == null) { return null; }
 
             if(matCol.Index >= meshRow.Cells.Count) { return null; }
-            var cell = meshRow.Cells[matCol.Index];
-            return cell;
+            return meshRow.Cells[matCol.Index];
         }
 
         void ISceneView.SetValue(string materialName, string longMeshName, bool value) {

@@ -133,9 +133,7 @@ namespace LanvalioApi.SceneEditor.UserInterface
             // Each call consumes a new id, so two items with the same text still register as
             // separate commands.
             var registeredCommandName = m_uniqueNamer.Name(m_scriptCommandId);
-            MenuItem menuItem = new MenuItem(displayText, registeredCommandName);
-       
-            return menuItem;
+            return new MenuItem(displayText, registeredCommandName);
         }
     }
 }

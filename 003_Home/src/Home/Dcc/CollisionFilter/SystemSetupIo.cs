@@ -35,8 +35,7 @@ namespace Home.Dcc.CollisionFilter
             using (XmlReader reader = XmlReader.Create(filePath))
             {
                 XmlSerializer deserializer = new XmlSerializer(typeof(SystemSetup), new Type[] { typeof(SystemSetup) });
-                SystemSetup collisionFilterSystem = deserializer.Deserialize(reader) as SystemSetup;
-                return collisionFilterSystem;
+                return deserializer.Deserialize(reader) as SystemSetup;
             }
         }
 
