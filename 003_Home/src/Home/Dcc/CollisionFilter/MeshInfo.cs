@@ -93,7 +93,7 @@ namespace Home.Dcc.CollisionFilter
             {
                 // Index 5 is never shown, so the pattern has one character fewer than the bitfield
                 // length; "O" means set, "-" means clear.
-                if (i == 5)
+                if (i == SystemSetup.BITFIELD_INDEX_RAYCAST)
                     continue;
 
                 ret += m_model.GetBitfield(i) ? "O" : "-";
