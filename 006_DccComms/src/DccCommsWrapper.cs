@@ -61,8 +61,8 @@ namespace DccComms
 			try
 			{
 				int dccAppHandle = (int)m_dccComms.Call(@"HomeGetHostWindow");
-				IntPtr tooltipHandle = (IntPtr)dccAppHandle;
-				SetWindowLong(form.Handle, (-8), tooltipHandle.ToInt32());
+				IntPtr hostWindowHandle = (IntPtr)dccAppHandle;
+				SetWindowLong(form.Handle, (-8), hostWindowHandle.ToInt32());
 			}
 			catch
 			{
