@@ -48,7 +48,7 @@ namespace DccValidationLib.Limits
                 bytes /= FileSize.FileSize.kb;
             }
 
-            return Convert.ToInt64(bytes);
+            return bytes;
         }
 
         public int GetPlayerCap(SceneType type)
