@@ -12,7 +12,7 @@ namespace NonAvatarAnimCompPreset
         }
 
         private bool m_enable;
-        public bool Enbale
+        public bool Enable
         {
             get { return m_enable; }
             set { m_enable = value; }
@@ -63,7 +63,7 @@ namespace NonAvatarAnimCompPreset
                         compData.GroupNumber = Convert.ToInt32(value);
                         break;
                     case GetArgs.Key_Enable:
-                        compData.Enbale = Convert.ToBoolean(value);
+                        compData.Enable = Convert.ToBoolean(value);
                         break;
                     case GetArgs.Key_Include:
                         compData.IncludeDescendants = Convert.ToBoolean(value);

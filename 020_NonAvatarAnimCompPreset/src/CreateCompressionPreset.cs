@@ -53,7 +53,7 @@ namespace NonAvatarAnimCompPreset
                 // decimal point is always a dot.
                 txtWriter.WriteAttributeString("absolute", value.ToString());
                 // Writes "true" or "false" in lowercase, like the literals used elsewhere.
-                txtWriter.WriteAttributeString("bitpack", compData.Enbale.ToString().ToLowerInvariant());
+                txtWriter.WriteAttributeString("bitpack", compData.Enable.ToString().ToLowerInvariant());
                 txtWriter.WriteAttributeString("half", "false");
                 txtWriter.WriteEndElement();
                 txtWriter.WriteEndElement();
