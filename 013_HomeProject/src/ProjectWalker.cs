@@ -12,7 +12,7 @@ namespace Home.Project
 		{
 			List<Node> nodes = new List<Node>();
 
-			IEnumerator<Node> iterator = (parentNode as Node).GetDepthFirstEnumerator();
+			IEnumerator<Node> iterator = parentNode.GetDepthFirstEnumerator();
 			while (iterator.MoveNext())
 			{
 				if (iterator.Current is T)

@@ -69,7 +69,7 @@ namespace DccValidationLib.Validation
     {
       LogEntries logEntries = new LogEntries();
 
-      List<Uuid> objectUuids = ((IObjectHandler)new FurnitureObjectHandler()).GetObjects(assetFolder, assetName);
+      List<Uuid> objectUuids = new FurnitureObjectHandler().GetObjects(assetFolder, assetName);
 
       // An asset with no objects is reported as an error rather than passing silently.
       if (objectUuids.Count == 0)
@@ -97,7 +97,7 @@ namespace DccValidationLib.Validation
     {
       LogEntries logEntries = new LogEntries();
 
-      List<Uuid> objectUuids = ((IObjectHandler)new ClothingObjectHandler()).GetObjects(assetFolder, assetName);
+      List<Uuid> objectUuids = new ClothingObjectHandler().GetObjects(assetFolder, assetName);
 
       if (objectUuids.Count == 0)
       {

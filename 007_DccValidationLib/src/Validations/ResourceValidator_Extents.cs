@@ -66,7 +66,7 @@ namespace DccValidationLib.Validations
       for (int i = 0; i < 3; i++)
       {
         float epsilon = .0001f; // 'Allowance is made' for data imprecision, such that 0.66 isn't considered an error compared to limit 0.66.
-        if (extents[i] > ((float)limit[i] + epsilon))
+        if (extents[i] > (limit[i] + epsilon))
         {
           logEntries.Add(new LogEntry(LogSeverity.Error, "", null, errorMessage, file));
           // One error per model, even when several axes exceed the limit.

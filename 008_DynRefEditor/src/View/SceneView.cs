@@ -484,7 +484,7 @@ namespace DynRefEditor.View {
 
         void ISceneView.SetMeshDisplayName(string longMeshName, string displayName) {
             if(!m_rows.ContainsKey(longMeshName)) { return; }
-            var row = m_rows[longMeshName] as MeshRow;
+            var row = m_rows[longMeshName];
             if(row != null) {
                 row.DisplayName = displayName;
             }
