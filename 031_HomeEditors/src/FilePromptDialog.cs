@@ -105,7 +105,7 @@ namespace Home.Editors
 
 				// Each response widens the form by its 10 px spacer plus the button's width at
 				// this point. A 75 px button adds 85 px.
-				Width += (int)buttonSpacer.Width + (int)button.Width;
+				Width += buttonSpacer.Width + button.Width;
 
 				// The button instance is the key that OnSelected looks up, so only buttons created
 				// here can trigger a response.

@@ -55,7 +55,7 @@ namespace Home.Editors
                 }
 
                 // Store off the value.
-                values[i] = (float)autoIncrement;
+                values[i] = autoIncrement;
             }
         }
 

@@ -111,7 +111,7 @@ namespace Home.ObjectEditor
 
         private void ImportLocalisation()
         {
-            var output = ((PluginBase)ObjectEditorApplication.Editor)
+            var output = ObjectEditorApplication.Editor
                 .Plugins.GetPlugin<IOutputWriter>();
 
             // All converter exceptions are caught below, so a failed conversion still returns the
@@ -166,7 +166,7 @@ namespace Home.ObjectEditor
         {
             m_state = State.kImporting;
 
-            var output = ((PluginBase)ObjectEditorApplication.Editor)
+            var output = ObjectEditorApplication.Editor
                 .Plugins.GetPlugin<IOutputWriter>();
 
             output.Write(OutputMessageType.Info, ApplicationLocalisation.Instance.GetPhrase("LocalisationImportStarted")

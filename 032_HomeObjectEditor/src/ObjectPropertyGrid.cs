@@ -515,9 +515,7 @@ namespace Home.ObjectEditor
 			{
 				ObjectComponent component = components[i];
 
-				// GetData must return a Dictionary<string, object>, or the cast throws
-				// InvalidCastException.
-				selectedComponents[i] = new ObjectDictionaryPropertyGridAdaptor((Dictionary<string, object>)component.GetData(), component.Annotations, component.Type);
+				selectedComponents[i] = new ObjectDictionaryPropertyGridAdaptor(component.GetData(), component.Annotations, component.Type);
 			}
 
 			SelectedObjects = selectedComponents;
@@ -537,7 +535,7 @@ namespace Home.ObjectEditor
 
 			// need to convert it into something the property grid can use 
 			// i.e. a CustomTypeDescriptor (or the Dictionary will be ignored)
-			ObjectDictionaryPropertyGridAdaptor selectedComponent = new ObjectDictionaryPropertyGridAdaptor((Dictionary<string, object>)c.GetData(), c.Annotations, c.Type);
+			ObjectDictionaryPropertyGridAdaptor selectedComponent = new ObjectDictionaryPropertyGridAdaptor(c.GetData(), c.Annotations, c.Type);
 			SelectedObject = selectedComponent;
 			m_selectedComponents.Clear();
 			m_selectedComponents.Add(c);

@@ -215,7 +215,7 @@ namespace Home.ObjectEditor
             addLocalCmd.Do();
             if (addLocalCmd.Success)
             {
-                ((DomEditor)ObjectEditorApplication.Editor).Context.CommandQueue.Add(addLocalCmd);
+                ObjectEditorApplication.Editor.Context.CommandQueue.Add(addLocalCmd);
             }
         }
 
@@ -372,9 +372,9 @@ namespace Home.ObjectEditor
                 ObjectEditorControlHost.ShowControl<PropertyContainer>();
 
                 // the command queue might be null if we are in the scripting app
-                if (((DomEditor)ObjectEditorApplication.Editor).Context != null)
+                if (ObjectEditorApplication.Editor.Context != null)
                 {
-                    ((DomEditor)ObjectEditorApplication.Editor).Context.CommandQueue.Clear();
+                    ObjectEditorApplication.Editor.Context.CommandQueue.Clear();
                 }
             }
 
@@ -422,12 +422,12 @@ namespace Home.ObjectEditor
                 ObjectDataNode componentNode = TryCreateTreeNode(displayName, component.Value, m_componentNode);
                 UpdateNodeEnabled(componentNode);
 
-                foreach (KeyValuePair<string, object> pair in (Dictionary<string, object>)component.Value.GetData(typeof(ObjectList)))
+                foreach (KeyValuePair<string, object> pair in component.Value.GetData(typeof(ObjectList)))
                 {
                     BindObjectList(componentNode, (ObjectList)pair.Value);
                 }
 
-                foreach (KeyValuePair<string, object> pair in (Dictionary<string, object>)component.Value.GetData(typeof(ObjectBag)))
+                foreach (KeyValuePair<string, object> pair in component.Value.GetData(typeof(ObjectBag)))
                 {
                     BindObjectBag(componentNode, (ObjectBag)pair.Value);
                 }
