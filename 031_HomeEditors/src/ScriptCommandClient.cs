@@ -15,9 +15,7 @@ namespace Home.Editors
 
         protected override bool Init( PluginDictionary plugins )
         {
-            bool retVal = base.Init( plugins );
-
-			return retVal;
+			return base.Init( plugins );
         }        
 
       

@@ -38,8 +38,7 @@ namespace ObjectEditor.Application
                     ObjectEditorApplication.Run( ApplicationMode.CommandLineScript, TestProject, ScriptFile );
 
                 } catch( Exception E ) {
-                    String Error = E.Message;
-                    Console.Error.WriteLine( Error );
+                    Console.Error.WriteLine( E.Message );
                     Environment.ExitCode = 1;
                 }
 

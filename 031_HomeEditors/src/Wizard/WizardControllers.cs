@@ -165,8 +165,7 @@ namespace Home.Editors.Wizard
             get
             {
                 WizardRouteManager routeManager = m_framework.RouteManager;
-                WizardStep next = routeManager.GetNextStepInRoute(m_framework.RouteName, this);
-                return next;
+                return routeManager.GetNextStepInRoute(m_framework.RouteName, this);
             }
         }
 

@@ -112,10 +112,7 @@ namespace Home.ObjectEditor.PropertyEditing
                 //here we can add a message to let the user know they're changing something...
                 var message = m_annotations.GetWarningMessage(cleanKey);
 
-                var wrappedEditor = editor as UITypeEditor;
-                var confirmEditor = new ConfirmEditor(message, wrappedEditor);
-
-                return confirmEditor;
+                return new ConfirmEditor(message, editor as UITypeEditor);
             }
 
             return editor;
@@ -135,8 +132,7 @@ namespace Home.ObjectEditor.PropertyEditing
                 }
                 else if (m_annotations.HasCustomConverter(cleanKey))
                 {
-                    var customConvertor = m_annotations.GetCustomConverter(cleanKey);
-                    return customConvertor;
+                    return m_annotations.GetCustomConverter(cleanKey);
                 }
                 else if (m_annotations.IsFloatDropDown(cleanKey))
                 {
@@ -183,8 +179,7 @@ namespace Home.ObjectEditor.PropertyEditing
             }
             else if (m_annotations.HasCustomUiTypeEditor(cleanKey))
             {
-                var customeEditor = m_annotations.GetCustomUiTypeEditor(cleanKey);
-                return customeEditor;
+                return m_annotations.GetCustomUiTypeEditor(cleanKey);
             }
             else if (PropertyType == typeof(ObjectList) || PropertyType == typeof(ObjectBag))
             {
@@ -224,8 +219,7 @@ namespace Home.ObjectEditor.PropertyEditing
             }
             else if (m_annotations.IsFilename(cleanKey))
             {
-                BuildPathEditor fileNameEditor = new BuildPathEditor(true, true);
-                return fileNameEditor;
+                return new BuildPathEditor(true, true);
             }
             else if (m_annotations.IsObject(cleanKey))
             {
