@@ -36,11 +36,11 @@ namespace Home.ObjectEditor.Wizard
             Valid = (m_body.SelectedType != CompanionTypeBody.CompanionType.None);
 
             // Ensure we've not added this customisation if already added (i.e moved back a step)
-            TemplateWizardFramework framework2 = m_framework as TemplateWizardFramework;
+            TemplateWizardFramework castFramework = m_framework as TemplateWizardFramework;
 
-            if (framework2.HasCustomisation(ms_customisationName))
+            if (castFramework.HasCustomisation(ms_customisationName))
             {
-                framework2.RemoveCustomisation(ms_customisationName);
+                castFramework.RemoveCustomisation(ms_customisationName);
             }
         }
 
@@ -185,9 +185,9 @@ namespace Home.ObjectEditor.Wizard
                 RemoveUnusedResource(objectDef, objRes.Name);
             }
 
-            List<ObjectResource> ptcls = objectDef.GetResources("particle");
+            List<ObjectResource> particles = objectDef.GetResources("particle");
 
-            foreach (ObjectResource objRes in ptcls)
+            foreach (ObjectResource objRes in particles)
             {
                 RemoveUnusedResource(objectDef, objRes.Name);
             }
