@@ -1198,8 +1198,8 @@ namespace Home.ObjectEditor.Commands
 					// reported rather than stopping at the first one.
 					if ((status[i] == SourceControlStatus.Addded) || (status[i] == SourceControlStatus.CheckedOut))
 					{
-						string checkincheckinfile = ApplicationLocalisation.Instance.GetPhrase("Cannot delete object, some files not checked in: ");
-						string message = checkincheckinfile + filelist[i];
+						string notCheckedInMessage = ApplicationLocalisation.Instance.GetPhrase("Cannot delete object, some files not checked in: ");
+						string message = notCheckedInMessage + filelist[i];
 						Message.Show(message);
 						m_output.Write(OutputMessageType.Error, message + "\n");
 						success = false;
@@ -1243,8 +1243,8 @@ namespace Home.ObjectEditor.Commands
 							{
 								Error.Show(x.Message);
 								m_output.Write(OutputMessageType.Error, x.Message);
-								string cannnotdeletefile = ApplicationLocalisation.Instance.GetPhrase("Cannot delete file: ");
-								m_output.Write(OutputMessageType.Info, cannnotdeletefile + filelist[i].LocalPath + "\n");
+								string failedDeleteMessage = ApplicationLocalisation.Instance.GetPhrase("Cannot delete file: ");
+								m_output.Write(OutputMessageType.Info, failedDeleteMessage + filelist[i].LocalPath + "\n");
 							}
 						}
 					}
