@@ -20,11 +20,11 @@ namespace Home.Editors.PropertyGridUtils.UnitTests
             ResourceStringsPropertyDescriptionLocaliser localiser =
                 new ResourceStringsPropertyDescriptionLocaliser( rm );
 
-            LocaliseTypeDescDecorator mydec = new LocaliseTypeDescDecorator( animal, localiser );
+            LocaliseTypeDescDecorator decorator = new LocaliseTypeDescDecorator( animal, localiser );
 
-            PropertyDescriptorCollection propKol = mydec.GetProperties();
+            PropertyDescriptorCollection properties = decorator.GetProperties();
 
-            foreach( PropertyDescriptor prop in propKol)
+            foreach( PropertyDescriptor prop in properties)
             {
                 if( prop.Name == "Species" )
                 {
