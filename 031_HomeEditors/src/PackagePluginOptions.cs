@@ -115,8 +115,7 @@ namespace Home.Editors
 			}
 			catch (Exception e)
 			{
-				string exceptionMsg = String.Format("Could not save {0}: {1}", m_packagerOptionsFileName, e.Message);
-				throw new Exception(exceptionMsg);
+				throw new Exception(String.Format("Could not save {0}: {1}", m_packagerOptionsFileName, e.Message));
 			}
 		}
 		#endregion

@@ -75,8 +75,7 @@ namespace Home.Editors
         {
             // ExceptionObject need not be an Exception, so its text is wrapped; for an Exception
             // that text includes the stack trace.
-            var ex = new Exception(e.ExceptionObject.ToString());
-            ShowExceptionDialog(ex);
+            ShowExceptionDialog(new Exception(e.ExceptionObject.ToString()));
         }
 
         private void ShowExceptionDialog(Exception exception)

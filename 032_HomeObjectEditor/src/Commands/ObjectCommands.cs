@@ -993,9 +993,7 @@ namespace Home.ObjectEditor.Commands
                 }
                 else if ((Command)commandTag == Command.kUpdateObject)
                 {
-                    IObjectDef obj = ObjectEditorApplication.Editor.LastSelectedObject;
-
-                    m_objectUpdater.Update(obj, true);
+                    m_objectUpdater.Update(ObjectEditorApplication.Editor.LastSelectedObject, true);
                 }
                 else if ((Command)commandTag == Command.kUpdateAllObjects)
 				{
