@@ -360,8 +360,7 @@ namespace Home.ObjectEditor
 
 			// The command receives the descriptor Name, not the display Label; the Label is used
 			// only to read the first value above.
-			string uitempName = e.ChangedItem.PropertyDescriptor.Name;
-			EditProperty cmd = new EditProperty(changedItems, uitempName, oldValue, newValue);
+			EditProperty cmd = new EditProperty(changedItems, e.ChangedItem.PropertyDescriptor.Name, oldValue, newValue);
 
 			// The command runs once straight away and goes on the undo queue only if it succeeded.
 			// The editor refreshes either way, so the grid shows the data as it actually stands.
