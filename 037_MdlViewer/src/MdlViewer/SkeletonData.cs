@@ -185,7 +185,7 @@ namespace MdlViewer
 
                 // try moving up first, finding the parent axes
 
-                while( ( CountZeroAxes( ref xaxis, ref yaxis, ref zaxis ) < 2 ) && 
+                while( ( CountEstablishedAxes( ref xaxis, ref yaxis, ref zaxis ) < 2 ) && 
                        ( curJ != null || queue.Count > 0 ) )
                 {
                     if( curJ != null )
@@ -193,7 +193,7 @@ namespace MdlViewer
                         if( curJ.parent != uint.MaxValue )
                         {
                             curJ = m_joints[(int)(curJ.parent)];
-                            SumThingy( thisJ, curJ, ref xaxis, ref yaxis, ref zaxis );
+                            SumNeighbourAxes( thisJ, curJ, ref xaxis, ref yaxis, ref zaxis );
                         }
                         else
                         {
@@ -222,7 +222,7 @@ namespace MdlViewer
 
                     for( int j = 0; j < queue.Count; ++j )
                     {
-                        SumThingy( thisJ, queue[j], ref xaxis, ref yaxis, ref zaxis );
+                        SumNeighbourAxes( thisJ, queue[j], ref xaxis, ref yaxis, ref zaxis );
                     }
 
                     depth++;
@@ -238,11 +238,10 @@ namespace MdlViewer
             UpdateSkinningMatrices();
         }
 
-        private int CountZeroAxes( ref Vector3 xaxis, ref Vector3 yaxis, ref Vector3 zaxis )
+        private int CountEstablishedAxes( ref Vector3 xaxis, ref Vector3 yaxis, ref Vector3 zaxis )
         {
             float kMagnitude = 1.0f;
-            // Counts axes with length above 1, which despite the name means well-established axes,
-            // not zero ones.
+            // Counts axes with length above 1, which means well-established axes, not zero ones.
             return ( ( xaxis.Length > kMagnitude ) ? 1 : 0 ) + 
                    ( ( yaxis.Length > kMagnitude ) ? 1 : 0 ) +
                    ( ( zaxis.Length > kMagnitude ) ? 1 : 0 );
@@ -274,13 +273,13 @@ namespace MdlViewer
             GL.End();
         }
 
-        private static void SumThingy( SkeletonData.Joint thisJ, SkeletonData.Joint parentJ, ref Vector3 xaxis, ref Vector3 yaxis, ref Vector3 zaxis )
+        private static void SumNeighbourAxes( SkeletonData.Joint thisJ, SkeletonData.Joint neighbourJ, ref Vector3 xaxis, ref Vector3 yaxis, ref Vector3 zaxis )
         {
             // A neighbour's bind-pose direction is projected onto each bind axis, and that weight
             // is applied to its current direction. E.g. a child straight along bind X adds its
             // current direction fully to xaxis only.
-            Vector3 bindDir = Vector3.Normalize( new Vector3( parentJ.bindMatrix.Row3 - thisJ.bindMatrix.Row3 ) );
-            Vector3 curDir = Vector3.Normalize( new Vector3( parentJ.matrix.Row3 - thisJ.matrix.Row3 ) );
+            Vector3 bindDir = Vector3.Normalize( new Vector3( neighbourJ.bindMatrix.Row3 - thisJ.bindMatrix.Row3 ) );
+            Vector3 curDir = Vector3.Normalize( new Vector3( neighbourJ.matrix.Row3 - thisJ.matrix.Row3 ) );
 
             xaxis += curDir * Vector3.Dot( bindDir, new Vector3(thisJ.bindMatrix.Row0) );
             yaxis += curDir * Vector3.Dot( bindDir, new Vector3( thisJ.bindMatrix.Row1 ) );
