@@ -32,7 +32,7 @@ namespace LanvalioApi.RepertoireEditor
         /// Set while a document-side change or a rebuild is in flight so the mirror's own events do
         /// not write the same change back into the document.
         /// </summary>
-        private bool m_modfying;
+        private bool m_modifying;
 
         protected abstract IList<RepertoireAttributeType> GetRepertoireAttributes();
         protected abstract RepertoireAttributeType GetRepertoireAttribute(String key);
@@ -68,7 +68,7 @@ namespace LanvalioApi.RepertoireEditor
 
             // Raised before the document removes an attribute and cleared in ModuleChildRemoved,
             // so the mirror update there is not echoed back.
-            m_modfying = true;
+            m_modifying = true;
         }
 
         private void ModuleChildAdding(object sender, ChildEventArgs e)
@@ -78,7 +78,7 @@ namespace LanvalioApi.RepertoireEditor
                 return;
             }
 
-            m_modfying = true;
+            m_modifying = true;
         }
 
         private void ModuleChildRemoved(object sender, ChildEventArgs e)
@@ -101,7 +101,7 @@ namespace LanvalioApi.RepertoireEditor
 
             }
 
-            m_modfying = false;
+            m_modifying = false;
 
         }
 
@@ -118,12 +118,12 @@ namespace LanvalioApi.RepertoireEditor
             // attribute node is created in return.
             m_tempAttributes[attribute.Name] = GetValue(attribute).Value;
 
-            m_modfying = false;
+            m_modifying = false;
         }
 
         private void tempAttributesItemRemoved(string key, LanvalioDictionary<string, object> dictionary)
         {
-            if (m_modfying == false)
+            if (m_modifying == false)
             {
 
                 // A key with no matching document attribute is ignored.
@@ -139,7 +139,7 @@ namespace LanvalioApi.RepertoireEditor
 
         private void tempAttributesItemAdded(string key, object newValue, LanvalioDictionary<string, object> dictionary)
         {
-            if (m_modfying == false)
+            if (m_modifying == false)
             {
                 // Builds a new typed attribute node from the value; an unsupported value type
                 // throws from GetValue.
@@ -150,7 +150,7 @@ namespace LanvalioApi.RepertoireEditor
 
         private void tempAttributesValueChanged(string key, object newValue, LanvalioDictionary<string, object> dictionary)
         {
-            if (m_modfying == false)
+            if (m_modifying == false)
             {
 
                 RepertoireAttributeType attribute = GetRepertoireAttribute(key);
@@ -337,7 +337,7 @@ namespace LanvalioApi.RepertoireEditor
 
                     // Rebuilding must not write the cleared and re-added entries back to the
                     // document, which would delete and duplicate attributes.
-                    m_modfying = true;
+                    m_modifying = true;
 
                     m_tempAttributes.Clear();
 
@@ -346,7 +346,7 @@ namespace LanvalioApi.RepertoireEditor
                         KeyValuePair<String, Object> value = GetValue(attribute);
                         m_tempAttributes.Add(value.Key, value.Value);
                     }
-                    m_modfying = false;
+                    m_modifying = false;
                 }
 
                 return m_tempAttributes;
