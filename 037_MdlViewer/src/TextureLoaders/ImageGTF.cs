@@ -95,7 +95,7 @@ namespace TextureLoaders
                             int blockCountH = (height + 3) >> 2;
 
                             int blockCount = blockCountW * blockCountH;
-                            int blockSize = (int)(blockCount * cSize);
+                            int blockSize = blockCount * cSize;
 
                             byte[] _buff = new byte[blockSize];
                             // A file shorter than the declared levels makes Array.Copy throw here.
@@ -132,7 +132,7 @@ namespace TextureLoaders
                             int blockCountH = (height + 3) >> 2;
 
                             int blockCount = blockCountW * blockCountH;
-                            int blockSize = (int)(blockCount * cSize);
+                            int blockSize = blockCount * cSize;
 
                             byte[] _buff = new byte[blockSize];
                             Array.Copy(imgContents, pitch, _buff, 0, blockSize);
@@ -165,7 +165,7 @@ namespace TextureLoaders
                             int blockCountH = (height + 3) >> 2;
 
                             int blockCount = blockCountW * blockCountH;
-                            int blockSize = (int)(blockCount * cSize);
+                            int blockSize = blockCount * cSize;
 
                             byte[] _buff = new byte[blockSize];
                             Array.Copy(imgContents, pitch, _buff, 0, blockSize);
