@@ -55,11 +55,9 @@ namespace Home.Scripting.Data
           return false;
         }
 
-        object status0 = Enum.Parse(typeof(LanvalioAccessType), m_status);
+        object parsedStatus = Enum.Parse(typeof(LanvalioAccessType), m_status);
         // Enum.Parse either returns a value or throws, so the null test never decides the result.
-        bool retVal = (status0 != null && (LanvalioAccessType)status0 == status);
-
-        return retVal;
+        return (parsedStatus != null && (LanvalioAccessType)parsedStatus == status);
       }
 
     #endregion
