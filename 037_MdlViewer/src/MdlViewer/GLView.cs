@@ -597,7 +597,7 @@ namespace MdlViewer
             // Retrieve shader float sampler uniform indices
             int attrColourMap1 = shader.GetUniformLocation("_colourMap1");
             int attrNormalMap1 = shader.GetUniformLocation("_normalMap1");
-            int attrDetailMap1 = shader.GetUniformLocation("_specularMap1");
+            int attrSpecularMap1 = shader.GetUniformLocation("_specularMap1");
             int attrEnvMap1 = shader.GetUniformLocation("_envMap1");
             int attrFresnelPower = shader.GetUniformLocation("_fresnelPower");
             int attrFresnelBias = shader.GetUniformLocation("_fresnelBias");
@@ -616,11 +616,11 @@ namespace MdlViewer
                 GL.BindTexture(TextureTarget.Texture2D, (material.m_textures[1] != 0 && !Settings.overrideNormal) ? material.m_textures[1] : m_blueTexture);
                 GL.Uniform1(attrNormalMap1, 1);
             }
-            if (attrDetailMap1 != -1)
+            if (attrSpecularMap1 != -1)
             {
                 GL.ActiveTexture(TextureUnit.Texture2);
                 GL.BindTexture(TextureTarget.Texture2D, (material.m_textures[2] != 0 && !Settings.overrideSpecular) ? material.m_textures[2] : m_blackTexture);
-                GL.Uniform1(attrDetailMap1, 2);
+                GL.Uniform1(attrSpecularMap1, 2);
             }
             if (attrEnvMap1 != -1)
             {
