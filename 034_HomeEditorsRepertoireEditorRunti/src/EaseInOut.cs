@@ -43,8 +43,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
         /// </summary>
         public static CurveType CurveTypeFromString(string value)
         {
-            CurveType type = (CurveType)System.Enum.Parse(typeof(CurveType), value);
-            return type;
+            return (CurveType)System.Enum.Parse(typeof(CurveType), value);
         }
 
         public CurveType Curve

@@ -40,8 +40,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
                 enumBuilder.DefineLiteral(literals[literalIndex], literalIndex);
             }
 
-            System.Type enumType = enumBuilder.CreateType();
-            return enumType;
+            return enumBuilder.CreateType();
         }
 
         /// <summary>

@@ -368,8 +368,7 @@ namespace LanvalioApi.RepertoireEditor.Conditions
                 {
                     // The upstream module is wrapped as a BaseCondition, so callers get the
                     // condition object rather than the raw connection.
-                    var baseCondition = BaseCondition.Adapt ( module.OutputModule );
-                    return baseCondition;
+                    return BaseCondition.Adapt ( module.OutputModule );
                 }
             }
 

@@ -102,9 +102,7 @@ namespace LanvalioApi.RepertoireEditor.UserInterface
 
             // The item is not registered with any service here; it has no command until a Menu
             // adds it.
-            MenuItem menuItem = new MenuItem(displayText, menuItemId);
-
-            return menuItem;
+            return new MenuItem(displayText, menuItemId);
         }
 
         #region Private/Internal fields
