@@ -90,7 +90,7 @@ namespace LanvalioApi.RepertoireEditor.Animation
             {
                 // Blend trees are looked up across the whole document starting from the DOM root,
                 // not only inside this circuit.
-                DomNode equivalentDomNode = ((DomNodeAdapter)m_module).DomNode.GetRoot();
+                DomNode equivalentDomNode = m_module.DomNode.GetRoot();
                 Document doc = equivalentDomNode.As<Document>();
                 Module[] modules = doc.GetModulesOfNameAndType(m_module.BlendTreeResource, BlendTreeSubCircuit.Metadata.s_type);
 

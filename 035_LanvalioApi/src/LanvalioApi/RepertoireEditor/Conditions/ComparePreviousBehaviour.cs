@@ -54,7 +54,7 @@ namespace LanvalioApi.RepertoireEditor.Conditions
         {
             // The new module is placed in the parent circuit of the given module, so that module
             // must already sit in a circuit.
-            Circuit circuit = ((DomNodeAdapter)module).DomNode.Parent.As<Circuit>();
+            Circuit circuit = module.DomNode.Parent.As<Circuit>();
 
             var newModule = new DomNode(ComparePreviousBehaviourModule.Metadata.s_type).As<ComparePreviousBehaviourModule>();
             newModule.Name = "ComparePreviousBehaviour";
@@ -161,7 +161,7 @@ namespace LanvalioApi.RepertoireEditor.Conditions
             if (!string.IsNullOrEmpty(stringValue))
             {
                 // Get the root dom node
-                var root = ((DomNodeAdapter)m_module).DomNode.GetRoot();
+                var root = m_module.DomNode.GetRoot();
 
                 // Get the document
                 var document = root.As<Document>();

@@ -46,7 +46,7 @@ namespace LanvalioApi.RepertoireEditor.Conditions
         internal static ComparePreviousState Create(Module module, Pin pin)
         {
             // The given module must already have a parent circuit.
-            Circuit circuit = ((DomNodeAdapter)module).DomNode.Parent.As<Circuit>();
+            Circuit circuit = module.DomNode.Parent.As<Circuit>();
 
             var newModule = new DomNode(ComparePreviousStateModule.Metadata.s_type).As<ComparePreviousStateModule>();
             newModule.Name = "ComparePreviousState";
@@ -150,7 +150,7 @@ namespace LanvalioApi.RepertoireEditor.Conditions
             if (!string.IsNullOrEmpty(stringValue))
             {
                 // Get the root dom node
-                var root = ((DomNodeAdapter)m_module).DomNode.GetRoot();
+                var root = m_module.DomNode.GetRoot();
 
                 // Get the document
                 var document = root.As<Document>();

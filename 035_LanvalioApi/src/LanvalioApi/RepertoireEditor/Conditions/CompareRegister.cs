@@ -45,7 +45,7 @@ namespace LanvalioApi.RepertoireEditor.Conditions
         /// </summary>
         internal static CompareRegister Create(Module module, Pin pin)
         {
-            Circuit circuit = ((DomNodeAdapter)module).DomNode.Parent.As<Circuit>();
+            Circuit circuit = module.DomNode.Parent.As<Circuit>();
 
             var newModule = new DomNode(CompareRegisterModule.Metadata.s_type).As<CompareRegisterModule>();
             newModule.Name = "CompareRegister";

@@ -42,7 +42,7 @@ namespace LanvalioApi.RepertoireEditor.Conditions
         /// </summary>
         internal static CompareStateAge Create(Module module, Pin pin)
         {
-            Circuit circuit = ((DomNodeAdapter)module).DomNode.Parent.As<Circuit>();
+            Circuit circuit = module.DomNode.Parent.As<Circuit>();
 
             var newModule = new DomNode(CompareStateAgeModule.Metadata.s_type).As<CompareStateAgeModule>();
             newModule.Name = "CompareStateAge";
