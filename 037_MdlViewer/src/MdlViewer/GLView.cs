@@ -692,7 +692,7 @@ namespace MdlViewer
 
                 // Caps elevation at 0.49π (about 88.2°) so the view direction never lines up with
                 // the (0, 1, 0) up vector given to LookAt.
-                const float pi = (float) (Math.PI * 0.49);
+                const float maxElevation = (float) (Math.PI * 0.49);
 
                 if (e.Button == MouseButtons.Left)
                 {
@@ -700,13 +700,13 @@ namespace MdlViewer
                     m_cameraAzim -= (float) deltaX * 0.01f;
                     m_cameraElev += (float) deltaY * 0.01f;
 
-                    if (m_cameraElev > pi)
+                    if (m_cameraElev > maxElevation)
                     {
-                        m_cameraElev = pi;
+                        m_cameraElev = maxElevation;
                     }
-                    else if (m_cameraElev < -pi)
+                    else if (m_cameraElev < -maxElevation)
                     {
-                        m_cameraElev = -pi;
+                        m_cameraElev = -maxElevation;
                     }
 
                     InvalidateView();
