@@ -55,8 +55,8 @@ namespace Home.Scripting.Documentation
                     object[] attributes = type.GetCustomAttributes(typeof(LanvalioAccessAttribute), false);
                     if (attributes.Length > 0)
                     {
-                        LanvalioAccessAttribute hdkscript = attributes[0] as LanvalioAccessAttribute;
-                        if (hdkscript.ScriptAccessType == LanvalioAccessType.ReleaseUnDocumented)
+                        LanvalioAccessAttribute accessAttribute = attributes[0] as LanvalioAccessAttribute;
+                        if (accessAttribute.ScriptAccessType == LanvalioAccessType.ReleaseUnDocumented)
                         {
                             // ReleaseUnDocumented types are left out of every help output.
                             continue;
