@@ -59,10 +59,10 @@ namespace Home.Scripting.Parser
       foreach(Type type in m_assembly.GetTypes())
       {
         /// Create a type object
-        TypeParser typeData = new TypeParser(type);
+        TypeParser typeParser = new TypeParser(type);
 
         /// Validate an collect type-level information
-        Data.TypeData doc = typeData.Parse(documentationValidator);
+        Data.TypeData doc = typeParser.Parse(documentationValidator);
         // A null result from TypeParser.Parse drops that type from the output, and the parse
         // continues.
         if (doc != null)
