@@ -80,11 +80,11 @@ namespace Home.Editors.RepertoireEditor.Scripting.Interface
             // least one more argument.
             if (args.Length > 1)
             {
-                CommandLineFramework opmssp = new CommandLineFramework();
-                opmssp.Arguments.Register(0, "CallingExecutable", "CallingExecutable");
+                CommandLineFramework commandLine = new CommandLineFramework();
+                commandLine.Arguments.Register(0, "CallingExecutable", "CallingExecutable");
                 Option mode = new Option("m", "mode", true);
-                opmssp.Options.Register(mode);
-                opmssp.Run(args);
+                commandLine.Options.Register(mode);
+                commandLine.Run(args);
 
                 if (!string.IsNullOrEmpty(mode.Value))
                 {
