@@ -111,24 +111,24 @@ namespace LanvalioApi.RepertoireEditor.Conditions
                     string.Format("Incompatible types for register comparison : {0}", register.Name));
             }
 
-            var comparePreviousStateType = new DomNode(Home.Editors.RepertoireEditor.Schema.compareRegisterType.Type).As<CompareRegisterType>();
+            var registerComparison = new DomNode(Home.Editors.RepertoireEditor.Schema.compareRegisterType.Type).As<CompareRegisterType>();
 
             // Type
-            comparePreviousStateType.ComparisonType = type.ToString();
+            registerComparison.ComparisonType = type.ToString();
 
             // Register
             var register_type = RegisterAdapter.Import(GetObject(), register.Data.Name);
             // If the import returns null, no register is assigned and the value is still stored.
             if (register_type != null)
             {
-                comparePreviousStateType.Register = register_type;
+                registerComparison.Register = register_type;
             }
 
             // Value
-            comparePreviousStateType.Value = RepertoireValueHelper.GetValue(value);
+            registerComparison.Value = RepertoireValueHelper.GetValue(value);
 
             // Refresh the module
-            m_module.Comparison = comparePreviousStateType.As<DomNode>();
+            m_module.Comparison = registerComparison.As<DomNode>();
             // Rename and synchronize run after the new comparison is assigned.
             m_module.ForceRename();
             m_module.Synchronize();
