@@ -84,21 +84,21 @@ namespace Home.Editors.RepertoireEditor.Runtime
                     // Events missing a name, type or ui_type are skipped without any error.
                     if (eventNameAttribute != null && typeNameAttribute != null && uiTypeNameAttribute != null)
                     {
-                        RepertoireEvent args = new RepertoireEvent(eventNameAttribute.Value);
+                        RepertoireEvent repertoireEvent = new RepertoireEvent(eventNameAttribute.Value);
                         // Unlike registers, events look up type only in ValueTypes and ui_type
                         // only in Enums. An unknown name throws KeyNotFoundException.
-                        args.Type = registeredTypes.Registered[typeNameAttribute.Value];
-                        args.UIType = registeredEnums.Registered[uiTypeNameAttribute.Value];
+                        repertoireEvent.Type = registeredTypes.Registered[typeNameAttribute.Value];
+                        repertoireEvent.UIType = registeredEnums.Registered[uiTypeNameAttribute.Value];
                         if (internalAttribute != null)
                         {
                             bool isInternal = false;
                             // An internal value that can't be parsed, such as "yes", leaves the
                             // event non-internal.
                             bool.TryParse(internalAttribute.Value, out isInternal);
-                            args.InternalOnly = isInternal;
+                            repertoireEvent.InternalOnly = isInternal;
                         }
                         // A repeated event name overwrites the earlier definition.
-                        m_registered[args.Name] = args;
+                        m_registered[repertoireEvent.Name] = repertoireEvent;
                     }
                 }
             }
