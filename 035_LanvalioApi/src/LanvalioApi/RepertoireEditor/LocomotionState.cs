@@ -146,15 +146,13 @@ namespace LanvalioApi.RepertoireEditor
                 // condition can sit between them.
                 if (connection.OutputModule.Is<BehaviourModule>())
                 {
-                    var condition = connection.OutputModule.As<BehaviourModule>();
+                    var behaviourModule = connection.OutputModule.As<BehaviourModule>();
                     connection.DomNode.RemoveFromParent();
 
-                    var conditionSubCircuit = Condition.Create(name, 
+                    return Condition.Create(name, 
                         circuit, 
-                        condition, 
+                        behaviourModule, 
                         m_locomotionStateSubCircuit);
-
-                    return conditionSubCircuit;
                 }
             }
             // Returns null without changing anything when there is no inbound link or its source
