@@ -694,8 +694,7 @@ namespace LanvalioApi.RepertoireEditor
         [LanvalioVersion("1.70")]
         public List<LanvalioApi.RepertoireEditor.Animation.BlendTree> GetBlendTrees()
         {
-            // The variable is named behaviours but holds blend trees.
-            List<LanvalioApi.RepertoireEditor.Animation.BlendTree> behaviours = new List<LanvalioApi.RepertoireEditor.Animation.BlendTree>();
+            List<LanvalioApi.RepertoireEditor.Animation.BlendTree> blendTrees = new List<LanvalioApi.RepertoireEditor.Animation.BlendTree>();
             
             Connection c = ConnectionListHelper.GetOutBoundConnectionFor(m_module, RepertoireModule.OutBlendPin, m_circuit.Connections);
             
@@ -704,16 +703,16 @@ namespace LanvalioApi.RepertoireEditor
                 if(c.InputModule.As<DomNodeAdapter>().Is<BlendTreesListSubCircuit>())
                 {
                     BlendTreesListSubCircuit blendTreesListSubCircuit = c.InputModule.As<DomNodeAdapter>().As<BlendTreesListSubCircuit>();
-                    var bssa = blendTreesListSubCircuit.GetBlendTrees();
+                    var blendTreeSubCircuits = blendTreesListSubCircuit.GetBlendTrees();
                 
-                    foreach(var bsa in bssa)
+                    foreach(var blendTreeSubCircuit in blendTreeSubCircuits)
                     {
-                        behaviours.Add(new LanvalioApi.RepertoireEditor.Animation.BlendTree(bsa));
+                        blendTrees.Add(new LanvalioApi.RepertoireEditor.Animation.BlendTree(blendTreeSubCircuit));
                     }
                 }
             }
             
-            return behaviours;
+            return blendTrees;
         }
         
         [LanvalioPropertyDoc("BlendTrees", "A dictionary of names to blend tree")]
