@@ -204,12 +204,12 @@ namespace Home.Editors.RepertoireEditor.Scripting.Helpers
                 throw new Exception("");
             }
 
-            Type min = value[0].GetType();
-            Type max = value[1].GetType();
+            Type minType = value[0].GetType();
+            Type maxType = value[1].GetType();
 
             // Both ends must have exactly the same runtime type, so (1, 2.5) throws rather than
             // being widened.
-            if (min != max)
+            if (minType != maxType)
             {
                 throw new Exception("");
             }
