@@ -471,12 +471,12 @@ namespace LanvalioApi.RepertoireEditor
                 //this state might be directly connected, or be preceded by our condition.
                 if (connection.InputModule.Is<Home.Editors.RepertoireEditor.Repertoire.SubCircuits.ConditionSubCircuit>())
                 {
-                    var temp = Home.Editors.RepertoireEditor.Helpers.ConnectionListHelper.GetOutBoundConnectionFor(connection.InputModule.As<Home.Editors.RepertoireEditor.Repertoire.SubCircuits.ConditionSubCircuit>(), Home.Editors.RepertoireEditor.Repertoire.SubCircuits.ConditionSubCircuit.OutStatePin, circuit.Connections);
+                    var stateConnection = Home.Editors.RepertoireEditor.Helpers.ConnectionListHelper.GetOutBoundConnectionFor(connection.InputModule.As<Home.Editors.RepertoireEditor.Repertoire.SubCircuits.ConditionSubCircuit>(), Home.Editors.RepertoireEditor.Repertoire.SubCircuits.ConditionSubCircuit.OutStatePin, circuit.Connections);
                     // A condition with no outbound state connection, or one leading to a non-state
                     // module, adds nothing.
-                    if (temp != null && temp.InputModule.Is<Home.Editors.RepertoireEditor.Repertoire.SubCircuits.StateSubCircuit>())
+                    if (stateConnection != null && stateConnection.InputModule.Is<Home.Editors.RepertoireEditor.Repertoire.SubCircuits.StateSubCircuit>())
                     {
-                        var stateSubCircuit = temp.InputModule.As<Home.Editors.RepertoireEditor.Repertoire.SubCircuits.StateSubCircuit>();
+                        var stateSubCircuit = stateConnection.InputModule.As<Home.Editors.RepertoireEditor.Repertoire.SubCircuits.StateSubCircuit>();
                         states.Add(new State(stateSubCircuit));
                     }
                 }
