@@ -356,15 +356,15 @@ namespace Home.Scripting.Parser
             //Build the class inheritance
             if (m_type.IsClass)
             {
-                List<string> temp = new List<string>();
+                List<string> hierarchy = new List<string>();
                 // Walks up to System.Object, then reverses so the list runs from root to the type
                 // itself.
                 for (Type scan = m_type; scan != null; scan = scan.BaseType)
                 {
-                    temp.Add(scan.FullName);
+                    hierarchy.Add(scan.FullName);
                 }
-                temp.Reverse();
-                typeData.InheritHierarchy = temp;
+                hierarchy.Reverse();
+                typeData.InheritHierarchy = hierarchy;
             }
             
             //Check for fields
