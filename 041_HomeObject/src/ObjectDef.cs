@@ -1255,8 +1255,7 @@ namespace Home.Object
 		{
 			get 
 			{
-				string value = m_objectCollection.RootDomObject.GetAttribute(DomObjectDef.LanvalioVersion) as string;
-				return value;
+				return m_objectCollection.RootDomObject.GetAttribute(DomObjectDef.LanvalioVersion) as string;
 			}
 		}
 
@@ -2105,8 +2104,7 @@ namespace Home.Object
 					// corrupt file and stop the load.
 					if (localisedPhraseLangs.ContainsKey(langId))
 					{
-						string duffElementMessage = string.Format("A localisation phrase was found with duplicate translations for the language '{0}', check the localisation.xml file.", langId);
-						throw new Exception(duffElementMessage);
+						throw new Exception(string.Format("A localisation phrase was found with duplicate translations for the language '{0}', check the localisation.xml file.", langId));
 					}
 					localisedPhraseLangs.Add(langId, lang.Value.ToString());
 				}

@@ -467,8 +467,7 @@ namespace Home.Object
             // ends first.
             if (item is IObjectDef)
             {
-                IObjectDef obj = item as IObjectDef;
-                return obj;
+                return item as IObjectDef;
             }
             else
             {
@@ -495,8 +494,7 @@ namespace Home.Object
             // An ObjectComponent item returns itself, not its parent component.
             if (item is ObjectComponent)
             {
-                ObjectComponent obj = item as ObjectComponent;
-                return obj;
+                return item as ObjectComponent;
             }
             else
             {

@@ -185,8 +185,7 @@ namespace Home.Object
         {
             try
             {
-                string localisedString = _objectDef.GetLocalisedItem(reference).GetLocalisedPhrase(GetDisplayLanguageName(_objectDef));
-                return localisedString;
+                return _objectDef.GetLocalisedItem(reference).GetLocalisedPhrase(GetDisplayLanguageName(_objectDef));
             }
             catch (Exception)
             {
