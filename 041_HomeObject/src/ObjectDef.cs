@@ -670,19 +670,19 @@ namespace Home.Object
 			// raised.
 			try
 			{
-				DomObject lonely = local.CreateChild(res.Type);
-				lonely.SetAttribute("name", res.Name);
-				lonely.SetAttribute("deferred_loading", res.DeferredLoading ? "true" : "false");
-				lonely.SetAttribute("protected", res.Protected ? "true" : "false");
+				DomObject resourceElement = local.CreateChild(res.Type);
+				resourceElement.SetAttribute("name", res.Name);
+				resourceElement.SetAttribute("deferred_loading", res.DeferredLoading ? "true" : "false");
+				resourceElement.SetAttribute("protected", res.Protected ? "true" : "false");
 				if (res.HasOverrides)
 				{
-					AddDomResourceOverrides(res, lonely);
+					AddDomResourceOverrides(res, resourceElement);
 				}
 				else
 				{
-					lonely.SetAttribute("file", res.File);
+					resourceElement.SetAttribute("file", res.File);
 				}
-				local.AddChild(res.Type, lonely);
+				local.AddChild(res.Type, resourceElement);
 
 				m_resourceFileDirty = true;
 			}
@@ -706,11 +706,11 @@ namespace Home.Object
 				
 			DomObject external = m_resourceCollection.RootDomObject.GetChild("external");
 
-			DomObject lonely = external.CreateChild(res.Type);
-			lonely.SetAttribute("name", res.Name);
-			lonely.SetAttribute("external_name", res.ExternalName);
-			lonely.SetAttribute("object_uuid", res.ObjectUuid);
-			external.AddChild(res.Type, lonely);
+			DomObject resourceElement = external.CreateChild(res.Type);
+			resourceElement.SetAttribute("name", res.Name);
+			resourceElement.SetAttribute("external_name", res.ExternalName);
+			resourceElement.SetAttribute("object_uuid", res.ObjectUuid);
+			external.AddChild(res.Type, resourceElement);
 
 			m_resourceFileDirty = true;
 		}
@@ -725,17 +725,17 @@ namespace Home.Object
 			if (LocalResources.Contains(res))
 			{
 				m_localResources.Remove(res);
-				DomObject lonely = m_resourceCollection.FindId(res.Name);
+				DomObject resourceElement = m_resourceCollection.FindId(res.Name);
 				DomObject local = m_resourceCollection.RootDomObject.GetChild("local");
-				local.RemoveChild(lonely);
+				local.RemoveChild(resourceElement);
 				m_resourceFileDirty = true;
 			}
 			else if (ExternalResources.Contains(res))
 			{
 				m_externalResources.Remove(res);
-				DomObject lonely = m_resourceCollection.FindId(res.Name);
+				DomObject resourceElement = m_resourceCollection.FindId(res.Name);
 				DomObject external = m_resourceCollection.RootDomObject.GetChild("external");
-				external.RemoveChild(lonely);
+				external.RemoveChild(resourceElement);
 				m_resourceFileDirty = true;
 			}
 		}

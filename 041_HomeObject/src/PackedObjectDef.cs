@@ -286,9 +286,9 @@ namespace Home.Object
             String dir = TempFolder;
             String bar = Path.Combine(dir, String.Format("{0}.BAR", this.Uuid.ToString()));
 
-            BARArchive bara = new BARArchive(bar, dir);
-            AddDirToBar(bara, Path.Combine(dir,"objects\\"));
-            bara.Save();
+            BARArchive archive = new BARArchive(bar, dir);
+            AddDirToBar(archive, Path.Combine(dir,"objects\\"));
+            archive.Save();
 
             FastZip fz = new FastZip();
             fz.CreateZip(zipname, dir, false, "");
@@ -326,9 +326,9 @@ namespace Home.Object
             {
                 string[] dirList = Directory.GetDirectories(dir);
 
-                foreach (string dirol in dirList)
+                foreach (string subDir in dirList)
                 {
-                    AddDirToBar(archive, dirol);
+                    AddDirToBar(archive, subDir);
                 }
             }
         }

@@ -699,14 +699,14 @@ namespace Home.Object
             // not modified while it is enumerated.
             List<ObjectLocalResource> archetypeResources = new List<ObjectLocalResource>();
 
-            bool myClassInstanceIsOfType = false;
+            bool isOfType = false;
             foreach (ObjectLocalResource res in objectDef.Resources)
             {
-                myClassInstanceIsOfType = (res.Type == resourceType);
+                isOfType = (res.Type == resourceType);
 
                 // Regex.IsMatch is unanchored, so the pattern can match any part of the name. The
                 // type comparison is case-sensitive.
-                if (myClassInstanceIsOfType && Regex.IsMatch(res.Name, nameRegex)) // Add it if matching regex & type
+                if (isOfType && Regex.IsMatch(res.Name, nameRegex)) // Add it if matching regex & type
                 {
                     archetypeResources.Add(res);
                 }

@@ -53,21 +53,21 @@ namespace Home.Object
             string filename = path;
 
             // Copy the existing odc object to the OdcV1 format.
-            OdcV1.Odc odc_v12 = new OdcV1.Odc();
-            odc_v12.ConvertFrom( odc );
+            OdcV1.Odc odcV1 = new OdcV1.Odc();
+            odcV1.ConvertFrom( odc );
 
             // Tag it with our revision
-            odc_v12.LanvalioVersion = Config.Instance.LanvalioVersion;
+            odcV1.LanvalioVersion = Config.Instance.LanvalioVersion;
 
             // Serialise the converted odc object.
-            XmlSerializer serializer = new XmlSerializer(odc_v12.GetType());
+            XmlSerializer serializer = new XmlSerializer(odcV1.GetType());
 
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true;
             // The writer is closed only on success; if Serialize throws, the file handle stays
             // open until finalisation.
             XmlWriter xmlWriter = XmlWriter.Create(filename, settings);
-            serializer.Serialize( xmlWriter, odc_v12 );
+            serializer.Serialize( xmlWriter, odcV1 );
             xmlWriter.Close();
         }
 
