@@ -60,10 +60,10 @@ namespace Home.Internal.Migration.Content
             {
                 if ( m_objects == null )
                 {
-                    List< ContentItem > scenes = new List< ContentItem >();
+                    List< ContentItem > objects = new List< ContentItem >();
 
-                    string objectsFolder = System.IO.Path.Combine( m_root, "Build" );
-                    string objectsPath = System.IO.Path.Combine( objectsFolder, "Objects" );
+                    string buildFolder = System.IO.Path.Combine( m_root, "Build" );
+                    string objectsPath = System.IO.Path.Combine( buildFolder, "Objects" );
                     if ( !System.IO.Directory.Exists( objectsPath ) )
                     {
                         m_objects = new ContentItem[ 0 ];
@@ -79,7 +79,7 @@ namespace Home.Internal.Migration.Content
                             // Build is passed as the base folder for the object. When the odc or
                             // its en-GB data is missing, a placeholder name is used, so every
                             // folder with editor.oxml still yields an item.
-                            Odc odc = ObjectManager.LoadOdc( System.IO.Path.Combine( folder, "object.odc" ), objectsFolder );
+                            Odc odc = ObjectManager.LoadOdc( System.IO.Path.Combine( folder, "object.odc" ), buildFolder );
 
                             OdcData odcData = null;
                             if ( odc != null )
@@ -96,10 +96,10 @@ namespace Home.Internal.Migration.Content
                             {
                                 name = "No en-GB name in .odc file";
                             }
-                            scenes.Add( new ContentItem( name, editorPath, "object" ) );
+                            objects.Add( new ContentItem( name, editorPath, "object" ) );
                         }
                     }
-                    m_objects = scenes.ToArray();
+                    m_objects = objects.ToArray();
                 }
 
                 return m_objects;

@@ -419,7 +419,7 @@ namespace Home.Internal.Migration.Content
                     string srcPath = file.Value;
                     string srcFile = file.Key;
 
-                    string temp = Path.Combine(srcPath, srcFile);
+                    string srcTotalFile = Path.Combine(srcPath, srcFile);
 
                     string subfolder = GetSubFolder(srcPath);
                     if (subfolder != null)
@@ -437,7 +437,7 @@ namespace Home.Internal.Migration.Content
                     DeleteWritableFile(dstTotalFile);
 
                     // Opens the target for branch from the source; nothing here submits it.
-                    p4Conn.Run("integ", temp, dstTotalFile);
+                    p4Conn.Run("integ", srcTotalFile, dstTotalFile);
                 }
 
                 foreach (string srcTotalFile in ac.IntermediateFiles)
