@@ -810,8 +810,7 @@ namespace Home.Object.Database
 
         public List<ObjectDb> FindByUuids(List<string> data)
         {
-            List<ObjectDb> objectDbs = this.FindByObjectsIds(data, "Uuid");
-            return objectDbs;
+            return this.FindByObjectsIds(data, "Uuid");
         }
 
         public List<ObjectDb> Find(SearchQuery query)
@@ -1197,8 +1196,7 @@ namespace Home.Object.Database
             // The same exact-text lookup as in Exists. This returns null when no object has this
             // uuid.
             crit.Add(Restrictions.Like("Uuid", uuid));
-            ObjectDb result = ActiveRecordMediator<ObjectDb>.FindFirst(crit);
-            return result;
+            return ActiveRecordMediator<ObjectDb>.FindFirst(crit);
         }
 
         /// <summary>
