@@ -35,7 +35,7 @@ namespace Home.Object.Database
         private const string ms_databaseConfig = "Home.Object.Database.DatabaseConfig.xml";
 
         private static bool m_ormInitalized = false;
-        private string ms_requiredDatabaseVersion = "1.40.9";
+        private string m_requiredDatabaseVersion = "1.40.9";
         private string m_databaseLocation;
         private readonly string m_databaseConnectionString;
         private bool m_isBlankDatabase;
@@ -168,7 +168,7 @@ namespace Home.Object.Database
             }
 
             // IF THE VERSION IS DIFFERENT, RECREATE!
-            if (DatabaseVersionNumber() != ms_requiredDatabaseVersion)
+            if (DatabaseVersionNumber() != m_requiredDatabaseVersion)
             {
                 WipeAndCreateCleanDatabase();
             }
@@ -1106,7 +1106,7 @@ namespace Home.Object.Database
             DetachedCriteria criteriaVersion =
                 DetachedCriteria.For<VersionDb>();
             // Looks only for the required version, so older version rows never count as a match.
-            criteriaVersion.Add(Restrictions.Eq("VersionName", ms_requiredDatabaseVersion));
+            criteriaVersion.Add(Restrictions.Eq("VersionName", m_requiredDatabaseVersion));
             VersionDb version = ActiveRecordMediator<VersionDb>.FindOne(criteriaVersion);
             if (version == null)
             {
@@ -1132,7 +1132,7 @@ namespace Home.Object.Database
             // the same version.
             set
             {
-                ms_requiredDatabaseVersion = value;
+                m_requiredDatabaseVersion = value;
             }
         }
 
@@ -1164,7 +1164,7 @@ namespace Home.Object.Database
         public void CreateDatabaseVersion()
         {
             // CreatedDate uses local time.
-            VersionDb version = new VersionDb { VersionName = ms_requiredDatabaseVersion, CreatedDate = DateTime.Now };
+            VersionDb version = new VersionDb { VersionName = m_requiredDatabaseVersion, CreatedDate = DateTime.Now };
             ActiveRecordMediator.CreateAndFlush(version);
         }
 
