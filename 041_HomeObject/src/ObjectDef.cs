@@ -2023,7 +2023,7 @@ namespace Home.Object
 
 							if (resLocale == "*-*" && intMinAge == 0 && intParentalControls == -1)
 							{	// default values just put the file on the resource
-								((ObjectLocalResource)res).File = resFile;
+								res.File = resFile;
 							}
 							else
 							{
