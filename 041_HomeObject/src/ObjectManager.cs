@@ -543,12 +543,12 @@ namespace Home.Object
                 // The header "name" value is a localisation key. If no localised item exists for
                 // it, the key itself is returned. The result is null if the object cannot be
                 // loaded, and a missing header component is not handled here.
-                string objK = objHeader.GetData("name").ToString();
-                ObjectLocalisedItem objTitle = objDef.GetLocalisedItem(objK);
+                string nameKey = objHeader.GetData("name").ToString();
+                ObjectLocalisedItem objTitle = objDef.GetLocalisedItem(nameKey);
                 if (objTitle == null)
                 {
                     // Object doesn't have a localised name, use the name key
-                    objName = objK;
+                    objName = nameKey;
                 }
                 else
                 {

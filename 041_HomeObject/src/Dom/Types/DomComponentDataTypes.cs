@@ -257,8 +257,8 @@ namespace Home.Object.Dom.Types
 
         public static string GetBaseTypeName(DomComplexType type)
         {
-            DomComplexType DCT = GetBaseType(type);
-            return DCT.Name.Name;
+            DomComplexType baseType = GetBaseType(type);
+            return baseType.Name.Name;
         }
     }
 }
