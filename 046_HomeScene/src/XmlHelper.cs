@@ -185,8 +185,7 @@ namespace Home.Scene
             // The text is space separated, as in "1 2 3", and becomes "1,2,3" so Vec3F.Parse can
             // read it.
             String translateTransform = transformNode.InnerText.Replace(' ', ',');
-            Belravel.Atf.VectorMath.Vec3F tm = Belravel.Atf.VectorMath.Vec3F.Parse(translateTransform);
-            return tm;
+            return Belravel.Atf.VectorMath.Vec3F.Parse(translateTransform);
         }
 
         /// <summary>
@@ -217,8 +216,7 @@ namespace Home.Scene
 
             // Space separated text such as "2 2 2" becomes "2,2,2" before parsing.
             String scaleTransform = scaleNode.InnerText.Replace(' ', ',');
-            Belravel.Atf.VectorMath.Vec3F scalem = Belravel.Atf.VectorMath.Vec3F.Parse(scaleTransform);
-            return scalem;
+            return Belravel.Atf.VectorMath.Vec3F.Parse(scaleTransform);
         }
 
         /// <summary>
