@@ -87,9 +87,9 @@ namespace Home.Model.Load {
                 // HEM files carry no texture name hashes, so the three slots are always colour,
                 // normal and specular in that order.
                 model.materials[i].textureHashes = new uint[3] {
-                    1690455512u, // 'colourMap'
-                    3389193721u, // 'normalMap'
-                    3183652804u  // 'specularMap'
+                    Hash.kHash_colourMap,
+                    Hash.kHash_normalMap,
+                    Hash.kHash_specularMap
                 };
 
                 model.materials[i].textures = new ModelData.TextureData[3] {
@@ -128,7 +128,7 @@ namespace Home.Model.Load {
 
                     e.vertexStreams = new ModelData.VertexStreamData[6] {
                         new ModelData.VertexStreamData {
-                            nameHash = 3493018823u, /* 'IN.position' */
+                            nameHash = Hash.kHash_IN_position,
                             offset = 0,
                             type = 2,
                             size = 3,
@@ -136,7 +136,7 @@ namespace Home.Model.Load {
                             data = new float[e.numVertices*3]
                         },
                         new ModelData.VertexStreamData {
-                            nameHash = 2375254843u, /* 'IN.texCoord' */
+                            nameHash = Hash.kHash_IN_texCoord,
                             offset = 0,
                             type = 2,
                             size = 2,
@@ -144,7 +144,7 @@ namespace Home.Model.Load {
                             data = new float[e.numVertices*2]
                         },
                         new ModelData.VertexStreamData {
-                            nameHash = 1023461252u, /* 'IN.tangent' */
+                            nameHash = Hash.kHash_IN_tangent,
                             offset = 0,
                             type = 2,
                             size = 4,
@@ -152,7 +152,7 @@ namespace Home.Model.Load {
                             data = new float[e.numVertices*4]
                         },
                         new ModelData.VertexStreamData {
-                            nameHash = 1477772628u, /* 'IN.normal' */
+                            nameHash = Hash.kHash_IN_normal,
                             offset = 0,
                             type = 2,
                             size = 4,
@@ -160,7 +160,7 @@ namespace Home.Model.Load {
                             data = new float[e.numVertices*4]
                         },
                         new ModelData.VertexStreamData {
-                            nameHash = 1987390895u, /* 'IN.blendWeights' */
+                            nameHash = Hash.kHash_IN_blendWeights,
                             offset = 0,
                             type = 2,
                             size = 3,
@@ -168,7 +168,7 @@ namespace Home.Model.Load {
                             data = new float[e.numVertices*3]
                         },
                         new ModelData.VertexStreamData {
-                            nameHash = 1821394316u, /* 'IN.blendIndices' */
+                            nameHash = Hash.kHash_IN_blendIndices,
                             offset = 0,
                             type = 2,
                             size = 4,
