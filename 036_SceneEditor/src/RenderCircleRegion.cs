@@ -137,7 +137,7 @@ namespace SceneEditor
             {
                 // The radius is fixed at 1.0 rather than m_radius, and the node transform scales
                 // it. 24 slices give each edge a span of 15 degrees.
-                Util3D.DrawCylinder(1.0, (float)m_height, 24, 1, Util3D.RenderStyle.Solid);
+                Util3D.DrawCylinder(1.0, m_height, 24, 1, Util3D.RenderStyle.Solid);
             }
             Gl.glPopMatrix();
         }

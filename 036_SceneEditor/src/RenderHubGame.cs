@@ -50,7 +50,7 @@ namespace SceneEditor
         {
             // Scale is cleared from the node's transformation type so these fixed-size outlines
             // cannot be scaled in the editor.
-            m_node = (IRenderableNode)As<IRenderableNode>();            
+            m_node = As<IRenderableNode>();            
             m_node.TransformationType &= ~Belravel.Atf.Rendering.TransformationTypes.Scale;
             m_boundable = As<IGameObject>() as IBoundable;
             // GameType comes from the DOM type's annotation; it selects both the outline drawn in

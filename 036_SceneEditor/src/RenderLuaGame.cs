@@ -203,7 +203,7 @@ namespace SceneEditor
                     bbox.Extend(boundable.BoundingBox);
                 }
             }
-            bbox.Transform(((IRenderableNode)As<IRenderableNode>()).Transform);
+            bbox.Transform(As<IRenderableNode>().Transform);
             return bbox;
         }
 

@@ -308,7 +308,7 @@ namespace SceneEditor
                     bbox.Extend(boundable.CalculateBoundingBox());
                 }
             }
-            bbox.Transform(((IRenderableNode)As<IRenderableNode>()).Transform);
+            bbox.Transform(As<IRenderableNode>().Transform);
             return bbox;
         }
 

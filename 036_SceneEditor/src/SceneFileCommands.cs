@@ -295,7 +295,7 @@ namespace SceneEditor
 			m_fileDialogService = Plugins.GetPlugin<Pridaren.Editors.Services.IFileDialogService>();
 			m_outputService = LevelEditorApplication.Plugins.GetPlugin<OutputService>();
 			m_sceneDesignView = Plugins.GetPlugin<SceneDesignView>();
-			m_domDocumentEditor = Plugins.GetPlugin<IDomDocumentEditor>() as IDomDocumentEditor;
+			m_domDocumentEditor = Plugins.GetPlugin<IDomDocumentEditor>();
 			m_imageService = Plugins.GetPlugin<IImageService>();
 
 			return returnVal;

@@ -229,7 +229,7 @@ namespace SceneEditor.Sound
             // 0.
             Vec4F colour = new Vec4F();
 
-            String s = (string)attribute.Value;
+            String s = attribute.Value;
             string[] split = s.Split(new char[] { ' ' });
             if (split.Length != 4 && split.Length != 3)
                 throw new System.Exception();

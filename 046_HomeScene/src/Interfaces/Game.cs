@@ -167,7 +167,7 @@ namespace Home.Scene.Interfaces
             string defaultLanguage = "en-US";
 
             //Adds the required name, objects & folders to a new GAP file
-            Game game = (Game)newDocument.RootDomObject.CreateInterface<Game>();
+            Game game = newDocument.RootDomObject.CreateInterface<Game>();
             game.Name = Localisation.GetPhrase("Game Document", language, defaultLanguage);
 
             IGameObjectFolder gameObjects = game.GetOrCreateChild<IGameObjectFolder>(GameObjectFolderElement);
