@@ -256,7 +256,7 @@ namespace SceneEditor
         /// <summary>
         /// Sets translation, rotation and pivots to zero vectors and scale to (1,1,1).
         /// </summary>
-        public static void Inititialise(GameObject go)
+        public static void Initialise(GameObject go)
         {
             InitTranslate(go);
             InitRotate(go);
@@ -270,7 +270,7 @@ namespace SceneEditor
         public static void InitTransformation(GameObject go)
         {
             // This uses the matrix's default construction. Callers decide when to call it, because
-            // Inititialise does not.
+            // Initialise does not.
             go.Transform = new Belravel.Atf.VectorMath.Matrix4F();
         }
 

@@ -659,7 +659,7 @@ namespace SceneEditor
 				sceneObject = new DomObject(SceneSettings.Type);
 				sceneObject.SetAttribute("name", "Scene Settings");
 				sceneGameObject = sceneObject.CreateInterface<GameObject>();
-				GameObjectUtils.Inititialise(sceneGameObject);
+				GameObjectUtils.Initialise(sceneGameObject);
 				objFolder.AddChild(sceneObject);
 
 				// A fresh scene settings object has no ratings, so the dialog starts empty.

@@ -275,7 +275,7 @@ namespace SceneEditor
 				emitter.SetAttribute("falloff_end", fallOffEnd);
 
 				var gameObject = emitter.CreateInterface<GameObject>();
-				GameObjectUtils.Inititialise(gameObject);
+				GameObjectUtils.Initialise(gameObject);
 
 				// create emitter with a default name
 				SetDefaultName.Invoke(emitter);

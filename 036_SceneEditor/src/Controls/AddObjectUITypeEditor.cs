@@ -51,7 +51,7 @@ namespace SceneEditor.Controls
                     {
                         DomObject domObject = m_owner.CreateChild(name);
                         domObject.SetAttribute("name", m_descriptor.Name);
-                        GameObjectUtils.Inititialise(domObject.CreateInterface<GameObject>());
+                        GameObjectUtils.Initialise(domObject.CreateInterface<GameObject>());
                         m_owner.AddChild(name, domObject);
                     }
                     //If structs that come from a file are being created
@@ -60,7 +60,7 @@ namespace SceneEditor.Controls
                         DomObject domObject = new DomObject(DomSchemaRegistry.GetComplexType(new XmlQualifiedName(m_dataDictionary[m_comboBox.SelectedItem.ToString()], "http://home.soltaza.net/schema/sceneeditor/1_3_0")));
                         domObject.SetAttribute("name", m_descriptor.Name);
                         GameObject gameObject = domObject.CreateInterface<GameObject>();
-                        GameObjectUtils.Inititialise(gameObject);
+                        GameObjectUtils.Initialise(gameObject);
                         m_owner.AddChild(name, domObject);
                     }
                 }
