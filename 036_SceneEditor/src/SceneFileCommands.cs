@@ -1498,12 +1498,12 @@ namespace SceneEditor
 			}
 			else
 			{
-				XmlSerializer xx = new XmlSerializer(typeof(SceneDescription));
+				XmlSerializer serializer = new XmlSerializer(typeof(SceneDescription));
 				XmlWriterSettings settings = new XmlWriterSettings();
 				settings.Indent = true;
 				settings.Encoding = System.Text.Encoding.UTF8;
 				XmlWriter writer = XmlWriter.Create(sdcFile, settings);
-				xx.Serialize(writer, desc);
+				serializer.Serialize(writer, desc);
 			}
 		}
 
@@ -1747,8 +1747,8 @@ namespace SceneEditor
 
 						// Attempt to open the file again
 						SceneConfigEditor scenePlugIn = LevelEditorApplication.Plugins.GetPlugin<SceneConfigEditor>();
-						Uri path2 = new Uri(derivedEx.DocumentPath, System.UriKind.RelativeOrAbsolute);
-						var myCollection = scenePlugIn.CreateCollection(path2, false);
+						Uri documentUri = new Uri(derivedEx.DocumentPath, System.UriKind.RelativeOrAbsolute);
+						var myCollection = scenePlugIn.CreateCollection(documentUri, false);
 
 						IDomDocument domDocument = scenePlugIn.OpenDocument(myCollection, true);
 						if (domDocument != null)
