@@ -28,8 +28,7 @@ namespace SceneEditor
         protected override bool Init(PluginDictionary plugins)
         {
             m_plugins = plugins;
-            bool result = base.Init(plugins);
-            return result;
+            return base.Init(plugins);
         }
 
         public SceneConfigEditor(

@@ -54,8 +54,7 @@ namespace SceneEditor.Controls
         {
             // A new combo box is built for each edit. It lists the values supplied through
             // Initialize or the constructor.
-            ComboBoxControl cb = new ComboBoxControl(context, m_values);
-            return cb;
+            return new ComboBoxControl(context, m_values);
         }
 
         #endregion
