@@ -306,13 +306,11 @@ namespace SceneEditor
         {
             if (m_screen.IsScreenQuad)
             {
-                Vec4F temp = m_validQuadColour;
-                Gl.glColor4f(temp[0], m_validQuadColour[1], m_validQuadColour[2], m_validQuadColour[3]);
+                Gl.glColor4f(m_validQuadColour[0], m_validQuadColour[1], m_validQuadColour[2], m_validQuadColour[3]);
             }
             else
             {
-                Vec4F temp = m_invalidQuadColour;
-                Gl.glColor4f(temp[0], m_invalidQuadColour[1], m_invalidQuadColour[2], m_invalidQuadColour[3]);
+                Gl.glColor4f(m_invalidQuadColour[0], m_invalidQuadColour[1], m_invalidQuadColour[2], m_invalidQuadColour[3]);
             }
         }
 
