@@ -17,7 +17,7 @@ namespace ConvertLightmaps
     /// Reads lightmap groups from a response file and turns each group into one task, or three for
     /// RNM.
     /// </summary>
-    class NovaOutputMapParser : IReponseFileParser
+    class NovaOutputMapParser : IResponseFileParser
     {
         static Dictionary<RenderMethod, List<string>> RenderMethodToChannels()
         {
@@ -28,7 +28,7 @@ namespace ConvertLightmaps
             return d;
         }
 
-        List<ConvertMeshTask> IReponseFileParser.GetTasks(string responseFile)
+        List<ConvertMeshTask> IResponseFileParser.GetTasks(string responseFile)
         {
             var result = new List<ConvertMeshTask>();
 

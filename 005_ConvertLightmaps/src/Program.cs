@@ -40,7 +40,7 @@ namespace ConvertLightmaps
             List<ConvertMeshTask> convertMeshTasks;
             try
             {
-                var parser = new NovaOutputMapParser() as IReponseFileParser;
+                var parser = new NovaOutputMapParser() as IResponseFileParser;
                 // The cast yields null if the value is not a string, and the load then throws
                 // inside this try.
                 var responseFile = argParser.GetArgument("responseFile").Value as string;

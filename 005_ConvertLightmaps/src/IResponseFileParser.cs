@@ -15,7 +15,7 @@ namespace ConvertLightmaps
         LOM,
     }
 
-    interface IReponseFileParser
+    interface IResponseFileParser
     {
         List<ConvertMeshTask> GetTasks(string responseFile);
     }
