@@ -71,6 +71,25 @@ namespace Home.Core.Tests
         }
     }
 
+    public class FileEnumerationTests
+    {
+        [Fact]
+        public void WalkReportsWhichCallbackStoppedIt()
+        {
+            string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            File.WriteAllText(Path.Combine(root, "a.txt"), "a");
+            try
+            {
+                Assert.Equal(FileEnumeration.EndTerm.DirectoryProcessSignalledFalse, FileEnumeration.WalkDirectory(root, (DirectoryInfo d) => false));
+                Assert.Equal(FileEnumeration.EndTerm.FileProcessSignalledFalse, FileEnumeration.WalkDirectory(root, (FileInfo f) => false));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+    }
+
     public class LanvalioVersionTests
     {
         [Fact]

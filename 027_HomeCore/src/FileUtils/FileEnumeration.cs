@@ -132,14 +132,14 @@ namespace Home.Core.FileUtils
 			// skips the files and subdirectories of this directory and also stops the rest of the
 			// walk.
 			if(!fnDir(directory)) 
-				return(EndTerm.FileProcessSignalledFalse);
+				return(EndTerm.DirectoryProcessSignalledFalse);
 
 			// GetFiles and GetDirectories are not guarded here. An unreadable directory throws out
 			// of the whole walk instead of being skipped.
 			foreach(FileInfo f in directory.GetFiles())
 			{
 				if(!fnFl(f))
-					return(EndTerm.DirectoryProcessSignalledFalse);
+					return(EndTerm.FileProcessSignalledFalse);
 			}
 
 			DirectoryInfo[] subDirectories = directory.GetDirectories();
