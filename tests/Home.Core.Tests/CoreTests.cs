@@ -82,6 +82,8 @@ namespace Home.Core.Tests
             {
                 Assert.Equal(FileEnumeration.EndTerm.DirectoryProcessSignalledFalse, FileEnumeration.WalkDirectory(root, (DirectoryInfo d) => false));
                 Assert.Equal(FileEnumeration.EndTerm.FileProcessSignalledFalse, FileEnumeration.WalkDirectory(root, (FileInfo f) => false));
+                Assert.Equal(FileEnumeration.EndTerm.DirectoryProcessSignalledFalse, FileEnumeration.BackOut(root, (DirectoryInfo d) => false));
+                Assert.Equal(FileEnumeration.EndTerm.FileProcessSignalledFalse, FileEnumeration.BackOut(root, (FileInfo f) => false));
             }
             finally
             {

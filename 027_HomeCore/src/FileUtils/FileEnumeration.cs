@@ -165,7 +165,7 @@ namespace Home.Core.FileUtils
 		/// <example>
 		/// <para>
 		/// In this example we seek to find a directory string by walking backwards through its parents looking for a directory that contains 
-		/// a specific file.  When the file is found in the directory the walk ends returning back DirectoryProcessSignalledFalse.  
+		/// a specific file.  When the file is found in the directory the walk ends returning back FileProcessSignalledFalse.  
 		/// If the root is found we return to the caller back EndTerm.AllProcessed.  This signals that the directory could not be found.
 		/// </para>
 		/// <code>
@@ -189,7 +189,7 @@ namespace Home.Core.FileUtils
 		/// <example>
 		/// <para>
 		/// In this example we seek to find a directory string by walking backwards through its parents looking for a directory that contains 
-		/// a specific file.  When the file is found in the directory the walk ends returning back DirectoryProcessSignalledFalse.  
+		/// a specific file.  When the file is found in the directory the walk ends returning back FileProcessSignalledFalse.  
 		/// If the root is found we return to the caller back EndTerm.AllProcessed.  This signals that the directory could not be found.
 		/// </para>
 		/// <code>
@@ -212,7 +212,7 @@ namespace Home.Core.FileUtils
 		/// <example>
 		/// <para>
 		/// In this example we seek to find a directory string by walking backwards through its parents looking for a directory that contains 
-		/// a specific file.  When the file is found in the directory the walk ends returning back DirectoryProcessSignalledFalse.  
+		/// a specific file.  When the file is found in the directory the walk ends returning back FileProcessSignalledFalse.  
 		/// If the root is found we return to the caller back EndTerm.AllProcessed.  This signals that the directory could not be found.
 		/// </para>
 		/// <code>
@@ -258,7 +258,7 @@ namespace Home.Core.FileUtils
 		/// <example>
 		/// <para>
 		/// In this example we seek to find a directory string by walking backwards through its parents looking for a directory that contains 
-		/// a specific file.  When the file is found in the directory the walk ends returning back DirectoryProcessSignalledFalse.  
+		/// a specific file.  When the file is found in the directory the walk ends returning back FileProcessSignalledFalse.  
 		/// If the root is found we return to the caller back EndTerm.AllProcessed.  This signals that the directory could not be found.
 		/// </para>
 		/// <code>
@@ -273,12 +273,12 @@ namespace Home.Core.FileUtils
 			// directory callback first, then its own files. Subdirectories are never visited on
 			// the way up.
 			if(!fnDir(directory)) 
-				return(EndTerm.FileProcessSignalledFalse);
+				return(EndTerm.DirectoryProcessSignalledFalse);
 			
 			foreach(FileInfo f in directory.GetFiles())
 			{
 				if(!fnFl(f)) 
-					return(EndTerm.DirectoryProcessSignalledFalse);
+					return(EndTerm.FileProcessSignalledFalse);
 			}
 
 			// The walk has no explicit end test at the file-system root. There, Parent is null,
