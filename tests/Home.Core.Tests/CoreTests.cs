@@ -92,6 +92,25 @@ namespace Home.Core.Tests
         }
     }
 
+    public class LoggingHelpersTests
+    {
+        [Fact]
+        public void ConsoleLoggerMayBeMadeUnderAFileLogger()
+        {
+            string file = Path.GetTempFileName();
+            log4net.ILog parent = Logging.Helpers.CreateFileLogger(file, "CoreTests.Files");
+            try
+            {
+                Assert.Equal("CoreTests.Files.Console", Logging.Helpers.CreateConsoleLogger("CoreTests.Files.Console").Logger.Name);
+            }
+            finally
+            {
+                Logging.Helpers.RemoveAllAppenders(parent);
+                File.Delete(file);
+            }
+        }
+    }
+
     public class LanvalioVersionTests
     {
         [Fact]

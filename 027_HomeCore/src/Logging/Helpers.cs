@@ -35,10 +35,10 @@ namespace Home.Core.Logging
 			Initialize();
 			
 			ILog log = LogManager.GetLogger(name);
-			// Assumes the logger's parent holds, as its first appender, the ConsoleAppender added
-			// by BasicConfigurator. For a logger whose parent has no appenders, or a different
-			// appender first, this line throws.
-			ConsoleAppender consoleAppender = ((Logger)log.Logger).Parent.Appenders[0] as ConsoleAppender;
+			// Assumes the root logger holds, as its first appender, the ConsoleAppender added by
+			// BasicConfigurator. If the root has no appenders, or a different appender first, this
+			// line throws.
+			ConsoleAppender consoleAppender = ((Logger)log.Logger).Hierarchy.Root.Appenders[0] as ConsoleAppender;
 			consoleAppender.Layout = new SimpleLayout();
 
 			return log;
