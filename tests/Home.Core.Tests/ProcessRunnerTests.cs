@@ -19,5 +19,12 @@ namespace Home.Core.Tests
             Assert.Equal(201, lines.Count);
             Assert.Contains("failed", lines);
         }
+
+        [Fact]
+        public void AProgramThatCannotStartThrowsToTheCaller()
+        {
+            ProcessRunner runner = new ProcessRunner("/nonexistent/program", "");
+            Assert.Throws<System.ComponentModel.Win32Exception>(() => runner.Run());
+        }
     }
 }

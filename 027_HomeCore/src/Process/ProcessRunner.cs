@@ -31,6 +31,8 @@ namespace Home.Core.Process
         private Thread m_ReadStdOutThread; // Thread to read std output.
         private Thread m_ReadStdErrThread; // Thread to read std err.
 
+        private Exception m_RunException; // Failure to start or wait for the process, rethrown by Run.
+
         #endregion
 
         #region Public Member functions
@@ -81,6 +83,7 @@ namespace Home.Core.Process
                 m_TheProcess.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
             }
 
+            m_RunException = null;
             m_ReadStdOutThread = new Thread(new ThreadStart(ReadStdOut));
             m_ReadStdErrThread = new Thread(new ThreadStart(ReadStdErr));
 
@@ -101,6 +104,11 @@ namespace Home.Core.Process
             m_ReadStdOutThread.Join();
             m_ReadStdErrThread.Join();
 
+            if (m_RunException != null)
+            {
+                throw m_RunException;
+            }
+
             return m_TheProcess.ExitCode;
         }
         #endregion
@@ -110,20 +118,24 @@ namespace Home.Core.Process
         // this function starts the process, and waits for it to exit
         private void RunProcess()
         {
+            bool started = false;
             try
             {
-                // A failure in Start or WaitForExit kills the child, waits for it and rethrows on
-                // the run thread, not to the Run caller.
-                m_TheProcess.Start();
+                // A failure in Start or WaitForExit kills the child if it started, waits for it and
+                // is kept for Run to rethrow to its caller.
+                started = m_TheProcess.Start();
                 m_TheProcess.WaitForExit();
             }
             catch (Exception e)
             {
                 Console.WriteLine("Killing bad process: {0}\n{1}", e.Message, e.StackTrace);
-                // Process is taking too long - it could be spinning, or waiting for data from stdin.
-                m_TheProcess.Kill();
-                m_TheProcess.WaitForExit();
-                throw e;
+                if (started)
+                {
+                    // Process is taking too long - it could be spinning, or waiting for data from stdin.
+                    m_TheProcess.Kill();
+                    m_TheProcess.WaitForExit();
+                }
+                m_RunException = e;
             }
         }
 
@@ -154,7 +166,8 @@ namespace Home.Core.Process
                     }
                     catch
                     {
-                        
+                        // A process that failed to run has no output to wait for.
+                        if (m_RunException != null) break;
                     }
                 }
             }
@@ -185,7 +198,8 @@ namespace Home.Core.Process
                     }
                     catch
                     {
-                        
+                        // A process that failed to run has no output to wait for.
+                        if (m_RunException != null) break;
                     }
                 }
             }
