@@ -41,22 +41,22 @@ namespace ConfigurationManagerConsole
 			{
 				string error = String.Format("Failed to parse arguments: {0}", e.Message);
 				OutputMessage(error, m_errorColour);
-				// Parse failures, help and missing paths all return 0; only a completed run
-				// returns 1.
-				return /*false*/0;
+				// Parse failures, help and missing paths all return 1; only a completed run
+				// returns 0.
+				return /*false*/1;
 			}
 
 			// Help output comes from the command-line framework during Run, so this only stops
 			// processing.
 			if (cmdLine.Options.OptionProvided("h"))
 			{
-				return /*false*/0;
+				return /*false*/1;
 			}
 			string projectPath = cmdLine.Arguments.GetValue(0);
 			if (String.IsNullOrEmpty(projectPath))
 			{
 				cmdLine.PrintUsage();
-				return /*false*/0;
+				return /*false*/1;
 			}
 
 			//at this point, we're good to run the actual utility
@@ -71,9 +71,9 @@ namespace ConfigurationManagerConsole
 			{
 				string error = String.Format("Configuration Manager encoutered an error: {0}", e.Message);
 				OutputMessage(error, m_errorColour);
-				return /*false*/0;
+				return /*false*/1;
 			}
-			return /*true*/1;
+			return /*true*/0;
 		}
 
 		private static void OutputMessage(string error, ConsoleColor colour)

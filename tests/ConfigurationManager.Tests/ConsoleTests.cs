@@ -59,13 +59,19 @@ namespace ConfigurationManager.Tests
         [Fact]
         public void SetsTheProjectPathAndCopiesTheListedContentFiles()
         {
-            Assert.Equal(1, RunConsole(m_project, "-c"));
+            Assert.Equal(0, RunConsole(m_project, "-c"));
 
             Assert.Equal(m_project, new Config(Config.ConfigPath).ProjectPath);
             Assert.True(File.Exists(Path.Combine(m_project, "build/objects/a.txt")));
             Assert.True(File.Exists(Path.Combine(m_project, "artsource/b.txt")));
             Assert.True(File.Exists(Path.Combine(m_project, "build/Manifest/core.manifest")));
             Assert.False(File.Exists(Path.Combine(m_project, "docs/c.txt")));
+        }
+
+        [Fact]
+        public void AFailedRunExitsNonZero()
+        {
+            Assert.Equal(1, RunConsole(m_project, "-nosuch"));
         }
 
         [Fact]
