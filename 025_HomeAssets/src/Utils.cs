@@ -211,10 +211,8 @@ namespace Home.Assets
 			string[] allowedExts = new string[] { ".dds", ".gtf" };
 			using (StreamReader reader = p.StandardOutput)
 			{
-				// Waiting before reading can block if the tool fills the output pipe; its output
-				// is read only after exit.
-				p.WaitForExit();
-				
+				// The output is read as the tool writes it, so a full pipe cannot block the tool;
+				// the wait for exit follows the last line.
 				string line = null;
 				while ((line = reader.ReadLine()) != null)
 				{
@@ -231,6 +229,7 @@ namespace Home.Assets
 						}
 					}
 				}
+				p.WaitForExit();
 			}
 
 			return ret;

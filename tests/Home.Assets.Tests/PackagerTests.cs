@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Home.Assets.Packaging;
 using Home.BAR;
 using Home.Core;
@@ -102,6 +103,32 @@ namespace Home.Assets.Tests
             Exception e = Assert.Throws<Exception>(() => Package(scene, true, errors));
             Assert.Contains("Failed to find the assets", e.Message);
             Assert.Contains("must not contain itself", Assert.Single(errors));
+        }
+
+        [Fact]
+        public void EffectTexturesAreReadFromALongToolOutput()
+        {
+            // A tools root whose particle tool lists more textures than a pipe holds.
+            string tools = Path.Combine(Path.GetTempPath(), "HomeAssetsTests", "efxtools");
+            Directory.CreateDirectory(Path.Combine(tools, "bin"));
+            Directory.CreateDirectory(Path.Combine(tools, "config"));
+            Directory.CreateDirectory(Path.Combine(tools, "External/ATG/ATGTools/ATGParticleTool"));
+            string tool = Path.Combine(tools, @"External\ATG\ATGTools\ATGParticleTool\efxresource.exe");
+            File.WriteAllText(tool, "#!/bin/sh\nseq 20000 | sed 's|.*|textures/&.dds|'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + tool.Replace('\\', '/')).WaitForExit();
+            Home.Core.FileUtils.Primer.Initialise(tools);
+            PathUtils.ResetToolsRoot();
+            try
+            {
+                Task<List<string>> scan = Task.Run(() => Utils.ScanEfxFileForTextures("smoke.efx"));
+                Assert.True(scan.Wait(60000));
+                Assert.Equal(20000, scan.Result.Count);
+            }
+            finally
+            {
+                Home.Core.FileUtils.Primer.Initialise();
+                PathUtils.ResetToolsRoot();
+            }
         }
     }
 }
