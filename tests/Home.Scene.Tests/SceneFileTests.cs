@@ -69,5 +69,20 @@ namespace Home.Scene.Tests
             Assert.Equal("#smoke", fx["efx_filename", "http://home.soltaza.net/schema/sceneeditor/1_3_0"].GetAttribute("ref"));
             Assert.Equal("particle", Utilities.GetAssetListTypes(updated)["fx/smoke.efx"]);
         }
+
+        [Fact]
+        public void UpgradeOfASceneWithTwoObjectFoldersCopiesNoObject()
+        {
+            string scene = Path.Combine(MakeDir("scene_folders_test"), "two.scene");
+            File.WriteAllText(scene,
+                "<gap:game xmlns:gap=\"gap\" xmlns=\"http://home.soltaza.net/schema/sceneeditor/0_5_1\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" name=\"Two\">" +
+                "<gap:gameObjectFolder name=\"Props\"><gap:gameObject xsi:type=\"probeFileType\" name=\"chair\"/></gap:gameObjectFolder>" +
+                "<gap:gameObjectFolder name=\"Game Objects\"><gap:gameObject xsi:type=\"probeFileType\" name=\"door\"/></gap:gameObjectFolder></gap:game>");
+
+            new SceneUpdater(scene, "input").Convert();
+            XmlDocument doc = new XmlDocument();
+            doc.Load(scene);
+            Assert.Equal(2, doc.GetElementsByTagName("gameObject", "gap").Count);
+        }
     }
 }

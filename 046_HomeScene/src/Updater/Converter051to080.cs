@@ -43,10 +43,10 @@ namespace Home.Scene.Updater
             // if there is no extra nodes get out .. no need to mess
             if (extraNode == null) return infile;
             // Only files whose path contains ".scproj" map to an extras file, e.g. "lvl.scproj" to
-            // "lvl_extras.scproj"; for other paths the name is unchanged and the merge runs
-            // against the input itself.
+            // "lvl_extras.scproj"; for other paths the name is unchanged and there is nothing to
+            // merge.
             string extrasFile = infile.Replace(SceneConverter.SceneProjectExtension, "_extras" + SceneConverter.SceneProjectExtension);
-            if (!File.Exists(extrasFile)) return infile;
+            if (extrasFile == infile || !File.Exists(extrasFile)) return infile;
 
             string temp = Path.GetTempFileName();
 
