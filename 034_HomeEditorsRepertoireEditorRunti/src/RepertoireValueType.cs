@@ -220,13 +220,9 @@ namespace Home.Editors.RepertoireEditor.Runtime
                 throw new Exception("Value type import mismatch");
             }
 
+            // An empty selection has no child elements, as Export writes it, and loads as an empty
+            // list.
             List<XmlNode> selectionNodes = XmlHelper.GetChildNodes(node, "element");
-            // An empty selection is rejected on import, but Export writes an empty list without
-            // complaint. A saved empty selection therefore cannot be loaded again.
-            if (selectionNodes.Count == 0)
-            {
-                throw new Exception("Selection value type expects at least one child element");
-            }
 
             // Loaded values are appended, so importing into an instance that already holds values
             // keeps the old entries.

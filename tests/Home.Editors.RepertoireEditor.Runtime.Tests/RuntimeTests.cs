@@ -93,4 +93,15 @@ public class RuntimeTests
         range.Initialise("1,4");
         Assert.Equal("range 1,4", string.Format("range {0}", range));
     }
+
+    [Fact]
+    public void EmptySelectionValueLoadsBackAfterExport()
+    {
+        XmlDocument document = new XmlDocument();
+        XmlElement node = document.CreateElement("compare_to");
+        new RepertoireValueTypes().CreateValueTypeInstance("integer:selection").Export(document, node);
+        RepertoireValue again = new RepertoireValueTypes().CreateValueTypeInstance("integer:selection");
+        again.Import(node);
+        Assert.Empty(((IntegerSelectionValue)again).Value);
+    }
 }
