@@ -218,6 +218,16 @@ namespace Home.Scripting.Tests
         }
 
         [Fact]
+        public void DocumentationValidatorReportsPropertyMissingAttribute()
+        {
+            DocumentationValidator validator = new DocumentationValidator();
+            new PropertyParser(typeof(string), typeof(string).GetProperty("Length")).Parse(validator);
+            validator.RunTests();
+
+            Assert.Contains("Required attribute LanvalioPropertyDocAttribute not found in Property Length of type String", validator.TempResults);
+        }
+
+        [Fact]
         public void TestRunnerShowsTestsAndResults()
         {
             TestManager manager = new TestManager();

@@ -149,8 +149,9 @@ namespace Home.Scripting.Parser
             }
             
 
-            // Unlike the other parsers, this one never adds itself to the validator, so its
-            // required types are checked only if the caller registers it.
+            // Like the other parsers, it adds itself to the validator, so missing required
+            // attributes are reported.
+            documentationValidator.Add(this);
             PropertyData propertyInfo = new PropertyData();
 
             string propertyName = m_property.Name;
