@@ -51,6 +51,27 @@ public class RepertoireScriptingTests
         Assert.DoesNotContain("Error", outputs[1]);
         Assert.Contains("Tools", outputs[2].Split(','));
     }
+
+    [Fact]
+    public void FunctionalTestingRunsTheScriptsOfTheFolderNamed()
+    {
+        Home.Core.FileUtils.Primer.Initialise();
+        string folder = Path.Combine(Path.GetTempPath(), "ft_" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        string ran = Path.Combine(folder, "ran.txt");
+        File.WriteAllText(Path.Combine(folder, "check.py"), "with open(r'" + ran + "', 'w') as f: f.write(str(testManager is not None))\nimport System\nSystem.Environment.Exit(0)\n");
+        var start = new System.Diagnostics.ProcessStartInfo("mono", string.Format("bin/RepertoireEditor.exe -m FunctionalTesting \"{0}\"", folder));
+        start.WorkingDirectory = Home.Core.PathUtils.GetToolsRoot();
+        start.UseShellExecute = false;
+        using (var editor = System.Diagnostics.Process.Start(start))
+        {
+            if (!editor.WaitForExit(60000))
+            {
+                editor.Kill();
+            }
+        }
+        Assert.Equal("True", File.Exists(ran) ? File.ReadAllText(ran) : "not run");
+    }
 }
 
 public class RepertoireExampleTests

@@ -82,6 +82,7 @@ namespace Home.Editors.RepertoireEditor.Scripting.Interface
             {
                 CommandLineFramework commandLine = new CommandLineFramework();
                 commandLine.Arguments.Register(0, "CallingExecutable", "CallingExecutable");
+                commandLine.Arguments.Register(1, "FunctionalTestsFolder", "Folder of the functional test scripts");
                 Option mode = new Option("m", "mode", true);
                 commandLine.Options.Register(mode);
                 commandLine.Run(args);
@@ -98,8 +99,12 @@ namespace Home.Editors.RepertoireEditor.Scripting.Interface
                             break;
                         case ApplicationMode.FunctionalTesting:
                             InitPythonServiceForTesting();
-                            // An empty directory name never exists, so this call always throws.
-                            ImportFunctionalTests("");
+                            // The folder named after the options holds the test scripts; with none
+                            // named, no scripts run.
+                            if (!string.IsNullOrEmpty(commandLine.Arguments[1]))
+                            {
+                                ImportFunctionalTests(commandLine.Arguments[1]);
+                            }
                             InitTestRunner();
                             break;
                     }
