@@ -49,8 +49,8 @@ namespace LanvalioApi.RepertoireEditor.Emotes
             newConnection.OutputModule = module;
             newConnection.OutputPin = pin;
             newConnection.InputModule = newNode;
-            // The input pin is BehaviourEmoteModule.InPin, the same pin behaviour emotes use.
-            newConnection.InputPin = BehaviourEmoteModule.InPin;
+            // The input pin is the mood emote module's own InPin.
+            newConnection.InputPin = MoodEmoteModule.InPin;
 
             circuit.Connections.Add(newConnection);
 
