@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml;
@@ -134,9 +135,9 @@ namespace Home.Editors.RepertoireEditor.Runtime
         public override void Export(XmlDocument document, XmlNode parent)
         {
             XmlHelper.AddAttribute(document, parent, "type", m_name);
-            // The text is written straight onto the parent element, replacing any existing text. A
-            // null m_value throws here.
-            parent.InnerText = m_value.ToString();
+            // The text is written straight onto the parent element, replacing any existing text, in
+            // the invariant culture that Import reads. A null m_value throws here.
+            parent.InnerText = ((IConvertible)m_value).ToString(CultureInfo.InvariantCulture);
         }
     }
 
@@ -187,9 +188,9 @@ namespace Home.Editors.RepertoireEditor.Runtime
         {
             XmlHelper.AddAttribute(document, parent, "type", m_name);
             XmlNode minNode = XmlHelper.CreateAndAddChildElement(document, parent, "element");
-            minNode.InnerText = m_min.ToString();
+            minNode.InnerText = ((IConvertible)m_min).ToString(CultureInfo.InvariantCulture);
             XmlNode maxNode = XmlHelper.CreateAndAddChildElement(document, parent, "element");
-            maxNode.InnerText = m_max.ToString();
+            maxNode.InnerText = ((IConvertible)m_max).ToString(CultureInfo.InvariantCulture);
         }
     }
 
@@ -238,7 +239,7 @@ namespace Home.Editors.RepertoireEditor.Runtime
             foreach (T value in m_value)
             {
                 XmlNode selectionNode = XmlHelper.CreateAndAddChildElement(document, parent, "element");
-                selectionNode.InnerText = value.ToString();
+                selectionNode.InnerText = ((IConvertible)value).ToString(CultureInfo.InvariantCulture);
             }
         }
     }

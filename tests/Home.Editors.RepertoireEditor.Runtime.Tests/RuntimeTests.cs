@@ -104,4 +104,37 @@ public class RuntimeTests
         again.Import(node);
         Assert.Empty(((IntegerSelectionValue)again).Value);
     }
+
+    static T ExportAndImport<T>(T value) where T : RepertoireValue, new()
+    {
+        XmlDocument document = new XmlDocument();
+        XmlElement node = document.CreateElement("data");
+        value.Export(document, node);
+        T again = new T();
+        again.Import(node);
+        return again;
+    }
+
+    [Fact]
+    public void NumberValuesLoadBackAfterExportUnderFrenchLocale()
+    {
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+        try
+        {
+            NumberValue number = new NumberValue();
+            number.Value = 1.5f;
+            NumberRangeValue range = new NumberRangeValue();
+            range.Max = 2.5f;
+            NumberSelectionValue selection = new NumberSelectionValue();
+            selection.Value.Add(0.5f);
+            Assert.Equal(1.5f, ExportAndImport(number).Value);
+            Assert.Equal(2.5f, ExportAndImport(range).Max);
+            Assert.Equal(new[] { 0.5f }, ExportAndImport(selection).Value);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
 }
