@@ -15,14 +15,16 @@ namespace SceneEditor
 
         /// <summary>
         /// Ensures four seats named "Seat 0" to "Seat 3", unless a seat name was already set.
-        /// GetOrCreateChild is called each time, so whether repeated calls add new seats or return
-        /// an existing one depends on the element's multiplicity.
+        /// Seats the game already has are kept; only the missing ones are added.
         /// </summary>
         protected override void OnAfterAttach()
         {
+            IList<DomObject> seats = InternalObject.GetChildren(SeatElement);
             for (int i = 0; i < 4; ++i)
             {
-                DomObject seat = InternalObject.GetOrCreateChild(SeatElement);
+                if (seats.Count <= i)
+                    seats.Add(InternalObject.CreateChild(SeatElement));
+                DomObject seat = seats[i];
                 seat.SetAttributeIfDefault(seat.Type.GetAttribute("name"), "Seat " + i.ToString());
             }
             // Unlike the chess and draughts games, these are set unconditionally, so a bowling
