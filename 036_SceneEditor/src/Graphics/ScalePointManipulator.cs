@@ -45,10 +45,11 @@ namespace SceneEditor.Graphics
 
         protected override void TranslateNode(Vec3F worldTranslation)
         {
+            Path<DomObject> pathToRoot = new Path<DomObject>(((IDomObjectInterface)m_node).InternalObject.GetPath());
             Matrix4F world = new Matrix4F();
             // Brings the world-space drag into the node's local space, where the points are
-            // stored.
-            world.Invert(m_node.Transform);
+            // stored, through the parents' transforms as well as the node's own.
+            world.Invert(TransformUtils.CalcPathTransform(pathToRoot, pathToRoot.Count - 1));
 
             Vec3F worldSpaceOffset;
             world.TransformVector(worldTranslation, out worldSpaceOffset);
