@@ -31,11 +31,17 @@ namespace SceneEditor
 
         public override bool Init(SceneNode node)
         {
+            // Only geometry-bound screens need selection events, since selection drives the
+            // highlight state pushed onto the matched node.
+            if (m_screen != null && m_screen.ApplyToGeometry && m_designView != null)
+                m_designView.Context.Selection.Changed += ContextSelectionChanged;
             return base.Init(node);
         }
 
         public override void Release()
         {
+            if (m_screen != null && m_screen.ApplyToGeometry && m_designView != null)
+                m_designView.Context.Selection.Changed -= ContextSelectionChanged;
             base.Release();
         }
 
