@@ -32,8 +32,7 @@ namespace SceneEditor.Sound
         {
             m_node = As<IRenderableNode>();
             // A plain point sound loses only scale, so its spheres keep their true radii. The
-            // shaped types also lose rotation, and the code returns false early before any shapes
-            // or bounds are built.
+            // shaped types also lose rotation, and take their bounds from their emitter below.
             if (domObject.Type == PointSound.Type)
             {
                 m_node.TransformationType &= ~TransformationTypes.Scale; //no scaling of sound spheres with compensation
@@ -50,7 +49,6 @@ namespace SceneEditor.Sound
                 m_node.TransformationType &= ~TransformationTypes.Rotation;
 
                 domObject.CreateInterface<PointSound>().VisibleInMode = "Audio Mode";
-                return false;
             }
             else if (InternalObject.Parent.Type != VideoScreen.Type && InternalObject.Parent.Type != ClubBulletinScreen.Type)
             {
