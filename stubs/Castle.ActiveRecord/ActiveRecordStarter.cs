@@ -105,6 +105,15 @@ namespace Castle.ActiveRecord
 					continue;
 				}
 
+				HasManyAttribute children = property.GetCustomAttribute<HasManyAttribute>(true);
+				if (children != null)
+				{
+					// The lists of all the owners one query reads come in one more query per list.
+					members.AppendFormat("<bag name=\"{0}\" lazy=\"false\" fetch=\"subselect\" cascade=\"save-update\"><key column=\"{1}\" /><one-to-many class=\"{2}\" /></bag>",
+						Escape(property.Name), Escape(children.ColumnKey), Escape(TypeName(children.MapType))).AppendLine();
+					continue;
+				}
+
 				HasAndBelongsToManyAttribute many = property.GetCustomAttribute<HasAndBelongsToManyAttribute>(true);
 				if (many != null)
 				{

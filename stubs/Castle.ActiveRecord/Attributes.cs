@@ -1,6 +1,6 @@
 // Stand-in for the ActiveRecord mapping attributes (Castle.ActiveRecord): they mark a class as a
-// table and its properties as columns. ActiveRecordStarter reads them to build the NHibernate
-// mapping. Written from this project's callers.
+// table and its properties as columns and lists. ActiveRecordStarter reads them to build the
+// NHibernate mapping. Written from this project's callers.
 using System;
 
 namespace Castle.ActiveRecord
@@ -54,6 +54,23 @@ namespace Castle.ActiveRecord
 		public string Column { get; set; }
 
 		public string ColumnType { get; set; }
+	}
+
+	/// <summary>
+	/// A one-to-many list: the rows of MapType whose ColumnKey holds this row's key. The list is
+	/// loaded with its owner, and rows added to it are saved with the owner, which sets their key.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Property, AllowMultiple = false)]
+	public class HasManyAttribute : Attribute
+	{
+		public HasManyAttribute(Type mapType)
+		{
+			MapType = mapType;
+		}
+
+		public Type MapType { get; private set; }
+
+		public string ColumnKey { get; set; }
 	}
 
 	/// <summary>

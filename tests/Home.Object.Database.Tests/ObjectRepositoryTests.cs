@@ -104,6 +104,24 @@ namespace Home.Object.Database.Tests
         }
 
         [Fact]
+        public void ReadObjectCarriesItsRowsAndUpdateSavesAnAddedOne()
+        {
+            ObjectDb shelf = MakeObject("Book Shelf", "furniture");
+            m_repository.UpdateBulk(new List<ObjectDb> { shelf });
+
+            ObjectDb read = m_repository.Read(shelf.Uuid);
+            Assert.Equal("furniture", Assert.Single(read.Components).Name);
+            Assert.Equal("crimson", Assert.Single(read.DefaultBag).Value);
+            Assert.Equal("model", Assert.Single(read.Resources).Name);
+            Assert.Equal("Book Shelf (fr)", Assert.Single(read.Localization).Phrase);
+            Assert.Equal("small_en.png", Assert.Single(read.Images).Small);
+
+            read.MetaData.Add(new MetaDataDb("oak", "material", read.ObjectId));
+            m_repository.Update(read);
+            Assert.Equal("oak", Assert.Single(m_repository.Read(shelf.Uuid).MetaData).Name);
+        }
+
+        [Fact]
         public void DeleteBulkRemovesTheObjectAndItsRows()
         {
             ObjectDb vase = MakeObject("Tall Vase", "decoration");

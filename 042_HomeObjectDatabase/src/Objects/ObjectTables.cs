@@ -107,31 +107,37 @@ namespace Home.Object.Database.Objects {
 
 		#region  References
 
+		[HasMany(typeof(EntryDb), ColumnKey = "ObjectId")]
 		public virtual IList<EntryDb> DefaultBag {
 			get { return m_defaultBag; }
 			set { m_defaultBag = value; }
 		}
 
+		[HasMany(typeof(ComponentDb), ColumnKey = "ObjectId")]
 		public virtual IList<ComponentDb> Components {
 			get { return m_components; }
 			set { m_components = value; }
 		}
 
+		[HasMany(typeof(MetaDataDb), ColumnKey = "ObjectId")]
 		public virtual IList<MetaDataDb> MetaData {
 			get { return m_metaData; }
 			set { m_metaData = value; }
 		}
 
+		[HasMany(typeof(ResourceDb), ColumnKey = "ObjectId")]
 		public virtual IList<ResourceDb> Resources {
 			get { return m_resource; }
 			set { m_resource = value; }
 		}
 
+		[HasMany(typeof(LocalizationDb), ColumnKey = "ObjectId")]
 		public virtual IList<LocalizationDb> Localization {
 			get { return m_localization; }
 			set { m_localization = value; }
 		}
 
+		[HasMany(typeof(ImagesDb), ColumnKey = "ObjectId")]
 		public virtual IList<ImagesDb> Images {
 			get { return m_images; }
 			set { m_images = value; }
