@@ -1235,6 +1235,7 @@ namespace Home.Object.Database
                         using (SQLiteCommand localizartion = cn.CreateCommand())
                         using (SQLiteCommand images = cn.CreateCommand())
                         using (SQLiteCommand homeobject = cn.CreateCommand())
+                        using (SQLiteCommand labels = cn.CreateCommand())
                         using (SQLiteCommand obj = cn.CreateCommand())
                         {
                             entry.CommandText = "DELETE FROM EntryDb WHERE ObjectId = ?";
@@ -1244,6 +1245,7 @@ namespace Home.Object.Database
                             localizartion.CommandText = "DELETE FROM LocalizationDb WHERE ObjectId = ?";
                             images.CommandText = "DELETE FROM ImagesDb WHERE ObjectId = ?";
                             homeobject.CommandText = "DELETE FROM HomeObjectFile WHERE ObjectId = ?";
+                            labels.CommandText = "DELETE FROM ObjectLabels WHERE ObjectId = ?";
                             obj.CommandText = "DELETE FROM ObjectDb WHERE ObjectId = ?";
 
                             SQLiteParameter entry1 = entry.CreateParameter();
@@ -1269,6 +1271,9 @@ namespace Home.Object.Database
 
                             SQLiteParameter homeobject1 = homeobject.CreateParameter();
                             homeobject.Parameters.Add(homeobject1);
+
+                            SQLiteParameter labels1 = labels.CreateParameter();
+                            labels.Parameters.Add(labels1);
 
                             SQLiteParameter obj1 = obj.CreateParameter();
                             obj.Parameters.Add(obj1);
@@ -1298,6 +1303,9 @@ namespace Home.Object.Database
 
                                 homeobject1.Value = item.ObjectId;
                                 homeobject.ExecuteNonQuery();
+
+                                labels1.Value = item.ObjectId;
+                                labels.ExecuteNonQuery();
 
                                 obj1.Value = item.ObjectId;
                                 obj.ExecuteNonQuery();

@@ -117,7 +117,8 @@ namespace Castle.ActiveRecord
 				HasAndBelongsToManyAttribute many = property.GetCustomAttribute<HasAndBelongsToManyAttribute>(true);
 				if (many != null)
 				{
-					members.AppendFormat("<bag name=\"{0}\" table=\"{1}\" lazy=\"false\"><key column=\"{2}\" /><many-to-many class=\"{3}\" column=\"{4}\" /></bag>",
+					// Read the same way as the one-to-many lists.
+					members.AppendFormat("<bag name=\"{0}\" table=\"{1}\" lazy=\"false\" fetch=\"subselect\"><key column=\"{2}\" /><many-to-many class=\"{3}\" column=\"{4}\" /></bag>",
 						Escape(property.Name), Escape(many.Table), Escape(many.ColumnKey), Escape(TypeName(many.MapType)), Escape(many.ColumnRef)).AppendLine();
 				}
 			}

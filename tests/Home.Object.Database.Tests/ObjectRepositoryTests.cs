@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
+using Castle.ActiveRecord;
 using Home.Object.Database;
 using Home.Object.Database.Objects;
 using Xunit;
@@ -119,6 +120,24 @@ namespace Home.Object.Database.Tests
             read.MetaData.Add(new MetaDataDb("oak", "material", read.ObjectId));
             m_repository.Update(read);
             Assert.Equal("oak", Assert.Single(m_repository.Read(shelf.Uuid).MetaData).Name);
+        }
+
+        [Fact]
+        public void LabelsOfAnObjectAreSavedAndRead()
+        {
+            LabelDb kitchen = new LabelDb { Name = "Kitchen" };
+            ActiveRecordMediator.CreateAndFlush(kitchen);
+            ObjectDb sink = MakeObject("Deep Sink");
+            ObjectDb kettle = MakeObject("Steel Kettle");
+            sink.Labels.Add(kitchen);
+            kettle.Labels.Add(kitchen);
+            m_repository.Create(sink);
+            m_repository.Create(kettle);
+            m_repository.DeleteBulk(new List<string> { kettle.Uuid });
+
+            LabelDb read = Assert.Single(m_repository.Read(sink.Uuid).Labels);
+            Assert.Equal("Kitchen", read.Name);
+            Assert.Equal(sink.Uuid, Assert.Single(read.Objects).Uuid);
         }
 
         [Fact]

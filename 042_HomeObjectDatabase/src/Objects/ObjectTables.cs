@@ -143,6 +143,7 @@ namespace Home.Object.Database.Objects {
 			set { m_images = value; }
 		}
 
+		[HasAndBelongsToMany(typeof(LabelDb), Table = "ObjectLabels", ColumnKey = "ObjectId", ColumnRef = "LabelId")]
 		public virtual IList<LabelDb> Labels {
 			get { return m_labels; }
 			set { m_labels = value; }
