@@ -602,6 +602,7 @@ namespace Home.Object.Database
             DetachedCriteria crit =
                 DetachedCriteria.For<LabelDb>();
             crit.Add(Restrictions.Eq("Name", labelName));
+            crit.Add(Restrictions.IsNotEmpty("Objects"));
 
             int numberOfResults = CountResults(crit);
             if (numberOfResults != 0)

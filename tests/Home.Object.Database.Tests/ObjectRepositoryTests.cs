@@ -141,6 +141,20 @@ namespace Home.Object.Database.Tests
         }
 
         [Fact]
+        public void LabelHasObjectsOnlyOnceAnObjectCarriesIt()
+        {
+            LabelDb garden = new LabelDb { Name = "Garden" };
+            ActiveRecordMediator.CreateAndFlush(garden);
+            Assert.True(m_repository.LabelExists("Garden"));
+            Assert.False(m_repository.LabelHasObjects("Garden"));
+
+            ObjectDb bench = MakeObject("Park Bench");
+            bench.Labels.Add(garden);
+            m_repository.Create(bench);
+            Assert.True(m_repository.LabelHasObjects("Garden"));
+        }
+
+        [Fact]
         public void DeleteBulkRemovesTheObjectAndItsRows()
         {
             ObjectDb vase = MakeObject("Tall Vase", "decoration");
