@@ -157,6 +157,8 @@ namespace LocalisationWizard
                 // RunWorker checks CancellationPending only after each folder, so the current
                 // folder always finishes before cancellation takes effect.
                 m_backgroundWorker.CancelAsync();
+                // IsBusy only clears when this thread runs the worker's completion, so let it run.
+                Application.DoEvents();
             }
         }
 

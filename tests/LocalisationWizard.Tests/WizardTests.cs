@@ -68,6 +68,16 @@ namespace LocalisationWizard.Tests
             string phrase = string.Format("/l:LOCALISATION/l:GROUP[@name='{0}']/l:PHRASE[l:LANG[@ID='REF']='kName']/l:LANG[@ID='de-DE']", lamp.Uuid);
             Assert.Equal("Lampe", master.SelectSingleNode(phrase, ns).InnerText);
             Assert.Null(master.SelectSingleNode(string.Format("//l:GROUP[@name='{0}']", broken), ns));
+
+            // hidden while its scan still runs, the object list page gives the scan up and returns
+            using (LocalisationWizardForm form = new LocalisationWizardForm())
+            {
+                form.Show();
+                Application.DoEvents();
+                form.GetNextButton().PerformClick();
+                ((WizardObjectList)form.Controls.Find("WizardObjectList", true)[0]).OnHide();
+                Assert.True(form.GetNextButton().Enabled);
+            }
             Directory.Delete(root, true);
         }
     }
