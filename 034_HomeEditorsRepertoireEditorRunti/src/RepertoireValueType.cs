@@ -221,9 +221,13 @@ namespace Home.Editors.RepertoireEditor.Runtime
                 throw new Exception("Value type import mismatch");
             }
 
+            List<XmlNode> selectionNodes = XmlHelper.GetChildNodes(node, "element");
             // An empty selection has no child elements, as Export writes it, and loads as an empty
             // list.
-            List<XmlNode> selectionNodes = XmlHelper.GetChildNodes(node, "element");
+            if (selectionNodes.Count == 0)
+            {
+                return;
+            }
 
             // Loaded values are appended, so importing into an instance that already holds values
             // keeps the old entries.
