@@ -23,7 +23,7 @@ using Xunit;
 public class SceneEditorJobTests
 {
     // The scene editor's plug-ins as the program adds them, on the host's own.
-    private static SceneConfigEditor Editor(PluginDictionary plugins)
+    internal static SceneConfigEditor Editor(PluginDictionary plugins)
     {
         Home.Core.FileUtils.Primer.Initialise();
         foreach (string schema in new[] { "scene.xsd", "sceneeditor.xsd" })
@@ -48,7 +48,7 @@ public class SceneEditorJobTests
         return editor.Open(new Uri(path));
     }
 
-    private static IList<DomObject> GameObjects(DomDocument document)
+    internal static IList<DomObject> GameObjects(DomDocument document)
     {
         return document.RootDomObject.GetChild("gameObjectFolder").GetChildren("gameObject");
     }

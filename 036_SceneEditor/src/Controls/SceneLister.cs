@@ -174,11 +174,11 @@ namespace SceneEditor.Controls
         ///                                      than the instance specified by the parameter, false otherwise. </param>
         private bool IsAssetIncludedInScene(IDomObjectReference reference, bool skipCheckedReference)
         {
-            // Starts true, so an asset whose referers never lead to a GameObject counts as
+            // Starts false, so an asset whose referers never lead to a GameObject counts as not
             // included. Otherwise the result is true only if some GameObject reached is exported.
             // Example: flags false, true gives true and stops at the second; false, false gives
             // false.
-            bool assetIncludedInScene = true;
+            bool assetIncludedInScene = false;
 
             IAsset asset = reference.InternalReference.CreateInterface<IAsset>();
             IEnumerable<DomUri> referers = asset.InternalObject.GetReferences();
