@@ -42,6 +42,7 @@ namespace Home.ObjectEditor
 		private bool m_highlighted = false;
 		private GridItem m_selectedGridItem = null;
 		private object m_selectedGridItemValue = null;
+		private List<object> m_selectedGridItemValues = new List<object>();
 
 		/// <summary>
 		/// Constructor
@@ -74,6 +75,17 @@ namespace Home.ObjectEditor
 			// value is kept here, when the row is selected.
 			m_selectedGridItem = e.NewSelection;
 			m_selectedGridItemValue = e.NewSelection != null ? e.NewSelection.Value : null;
+			// With several objects selected the row shows one value for all, so each object's own
+			// value of the row is kept too, for undo.
+			m_selectedGridItemValues.Clear();
+			foreach (object selected in SelectedObjects)
+			{
+				PropertyDescriptor pd = e.NewSelection != null && e.NewSelection.PropertyDescriptor != null ? TypeDescriptor.GetProperties(selected)[e.NewSelection.PropertyDescriptor.Name] : null;
+				if (pd != null)
+				{
+					m_selectedGridItemValues.Add(pd.GetValue(selected));
+				}
+			}
 
 			// Only the first selected object decides the viewer. A local resource shows its file,
 			// a resource of another kind leaves the viewer untouched, and anything else clears it.
@@ -314,7 +326,7 @@ namespace Home.ObjectEditor
 				changedItems.AddRange(m_selectedComponents.ToArray());
 
 				// With several components and a list value, the first component's list becomes the
-				// new value and no old value is passed.
+				// new value and no single old value is passed.
 				if (changedItems.Count > 1)
 				{
 					object firstValue = m_selectedComponents[0].GetData(e.ChangedItem.Label);
@@ -360,7 +372,8 @@ namespace Home.ObjectEditor
 
 			// The command receives the descriptor Name, not the display Label; the Label is used
 			// only to read the first value above.
-			EditProperty cmd = new EditProperty(changedItems, e.ChangedItem.PropertyDescriptor.Name, oldValue, newValue);
+			EditProperty cmd = new EditProperty(changedItems, e.ChangedItem.PropertyDescriptor.Name, oldValue, newValue,
+				e.ChangedItem == m_selectedGridItem && changedItems.Count > 1 && m_selectedGridItemValues.Count == changedItems.Count ? new List<object>(m_selectedGridItemValues) : null);
 
 			// The command runs once straight away and goes on the undo queue only if it succeeded.
 			// The editor refreshes either way, so the grid shows the data as it actually stands.
@@ -374,6 +387,7 @@ namespace Home.ObjectEditor
 			if (e.ChangedItem == m_selectedGridItem)
 			{
 				m_selectedGridItemValue = e.ChangedItem.Value;
+				m_selectedGridItemValues = m_selectedGridItemValues.ConvertAll(v => e.ChangedItem.Value);
 			}
 		}
 

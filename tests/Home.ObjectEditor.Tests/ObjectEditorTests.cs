@@ -12,8 +12,22 @@ using Xunit;
 
 namespace Home.ObjectEditor.Tests
 {
-    public class ObjectEditorTests
+    public class ObjectEditorTests : IClassFixture<ObjectEditorTests.Started>
     {
+        /// <summary>
+        /// The editor runs once a process: it is started for the class on a made tools root,
+        /// removed at the end.
+        /// </summary>
+        public class Started : IDisposable
+        {
+            public readonly string Root = StartEditor();
+
+            public void Dispose()
+            {
+                Directory.Delete(Root, true);
+            }
+        }
+
         /// <summary>
         /// On a made tools root: the editor starts (command-line mode, no script) and opens an
         /// object; a header value and a resource's file are edited in the property grid after
@@ -23,26 +37,6 @@ namespace Home.ObjectEditor.Tests
         [Fact]
         public void ObjectIsOpenedEditedInTheGridAndSaved()
         {
-            Primer.Initialise();
-            string repo = PathUtils.GetToolsRoot();
-            string root = Path.Combine(Path.GetTempPath(), "objed_" + Path.GetRandomFileName());
-            Directory.CreateDirectory(Path.Combine(root, "bin"));
-            Directory.CreateDirectory(Path.Combine(root, "templates"));
-            Directory.CreateDirectory(Path.Combine(root, "Project/build/objects"));
-            Directory.CreateDirectory(Path.Combine(root, "config"));
-            File.Copy(Path.Combine(repo, "config/HomeToolsConfig.xml"), Path.Combine(root, "config/HomeToolsConfig.xml"));
-            foreach (string xsd in Directory.GetFiles(Path.Combine(repo, "schema"), "*.xsd", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(root, "schema", xsd.Substring(Path.Combine(repo, "schema").Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(xsd, target);
-            }
-            Primer.Initialise(Path.Combine(root, "Project"));
-            PathUtils.ResetToolsRoot();
-            Config.Instance = null;
-            ObjectManager.Create(false);
-
-            ObjectEditorApplication.Run(ApplicationMode.CommandLineScript, null, null);
             ObjectDocumentEditor editor = ObjectEditorApplication.Editor;
             Assert.NotNull(editor);
 
@@ -71,7 +65,65 @@ namespace Home.ObjectEditor.Tests
             IObjectDef back = ObjectManager.Instance.GetObject(made.Uuid);
             Assert.Equal("carol", back.GetComponent("header").GetData("author"));
             Assert.Equal("models/table.mdl", ((ObjectLocalResource)back.Resources[0]).File);
-            Directory.Delete(root, true);
+        }
+
+        /// <summary>
+        /// Two objects with different authors picked together in the browser: Author set once for
+        /// both in the grid, then undone, gives each object its own author back.
+        /// </summary>
+        [Fact]
+        public void UndoOfAnEditOnTwoObjectsRestoresEachOnesValue()
+        {
+            ObjectDocumentEditor editor = ObjectEditorApplication.Editor;
+            IObjectDef[] made = { ObjectManager.Instance.CreateObject(), ObjectManager.Instance.CreateObject() };
+            foreach (IObjectDef o in made)
+            {
+                ObjectManager.Instance.SetDefaultHeaderData(o, "Chair", "A chair");
+                o.GetComponent("header").SetValue("author", o == made[0] ? "alice" : "bob");
+                o.Write();
+                ObjectManager.Instance.CreateEditorFile(o.Uuid);
+            }
+            editor.ObjectBrowser.RefreshSync();
+            IntPtr handle = editor.ObjectBrowser.BrowserList.Handle;
+            foreach (ListViewItem i in editor.ObjectBrowser.BrowserList.Items)
+            {
+                i.Selected = made.Any(o => (string)i.Tag == o.Uuid.ToString());
+            }
+            Application.DoEvents();
+            editor.Refresh();
+
+            EditInGrid(editor, "Header", "Author", "carol");
+            editor.Context.CommandQueue.Undo();
+            Assert.Equal(new object[] { "alice", "bob" }, made.Select(o => o.GetComponent("header").GetData("author")));
+        }
+
+        /// <summary>
+        /// Makes a tools root in a new temp folder and starts the editor on it (command-line
+        /// mode, no script); returns the root.
+        /// </summary>
+        private static string StartEditor()
+        {
+            Primer.Initialise();
+            string repo = PathUtils.GetToolsRoot();
+            string root = Path.Combine(Path.GetTempPath(), "objed_" + Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(root, "bin"));
+            Directory.CreateDirectory(Path.Combine(root, "templates"));
+            Directory.CreateDirectory(Path.Combine(root, "Project/build/objects"));
+            Directory.CreateDirectory(Path.Combine(root, "config"));
+            File.Copy(Path.Combine(repo, "config/HomeToolsConfig.xml"), Path.Combine(root, "config/HomeToolsConfig.xml"));
+            foreach (string xsd in Directory.GetFiles(Path.Combine(repo, "schema"), "*.xsd", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(root, "schema", xsd.Substring(Path.Combine(repo, "schema").Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(xsd, target);
+            }
+            Primer.Initialise(Path.Combine(root, "Project"));
+            PathUtils.ResetToolsRoot();
+            Config.Instance = null;
+            ObjectManager.Create(false);
+
+            ObjectEditorApplication.Run(ApplicationMode.CommandLineScript, null, null);
+            return root;
         }
 
         /// <summary>

@@ -19,6 +19,9 @@ namespace Home.ObjectEditor.Commands
         /// </summary>
         protected string m_property;
         protected object m_oldValue = null;
+        // One old value per selected item, in the order of m_selected, where the caller has them;
+        // Undo restores these in place of m_oldValue.
+        protected List<object> m_oldValues = null;
         protected object m_newValue;
         protected List<IParentable> m_selected = new List<IParentable>();
 
@@ -39,7 +42,7 @@ namespace Home.ObjectEditor.Commands
             m_oldValue = oldValue;
         }
 
-        public EditProperty(List<IParentable> selected, string selectedProperty, object oldValue, object newValue)
+        public EditProperty(List<IParentable> selected, string selectedProperty, object oldValue, object newValue, List<object> oldValues)
             : base(ApplicationLocalisation.Instance.GetPhrase("EditProperty"))
         {
             // The caller's list is stored without copying, so changes the caller makes to it later
@@ -48,6 +51,7 @@ namespace Home.ObjectEditor.Commands
             m_property = selectedProperty;
             m_newValue = newValue;
             m_oldValue = oldValue;
+            m_oldValues = oldValues;
         }
 
         /// <summary>
@@ -82,7 +86,9 @@ namespace Home.ObjectEditor.Commands
         {
             bool changeValues = true;
             // A null old value always counts as a change, so even null to null writes the value.
-            if (m_oldValue != null && m_oldValue.Equals(m_newValue))
+            // With one old value per item, each of them must equal the new value too.
+            if (m_oldValue != null && m_oldValue.Equals(m_newValue)
+                && (m_oldValues == null || m_oldValues.TrueForAll(m_oldValue.Equals)))
             {
                 changeValues = false;
             }
@@ -102,11 +108,10 @@ namespace Home.ObjectEditor.Commands
         /// </summary>
         public override void Undo()
         {
-            foreach (IParentable item in m_selected)
+            for (int i = 0; i < m_selected.Count; ++i)
             {
-                // Every item gets the same single old value, even if items differed before the
-                // edit.
-                ChangePropertyValue(item, m_property, m_oldValue);
+                // Each item gets its own old value back, where there is one per item.
+                ChangePropertyValue(m_selected[i], m_property, m_oldValues != null ? m_oldValues[i] : m_oldValue);
             }
 
             m_success = false;
