@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -8,6 +9,7 @@ using Home.Core;
 using Home.Core.FileUtils;
 using Home.Object;
 using Home.ObjectEditor;
+using Home.ObjectEditor.Commands;
 using Xunit;
 
 namespace Home.ObjectEditor.Tests
@@ -75,26 +77,59 @@ namespace Home.ObjectEditor.Tests
         public void UndoOfAnEditOnTwoObjectsRestoresEachOnesValue()
         {
             ObjectDocumentEditor editor = ObjectEditorApplication.Editor;
-            IObjectDef[] made = { ObjectManager.Instance.CreateObject(), ObjectManager.Instance.CreateObject() };
-            foreach (IObjectDef o in made)
-            {
-                ObjectManager.Instance.SetDefaultHeaderData(o, "Chair", "A chair");
-                o.GetComponent("header").SetValue("author", o == made[0] ? "alice" : "bob");
-                o.Write();
-                ObjectManager.Instance.CreateEditorFile(o.Uuid);
-            }
-            editor.ObjectBrowser.RefreshSync();
-            IntPtr handle = editor.ObjectBrowser.BrowserList.Handle;
-            foreach (ListViewItem i in editor.ObjectBrowser.BrowserList.Items)
-            {
-                i.Selected = made.Any(o => (string)i.Tag == o.Uuid.ToString());
-            }
-            Application.DoEvents();
+            IObjectDef[] made = OpenNewObjects(editor, "alice", "bob");
             editor.Refresh();
 
             EditInGrid(editor, "Header", "Author", "carol");
             editor.Context.CommandQueue.Undo();
             Assert.Equal(new object[] { "alice", "bob" }, made.Select(o => o.GetComponent("header").GetData("author")));
+        }
+
+        /// <summary>
+        /// Two objects open together, packaged from File > Package Object: their archives are
+        /// built in turn, and each completes as packaged for its own object.
+        /// </summary>
+        [Fact]
+        public void PackagingTwoOpenObjectsPackagesEachOne()
+        {
+            ObjectDocumentEditor editor = ObjectEditorApplication.Editor;
+            IObjectDef[] made = OpenNewObjects(editor, "alice", "bob");
+            ObjectEditorFileCommands commands = editor.Plugins.GetPlugin<ObjectEditorFileCommands>();
+            List<object> packaged = new List<object>();
+            commands.OnObjectPackaged += (s, e) => packaged.Add(s);
+
+            ToolStripMenuItem file = (ToolStripMenuItem)ObjectEditorApplication.Host.MainForm.MainMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text.Replace("&", "") == "File");
+            file.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Package Object").PerformClick();
+            for (int i = 0; i < 600 && packaged.Count < 2; ++i)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.Equal(made.OrderBy(o => o.Uuid.ToString()), packaged.Cast<IObjectDef>().OrderBy(o => o.Uuid.ToString()));
+        }
+
+        /// <summary>
+        /// Makes an object for each author given and picks them all together in the browser.
+        /// </summary>
+        private static IObjectDef[] OpenNewObjects(ObjectDocumentEditor editor, params string[] authors)
+        {
+            IObjectDef[] made = authors.Select(a => ObjectManager.Instance.CreateObject()).ToArray();
+            for (int i = 0; i < made.Length; ++i)
+            {
+                ObjectManager.Instance.SetDefaultHeaderData(made[i], "Chair", "A chair");
+                made[i].GetComponent("header").SetValue("author", authors[i]);
+                made[i].Odc.Dirty = true; // so that Write writes object.odc too
+                made[i].Write();
+                ObjectManager.Instance.CreateEditorFile(made[i].Uuid);
+            }
+            editor.ObjectBrowser.RefreshSync();
+            IntPtr handle = editor.ObjectBrowser.BrowserList.Handle;
+            foreach (ListViewItem item in editor.ObjectBrowser.BrowserList.Items)
+            {
+                item.Selected = made.Any(o => (string)item.Tag == o.Uuid.ToString());
+            }
+            Application.DoEvents();
+            return made;
         }
 
         /// <summary>
@@ -110,6 +145,8 @@ namespace Home.ObjectEditor.Tests
             Directory.CreateDirectory(Path.Combine(root, "templates"));
             Directory.CreateDirectory(Path.Combine(root, "Project/build/objects"));
             Directory.CreateDirectory(Path.Combine(root, "config"));
+            // The packager is given the build folder lower-cased.
+            Process.Start("ln", string.Format("-s Project \"{0}\"", Path.Combine(root, "project"))).WaitForExit();
             File.Copy(Path.Combine(repo, "config/HomeToolsConfig.xml"), Path.Combine(root, "config/HomeToolsConfig.xml"));
             foreach (string xsd in Directory.GetFiles(Path.Combine(repo, "schema"), "*.xsd", SearchOption.AllDirectories))
             {

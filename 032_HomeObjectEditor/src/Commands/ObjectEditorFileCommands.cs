@@ -47,6 +47,9 @@ namespace Home.ObjectEditor.Commands
 		private List<string> m_warningMessages;
 		private bool m_packaging;
 		private IObjectDef m_packagingObject;
+		// Archives waiting their turn, with the object and its validation results: one is built
+		// at a time, as the counters, messages and the fields above are for one archive.
+		private Queue<Tuple<IObjectDef, Packager, PluginResultsSet>> m_pendingArchives = new Queue<Tuple<IObjectDef, Packager, PluginResultsSet>>();
 		private PluginConfiguration m_exportConfig;
 		private PluginFramework m_pluginFramework;
 
@@ -945,11 +948,11 @@ namespace Home.ObjectEditor.Commands
 				}
 
 				// Browser updates stay disabled until ArchiveCompleted re-enables them, which
-				// happens after the asynchronous build has finished.
+				// happens after the last asynchronous build has finished.
 				ObjectEditorApplication.Editor.ObjectBrowser.DisableUpdates();
 
-				// The counters and message lists are reset for each object packaged, so
-				// ArchiveCompleted only ever reports the most recent archive.
+				// The counters and message lists are reset for each object packaged (and again as
+				// each waiting archive starts), so ArchiveCompleted reports one archive at a time.
 				m_archiveErrors = 0;
 				m_archiveWarnings = 0;
 				m_errorMessages.Clear();
@@ -980,11 +983,10 @@ namespace Home.ObjectEditor.Commands
 
 					archive.Options.ZipOutputDirectory = Home.Core.Config.Instance.PackageOutputFolder;
 
-					m_packagingObject = open_doc.Object;
-					// Set before CreateAsync so that Package Object stays disabled until
-					// ArchiveCompleted clears the flag.
-					m_packaging = true;
-					archive.CreateAsync();
+					// Started in turn by StartNextArchive, below or when the archive before it
+					// has completed.
+					string key = string.Format("{0} ({1})", ObjectManager.Instance.GetObjectName(open_doc.Object.Uuid), open_doc.Object.Uuid.ToString());
+					m_pendingArchives.Enqueue(Tuple.Create(open_doc.Object, archive, objectValidationResults[key]));
 				}
 				else
 				{
@@ -1009,6 +1011,29 @@ namespace Home.ObjectEditor.Commands
 					m_packager.FindAssetsAsync();
 				}
 			}
+
+			if (!m_packaging && m_pendingArchives.Count > 0)
+			{
+				StartNextArchive();
+			}
+		}
+
+		/// <summary>
+		/// Starts the first waiting archive, with the counters and messages reset for it.
+		/// </summary>
+		private void StartNextArchive()
+		{
+			Tuple<IObjectDef, Packager, PluginResultsSet> next = m_pendingArchives.Dequeue();
+			m_archiveErrors = 0;
+			m_archiveWarnings = 0;
+			m_errorMessages.Clear();
+			m_warningMessages.Clear();
+			m_packagingObject = next.Item1;
+			savedResults = next.Item3;
+			// Set before CreateAsync so that Package Object stays disabled until
+			// ArchiveCompleted clears the flag.
+			m_packaging = true;
+			next.Item2.CreateAsync();
 		}
 		#endregion
 
@@ -1491,9 +1516,8 @@ namespace Home.ObjectEditor.Commands
 		{
 			IOutputWriter writer = ObjectEditorApplication.Editor.Plugins.GetPlugin<IOutputWriter>();
 
-			// Reads the first validation result set stored by the most recent Package run, so this
-			// handler assumes Package ran validation before archiving started. If several objects
-			// were packaged, only the last object's results are reported here.
+			// Reads the first validation result set of the object being packaged, so this handler
+			// assumes Package ran validation before archiving started.
 			int warnings = savedResults.Results[0].Warnings.Count;
 			int errors = savedResults.Results[0].Errors.Count;
 
@@ -1557,8 +1581,14 @@ namespace Home.ObjectEditor.Commands
 				writer.Write(OutputMessageType.Error, error.Message + "\n");
 			}
 
-			// Clears the busy flag that keeps Package Object disabled in CanDoCommand, and
-			// re-enables browser updates that Package disabled before the archive started.
+			// The next waiting archive starts now; after the last, this clears the busy flag that
+			// keeps Package Object disabled in CanDoCommand, and re-enables browser updates that
+			// Package disabled before the archives started.
+			if (m_pendingArchives.Count > 0)
+			{
+				StartNextArchive();
+				return;
+			}
 			m_packaging = false;
 			ObjectEditorApplication.Editor.ObjectBrowser.EnableUpdates();
 		}
