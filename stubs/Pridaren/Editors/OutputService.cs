@@ -7,8 +7,8 @@ using Pridaren.Editors.Services;
 namespace Pridaren.Editors.Host
 {
     /// <summary>
-    /// A read-only text window docked at the bottom of the main form that collects messages.
-    /// TODO(F/G): writing with G's output message types (its output writer interface) comes with G.
+    /// A read-only text window docked at the bottom of the main form that collects messages; it is the
+    /// output writer that OutDevice and the editors' plug-ins write their lines to.
     /// </summary>
     public class OutputService : PluginBase, Belravel.Atf.IOutputWriter
     {
@@ -45,10 +45,16 @@ namespace Pridaren.Editors.Host
         }
 
         /// <summary>
-        /// Adds the text at the end; "\n" starts a new line.
+        /// Adds the text at the end; "\n" starts a new line. Text written from another thread, such as
+        /// a packager's worker, is added on the window's own thread.
         /// </summary>
         public void Write(string text)
         {
+            if (m_textBox.IsHandleCreated && m_textBox.InvokeRequired)
+            {
+                m_textBox.BeginInvoke(new Action<string>(Write), text);
+                return;
+            }
             m_textBox.AppendText((text ?? string.Empty).Replace("\r\n", "\n").Replace("\n", Environment.NewLine));
         }
 
