@@ -4,6 +4,7 @@ using System.Linq;
 using Belravel.Atf.VectorMath;
 using Home.Core;
 using Pridaren.Dom;
+using Pridaren.Dom.Editors;
 using Pridaren.Editors.Host;
 using Pridaren.Editors.Plugins;
 using Pridaren.Games.Viewers;
@@ -28,12 +29,18 @@ public class SceneObjectTests
     }
 
     [Fact]
-    public void NewBowlingGameHasFourNamedSeats()
+    public void NewBowlingGameHasFourNamedSeatsAndSavesItsPlayerCounts()
     {
-        Register();
-        BowlingGame game = new DomObject(BowlingGame.Type).CreateInterface<BowlingGame>();
+        PluginDictionary plugins = new ApplicationHostService("SceneObjectTests").Plugins;
+        SceneConfigEditor editor = SceneEditorJobTests.Editor(plugins);
+        plugins.InitializeAll();
+        DomDocument document = SceneEditorJobTests.Open(editor, "<gap:gameObject xsi:type=\"bowlingGameType\" name=\"bowling\"/>");
+        BowlingGame game = SceneEditorJobTests.GameObjects(document)[0].CreateInterface<BowlingGame>();
 
         Assert.Equal(new[] { "Seat 0", "Seat 1", "Seat 2", "Seat 3" }, game.GetChildren().Select(seat => (string)seat.GetAttribute("name")));
+        // The player counts it sets are a hub game's, and are saved with it.
+        document.Write();
+        Assert.Contains("num_player_slots=\"4\"", File.ReadAllText(document.MasterCollection.Uri.LocalPath));
     }
 
     // Records where the manipulator puts the point.
