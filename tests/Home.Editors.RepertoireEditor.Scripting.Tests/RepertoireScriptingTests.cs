@@ -33,7 +33,7 @@ public class RepertoireScriptingTests
         for (int i = 0; i < 300 && main == null; i++)
         {
             Thread.Sleep(100);
-            main = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Text.StartsWith("RepertoireEditor v"));
+            main = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.IsHandleCreated && f.Visible && f.Text.StartsWith("RepertoireEditor v"));
         }
 
         string[] outputs = (string[])main.Invoke(new Func<string[]>(() =>
