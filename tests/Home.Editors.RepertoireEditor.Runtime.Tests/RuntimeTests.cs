@@ -97,12 +97,7 @@ public class RuntimeTests
     [Fact]
     public void EmptySelectionValueLoadsBackAfterExport()
     {
-        XmlDocument document = new XmlDocument();
-        XmlElement node = document.CreateElement("compare_to");
-        new RepertoireValueTypes().CreateValueTypeInstance("integer:selection").Export(document, node);
-        RepertoireValue again = new RepertoireValueTypes().CreateValueTypeInstance("integer:selection");
-        again.Import(node);
-        Assert.Empty(((IntegerSelectionValue)again).Value);
+        Assert.Empty(ExportAndImport(new IntegerSelectionValue()).Value);
     }
 
     static T ExportAndImport<T>(T value) where T : RepertoireValue, new()
