@@ -107,7 +107,10 @@ namespace Home.Scripting.Tests
             string type = documentation.ForType("VECTOR3");
             Assert.Contains("Details: \tA simple vector structure containing 3 float components.", type);
             Assert.Contains("X : The x component", type);
-            Assert.Equal(string.Empty, documentation.ForType("Vector3"));
+            // A name as GetTypeNames gives it finds the same type, its methods and their text.
+            Assert.Equal(type, documentation.ForType("Vector3"));
+            string method = documentation.GetMethodNames("Vector3")[0];
+            Assert.Contains("Name       : " + method, documentation.ForMethodOfType("Vector3", method));
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace Home.Scripting.Documentation
         /// </param>
         public Documentation(Dictionary<Assembly, List<Type>> registeredTypes)
         {
-            // Keys are upper-cased type names; lookups by name must pass upper-case text or miss.
+            // Keys are upper-cased type names; lookups by name upper-case the name they are given.
             this.m_typeData = new Dictionary<string, TypeData>();
 
             DocumentationValidator validator = new DocumentationValidator();
@@ -127,14 +127,13 @@ namespace Home.Scripting.Documentation
         {
             // The list starts out empty, so the result holds only the method names.
             List<string> methodNames = new List<string>();
-            // The lookup is case-sensitive against the upper-cased keys; an unknown name returns
-            // an empty list.
-            if (!this.m_typeData.ContainsKey(typeName))
+            // The keys are upper-cased, so the name is too; an unknown name returns an empty list.
+            if (!this.m_typeData.ContainsKey(typeName.ToUpper()))
             {
                 return methodNames;
             }
 
-            foreach (MethodData methodData in this.m_typeData[typeName].Methods)
+            foreach (MethodData methodData in this.m_typeData[typeName.ToUpper()].Methods)
             {
                 methodNames.Add(methodData.Name);
             }
@@ -151,14 +150,14 @@ namespace Home.Scripting.Documentation
         [LanvalioMethodDoc("ForType", "")]
         public string ForType([LanvalioParameterDoc("typeName", "")] string typeName)
         {
-            // The key must be upper case; any other name yields an empty string rather than an
-            // exception.
-            if (!this.m_typeData.ContainsKey(typeName))
+            // The keys are upper-cased, so the name is too; an unknown name yields an empty string
+            // rather than an exception.
+            if (!this.m_typeData.ContainsKey(typeName.ToUpper()))
             {
                 return string.Empty;
             }
 
-            TypeData data = this.m_typeData[typeName];
+            TypeData data = this.m_typeData[typeName.ToUpper()];
             return this.ForType(data);
         }
 
@@ -172,13 +171,13 @@ namespace Home.Scripting.Documentation
         [LanvalioAuthor("docs_author@solrolia.example")]
         public string ForMethodOfType([LanvalioParameterDoc("typeName", "")] string typeName, [LanvalioParameterDoc("methodName", "")] string methodName)
         {
-            // An unknown or wrongly cased type name yields an empty string.
-            if (!this.m_typeData.ContainsKey(typeName))
+            // An unknown type name yields an empty string.
+            if (!this.m_typeData.ContainsKey(typeName.ToUpper()))
             {
                 return string.Empty;
             }
 
-            TypeData data = this.m_typeData[typeName];
+            TypeData data = this.m_typeData[typeName.ToUpper()];
             return this.ForMethodOfType(data, methodName);
         }
 
