@@ -260,10 +260,15 @@ namespace LocalisationWizard
         //
         void WorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // turn the next and back buttons back on
-            m_parentForm.GetNextButton().Enabled = true;
+            // turn the next and back buttons back on; a scan that threw leaves an incomplete
+            // document, so Next stays off and the error is listed with the others
+            m_parentForm.GetNextButton().Enabled = e.Error == null;
             m_parentForm.GetBackButton().Enabled = true;
             m_parentForm.GetRetryButton().Show();
+            if (e.Error != null)
+            {
+                m_masterDocument.AddError(null, e.Error.Message);
+            }
 
             // add all the errors that we have to the fail list panel
             ErrorDetail errorDetail;

@@ -78,6 +78,23 @@ namespace LocalisationWizard.Tests
                 ((WizardObjectList)form.Controls.Find("WizardObjectList", true)[0]).OnHide();
                 Assert.True(form.GetNextButton().Enabled);
             }
+
+            // with no objects folder the scan throws: its error is listed, and Next stays off so
+            // the incomplete document is not written over the master file
+            Directory.Delete(ObjectManager.ObjectFolder, true);
+            using (LocalisationWizardForm form = new LocalisationWizardForm())
+            {
+                form.Show();
+                Application.DoEvents();
+                form.GetNextButton().PerformClick();
+                DateTime end = DateTime.Now.AddSeconds(30);
+                while (!form.GetRetryButton().Visible && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                }
+                Assert.False(form.GetNextButton().Enabled);
+                Assert.Null(Assert.Single(form.MasterDocument.Errors).Uuid);
+            }
             Directory.Delete(root, true);
         }
     }
