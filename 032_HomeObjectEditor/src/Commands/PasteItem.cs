@@ -140,9 +140,9 @@ namespace Home.ObjectEditor.Commands
 				{
 					// add the list
 					if (pasted != null)
-						pasted.AddObjectBag((m_copied as ObjectList).Name, m_selected);
+						m_copied = pasted.AddExistingObjectList(m_copied as ObjectList, m_selected);
 					else
-						editor.LastSelectedObject.AddObjectBag((m_copied as ObjectList).Name, m_selected);
+						m_copied = editor.LastSelectedObject.AddExistingObjectList(m_copied as ObjectList, m_selected);
 
 					editor.TreeLister.RefreshNodes();
 					m_success = true;
@@ -212,8 +212,8 @@ namespace Home.ObjectEditor.Commands
 		/// case we're going to remove a given IParenable object from the ObjectEditor.</summary>
 		public override void Undo()
         {
-			// Undo removes m_copied. The localisation, resource and bag branches replace it with
-			// the item that was actually added.
+			// Undo removes m_copied. The localisation, resource, bag and list branches replace it
+			// with the item that was actually added.
 			ObjectEditorApplication.Editor.RemoveItem(m_copied);
             m_success = false;
         }
