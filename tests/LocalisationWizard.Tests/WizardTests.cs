@@ -13,6 +13,21 @@ namespace LocalisationWizard.Tests
     public class WizardTests
     {
         /// <summary>
+        /// Shows the wizard, clicks Next to its object list page and waits for the scan to end.
+        /// </summary>
+        private static void ShowAndScan(LocalisationWizardForm form)
+        {
+            form.Show();
+            Application.DoEvents();
+            form.GetNextButton().PerformClick();
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!form.GetRetryButton().Visible && DateTime.Now < end)
+            {
+                Application.DoEvents();
+            }
+        }
+
+        /// <summary>
         /// A made content project with one object and one object folder missing its files; the
         /// wizard is stepped through its pages as the user would.
         /// </summary>
@@ -47,14 +62,7 @@ namespace LocalisationWizard.Tests
 
             using (LocalisationWizardForm form = new LocalisationWizardForm())
             {
-                form.Show();
-                Application.DoEvents();
-                form.GetNextButton().PerformClick();
-                DateTime end = DateTime.Now.AddSeconds(30);
-                while (!form.GetRetryButton().Visible && DateTime.Now < end)
-                {
-                    Application.DoEvents();
-                }
+                ShowAndScan(form);
                 Assert.Equal(4, form.MasterDocument.Errors.Count);
                 Assert.Equal(broken.ToString(), form.MasterDocument.Errors[0].Uuid.ToString());
                 form.GetNextButton().PerformClick();
@@ -84,14 +92,7 @@ namespace LocalisationWizard.Tests
             Directory.Delete(ObjectManager.ObjectFolder, true);
             using (LocalisationWizardForm form = new LocalisationWizardForm())
             {
-                form.Show();
-                Application.DoEvents();
-                form.GetNextButton().PerformClick();
-                DateTime end = DateTime.Now.AddSeconds(30);
-                while (!form.GetRetryButton().Visible && DateTime.Now < end)
-                {
-                    Application.DoEvents();
-                }
+                ShowAndScan(form);
                 Assert.False(form.GetNextButton().Enabled);
                 Assert.Null(Assert.Single(form.MasterDocument.Errors).Uuid);
             }
