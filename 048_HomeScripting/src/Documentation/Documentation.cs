@@ -42,8 +42,8 @@ namespace Home.Scripting.Documentation
         /// </param>
         public Documentation(Dictionary<Assembly, List<Type>> registeredTypes)
         {
-            // Keys are upper-cased type names; lookups by name upper-case the name they are given.
-            this.m_typeData = new Dictionary<string, TypeData>();
+            // Keys are upper-cased type names; lookups by name match them in any case.
+            this.m_typeData = new Dictionary<string, TypeData>(StringComparer.OrdinalIgnoreCase);
 
             DocumentationValidator validator = new DocumentationValidator();
             foreach (KeyValuePair<Assembly, List<Type>> assemblyTypes in registeredTypes)
@@ -127,13 +127,13 @@ namespace Home.Scripting.Documentation
         {
             // The list starts out empty, so the result holds only the method names.
             List<string> methodNames = new List<string>();
-            // The keys are upper-cased, so the name is too; an unknown name returns an empty list.
-            if (!this.m_typeData.ContainsKey(typeName.ToUpper()))
+            // An unknown name returns an empty list.
+            if (!this.m_typeData.ContainsKey(typeName))
             {
                 return methodNames;
             }
 
-            foreach (MethodData methodData in this.m_typeData[typeName.ToUpper()].Methods)
+            foreach (MethodData methodData in this.m_typeData[typeName].Methods)
             {
                 methodNames.Add(methodData.Name);
             }
@@ -150,14 +150,13 @@ namespace Home.Scripting.Documentation
         [LanvalioMethodDoc("ForType", "")]
         public string ForType([LanvalioParameterDoc("typeName", "")] string typeName)
         {
-            // The keys are upper-cased, so the name is too; an unknown name yields an empty string
-            // rather than an exception.
-            if (!this.m_typeData.ContainsKey(typeName.ToUpper()))
+            // An unknown name yields an empty string rather than an exception.
+            if (!this.m_typeData.ContainsKey(typeName))
             {
                 return string.Empty;
             }
 
-            TypeData data = this.m_typeData[typeName.ToUpper()];
+            TypeData data = this.m_typeData[typeName];
             return this.ForType(data);
         }
 
@@ -172,12 +171,12 @@ namespace Home.Scripting.Documentation
         public string ForMethodOfType([LanvalioParameterDoc("typeName", "")] string typeName, [LanvalioParameterDoc("methodName", "")] string methodName)
         {
             // An unknown type name yields an empty string.
-            if (!this.m_typeData.ContainsKey(typeName.ToUpper()))
+            if (!this.m_typeData.ContainsKey(typeName))
             {
                 return string.Empty;
             }
 
-            TypeData data = this.m_typeData[typeName.ToUpper()];
+            TypeData data = this.m_typeData[typeName];
             return this.ForMethodOfType(data, methodName);
         }
 
